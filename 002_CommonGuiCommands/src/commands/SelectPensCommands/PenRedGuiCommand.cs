@@ -1,0 +1,41 @@
+/*
+ * Switches drawing to the red marker: SelectedIndex becomes the current red pen profile and sets
+ * the command's color. The controller then gets a factory that creates Pen objects from that
+ * profile's property set, along with model mode and the model cursor, and the command is checked.
+ */
+using EldeVel.Localization;
+using EldeVel.Model.Drawn;
+using EldeVel.Model.Factory;
+using EldeVel.Model.Profiler;
+using EldeVel.Model.Property;
+using EldeVel.Model.Interface;
+using EldeVel.Utility;
+using CommonGuiCommands.@base;
+
+namespace CommonGuiCommands.commands.SelectPensCommands
+{
+    internal sealed class PenRedGuiCommand : AbstractGuiColoredCommand
+    {
+        readonly IController m_Controller;
+        public PenRedGuiCommand(IController pController) : base(GuiCommandManager.CommandNames.PenRed, Locale.RedMarker, true)
+        {
+            m_Controller = pController;
+        }
+
+        public override void Execute()
+        {
+            RedPenProfile.Instance.CurrentIndex = SelectedIndex;
+            Color = RedPenProfile.Instance.CurrentColor;
+
+            // SelectedIndex must be a valid position in the profile list.
+            AbstractPropertySet ap = RedPenProfile.Instance.GetProfiles()[SelectedIndex];
+            m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, ap));
+            m_Controller.Mode = PresenterMode.Model;
+            m_Controller.CreationMouseCursor = MouseCursor.ModelCursor;
+            m_Controller.ActiveView.MouseCursor = MouseCursor.ModelCursor;
+            m_Controller.AutoGroup = true;
+
+            Checked = true;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using CommonGuiCommands;
+using CommonGuiCommands.@base;
+using EldeVel.Model.Interface;
+using EldeVel.Localization;
+using EldeVel.Utility;
+using EldeVel.Model.Profiler;
+
+namespace EldeVel.GuiCommands.FormatCommands
+{
+    /// <summary>
+    /// Command belongs to "Fixieren (Schieben + Drehen off)" to togle with auf Button unter Format "Sperren (Schieben+drehen off)" 
+    /// </summary>
+    internal sealed class FormatFixAllowMoveAndRotateGuiCommand : AbstractGuiRadioCommand
+    {
+        private readonly IController m_Controller;
+        public FormatFixAllowMoveAndRotateGuiCommand(IController pController)
+            : base(GuiCommandManager.CommandNames.Toggle_Fixed, Locale.AllowMoveAndRotate)
+        {
+            m_Controller = pController;
+
+        }
+
+        /// <summary>
+        /// Sets the selected objects to Unfixed and checks this radio item; the item is checked
+        /// even when nothing is selected, so long as a controller exists.
+        /// </summary>
+        public override void Execute()
+        {
+            if (m_Controller != null)
+            {
+                if (m_Controller.Selection.Count != 0)
+                {
+
+                    // Unlike the Unlock command, this passes true as the last argument.
+                    m_Controller.ModifySelection(CommandType.ToggleFixedObject, LockMode.Unfixed, 0f, 0f, 0f, 0f, true);
+                }//else: do nothing
+                this.Checked = true;
+            }
+        }
+
+    }
+}

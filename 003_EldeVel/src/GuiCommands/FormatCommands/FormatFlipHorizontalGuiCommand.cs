@@ -1,0 +1,36 @@
+#region Using
+
+using EldeVel.Localization;
+using EldeVel.Model.Interface;
+using EldeVel.Model.Commands;
+
+using EldeVel.Utility;
+using CommonGuiCommands.@base;
+ 
+
+#endregion
+
+namespace EldeVel.GuiCommands.FormatCommands
+{
+    sealed class FormatFlipHorizontalGuiCommand : AbstractGuiCommand
+    {
+        private readonly IController m_Controller;
+
+        public FormatFlipHorizontalGuiCommand( IController pController ) :
+            base( CommonGuiCommands.GuiCommandManager.CommandNames.FormatFlipHorizontal, Locale.RightLeft )
+        {
+            m_Controller = pController;
+        }
+
+        public override void Execute()
+        {
+            // With no controller or an empty selection there is nothing to flip, so the command
+            // does nothing.
+            if ( m_Controller == null || m_Controller.Selection.Count == 0 ) return;
+
+            // The flip is sent as a selection change with no extra value; the zeros and false are
+            // unused settings for this command type.
+            m_Controller.ModifySelection( CommandType.FormatFlipHorizontal, null, 0, 0, 0, 0, false );
+        }
+    }
+}

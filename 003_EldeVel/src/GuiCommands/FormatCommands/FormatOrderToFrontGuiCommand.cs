@@ -1,0 +1,35 @@
+using CommonGuiCommands.@base;
+using EldeVel.Model.Interface;
+using EldeVel.Utility;
+using EldeVel.Localization;
+
+namespace EldeVel.GuiCommands.FormatCommands
+{
+    /// <summary>
+    /// Brings the selected objects to the front of the drawing order.
+    /// </summary>
+    internal sealed class FormatOrderToFrontGuiCommand : AbstractGuiCommand
+    {
+        private readonly IController m_Controller;
+
+        public FormatOrderToFrontGuiCommand(IController pController)
+            : base(EldeVel.GuiCommands.EldeVelCommandManager.EBGuiCommandManager.CommandNames.FormatOrderToFront, Locale.BringToFront)
+        {
+            m_Controller = pController;
+        }
+
+        public override void Execute()
+        {
+            if (m_Controller != null)
+            {
+                // With an empty selection this does nothing, so no modify command is issued.
+                if (m_Controller.Selection.Count != 0)
+                {
+                    // The same command type is passed for both arguments, and all geometry values
+                    // are zero because reordering needs no offsets.
+                    m_Controller.ModifySelection(CommandType.OrderToFront, CommandType.OrderToFront, 0f, 0f, 0f, 0f, true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+#region Using
+using CommonGuiCommands.@base;
+using EldeVel.GuiCommands.EldeVelCommandManager;
+using CommonGuiCommands;
+using System.Windows.Forms;
+using EldeVel.Controller;
+using EldeVel.Utility;
+using EldeVel.Model.Interface;
+using EldeVel.Model.Command;
+using EldeVel.Localization;
+using EldeVel.Model.Common;
+#endregion
+namespace EldeVel.GuiCommands.FormatCommands
+{
+    /// <summary>
+    /// Turns shading off on the selected objects and checks this command.
+    /// </summary>
+    sealed class FormatShadeOffGuiCommand : AbstractGuiCheckableCommand
+    {
+        private readonly IController m_Controller;
+        public FormatShadeOffGuiCommand(IController pController)
+            : base(GuiCommandManager.CommandNames.FormatShadeOff, Locale.Off)
+        {
+            this.m_Controller = pController;
+        }
+
+        public override void Execute()
+        {
+          
+            // Only changes objects when a controller exists and something is selected.
+            if (m_Controller != null && m_Controller.Selection.Count != 0)
+            {
+                m_Controller.ModifySelection(CommandType.ObjectAttribChange, ShadeType.Off, 0, 0, 0, 0, false);
+            }
+            // The command is checked even when nothing was selected.
+            Checked = true;
+          
+        }
+    }
+}

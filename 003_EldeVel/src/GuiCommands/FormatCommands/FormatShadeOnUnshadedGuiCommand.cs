@@ -1,0 +1,44 @@
+using EldeVel.GuiCommands.EldeVelCommandManager;
+using CommonGuiCommands.@base;
+using System.Windows.Forms;
+using CommonGuiCommands;
+using EldeVel.Model.Commands;
+using EldeVel.Model.Interface;
+using EldeVel.Utility;
+using EldeVel.Localization;
+using CommandNames = CommonGuiCommands.GuiCommandManager.CommandNames;
+
+namespace EldeVel.GuiCommands.FormatCommands
+{
+    /***************************************************************************************
+     * Gui Commands for the Shade on Unshaded(Format Shade menu item)
+     ***************************************************************************************/
+    internal sealed class FormatShadeOnUnshadedGuiCommand : AbstractGuiCheckableCommand
+    {
+        private readonly IController m_Controller;
+
+        public FormatShadeOnUnshadedGuiCommand(IController pController) :
+            base(CommandNames.shadeonU, Locale.OnU)
+        {
+            this.m_Controller = pController;
+        }
+
+        /// <summary>
+        /// Sets shading to apply on unshaded objects; with an empty selection only the menu check
+        /// changes.
+        /// </summary>
+        public override void Execute()
+        {
+            if ((this.m_Controller != null)) 
+            {
+                // ModifySelection is skipped when nothing is selected, so no empty command is
+                // issued.
+                if (this.m_Controller.Selection.Count != 0)
+                    this.m_Controller.ModifySelection(CommandType.ShadeType, (ShadeType.On_Unshaded), 0, 0, 0, 0, false);
+                // The check is set even without a selection, so the chosen mode still shows on the
+                // menu.
+                Checked = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EldeVel.DocumentLoadSave
+{
+	internal static class DocumentConsts
+	{
+		public const string Pages = "Pages";
+	}
+}

@@ -1,0 +1,10 @@
+namespace EldeVel.Model.Interface
+{
+    public interface IToolBarListener
+    {
+        /// <summary>
+        /// Clears the pressed state of all drawing tool buttons.
+        /// </summary>
+        void UnPressAllDrawingToolButtons();
+    }
+}

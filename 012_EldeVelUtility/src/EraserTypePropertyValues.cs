@@ -1,0 +1,11 @@
+namespace EldeVel.Utility
+{
+    /// <summary>
+    /// Round is zero, so a default or unset value reads as a round eraser.
+    /// </summary>
+    public enum EraserTypePropertyValues : int
+    {
+        Round,
+        Rectangle
+    }
+}

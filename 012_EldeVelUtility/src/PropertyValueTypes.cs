@@ -1,0 +1,28 @@
+namespace EldeVel.Utility
+{
+	/// <summary>
+	/// Explicit values overlap: TypeLinePointsDistance is 13, yet TypeLineStyle resets to 3, so
+	/// TypeConstProp also becomes 13.
+	/// </summary>
+	public enum PropertyValueTypes
+	{
+		TypeColor,
+		TypeLineWeight,
+		TypeLineEnd,
+        TypeLinePointsDistance = 13,
+		TypeLineStyle = 3,
+		TypeUnknown,
+		TypeTransparency,
+		TypeFontSize,
+		TypeFontDecoration,
+		TypeFontFamily,
+		TypeFontAlignment,
+		TypeEraser,
+		TypeTool,
+		TypeBackGroundImage,
+		TypeConstProp,
+		TypeFixedAngle,
+		TypeLanguageId,
+        TypeIsFaderPen
+	}
+}
