@@ -7,6 +7,11 @@ namespace Win32Interop
 {
 	public static class Gdi32
 	{
+		/// <summary>
+		/// The raster operation that copies the source rectangle as it is.
+		/// </summary>
+		public const Int32 SRCCOPY = 0x00CC0020;
+
 		#region Win32 Calls ********************************************************************/	
 
 		/// <devdoc>
