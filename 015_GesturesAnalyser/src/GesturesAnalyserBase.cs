@@ -6,7 +6,7 @@ using GesturesAnalyser.GestureCandidate;
 using GesturesAnalyser.GestureInfoClasses;
 using GesturesAnalyser.GestureTypeAnalysers;
 using EldeVel.Utility.Logger;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 namespace GesturesAnalyser
 {

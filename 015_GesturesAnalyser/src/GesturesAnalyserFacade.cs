@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using GesturesAnalyser.GestureTypeAnalysers;
 using GesturesAnalyser.GestureCandidate;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 using System.Runtime.CompilerServices;
 
 namespace GesturesAnalyser

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using GesturesAnalyser.GestureTypeAnalysers;
 using GesturesAnalyser.GestureCandidate;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 using GesturesAnalyser.GestureInfoClasses;
 using GesturesAnalyser.Multitouch.Manipulation;
 
@@ -23,6 +23,7 @@ namespace GesturesAnalyser
         {
             m_manipulationsFilter = new ManipulationsFilter();
             m_manipulationsFilter.ManipulationNotify += ReceiveManipulationInfo;
+            m_analysers.Add(new PressAndHoldAnalyser());
         }
 
         /// <summary>

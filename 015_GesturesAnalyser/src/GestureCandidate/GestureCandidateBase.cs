@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using GesturesAnalyser.GestureTypeAnalysers;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 namespace GesturesAnalyser.GestureCandidate
 {

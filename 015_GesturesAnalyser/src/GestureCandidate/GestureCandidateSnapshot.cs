@@ -3,7 +3,7 @@
  * deep-copy itself and find touches by contact ID.
  */
 using System.Collections.Generic;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 namespace GesturesAnalyser.GestureCandidate
 {

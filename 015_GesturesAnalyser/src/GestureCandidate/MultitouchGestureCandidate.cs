@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 using GesturesAnalyser.GestureTypeAnalysers;
 using GesturesAnalyser.Multitouch.Manipulation;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 namespace GesturesAnalyser.GestureCandidate
 {

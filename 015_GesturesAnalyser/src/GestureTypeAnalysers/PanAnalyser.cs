@@ -8,7 +8,7 @@
  * GestureCandidateInfo map.
  */
 using System.Collections.Generic;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 using GesturesAnalyser.GestureCandidate;
 using GesturesAnalyser.GestureInfoClasses;
 using GesturesAnalyser.Multitouch.Manipulation;

@@ -8,7 +8,7 @@ namespace EldeVel.Utility.Logger
     /// Class for logging application messages.
 	/// Log output goes to Trace.
     /// </summary>
-    public sealed class EldeVelTraceLogger : BaseEldeVelLogger
+    public sealed class EldeVelFileLogger : BaseEldeVelLogger
     {
         #region constants
 
