@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
+using ToolLocalizationCS;
 
 namespace EldeVel.Localization 
 {
@@ -101,6 +102,10 @@ namespace EldeVel.Localization
 		/// has the same value as SUBLANG_CHINESE_HONGKONG.
 		/// </summary>
 		public const int SUBLANG_FRENCH_CANADIAN         = 0x03;  // French (Canada)
+
+		// Primary and sub-language IDs as enums, for callers that switch on them.
+		public enum Languages : ushort { Chinese = LANG_CHINESE, Japanese = LANG_JAPANESE }
+		public enum SubLanguages : ushort { SCHinese = SUBLANG_CHINESE_SIMPLIFIED }
 
 		/// <summary>
 		/// The constructor is private, so GetInstance is the only way to get an instance.
@@ -887,6 +892,7 @@ namespace EldeVel.Localization
 		public static string TPMouse = null;
 		public static string PPTSaveAs = null;
 		public static string EliteVeltetorSoftware = null;
+		public static string ElitePanaboardSoftware = null;
 		public static string EldeVel = null;
 		public static string DTPowerPoint = null;
 

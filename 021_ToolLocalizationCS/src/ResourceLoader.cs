@@ -50,7 +50,7 @@ namespace ToolLocalizationCS
 					node = node.NextSibling;
 				}
 
-				while(node.NextSibling != null)
+				while(node != null)
 				{
 					string name = string.Empty;
 
@@ -188,7 +188,6 @@ namespace ToolLocalizationCS
 										// An LCID entry of 0 marks the default file.
 										if (index == 0)
 										{
-											currentLCID = index;
 											defaultCultureFileName = resxPath;
 										}
 										else currentLCID2 =index;
