@@ -6,8 +6,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 using Win32Interop;
-using Win32Interop.Win32Types;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Types;
+using static Win32Interop.Win32Constants;
+using CaptureRecord;
 
 using EldeVel.Utility;
 

@@ -5,8 +5,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 using Win32Interop;
-using Win32Interop.Win32Types;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Types;
+using static Win32Interop.Win32Constants;
+using CaptureRecord;
 using EldeVel.Localization;
 using EldeVel.Utility;
 
@@ -146,8 +147,8 @@ namespace Capture
 			if (actHook == null)
 			{
 				actHook = new UserActivityHook();
-				actHook.OnMouseActivity += new GlobalMouseEventHandler(MouseActivity);
-				actHook.OnMouseButtonUp += new GlobalMouseEventHandler(MouseUpEvent);
+				actHook.OnMouseActivity += new CaptureRecord.GlobalMouseEventHandler(MouseActivity);
+				actHook.OnMouseButtonUp += new CaptureRecord.GlobalMouseEventHandler(MouseUpEvent);
 				actHook.KeyDown += new KeyEventHandler(MyKeyDown);
 				actHook.KeyUp += new KeyEventHandler(MyKeyUp);
 			}

@@ -20,7 +20,25 @@ namespace EldeVel.Configuration
         public enum ApplicationType
         {
             EldeVel,
-            DrawingTool
+            DrawingTool,
+            Board,
+            Bradanov4,
+            Classic,
+            Display,
+            Education,
+            FingerPaint,
+            Flipchart,
+            INTERACTIVE_ANNOUNCEMENT_APP,
+            Interactive,
+            IntUATV,
+            OrtusTT,
+            Pen,
+            PocketBook,
+            Professional,
+            RSEditor,
+            Teacher,
+            Viewer,
+            Wacom
         }
 
         public const int CUR_DOCUMENT_VERSION = 4000;

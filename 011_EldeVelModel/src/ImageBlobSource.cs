@@ -22,7 +22,7 @@ namespace EldeVel.Model
         }
 
         internal ImageBlobSource(String pathToFile, bool needDel, String fileHash)
-            : base(pathToFile, needDel, fileHash)
+            : base(pathToFile, needDel, fileHash, null)
         {
             Initialize();
         }

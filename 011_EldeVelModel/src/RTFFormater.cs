@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using EldeVel.Utility;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using EldeVel.Configuration.XmlParser;
-using EldeVel.Configuration.Property;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 
 namespace EldeVel.Model
@@ -624,7 +622,7 @@ namespace EldeVel.Model
 			}
 			catch (Exception ex)
 			{
-				Logger.EldeVelLogManager.Logger.LogError(ex.Message);
+				EldeVel.Utility.Logger.EldeVelLogManager.Logger.LogError(ex.Message);
 			}
 			return textSize;
 		}

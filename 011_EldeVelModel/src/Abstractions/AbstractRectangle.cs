@@ -102,7 +102,7 @@ namespace EldeVel.Model.Abstractions
         /// Converts the specified <see cref="AbstractRectangle"/> to a <see cref="RectangleF"/>.
         /// </summary>
         /// <param name="pAbstractRectangle"></param>
-        public static explicit operator RectangleF(AbstractRectangle pAbstractRectangle)
+        public static implicit operator RectangleF(AbstractRectangle pAbstractRectangle)
         {
             // Size comes from absolute differences, while the location is Point1, so the result
             // matches the corners only when Point1 is the min corner.

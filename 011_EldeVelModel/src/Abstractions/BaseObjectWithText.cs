@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
 #if !PocketPC
-using GestureRecognizer;
-using WordsRecognition;
 #endif
 using EldeVel.Utility;
 using EldeVel.Model.Property;

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Runtime.CompilerServices;
 using EldeVel.Utility;
-using EldeVel.Utility.Drawing;
 using EldeVel.Localization;
 using EldeVel.Model.Property;
 using System.Threading;
@@ -686,7 +685,7 @@ namespace EldeVel.Model.Abstractions
         /// </summary>
         public ObjectWithProperties Clone()
         {
-            return (ObjectWithProperties)base.CloneInternal();
+            return (ObjectWithProperties)CloneInternal();
         }
 
         /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Collaboration.Lines;
-using EldeVel.Model.LGraphics.Selectable;
 using EldeVel.Model.Visitors;
 using EldeVel.Utility;
 
@@ -54,7 +52,7 @@ namespace EldeVel.Model.Autoshapes
             DoubleArrow star = new DoubleArrow();
             // Copies this arrow's state onto a new DoubleArrow, so the clone keeps its concrete
             // type.
-            this.CopyTo((LSelectable)star);
+            this.CopyTo(star);
             return star;
         }
 

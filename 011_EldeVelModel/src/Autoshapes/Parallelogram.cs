@@ -3,8 +3,6 @@ using System.Drawing;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Property;
-using EldeVel.Model.Attributes;
-using EldeVel.Utility.Serialize;
 using EldeVel.Model.Visitors;
 
 

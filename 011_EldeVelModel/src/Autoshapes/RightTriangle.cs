@@ -1,6 +1,5 @@
 using System.Drawing;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Graphics_Kernel;
 using EldeVel.Model.Visitors;
 namespace EldeVel.Model.Autoshapes
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Attributes;
 using EldeVel.Model.Visitors;
 namespace EldeVel.Model.Autoshapes
 {

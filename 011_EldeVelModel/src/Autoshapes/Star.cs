@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Collaboration.Lines;
-using EldeVel.Model.LGraphics.Selectable;
 using EldeVel.Model.Visitors;
 using EldeVel.Utility;
 
@@ -56,7 +54,7 @@ namespace EldeVel.Model.Autoshapes
             Star star = new Star();
             // Copies this star's state onto a fresh Star, so the clone is still a Star and not a
             // base type.
-            this.CopyTo((LSelectable) star);
+            this.CopyTo(star);
             return star;
         }
 

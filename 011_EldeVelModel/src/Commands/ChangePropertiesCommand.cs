@@ -4,7 +4,6 @@ using System.Drawing;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
 using EldeVel.Utility;
-using EldeVel.VademRecognition;
 
 namespace EldeVel.Model.Commands
 {

@@ -3,7 +3,6 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.Utility;
 using EldeVel.Utility;
 using System.Drawing;
 

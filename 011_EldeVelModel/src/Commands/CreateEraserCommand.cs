@@ -7,6 +7,7 @@ using EldeVel.Model.EraserController;
 using EldeVel.Model.Factory;
 using EldeVel.Utility;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using Timer = System.Timers.Timer;
 using System.Timers;
 using System.Windows.Forms;
@@ -236,7 +237,7 @@ namespace EldeVel.Model.Commands
 
             var result = m_Controller.EraseObjects(erasers, pView);
 
-            if (result != DialogResult.None)
+            if (result != UpdateViewType.DoNotUpdate)
             {
                 m_Eraser.UpdateDrawRegion(pView);
                 pView.UpdateView(false);
@@ -279,7 +280,7 @@ namespace EldeVel.Model.Commands
 
             RectangleF currEraserBound = m_Eraser.EraserAutoShape.GetSelectionBounds();
 
-            AbstractRectangle eraserInvalidArea = RectangleF.Union(prevEraserBound, currEraserBound);
+            AbstractRectangle eraserInvalidArea = (AbstractRectangle)RectangleF.Union(prevEraserBound, currEraserBound);
 
             pEngine.InvalidateRegion(pView, m_Page, eraserInvalidArea);            
 

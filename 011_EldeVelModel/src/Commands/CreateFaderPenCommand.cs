@@ -1,7 +1,6 @@
 using System.Drawing;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Abstractions;
-using ErasableRegionPoint = EldeVel.Model.Drawn.ErasableRegionPoint;
 using EldeVel.Model.Drawn;
 
 namespace EldeVel.Model.Commands

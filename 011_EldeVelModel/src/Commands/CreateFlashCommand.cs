@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Document;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;

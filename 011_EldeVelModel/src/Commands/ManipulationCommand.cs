@@ -15,7 +15,6 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;
-using EldeVel.utility;
 using EldeVel.Utility;
 
 namespace EldeVel.Model.commands

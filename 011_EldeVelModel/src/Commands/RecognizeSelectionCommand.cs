@@ -16,7 +16,6 @@ using Cursor = System.Windows.Input.Cursor;
 using Point = System.Drawing.Point;
 using RichTextBox = System.Windows.Forms.RichTextBox;
 using Utility = EldeVel.Model.Utility;
-using Rectangle = EldeVel.Model.Drawn.Rectangle;
 using EldeVel.Utility.LayoutManager;
 using EldeVel.Configuration;
 

@@ -86,7 +86,7 @@ namespace EldeVel.Model.Commands
                 m_PosYnew[i] = f.Position.Y;
             }
 
-            AbstractRectangle recOld = GetSelectionBoundFor(m_OldObjects);
+            AbstractRectangle recOld = ObjectWithProperties.GetSelectionBoundFor(m_OldObjects);
             UpdateRegion.Add(recOld);
         }
         #endregion
@@ -185,7 +185,7 @@ namespace EldeVel.Model.Commands
 
             base.Execute(pPoint1, pPoint2);
 
-            AbstractRectangle recNew = GetSelectionBoundFor(this.m_OldObjects);
+            AbstractRectangle recNew = ObjectWithProperties.GetSelectionBoundFor(this.m_OldObjects);
             UpdateRegion.Add(recNew);
             UnionUpdateRectangles();
 
@@ -265,7 +265,7 @@ namespace EldeVel.Model.Commands
 
             }
 
-            pEngine.InvalidateRegion(pView, m_CurPage, GetSelectionBoundFor(this.m_VisibleObjects));
+            pEngine.InvalidateRegion(pView, m_CurPage, ObjectWithProperties.GetSelectionBoundFor(this.m_VisibleObjects));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Utility;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;
-using EldeVel.Model.Utility;
 using System.Drawing.Drawing2D;
 using EldeVel.Localization;
 

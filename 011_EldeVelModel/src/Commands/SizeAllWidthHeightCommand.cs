@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.WhiteBoardTools;
 using System.Windows.Forms;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;

@@ -314,7 +314,7 @@ namespace EldeVel.Model.Commands
             // The preview clone and every object inside it, group children included, are disposed.
             // The field is cleared, so this command's preview cannot be used after execution.
             List<ObjectWithProperties> objlist = new List<ObjectWithProperties>();
-            Utility.Utility.GetUngroupedObjects(new List<ObjectWithProperties> { m_VisibleObject }, objlist, true);
+            Utility.GetUngroupedObjects(new List<ObjectWithProperties> { m_VisibleObject }, objlist, true);
             foreach (ObjectWithProperties o in objlist)
             {
                 o.Dispose();

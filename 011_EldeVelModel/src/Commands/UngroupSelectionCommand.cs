@@ -76,7 +76,7 @@ namespace EldeVel.Model.Commands
 
             // Bounds are taken after FinalizeExecute has removed the groups, using the group
             // objects themselves.
-            AbstractRectangle bounds = GetBoundFor(new List<ObjectWithProperties>(m_GroupList.ToArray()),correction);
+            AbstractRectangle bounds = ObjectWithProperties.GetBoundFor(new List<ObjectWithProperties>(m_GroupList.ToArray()),correction);
             UpdateRegion.Add(bounds);
 
             m_CurPage.UndoRedoStack.CreateUndoPoint(this, true);

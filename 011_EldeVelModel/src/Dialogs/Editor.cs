@@ -12,7 +12,6 @@ using EldeVel.Localization;
 
 
 using EldeVel.Utility;
-using EldeVel.Controls;
 using EldeVel.Configuration;
 using EldeVel.Model.Interface;
 
@@ -1648,7 +1647,7 @@ namespace EldeVel.Model.Dialogs
             int tInd;
 
             // Point block
-            if ((style.EventType & TextStyleEvent.SizeChanged) == TextStyleEvent.SizeChanged)
+            if ((style.EventType & EventType.FontSize) == EventType.FontSize)
             {
                 nFont = new Font(style.FontName, style.FontSize, style.Style);
                 tInd = this.cmbSize.Items.IndexOf(style.FontSize.ToString());
@@ -1667,7 +1666,7 @@ namespace EldeVel.Model.Dialogs
                 }
             }
             //font family block
-            if ((style.EventType & TextStyleEvent.FontFamilyChanged) == TextStyleEvent.FontFamilyChanged)
+            if ((style.EventType & EventType.FontName) == EventType.FontName)
             {
                 FontFamily ffTemp;
                 try
@@ -1714,7 +1713,7 @@ namespace EldeVel.Model.Dialogs
                 }
             }
             //style block
-            if ((style.EventType & TextStyleEvent.StyleChanged) == TextStyleEvent.StyleChanged)
+            if ((style.EventType & EventType.FontStyle) == EventType.FontStyle)
             {
                 if (RTF.IsStyleAvaliable(nFont, style.Style))
                 {
@@ -1745,7 +1744,7 @@ namespace EldeVel.Model.Dialogs
                 }
             }
             //TextColor block
-            if ((style.EventType & TextStyleEvent.TextColorChanged) == TextStyleEvent.TextColorChanged)
+            if ((style.EventType & EventType.Color) == EventType.Color)
             {
                 this.rtbText.ForeColor = style.Color;
                 this.mColor = style.Color;
@@ -1758,7 +1757,7 @@ namespace EldeVel.Model.Dialogs
                 DrawColorIco(style.Color);
             }
             //Alignment block
-            if ((style.EventType & TextStyleEvent.AlignmentChanged) == TextStyleEvent.AlignmentChanged)
+            if ((style.EventType & EventType.Alignment) == EventType.Alignment)
             {
                 this.rtbText.SelectionAlignment = style.Alignment;
                 switch (style.Alignment)

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Autoshapes;
-using EldeVel.Model.Elements;
-using EldeVel.Model.Elements.Flowchart;
 using EldeVel.Model.Interface;
 using EldeVel.Model.EraserController;
 using EldeVel.Model.Property;

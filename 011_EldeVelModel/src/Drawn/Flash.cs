@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Attributes;
 using EldeVel.Model.Media;
 using EldeVel.Model.Property;
 using EldeVel.Model.SingletonRepository;

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.EraserController.Collections;
 using EldeVel.Model.EraserController.ErasableObjects;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
@@ -481,7 +480,7 @@ namespace EldeVel.Model.EraserController
                 {
                     if (newError.Type == ObjsTypes.Group)
                     {
-                        var newGroup = (Group) newError;
+                        var newGroup = (ErasableObjects.Group) newError;
 
                         var childrenGuids = new List<Guid>();
                         for (var i = 0; i < newGroup.Container.Count; ++i)

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using EldeVel.Model.EraserController.ErasableObjects;
-using TrceLogger = EldeVel.Utility.Logging.TraceLogger;
-using EldeVel.Utility.Classes;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.EraserController.PointsTypeConverter;
 using EldeVel.Model.Interface;
 
 namespace EldeVel.Model.EraserController

@@ -13,6 +13,11 @@ namespace EldeVel.Model.EraserController
         /// </summary>
         noEndpoints = 0,
         containsStartPoint = 1,
-        containsEndPoint = 2
+        containsEndPoint = 2,
+        // Names the callers use for the same two flags.
+        EndPointStart = containsStartPoint,
+        EndPointEnd = containsEndPoint,
+        endHasPrevEndpointInPrevCell = containsStartPoint,
+        endHasNextStartInNextCell = containsEndPoint
     }
 }

@@ -4,7 +4,6 @@ using System.Reflection;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
-using EldeVel.Utility.XulRunnerWrapper.Gecko;
 #endregion
 namespace EldeVel.Model.Factory
 {
@@ -27,7 +26,7 @@ namespace EldeVel.Model.Factory
         protected BGPageSource m_BLOBsrc;
         protected AbstractPropertySet m_Prop;
 
-		public override object GetNewInstance()
+		public override System.Collections.Generic.List<ObjectWithProperties> GetNewInstance()
 		{
 			// Creates the instance from the type's assembly name and type name, so m_ObjectType
 			// needs a public parameterless constructor.
@@ -44,7 +43,7 @@ namespace EldeVel.Model.Factory
             if (createdObject is FilledObject)
                 (createdObject as FilledObject).CreateObject();
 
-			return createdObject;
+			return new System.Collections.Generic.List<ObjectWithProperties> { (ObjectWithProperties)createdObject };
 		}
 
 		public override System.Type GetInstanceType()

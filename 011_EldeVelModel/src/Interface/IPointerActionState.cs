@@ -3,7 +3,7 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface.Parameters;
 using Win32Interop;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Constants;
 
 namespace EldeVel.Model.Interface
 {

@@ -2,7 +2,6 @@ namespace EldeVel.Model.Profiler
 {
     using System.Collections.Generic;
     using System.Drawing;
-    using EldeVel.Model.Render;
     using EldeVel.Model.Visitors;
 
     /// <summary>

@@ -4,10 +4,10 @@ namespace EldeVel.Model.Profiler
     using System.Drawing;
     using System.Drawing.Drawing2D;
 
+    using EldeVel.Model.Abstractions;
     using EldeVel.Model.Drawn;
     using EldeVel.Model.Interface;
     using EldeVel.Model.Property;
-    using EldeVel.Model.Render;
     using EldeVel.Model.Visitors;
     using EldeVel.Utility;
 

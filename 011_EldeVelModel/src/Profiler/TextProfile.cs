@@ -206,7 +206,7 @@ namespace EldeVel.Model.Profiler
                         }
                         catch (System.Exception ex)
                         {
-                            Utility.ExceptionService.Instance.HandleException("TODO: change message here", ex);
+                            EldeVel.Utility.ExceptionService.Instance.HandleException("TODO: change message here", ex);
                             textualObject.RTFText = RTFFormater.SetFontName("Times New Roman", textualObject.RTFText);
                             ChangeProfile(profile_number, PropertyTypes.PT_FONT_FAMITY, "Times New Roman");
                         }

@@ -1,5 +1,4 @@
 using System;
-using EldeVel.UI.Utility;
 
 namespace EldeVel.Model.Property
 {

@@ -2,7 +2,6 @@ using System;
 
 namespace EldeVel.Model.Property
 {
-  using EldeVel.UI.Utility;
   using EldeVel.Utility;
 
   /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using EldeVel.Utility;
-using EldeVel.Model.Graphics_Kernel;
 namespace EldeVel.Model.Property
 {
     public sealed class FontBoldPropertyValue : AbstractPropertyValue

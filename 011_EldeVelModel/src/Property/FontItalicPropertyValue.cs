@@ -13,7 +13,7 @@ namespace EldeVel.Model.Property
             : base()
         {
             Italic = italic;
-            Type = Utility.PropertyValueTypes.Italic;
+            Type = EldeVel.Utility.PropertyValueTypes.Italic;
         }
 
         public FontItalicPropertyValue()

@@ -1,7 +1,6 @@
 using System;
 using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
-using EldeVel.UI.Utility;
 using EldeVel.Utility;
 
 namespace EldeVel.Model.Property

@@ -61,7 +61,7 @@ namespace EldeVel.Model.Property
         public LinePointsDistancePropertyValue(uint d)
         {
             // Tags the value type, which the default constructor also gets because it chains here.
-            Type = Utility.PropertyValueTypes.LinePointsDistance;
+            Type = EldeVel.Utility.PropertyValueTypes.LinePointsDistance;
             Distance = d;
         }
 
@@ -140,7 +140,7 @@ namespace EldeVel.Model.Property
             part = (part << 5)*37 ^ baseHash;
             unchecked
             {
-                return HashCalculator.HashBobJenkins32(part, 514229, baseHash);
+                return HashCalculator.HashBobJenkins32(new int[] { part, 514229, baseHash });
             }
         }
     }

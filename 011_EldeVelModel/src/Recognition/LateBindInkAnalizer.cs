@@ -10,6 +10,7 @@
 using System;
 using System.Collections;
 using System.Diagnostics.Contracts;
+using EldeVel.Model.Abstractions;
 using EldeVel.Model.Recognition.MicrosoftInk;
 using EldeVel.Utility;
 using System.Reflection;

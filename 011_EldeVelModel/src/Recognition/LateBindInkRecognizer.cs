@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using EldeVel.Utility;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Attributes;
 namespace EldeVel.Model.Recognition
 {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using EldeVel.Utility;
-using EldeVel.VademRecognition;
 
 namespace EldeVel.Model.Recognition
 {

@@ -9,7 +9,6 @@ using System.Collections;
 using WacomMGLib;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.Text;
 
 namespace EldeVel.Model.Recognition
 {

@@ -106,5 +106,11 @@ namespace EldeVel.Model.Visitors
 		void VisitBaseObjectWithText( BaseObjectWithText pObject );
 
 		void VisitBaseMediaObject( BaseMediaObject pObject );
+
+		void VisitAbstractShade( AbstractShade pObject );
+
+		void VisitAbstractLink( AbstractLink pObject );
+
+		void VisitAbstractImage( AbstractImage pObject );
 	}
 }

@@ -344,7 +344,7 @@ namespace CaptureRecord
             this.timerFormLoad.Interval = 1;
             this.timerFormLoad.Tick += new System.EventHandler(this.timerFormLoad_Tick);
 
-			m_LayoutManager = new ChildLayoutManager( this, LayoutWindowType.dialog );
+			m_LayoutManager = new ChildLayoutManager( this, LayoutWindowType.Recorder );
 			EldeVel.Localization.RTLUtility.SetRightToLeft( this );
 		}
 		private void contextTray_Popup(Object sender, EventArgs e)
@@ -2735,7 +2735,7 @@ namespace CaptureRecord
 			this.rFrame = Frame; CorrectSize();
 			this.szDiskLetter = Path.GetPathRoot( param.szTmpDir);
 
-			axScreen2Video1.OutputType = SCREEN2VIDEOLib.MYOUTPUT.OUTPUTFILE;
+			axScreen2Video1.OutputType = SCREEN2VIDEOLib.MYOUTPUT.WMV;
 			axScreen2Video1.UseHWAcceleration = param.bUseHWAcceleration;
 
 			if(param.nWMVProfile == Parameters.WMVProfile.Default)//default

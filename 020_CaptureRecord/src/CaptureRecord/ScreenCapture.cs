@@ -14,7 +14,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Win32Interop;
 using Win32Interop.Wrappers;
-using Win32Interop.WinHandles;
 using EldeVel.Utility;
 
 namespace CaptureRecord
@@ -74,7 +73,7 @@ namespace CaptureRecord
             // Copies all biHeight rows of hBitmap into pBits in the layout that bih describes,
             // overwriting the previous frame; the same pointer is returned every time and stays
             // valid until DeInit.
-            IntPtr res = Gdi32.GetDIBits(hdcDest, hBitmap, 0, (uint)bih.bmiHeader.biHeight, pBits, pBih, 0);
+            int res = Gdi32.GetDIBits(hdcDest, hBitmap, 0, (uint)bih.bmiHeader.biHeight, pBits, pBih, 0);
             Marshal.FreeCoTaskMem(pBih);
 
             return pBits;

@@ -13,7 +13,6 @@ namespace EldeVel.Model.Commands.Dialogs {
   using EldeVel.Model.Interface;
   using EldeVel.Utility;
   using EldeVel.Utility.dialogs;
-  using EldeVel.Utility.Events;
   using DialogResult = System.Windows.Forms.DialogResult;
   using MessageBox = EldeVel.Utility.MessageBox;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Visitors;
-using ObjsTypes=EldeVel.Utility.ObjsTypes;
 
 namespace EldeVel.Model.EraserController.ErasableObjects
 {

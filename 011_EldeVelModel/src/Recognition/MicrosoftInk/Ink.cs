@@ -6,7 +6,7 @@ namespace EldeVel.Model.Recognition.MicrosoftInk
     /// Late-bound wrapper for Microsoft.Ink.Ink. The parameterless constructor creates a new engine
     /// object, and the other one wraps an existing one.
     /// </summary>
-    class Ink : utility.LateBindType
+    class Ink : utility.LateBindType, IDisposable
     {
         private static Type _Type;
         static Ink()

@@ -7,7 +7,7 @@ using System.ComponentModel;
 
 namespace EldeVel.Model.Recognition.MicrosoftInk
 {
-	class InkAnalyzer:LateBindType
+	class InkAnalyzer:LateBindType, IDisposable
 	{
 
 

@@ -1,0 +1,24 @@
+namespace EldeVel.Utility
+{
+    /// <summary>
+    /// How an attachment holds its content: stored in the book (BLOB), as a path to a file, or as a URL.
+    /// </summary>
+    public enum AttachmentType
+    {
+        Unknown,
+        BLOB,
+        File,
+        URL,
+        Url = URL,
+        LocalFile = File,
+        Hyperlink = URL,
+        Link = File,
+        Shortcut = File,
+        FilePath = File,
+        Attachment = BLOB,
+        Embedded = BLOB,
+        EA_DETAIL = BLOB,
+        FlashObject,
+        OleObject,
+    }
+}
