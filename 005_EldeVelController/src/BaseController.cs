@@ -30,7 +30,7 @@ namespace EldeVel.Controller
 	/// <summary>
 	/// Base class of the controller hierarchy
 	/// </summary>
-	public abstract class BaseController : IController, IDisposable
+	public abstract partial class BaseController : IController, IDisposable
 	{
 		#region private attributes
 

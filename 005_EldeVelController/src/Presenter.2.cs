@@ -14,7 +14,7 @@ using EldeVel.Model.UI;
 
 namespace EldeVel.Controller
 {
-    public sealed class Presenter : BaseController
+    public sealed partial class Presenter : BaseController
     {
         private readonly List<ObjectWithProperties> m_GroupList ;
         private bool m_AutoGroup;

@@ -20,7 +20,7 @@ using EldeVel.Utility;
 
 namespace EldeVel.Controller
 {
-	public sealed class Presenter : BaseController
+	public sealed partial class Presenter : BaseController
 	{
 		private readonly INavigationPane m_NavigationPane;
 

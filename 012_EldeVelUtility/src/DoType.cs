@@ -10,6 +10,11 @@ namespace EldeVel.Utility
 		StyleChange,
 		BackSpaced,
 		Alignmented,
-		CharOffset
+		CharOffset,
+		Font,
+		Paste,
+		SubSupper,
+		Align = Alignmented,
+		Back = BackSpaced,
 	}
 }

@@ -10,6 +10,8 @@ namespace EldeVel.Utility
 		South,
 		North,
 		Propotional,
-		Move
+		Move,
+		Drag = Move,
+		Proportional = Propotional,
 	}
 }

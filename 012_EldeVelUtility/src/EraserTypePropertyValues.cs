@@ -6,6 +6,10 @@ namespace EldeVel.Utility
     public enum EraserTypePropertyValues : int
     {
         Round,
-        Rectangle
+        Rectangle,
+        EraserNone,
+        Point,
+        Rectangular = Rectangle,
+        Square = Rectangle,
     }
 }

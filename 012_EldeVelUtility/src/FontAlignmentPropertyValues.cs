@@ -7,6 +7,14 @@ namespace EldeVel.Utility
     {
         AlignmentLeft,
         AlignmentRight,
-        AlignmentCenter
+        AlignmentCenter,
+        Justify,
+        MiddleCenter,
+        MiddleLeft,
+        MiddleRight,
+        Center = AlignmentCenter,
+        FAPV_LEFT = AlignmentLeft,
+        Left = AlignmentLeft,
+        Right = AlignmentRight,
     }
 }

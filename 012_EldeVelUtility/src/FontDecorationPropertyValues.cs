@@ -8,6 +8,10 @@ namespace EldeVel.Utility
         DecorationNone,
         DecorationBold,
         DecorationItalic,
-        DecorationUnderline
+        DecorationUnderline,
+        Light,
+        Rotate,
+        Strikeout,
+        None = DecorationNone,
     }
 }

@@ -12,6 +12,21 @@ namespace EldeVel.Utility
         EndDiamond,
         EndShort,
         EndSimpleArrow,
-        Unknown
+        Unknown,
+        Bar,
+        Butt,
+        Flat,
+        LargeArrow,
+        Straight,
+        Triangle,
+        Arrow = EndArrow,
+        Box = EndSquare,
+        Circle = EndRound,
+        Diamond = EndDiamond,
+        Empty = EndNone,
+        NoEndPoint = EndNone,
+        None = EndNone,
+        Round = EndRound,
+        Square = EndSquare,
     }
 }

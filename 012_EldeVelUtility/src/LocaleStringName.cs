@@ -7,5 +7,7 @@ namespace EldeVel.Utility
     {
         Tpfwmperror = 0,
         Ntitleerror = 1,
+        Error = Ntitleerror,
+        MediaFileCannotBePlayed = Tpfwmperror,
     }
 }

@@ -122,7 +122,7 @@ namespace PreLoader
       {
         "Microsoft.Ink.Analysis, Version=1.7.6223.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35",
         "PresentationFramework.Classic, Version=3.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35",
-        "EldeVel.dll"
+        "EldeVel.exe"
       };
 
       var assemblyDictionary = new Dictionary<string, Assembly>();

@@ -75,18 +75,20 @@ static Obj *find(void *h)
     return o;
 }
 
-/* Every create, open and close of a named object runs under this lock, held across processes. */
-static int guard(int on)
+/* Every create, open and close of a named object runs under this lock, held across threads and
+ * processes. */
+static void guard(int on)
 {
+    static pthread_mutex_t threads = PTHREAD_MUTEX_INITIALIZER;
     static int fd = -1;
-    pthread_mutex_lock(&lock);
+    if (!on) { flock(fd, LOCK_UN); pthread_mutex_unlock(&threads); return; }
+    pthread_mutex_lock(&threads);
     if (fd < 0) {
         char path[64];
         snprintf(path, sizeof path, "%s/w32-guard", access("/dev/shm", W_OK) ? "/tmp" : "/dev/shm");
         fd = open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0666);
     }
-    pthread_mutex_unlock(&lock);
-    return flock(fd, on ? LOCK_EX : LOCK_UN);
+    flock(fd, LOCK_EX);
 }
 
 /* Opens or creates the named object; *existed tells whether another handle already held it. */

@@ -105,7 +105,6 @@ BOOL GetWindowInfo(void *h, WINDOWINFO *wi)
 {
     if (!GetWindowRect(h, &wi->window)) return 0;
     wi->client = wi->window;
-    wi->status = IsWindowVisible(h);
     return 1;
 }
 

@@ -20,6 +20,12 @@ namespace EldeVel.Utility.LayoutManager
 		SpotlightSelectMonitor=8,
 		RecorderSelectMonitor=9,
 		RecognitionForm=10,
-		HiddenAppWindow=-1
+		HiddenAppWindow=-1,
+		All = 11,
+		WhiteBoard = 12,
+		Hidden = HiddenAppWindow,
+		InkRecognition = RecognitionForm,
+		Main = Parent,
+		ToolPaletteForm = ToolPalette,
 	}
 }
