@@ -79,7 +79,7 @@ namespace EldeVel
 
             try
             {
-                pSemaphore = Kernel32.CreateSemaphore(IntPtr.Zero, 0, 100000, "elite Panaboard book 2007");
+                pSemaphore = Kernel32.CreateSemaphore(IntPtr.Zero, 0, 100000, "elite Veltetor book 2007");
             }
             catch (Exception pEx)
             {

@@ -25,22 +25,16 @@ namespace EldeVel.Controller
         /// Each arrow-key move shifts the selection by this many units.
         /// </summary>
         const int m_nArrowMove = 10;
-        protected List<IView> availableViews = new List<IView>();
-		public delegate void ShowOrHideWaterAllMarks(bool hide);		
+        protected List<IView> availableViews = new List<IView>();		
 		protected ShowOrHideWaterAllMarks hideWMdelegate;
 		private bool m_bAllowDoubleClick = true;
 		private Dictionary<IView, ObjectWithProperties[]> m_pausedAudioObjects = new Dictionary<IView, ObjectWithProperties[]>();
 		private MouseCursor m_CreationCursor;
 		private readonly INavigationPane m_NavigationPane;
-		private readonly ICollection<IView> m_Views = new List<IView>();
-		private IView m_View;
-		private Document m_Doc;
 		private PresenterMode m_Mode;
 		private CreationFactory m_Factory;
 		private ICommand m_CurCommand;
 		private IView m_linkExecutor;
-
-		protected UndoRedoStack m_CurrentUndoRedoStack;
 		private float m_StartX;
 		private float m_StartY;
 		private bool m_mouseLButtonDown;
@@ -53,8 +47,6 @@ namespace EldeVel.Controller
 		private MarkerType m_pressedMarker;
 		private readonly ArrayList m_playingAudioObjects = new ArrayList();
 		private readonly Timer m_timerCheckAudioPlaying = new Timer();
-
-		private readonly int[] m_ZoomKoeff;
         private ObjectWithProperties mousePressedObj;
 
 
@@ -141,12 +133,6 @@ namespace EldeVel.Controller
 			this.SetDocument(document, 0);
 		}
 
-      
-        public List<IView> GetAvailableViews()
-        {
-            return availableViews;
-        }
-
         /// <summary>
         /// Notification changes in seletions
         /// </summary>
@@ -164,71 +150,6 @@ namespace EldeVel.Controller
             }
             this.ActiveView.Invalidate();
         }
-
-		/// <summary>
-		/// Set current document of presenter
-		/// </summary>
-		/// <param name="doc">document</param>
-		/// <param name="pageIndex">index of the page to show</param>
-		public void SetDocument(Document doc, int pageIndex)
-		{
-			this.m_Doc = doc;
-			if (this.m_Doc != null)
-			{
-				Page newPage = null;
-				// A document without pages, or an index past the end, shows a message and then
-				// throws. The controller never holds a document with no current page.
-				if ((this.m_Doc.GetPages().Count > 0) && (pageIndex < this.m_Doc.GetPages().Count))
-				{
-					newPage = this.m_Doc.GetPages()[pageIndex];
-					if (newPage != null)
-					{
-						// Each page owns its undo stack, so opening a page switches undo and redo
-						// to that page's history.
-						this.m_CurrentUndoRedoStack = newPage.Stack;
-						newPage.Document = this.m_Doc;
-					}
-
-					this.m_pausedAudioObjects = new Dictionary<IView, ObjectWithProperties[]>();
-				}
-				else
-				{
-					EldeVel.Utility.MessageBox.ShowOKError("No page!");
-					throw new ArgumentNullException();
-				}
-
-				// set the current view current page
-				if (newPage != null)
-				{
-					// The page is assigned through the view, whose setter on the controller path
-					// also picks up the page stack.
-					this.ActiveView.Page = newPage;
-				}
-			}
-		}
-
-		/// <summary>
-		/// Return current document of presenter
-		/// </summary>
-		/// <returns>document</returns>
-		public Document GetDocument()
-		{
-			return this.m_Doc;
-		}
-
-		/// <summary>
-		/// Insert new page to current document
-		/// </summary>
-		/// <param name="newPage">a new page</param>
-		/// <param name="index">index of page</param>
-		public void AddPage(Page newPage, int index)
-		{
-			if (this.m_Doc != null)
-			{
-				this.m_Doc.InsertPage(newPage, index);
-				this.FireModelChanged(null);
-			}
-		}
 
 		public void SetCurrentBackGroundImageForPage(Image pImage, Page pPage)
 		{
@@ -277,174 +198,12 @@ namespace EldeVel.Controller
 				}
 			}
 		}
-
-
-		/// <summary>
-		/// Set the current page
-		/// </summary>
-		public void SetCurrentPage(int PageNumber)
-		{
-			// Negative or out-of-range page numbers are ignored without notice.
-			if (m_Doc != null && PageNumber >= 0 && PageNumber < m_Doc.GetPages().Count)
-			{
-
-				// A button still held during a page switch is released first, so no drag or
-				// outline carries over to the new page. The current screen cursor position is used
-				// as the release point.
-				Point curPos = Cursor.Position;
-				if (m_mouseLButtonDown)
-				{
-					OnMouseUP(curPos.X, curPos.Y, MouseButtons.Left, false, false, false);
-				}
-
-				if (m_mouseRButtonDown)
-				{
-					OnMouseUP(curPos.X, curPos.Y, MouseButtons.Right, false, false, false);
-				}
-
-				if (GetCurrentPage() != null)
-				{
-					// The outgoing page keeps its undo stack, and the engine records the page hash
-					// before the switch.
-					GetCurrentPage().Stack = m_CurrentUndoRedoStack;
-					IEngine engine = this.ActiveView.Engine;
-					if (engine != null)
-					{
-						engine.SavePageHash();
-					}
-				}
-
-				Page page = GetPage(PageNumber);
-				if (m_Doc != null && page != null)
-				{
-					page.Document = m_Doc;
-
-					Page oldPage = GetCurrentPage();
-					int oldPageIndex = 0;
-					if (m_Doc != null)
-					{
-						oldPageIndex = m_Doc.GetPageIndex(GetCurrentPage());
-					}
-					// Pending auto-group work is finished on the old page before its undo stack is
-					// replaced.
-					this.DoAutoGroup();
-					this.m_CurrentUndoRedoStack = page.Stack;
-
-					bool bCancelEvent = false;
-					// A listener can veto the switch through bCancelEvent. On a veto, the view
-					// goes back to the old page together with that page's undo stack.
-					this.FirePageIndexChanged(oldPageIndex, PageNumber, ref bCancelEvent);
-					if (bCancelEvent == true)
-					{
-						this.ActiveView.Page = oldPage;
-						this.m_CurrentUndoRedoStack = this.GetCurrentPage().Stack;
-						this.ActiveView.Page = this.GetCurrentPage();
-					}
-					else
-					{
-						// Paused-audio state belongs to a page, so it is dropped once the switch
-						// goes ahead.
-						this.m_pausedAudioObjects = new Dictionary<IView, ObjectWithProperties[]>(0);
-					}
-				}
-			}
-		}
-
-		public abstract void DoAutoGroup();
 		protected abstract void AddToAutoGroup(ObjectWithProperties obj);
 
 		public abstract bool AutoGroup
 		{
 			get;
 			set;
-		}
-
-
-		/// <summary>
-		/// Clear document pages
-		/// </summary>
-		public void ClearDocument()
-		{
-			Document doc = GetDocument();
-			// Every page is emptied and its undo history is cleared, so this cannot be undone. The
-			// document is also marked unsaved.
-			for (int i = 0; i < doc.Pages.Count; i++)
-			{
-				doc.Pages[i].Clear();
-				doc.Pages[i].Stack.Clear();
-			}
-			doc.FileSaved = false;
-			ActiveView.UpdateView();
-			m_CurrentUndoRedoStack = GetCurrentPage().Stack;
-			FireModelChanged(null);
-		}
-
-		/// <summary>
-		/// Get the current page
-		/// </summary>
-		public Page GetCurrentPage()
-		{
-			return ActiveView.Page;
-		}
-
-        /// <summary>
-        /// Get the index of current page
-        /// </summary>
-        /// <returns> index of current page</returns>
-        public int GetCurrentPageIndex()
-        {
-            if (m_Doc != null)
-            {
-                return m_Doc.GetPageIndex(GetCurrentPage());
-            }
-
-            return -1;
-        }
-
-		/// <summary>
-		/// Get count of pages
-		/// </summary>
-		/// <returns>pages count</returns>
-		public int GetPagesCount()
-		{
-			if (m_Doc != null && m_Doc.GetPages() != null)
-			{
-				return m_Doc.GetPages().Count;
-			}
-			return 0;
-		}
-
-		/// <summary>
-		/// Remove page by index
-		/// </summary>
-		/// <param name="PageIndex">witch page must be deleted</param>
-		public void RemovePage(int PageIndex)
-		{
-            object obj = GetPage(PageIndex);
-			// The last remaining page is never removed, so a document always keeps at least one
-			// page.
-			if ( obj != null && m_Doc.GetPages().Count > 1 && m_Doc != null)
-			{
-                m_Doc.RemovePage((Page)obj);
-				FireModelChanged(null);
-			}
-		}
-
-		/// <summary>
-		/// Get page by index
-		/// </summary>
-		/// <param name="pageIndex">page index</param>
-		/// <returns>page</returns>
-		private Page GetPage(int pageIndex)
-		{
-			Page foundedPage = null;
-			// An index past the end gives null rather than throwing.
-			if ((m_Doc != null) && (pageIndex < m_Doc.GetPages().Count))
-			{
-				foundedPage = m_Doc.GetPages()[pageIndex];
-			}
-
-			return foundedPage;
 		}
 
 		/// <summary>
@@ -455,91 +214,6 @@ namespace EldeVel.Controller
 			get
 			{
 				return this.ActiveView.Engine.GetSelection();
-			}
-		}
-
-		/// <summary>
-		/// Set the zoom depending on zoom layout
-		/// </summary>
-		/// <param name="ZoomK">zoom constant</param>
-		public void SetZoom(int ZoomK)
-		{
-			// Int32.MaxValue and Int32.MinValue are sentinels that pass float.MaxValue and
-			// float.MinValue to the view. Only the MaxValue branch re-enables scrolling.
-			if (ZoomK == Int32.MaxValue)
-			{
-				this.ActiveView.DisableScroll();
-				this.ActiveView.Zoom = float.MaxValue;
-				this.ActiveView.EnableScroll();
-				this.ActiveView.ViewToCentralParent();
-			}
-			else if (ZoomK == Int32.MinValue)
-			{
-				this.ActiveView.DisableScroll();
-				this.ActiveView.Zoom = float.MinValue;
-				this.ActiveView.ViewToCentralParent();
-			}
-			else
-			{
-				float fZoomK = ZoomK;
-				fZoomK = fZoomK / 100;
-				// For an ordinary percentage the visible centre is captured before the change and
-				// scrolled back to afterwards, so zooming keeps the same spot in view. For
-				// example, 150 becomes a factor of 1.5.
-				RectangleF prevRect = this.ActiveView.GetViewRectangle();
-				PointF prevVRCenter = new PointF(prevRect.Location.X + prevRect.Width / 2, prevRect.Location.Y + prevRect.Height / 2);
-				this.ActiveView.DisableScroll();
-				this.ActiveView.Zoom = fZoomK;
-				this.ActiveView.ViewToCentralParent();
-				this.ActiveView.EnableScroll();
-				this.ActiveView.ViewToPoint(prevVRCenter);
-			}
-
-			this.FireZoomChanged(ZoomK);
-		}
-
-		/// <summary>
-		/// Get current zoom
-		/// </summary>
-		/// <returns>current zoom</returns>
-		public uint GetZoom()
-		{
-			// The view factor is reported as a percentage, so 1.25 becomes 125. Convert.ToUInt32
-			// rounds to the nearest whole number and throws on a negative value.
-			return Convert.ToUInt32(ActiveView.Zoom * 100);
-		}
-
-		/// <summary>
-		/// Check if zoom height is equal to page height
-		/// </summary>
-		/// <param name="pageIndex">page index</param>
-		public void CheckZoom(int pageIndex)
-		{
-			// Entire-page and fit-width layouts set their own zoom and are left alone. Otherwise a
-			// zoom above the page maximum is lowered to it.
-			if (!this.ActiveView.IsEntirePage() && !this.ActiveView.IsFitWidth())
-			{
-				int oldZoom = (int)this.GetZoom();
-				if (oldZoom > this.GetMaxZoom(pageIndex))
-				{
-					this.SetZoom(this.GetMaxZoom(pageIndex));
-				}
-			}
-		}
-
-		/// <summary>
-		/// Check if zoom height is equal to page height
-		/// </summary>
-		public void CheckZoom()
-		{
-			if (!this.ActiveView.IsEntirePage() && !this.ActiveView.IsFitWidth())
-			{
-				int oldZoom = (int)this.GetZoom();
-				int maxZoom = this.GetMaxZoom();
-				if (oldZoom > maxZoom)
-				{
-					this.SetZoom(maxZoom);
-				}
 			}
 		}
 
@@ -580,59 +254,6 @@ namespace EldeVel.Controller
 			}
 		}
 
-        public Delegate GetwmHideShowDelegate()
-        {
-            return hideWMdelegate;
-        }
-
-        public Video CreateVideo(PointF pfPosition, BGPageSource pSource, MemoryStream pScreenShot)
-        {
-            Video pVideo = new Video(pSource.GetBLOBName());
-            pVideo.Source = pSource;
-            if (pScreenShot != null && pScreenShot.Length > 0)
-            {
-                pScreenShot.WriteTo(pVideo.Source.ScreenshotFromDX);
-            }
-
-            // Video gets a fixed 320x240 box centred on the drop point. For example, (500,400)
-            // gives (340,280)-(660,520). Frame is kept relative to the origin, with Position
-            // holding the centre.
-            int iVideoX1 = (int)(pfPosition.X - 160);
-            int iVideoX2 = (int)(pfPosition.X + 160);
-            int iVideoY1 = (int)(pfPosition.Y - 120);
-            int iVideoY2 = (int)(pfPosition.Y + 120);
-
-            pVideo.Position = new PointF(pfPosition.X, pfPosition.Y);
-            pVideo.Frame = new AbstractRectangle(new PointF(0, 0), new PointF(iVideoX2 - iVideoX1, iVideoY2 - iVideoY1));
-            pVideo.Scale = new PointF(1, 1);
-            
-            VideoCreationFactory creationFactory = new VideoCreationFactory(pVideo);
-            
-            this.CreateImmediately(iVideoX1, iVideoY1, iVideoX2, iVideoY2, creationFactory);
-            return pVideo;
-        }
-
-        public Flash CreateFlash(PointF pfPosition, BGPageSource pSource)
-        {
-            Flash pFlash = new Flash(pSource.GetBLOBName());
-            pFlash.Source = pSource;
-
-            // Flash uses the same fixed 320x240 box centred on the drop point as video.
-            int iFlashX1 = (int)(pfPosition.X - 160);
-            int iFlashX2 = (int)(pfPosition.X + 160);
-            int iFlashY1 = (int)(pfPosition.Y - 120);
-            int iFlashY2 = (int)(pfPosition.Y + 120);
-
-            pFlash.Position = new PointF(pfPosition.X, pfPosition.Y);
-            pFlash.Frame = new AbstractRectangle(new PointF(0, 0), new PointF(iFlashX2 - iFlashX1, iFlashY2 - iFlashY1));
-            pFlash.Scale = new PointF(1, 1);
-
-            FlashCreationFactory flascCreationFactory = new FlashCreationFactory(pFlash);
-           
-            this.CreateImmediately(iFlashX1, iFlashY1, iFlashX2, iFlashY2, flascCreationFactory);
-            return pFlash;
-        }
-
 		public void CreateImage(BGPageSource pSource, PointF pfPosition, int nWidth, int nHeight, float fScale)
 		{
 			BitmapImageCreationFactory factory = new BitmapImageCreationFactory(pSource, pfPosition, nWidth, nHeight);
@@ -646,87 +267,6 @@ namespace EldeVel.Controller
 			int iImageY2 = (int)(pfPosition.Y + nHeight * fScale / 2);
 
 			this.CreateImmediately(iImageX1, iImageY1, iImageX2, iImageY2, factory);
-		}
-
-        /// <summary>
-        /// Create a new textbox with addetion to a new text attachment
-        /// </summary>
-        /// <param name="pfPosition">position</param>
-        /// <param name="pSource">source</param>
-        /// <param name="sFileName">name file</param>
-		public void CreateTextWithNewAttach(PointF pfPosition, BGPageSource pSource, string sFileName)
-		{
-			Attachment atSource = new Attachment(pSource);
-			atSource.Name = sFileName;
-			atSource.DisplayName = sFileName;
-			atSource.AttachmentType = AttachmentType.Text;
-            
-			// The attachment is registered with the document before the text that links to it is
-			// created.
-			this.m_Doc.AddAttachment(atSource);
-
-			CreateTextWithOldAttach(pfPosition, atSource);
-		}
-
-        /// <summary>
-        /// Create a new textbox with addetion to a exist text attachment
-        /// </summary>
-        /// <param name="pfPosition">position</param>
-        /// <param name="atSource">attachment</param>
-		public void CreateTextWithOldAttach(PointF pfPosition, Attachment atSource)
-		{
-            // Text attachments are labelled by DisplayName and all others by Name. Every type
-            // except File is then reduced to its bare file name.
-            string sTemp;
-            if (atSource.AttachmentType == AttachmentType.Text)
-            {
-                sTemp = atSource.DisplayName;
-            }
-            else
-            {
-                sTemp = atSource.Name;
-            }
-
-            AbstractTextualObject atoText;
-            if (atSource.AttachmentType != AttachmentType.File)
-            {
-                atoText = new AbstractTextualObject(RTFFormater.GetRTFFromString(Path.GetFileName(sTemp)));
-            }
-            else
-            {
-                atoText = new AbstractTextualObject(RTFFormater.GetRTFFromString(sTemp));
-            }
-
-            // The text box is sized from the rendered RTF. Its points are centred on the origin,
-            // and the frame runs from the origin to that size.
-            Size resultSize = EldeVel.Utility.RTF.ActualSize(atoText.RTFText, false, false, 0);
-            atoText.Point1 = new PointF(-resultSize.Width / 2f, -resultSize.Height / 2f);
-            atoText.Point2 = new PointF(resultSize.Width / 2f, resultSize.Height / 2f);
-
-			Text newText = new Text();
-			newText.AbstractTextualObject = atoText;
-            
-			newText.Position = new PointF(pfPosition.X, pfPosition.Y);
-            newText.Frame = new AbstractRectangle(new PointF(0, 0), new PointF(resultSize.Width, resultSize.Height));
-
-			// Supported audio files get a play-media link. Everything else gets a link that opens
-			// the attachment.
-			if (FileUtilities.IsSupportedAudiofile(sTemp) == true)
-			{
-				newText.Link = new AbstractLink(LinkType.ToDocumentAttachmentPlayMedia, atSource);
-			}
-			else
-			{
-				newText.Link = new AbstractLink(LinkType.ToDocumentAttachmentOpen, atSource);
-			}
-            TextCreationFactory textCreationFactory = new TextCreationFactory(newText);
-
-			int TextX1 = (int)(pfPosition.X - resultSize.Width / 2f);
-			int TextX2 = (int)(pfPosition.X + resultSize.Width / 2f);
-			int TextY1 = (int)(pfPosition.Y - resultSize.Height / 2f);
-			int TextY2 = (int)(pfPosition.Y + resultSize.Height / 2f);
-
-			this.CreateImmediately(TextX1, TextY1, TextX2, TextY2, textCreationFactory);
 		}
 
 
@@ -1167,41 +707,6 @@ namespace EldeVel.Controller
 		}
 
 		/// <summary>
-		/// Undo last command
-		/// </summary>
-		public void Undo()
-		{
-			if (this.m_CurrentUndoRedoStack.CanUndo() == true)
-			{
-				this.ClearSelection();
-				// The command is taken before undoing so the region it changed can be repainted.
-				// Listeners then receive the command that is now on top.
-				ICommand tmp = this.m_CurrentUndoRedoStack.GetCurrentCommand();
-				this.m_CurrentUndoRedoStack.Undo(this.ActiveView);
-
-				this.FireZoomOptionsChanged();
-				this.UpdateViewForCommand(tmp);
-				this.FireModelChanged(this.m_CurrentUndoRedoStack.GetCurrentCommand());
-			}
-		}
-
-		/// <summary>
-		/// Move the page
-		/// </summary>
-		/// <param name="oldIndex">current index of the page</param>
-		/// <param name="newIndex">new index of the page</param>
-		public void MovePage(int oldIndex, int newIndex)
-		{
-            // MovePage takes the target index as given. Only the source index is checked.
-            object curPage = GetPage(oldIndex);
-			if ( curPage != null)
-			{
-				m_Doc.MovePage((Page)curPage, newIndex);
-				FireModelChanged(null);
-			}
-		}
-
-		/// <summary>
 		/// Delete all objects from the current page
 		/// </summary>
 		public void ClearCurrentPage()
@@ -1229,64 +734,6 @@ namespace EldeVel.Controller
 						this.ActiveView.UpdateView();
 					}
 				}
-			}
-		}
-
-		/// <summary>
-		/// Redo last command
-		/// </summary>
-		public void Redo()
-		{
-			if (this.m_CurrentUndoRedoStack.CanRedo() == true)
-			{
-				this.ClearSelection();
-				this.m_CurrentUndoRedoStack.Redo(this.ActiveView);
-				this.FireZoomOptionsChanged();
-				// After a redo, the command just redone is on top of the stack and is used for
-				// both the repaint and the notification.
-				this.UpdateViewForCommand(this.m_CurrentUndoRedoStack.GetCurrentCommand());
-				this.FireModelChanged(this.m_CurrentUndoRedoStack.GetCurrentCommand());
-			}
-		}
-
-		/// <summary>
-		/// Check if can undo
-		/// </summary>
-		/// <returns>undo result</returns>
-		public bool CanUndo()
-		{
-			return (this.m_CurrentUndoRedoStack.CanUndo());
-		}
-
-		/// <summary>
-		/// Check if can redo
-		/// </summary>
-		/// <returns>redo result</returns>
-		public bool CanRedo()
-		{
-			return (this.m_CurrentUndoRedoStack.CanRedo());
-		}
-
-		/// <summary>
-		/// Dispose objects
-		/// </summary>
-		public void Dispose()
-		{
-			// Listeners are removed from the active view only. Failures while disposing the
-			// document are reported and not rethrown.
-			if (this.ActiveView != null)
-			{
-				this.ActiveView.RemoveMouseListener(this);
-				this.ActiveView.RemoveDragDropListener(this);
-			}
-
-			try
-			{
-				this.m_Doc.Dispose();
-			}
-			catch(Exception ex)
-			{
-				ExceptionHandler.Instance.HandleException("TODO: change message here", ex);
 			}
 		}
 
@@ -2749,64 +2196,6 @@ namespace EldeVel.Controller
 		}
 
 		/// <summary>
-		/// Zoom In zoom constant
-		/// </summary>
-		public void ZoomIn()
-		{
-			// check if zoom is max
-			if (this.ActiveView.Zoom * 100 == this.m_ZoomKoeff[6] ||
-				this.ActiveView.Zoom * 100 == this.GetMaxZoom(this.GetCurrentPageIndex()))
-			{
-				return;
-			}
-
-			// The first step above the current zoom is chosen, unless it exceeds the page maximum.
-			// For example, 110% goes to 125%, and 300% or the page maximum stops at once.
-			for (int i = 0; i < this.m_ZoomKoeff.Length; i++)
-			{
-				if (this.ActiveView.Zoom * 100 < this.m_ZoomKoeff[i])
-				{
-					int currentMaxZoom = this.GetMaxZoom(this.GetCurrentPageIndex());
-					if (this.m_ZoomKoeff[i] > currentMaxZoom)
-					{
-						break;
-					}
-					this.SetZoom(this.m_ZoomKoeff[i]);
-					break;
-				}
-			}
-		}
-
-		/// <summary>
-		/// Zoom Out zoom constant
-		/// </summary>
-		public void ZoomOut()
-		{
-			// check if zoom is min
-			if (this.ActiveView.Zoom * 100 == this.m_ZoomKoeff[0])
-			{
-				return;
-			}
-
-			for (int i = 0; i < this.m_ZoomKoeff.Length; i++)
-			{
-				// The step at or above the current zoom is found and the one below it is applied.
-				// For example, 110% finds 125 and goes to 100. The i - 1 >= 0 test keeps 50 from
-				// stepping below the list.
-				if (this.ActiveView.Zoom * 100 <= this.m_ZoomKoeff[i] && i - 1 >= 0)
-				{
-					int currentMaxZoom = this.GetMaxZoom(this.GetCurrentPageIndex());
-					if (this.m_ZoomKoeff[i] > currentMaxZoom)
-					{
-						break;
-					}
-					this.SetZoom(this.m_ZoomKoeff[i - 1]);
-					break;
-				}
-			}
-		}
-
-		/// <summary>
 		/// Do dragdrop actions in list
 		/// </summary>
 		/// <param name="view">view</param>
@@ -2988,46 +2377,6 @@ namespace EldeVel.Controller
 			}
 		}
 
-        public void UpdateViewForCommand(ICommand command)
-        {
-            if (command == null)
-            {
-                return;
-            }
-
-            // Each changed world rectangle is mapped to control coordinates, grown by 16 pixels on
-            // every side and rounded outwards. For example, a rectangle mapping to
-            // (10.5,20.2)-(50.3,60.7) becomes (-5.5,4.2)-(66.3,76.7) and then
-            // Rectangle(-6,4,72,73).
-            List<RectangleF> changedRegions = command.GetChangedRegions();
-            if (changedRegions.Count > 0)
-            {
-                // The region starts empty, so only the union of the changed rectangles is
-                // repainted.
-                Region res = new System.Drawing.Region(Rectangle.Empty);
-
-                foreach (RectangleF item in changedRegions)
-                {
-                    PointF p1 = ActiveView.Engine.WorldPointToControlPoint(ActiveView, new PointF(item.Left, item.Top));
-                    p1.X -= 16;
-                    p1.Y -= 16;
-                    PointF p2 = ActiveView.Engine.WorldPointToControlPoint(ActiveView, new PointF(item.Right, item.Bottom));
-                    p2.X += 16;
-                    p2.Y += 16;
-                    Rectangle rect = new Rectangle((int)Math.Floor(p1.X), (int)Math.Floor(p1.Y), (int)Math.Ceiling(p2.X - p1.X), (int)Math.Ceiling(p2.Y - p1.Y));
-                    res.Union(rect);
-                }
-
-
-                ActiveView.UpdateView(res);
-            }
-            else
-            {
-                // A command that reports no changed regions repaints the whole view.
-                ActiveView.UpdateView();
-            }
-        }
-
 		/// <summary>
 		/// Do dragenter actions in list
 		/// </summary>
@@ -3151,162 +2500,6 @@ namespace EldeVel.Controller
 		}
 
 		/// <summary>
-		/// Add new  form to model changed reporting listeners collection
-		/// </summary>
-		/// <param name="listener">form</param>
-		public void AddModelChangedListener(IForm listener)
-		{
-			this.m_modelChangedListeners.Add(listener);
-		}
-
-		/// <summary>
-		/// Remove form from model changed reporting listeners collection
-		/// </summary>
-		/// <param name="listener">form</param>
-		public void RemoveModelChangedListener(IForm listener)
-		{
-			this.m_modelChangedListeners.Remove(listener);
-		}
-
-		/// <summary>
-		/// Do fire model changed updateting
-		/// </summary>
-		/// <param name="command">ICommand command</param>
-		public void FireModelChanged(ICommand command)
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.ModelChanged(command);
-			}
-		}
-
-		/// <summary>
-		/// Do fire zoom options changed updateting
-		/// </summary>
-		public void FireZoomOptionsChanged()
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.ZoomOptionsChanged();
-			}
-		}
-
-		/// <summary>
-		/// Do fire document loaded updateting
-		/// </summary>
-		/// <param name="pDocument">new document</param>
-		public void FireDocumentLoaded(Document pDocument)
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.DocumentLoaded(this, pDocument);
-			}
-		}
-
-		/// <summary>
-		/// Do fire vide menu changed updateting
-		/// </summary>
-		/// <param name="pSelection">current selection</param>
-		public void FireVideoMenuChanged(Selection pSelection)
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.CheckVideoMenu(pSelection);
-			}
-		}
-
-		/// <summary>
-		/// Do fire selection changed updateting
-		/// </summary>
-		/// <param name="selection">new selection</param>
-		public void FireSelectionChanged(Selection selection)
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.ModelChanged(selection);
-			}
-		}
-
-		/// <summary>
-		/// Do fire zoom changed updateting
-		/// </summary>
-		/// <param name="newZoom">new current zoom</param>
-		public void FireZoomChanged(int newZoom)
-		{
-			foreach (IForm form in this.m_modelChangedListeners)
-			{
-				form.ZoomChanged(newZoom);
-			}
-		}
-
-
-		/// <summary>
-		/// Get thumbnail image
-		/// </summary>
-		/// <param name="pageIndex">page index</param>
-		/// <param name="width">image width</param>
-		/// <param name="height">image height</param>
-		/// <param name="redraw">flag whether image should be rereaded or just clone pImage</param>
-		public Image GetThumbnailImage(int pageIndex, int width, int height, bool redraw)
-		{
-			Image thumbnailImage = new Bitmap(width, height);
-            object foundedPage = GetPage(pageIndex);
-			// A missing page yields a blank bitmap filled with the view's background colour rather
-			// than null.
-			if (foundedPage != null)
-			{
-				thumbnailImage = ActiveView.GetThumbnailImage(foundedPage as Page, width, height, redraw, true);
-			}
-			else
-			{
-				Graphics g = Graphics.FromImage(thumbnailImage);
-				Brush b = new SolidBrush(ActiveView.BackColor);
-
-				GraphicsUnit unit = GraphicsUnit.Pixel;
-				g.FillRectangle(b, thumbnailImage.GetBounds(ref unit));
-
-				// Clean up.
-				b.Dispose();
-				g.Dispose();
-			}
-
-			return thumbnailImage;
-		}
-
-
-		/// <summary>
-		/// Get thumbnail image
-		/// </summary>
-		/// <param name="pageIndex">page index</param>
-		/// <param name="width">image width</param>
-		/// <param name="height">image height</param>
-		public Image GetThumbnailImage(int pageIndex, int width, int height)
-		{
-			Image thumbnailImage = new Bitmap(width, height);
-            object foundedPage = GetPage(pageIndex);
-
-            Page page = foundedPage as Page;
-			if (page != null)
-			{
-				thumbnailImage = this.ActiveView.GetThumbnailImage(page, width, height, true, true);
-			}
-			else
-			{
-				Graphics g = Graphics.FromImage(thumbnailImage);
-				Brush b = new SolidBrush(this.ActiveView.BackColor);
-
-				GraphicsUnit unit = GraphicsUnit.Pixel;
-				g.FillRectangle(b, thumbnailImage.GetBounds(ref unit));
-
-				// Clean up.
-				b.Dispose();
-				g.Dispose();
-			}
-
-			return thumbnailImage;
-		}
-
-		/// <summary>
 		/// Check if object can be added to group
 		/// </summary>
 		/// <param name="groupRect">group rect</param>
@@ -3316,80 +2509,6 @@ namespace EldeVel.Controller
 		{
 			// Every object currently qualifies for auto-grouping.
 			return true;
-		}
-
-		/// <summary>
-		/// Creation mouse cursor
-		/// </summary>
-		public MouseCursor CreationMouseCursor
-		{
-			get
-			{
-				return m_CreationCursor;
-			}
-			set
-			{
-				m_CreationCursor = value;
-			}
-		}
-
-        /// <summary>
-        /// Get the minimal zoom
-        /// </summary>
-        public int GetMinZoom()
-        {
-            // This matches the first zoom step and the floor used for zoom-out rectangles.
-            return 50;
-        }
-
-        /// <summary>
-		/// Get the maximal zoom
-		/// </summary>
-		/// <param name="nIndex">page index</param>
-		public int GetMaxZoom(int nIndex)
-		{
-			// The maximum zoom depends on the page frame width truncated to an integer. Widths not
-			// listed allow the full 300. nIndex must be a valid page index, because -1 or a value
-			// past the end throws.
-			switch ((int)this.m_Doc.Pages[nIndex].Frame.Point2.X)
-			{
-				case 2800:
-					return 100;
-				case 2300:
-				case 2550:
-					return 125;
-				case 1800:
-				case 2050:
-					return 150;
-				case 1300:
-				case 1550:
-					return 200;
-				default:
-					return 300;
-			}
-		}
-
-		/// <summary>
-		/// Get the maximal zoom
-		/// </summary>
-		public int GetMaxZoom()
-		{
-			switch ((int)this.GetCurrentPage().Frame.Point2.X)
-			{
-				case 2800:
-					return 100;
-				case 2300:
-				case 2550:
-					return 125;
-				case 1800:
-				case 2050:
-					return 150;
-				case 1300:
-				case 1550:
-					return 200;
-				default:
-					return 300;
-			}
 		}
 
 		/// <summary>
@@ -3773,34 +2892,6 @@ namespace EldeVel.Controller
 			return null;
 		}
 
-        public void ResumeAudioPlayback(IView view)
-		{
-			// Paused objects are kept per view. The list is cleared on every page or document
-			// switch.
-			if (this.m_pausedAudioObjects.Count > 0)
-			{
-				ObjectWithProperties[] pausedAudioObjectsList = m_pausedAudioObjects[view];
-				foreach (ObjectWithProperties owp in pausedAudioObjectsList)
-				{
-					owp.ResumeAudioDevice();
-					this.AddObjectToCheckAudioTimer(owp);
-				}
-				this.ActiveView.UpdateView();
-				this.m_NavigationPane.UpdateNavigator(this.GetDocument().GetPageIndex(view.Page), true, false);
-			}
-		}
-
-		public void AddObjectToCheckAudioTimer(ObjectWithProperties owp)
-		{
-			// The same object can be added more than once. The timer starts with the first entry
-			// and stops on the first tick that finds the list empty.
-			this.m_playingAudioObjects.Add(owp);
-			if (!this.m_timerCheckAudioPlaying.Enabled)
-			{
-				this.m_timerCheckAudioPlaying.Start();
-			}
-		}
-
 		private void timerCheckAudioPlaying_Tick(object sender, EventArgs e)
 		{
 			// close media devices if audio playback stoped
@@ -3852,67 +2943,6 @@ namespace EldeVel.Controller
 					this.ActiveView.UpdateView();
 					this.m_NavigationPane.UpdateNavigator(this.GetCurrentPageIndex(), true, false);
 				}
-			}
-		}
-
-		public void StopCurPageMedia()
-		{
-			if (this.availableViews != null)
-			{
-				foreach (IView view in this.availableViews)
-				{
-					if (view.Visible)
-					{
-						// Only visible views pause or resume their page media.
-						view.Page.PlayPageMedia(false);
-						this.PauseAudioPlayback(view);
-					}
-				}
-			}
-		}
-
-		public void ResumeCurPageMedia()
-		{
-			if (this.availableViews != null)
-			{
-				foreach (IView view in this.availableViews)
-				{
-					if (view.Visible)
-					{
-						view.Page.PlayPageMedia(true);
-						this.ResumeAudioPlayback(view);
-					}
-				}
-			}
-		}
-
-		public IView ActiveView
-		{
-			get
-			{
-				return this.m_View;
-			}
-			set
-			{
-				// Setting the active view also makes its page's undo stack current and routes link
-				// execution to it. The value must not be null.
-				this.m_View = value;
-				if (m_View.Page != null)
-				{
-					this.m_CurrentUndoRedoStack = m_View.Page.Stack;
-				}
-
-
-				this.m_linkExecutor = value;
-			}
-		}
-
-
-		public void UnPinnAllViews()
-		{
-			foreach (IView v in this.m_Views)
-			{
-				v.IsPinned = false;
 			}
 		}
 	}

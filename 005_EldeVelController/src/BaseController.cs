@@ -1028,6 +1028,18 @@ namespace EldeVel.Controller
 			this.FirePageIndexChanged(pOldIndex, pNewIndex);
 		}
 		/// <summary>
+		/// Pauses the playing objects of the active view
+		/// </summary>
+		public void PauseAudioPlayback() {
+			this.PauseAudioPlayback(this.ActiveView);
+		}
+		/// <summary>
+		/// Resumes the paused objects of the active view
+		/// </summary>
+		public void ResumeAudioPlayback() {
+			this.ResumeAudioPlayback(this.ActiveView);
+		}
+		/// <summary>
 		/// Pauses all presentation objects that are currently playing
 		/// </summary>
 		public void PauseAudioPlayback(IView pView) {

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using Win32Interop;
 using EldeVel.Model;
 using EldeVel.Model.Autoshapes;
-using EldeVel.Model.BGPage.Mementos;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
@@ -26,7 +25,6 @@ using EldeVel.Model.SingletonRepository;
 using CommonConfiguration;
 using EldeVel.Utility;
 using EldeVel.Utility.Logger;
-using EldeVel.Controller.misc;
 using EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands;
 
 namespace EldeVel.Controller

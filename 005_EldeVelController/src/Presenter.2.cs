@@ -5,29 +5,17 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
-using EldeVel.Model.Tools;
 using DrawPoint = System.Drawing.PointF;
 using DrawSize = System.Drawing.SizeF;
 using DrawRectangle = System.Drawing.RectangleF;
 using System.Drawing;
-using EldeVel.Model.UI;
 
 namespace EldeVel.Controller
 {
     public sealed partial class Presenter : BaseController
     {
-        private readonly List<ObjectWithProperties> m_GroupList ;
+        private readonly List<ObjectWithProperties> m_GroupList = new List<ObjectWithProperties>();
         private bool m_AutoGroup;
-
-        public Presenter(INavigationPane pNavigationPane, params IView[] pViews) : 
-        base(pNavigationPane, pViews)
-        {
-            m_AutoGroup = false;
-            m_GroupList = new List<ObjectWithProperties>();
-
-            hideWMdelegate = new ShowOrHideWaterAllMarks(ShowHideAllWaterMarks);
-
-        }
 
         public override bool AutoGroup
         {
@@ -49,56 +37,6 @@ namespace EldeVel.Controller
 
                 m_AutoGroup = value;
             }
-        }
-
-        private void ShowHideAllWaterMarks(bool hide)
-        {
-            if (hide)
-            {
-                foreach (IView v in availableViews)
-                {
-                    v.HideWaterMark();
-                }
-            }
-            else
-            {
-                foreach (IView v in availableViews)
-                {
-                    // The watermark is marked topmost before it is shown, so it draws above the
-                    // page objects.
-                    v.NeedToMakewaterMarkTopMost = true;
-                    v.ShowWaterMark();
-                }
-            }
-        }
-
-        public override void DoAutoGroup()
-        {            
-            if (CanDoAutoGroup())
-            {
-                Selection singleLayer = new Selection();
-
-                foreach (ObjectWithProperties o in m_GroupList)
-                {
-                    // Objects that are no longer on the current page are skipped, so a deleted
-                    // member does not end up in the group.
-                    if (GetCurrentPage().IndexOf(o) != -1)
-                    {
-                        singleLayer.Add(o);
-                    }
-                }
-
-                ICommand command = GetCommand(CommandType.ctGroup, CommandStyle.csEdit, singleLayer, null, ActiveView, ActiveView.Engine);
-                if (command.CanExecute(0,0,0,0))
-                {
-                    command.Execute(0,0,0,0);
-                    // Only a group command that completed without being canceled is pushed onto
-                    // the undo stack.
-                    if (!command.IsCanceled())
-                        m_CurrentUndoRedoStack.AddCommand(command);
-                }
-            }
-            m_GroupList.Clear();
         }
 
         protected override void AddToAutoGroup(ObjectWithProperties obj)

@@ -6,7 +6,7 @@ using System.Drawing;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Autoshapes;
-using EldeVel.Model.Document;
+using static EldeVel.Model.Document;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Property;
 

@@ -9,7 +9,6 @@ using EldeVel.DocumentLoadSave.DocumentSave;
 using EldeVel.DocumentLoadSave.Exceptions;
 using EldeVel.Localization;
 using EldeVel.Model;
-using EldeVel.File;
 using EldeVel.Utility;
 
 namespace EldeVel.DocumentLoadSave

@@ -96,6 +96,14 @@ namespace EldeVel.Utility
 
 		#region Methods
 
+		/// <summary>
+		/// Handle of the top-level window with the class name (and title, unless null), or zero.
+		/// </summary>
+		public static IntPtr FindWindow(string pClassName, string pWindowName)
+		{
+			return User32.FindWindow(pClassName, pWindowName);
+		}
+
 		public static bool Is64BitOperatingSystem()
 		{
 			bool is64Bit;

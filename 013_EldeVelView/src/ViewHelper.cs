@@ -13,6 +13,7 @@ using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
 using EldeVel.Utility.Logger;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.View
 {

@@ -19,6 +19,11 @@ namespace Capture.Tests
         // The toolbar closes itself unless the main program's semaphore exists.
         private readonly IntPtr m_MainProgram = Kernel32.CreateSemaphore(IntPtr.Zero, 0, 100000, MainSemaphore);
 
+        public CaptureTests()
+        {
+            Clipboard.Clear();
+        }
+
         public void Dispose()
         {
             Kernel32.CloseHandle(m_MainProgram);
@@ -121,12 +126,11 @@ namespace Capture.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Clipboard.SetText("before");
                 Call(form, "btnCaptureRegion_Click", form, EventArgs.Empty);
                 form.MouseActivity(null, Mouse(MouseButtons.Left, 1, 100, 100));
                 form.MouseActivity(null, Mouse(MouseButtons.None, 0, 106, 140));
                 form.MouseUpEvent(null, Mouse(MouseButtons.Left, 1, 106, 140));
-                Assert.False(Clipboard.GetDataObject().GetDataPresent("PNSClipboardIsActual"));
+                Assert.False(Clipboard.ContainsData("PNSClipboardIsActual"));
 
                 Call(form, "btnCaptureRegion_Click", form, EventArgs.Empty);
                 form.MouseActivity(null, Mouse(MouseButtons.Left, 1, 300, 200));

@@ -31,8 +31,8 @@ using EldeVel.Utility.Logger;
 using GesturesAnalyser;
 using GesturesAnalyser.GestureInfoClasses;
 using Win32Interop;
-using Win32Interop.Win32Constants;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Constants;
+using static Win32Interop.Win32Types;
 using Point = System.Drawing.Point;
 
 namespace EldeVel.Controller.Multitouch

@@ -9,7 +9,7 @@ using System;
 using System.Drawing;
 using EldeVel.Model.Interface;
 using Win32Interop;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 
 namespace EldeVel.Controller.Multitouch
 {

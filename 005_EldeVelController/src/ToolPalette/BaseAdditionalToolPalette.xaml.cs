@@ -24,7 +24,6 @@ using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.InteractionControls;
 using EldeVel.Localization;
 using EldeVel.Model;
-using EldeVel.Model.Creational;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Settings;
 using EldeVel.Utility;

@@ -3,7 +3,6 @@ using System.IO;
 using EldeVel.DocumentLoadSave.Exceptions;
 using EldeVel.Localization;
 using EldeVel.Model;
-using EldeVel.File;
 using EldeVel.Utility;
 
 namespace EldeVel.DocumentLoadSave.DocumentSave

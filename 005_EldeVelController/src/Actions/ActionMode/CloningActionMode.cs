@@ -13,29 +13,19 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Media;
-using EldeVel.Controller.Selection;
-using EldeVel.Controller.Config;
 using EldeVel.Graphics;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
-using EldeVel.Model.Converters;
-using EldeVel.Model.History;
 using EldeVel.Model.Interface;
-using EldeVel.Model.Palettes;
 using EldeVel.Model.Property;
 using EldeVel.Utility.Logger;
 using EldeVel.Utility;
-using EldeVel.Utility.Graphics;
-using EldeVel.Utility.Serialization;
-using EldeVel.Utility.Types;
 using Win32Interop;
-using EldeVel.Clipboard;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Windows.Size;
 using Vector = System.Windows.Vector;
-using Dialogs;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

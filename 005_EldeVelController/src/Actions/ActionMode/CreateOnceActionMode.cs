@@ -16,7 +16,6 @@ using EldeVel.Model.SingletonRepository;
 using System.Drawing;
 using EldeVel.Model.Property;
 using GesturesAnalyser;
-using EldeVel.Model.Enum;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

@@ -55,12 +55,12 @@ namespace EldeVel.Controller.Actions.ActionMode
         {
             // Because of the short-circuit, capture is attempted only for a tap; the capture is
             // released in InnerEndAction.
-            return gestureInfo.TypeId==GestureTypeId.Tap && TryCaptureObjectAndSelection(gestureInfo.GestureCandidateId);
+            return gestureInfo.TypeId==GestureTypeId.G_TAP && TryCaptureObjectAndSelection(gestureInfo.GestureCandidateId);
         }
 
         private bool CanPressAndHold(GestureInfoBase gestureInfo)
         {
-            return gestureInfo.TypeId==GestureTypeId.SoftHold && TryCaptureObjectAndSelection(gestureInfo.GestureCandidateId);
+            return gestureInfo.TypeId==GestureTypeId.G_PRESS_AND_HOLD && TryCaptureObjectAndSelection(gestureInfo.GestureCandidateId);
         }
 
         #endregion
@@ -79,7 +79,7 @@ namespace EldeVel.Controller.Actions.ActionMode
             // the action ends.
             switch (actionState.GestureInfo.TypeId)
             {
-                case GestureTypeId.ManipAndCodeIdent:
+                case GestureTypeId.G_LOCAL_MANIPULATION:
                     {
                         var objectId = actionState.GestureInfo.GestureCandidateId;
                         IController lController = ServiceManager.GetController();

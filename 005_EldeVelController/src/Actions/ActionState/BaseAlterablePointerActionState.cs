@@ -13,7 +13,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Utility.Logger;
 using Win32Interop;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Constants;
 
 namespace EldeVel.Controller.Actions.ActionState
 {

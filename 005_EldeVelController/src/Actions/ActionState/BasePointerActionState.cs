@@ -14,13 +14,14 @@ using System.Windows.Forms;
 using EldeVel.Controller.ToolPalette;
 using EldeVel.InteractionControls;
 using EldeVel.Model;
+using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Utility;
 using EldeVel.Utility.Logger;
 using Win32Interop;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Constants;
 using Point=System.Drawing.Point;
 
 namespace EldeVel.Controller.Actions.ActionState

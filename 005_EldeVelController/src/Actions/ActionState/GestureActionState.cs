@@ -41,10 +41,10 @@ namespace EldeVel.Controller.Actions.ActionState
             if(PointerDown)
             switch( GestureInfo.TypeId )
             {
-                case GestureTypeId.ManipAndCodeIdent:
+                case GestureTypeId.G_LOCAL_MANIPULATION:
                     var manipulation = (ManipulationGestureInfo)GestureInfo;
                     var manipCompleted = new ManipulationCompletedEventArgs(CurrentPoint.X, CurrentPoint.Y, 0, 0, manipulation.ManipulationInfo.CumulativeScale, 0, manipulation.ManipulationInfo.CumulativeRotation);
-                    var cancellationInfo = new ManipulationGestureInfo(GestureTypeId.ManipAndCodeIdent, ((GestureInfoBase)manipulation).GestureCandidateId, true, false, manipCompleted);
+                    var cancellationInfo = new ManipulationGestureInfo(GestureTypeId.G_LOCAL_MANIPULATION, ((GestureInfoBase)manipulation).GestureCandidateId, true, false, manipCompleted);
                     ((IGestureListener)pAction).OnPerformingGesture(cancellationInfo);
                     break;
             }
@@ -74,7 +74,7 @@ namespace EldeVel.Controller.Actions.ActionState
             // The condition groups as (started and pointer down) or tap or soft hold, then
             // requires not interrupted, so a tap or soft hold can finish without a begun action.
             return (IsActionStarted && PointerDown 
-                || gestureInfo.TypeId == GestureTypeId.Tap || gestureInfo.TypeId == GestureTypeId.SoftHold) 
+                || gestureInfo.TypeId == GestureTypeId.G_TAP || gestureInfo.TypeId == GestureTypeId.G_PRESS_AND_HOLD) 
                 && !IsInterrupted;
         }
 

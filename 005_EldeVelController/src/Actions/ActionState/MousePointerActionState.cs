@@ -8,7 +8,6 @@ using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Model;
-using EldeVel.Model.Autoshapes.Handles;
 using EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionState

@@ -5,7 +5,7 @@
  */
 using EldeVel.Model.Interface;
 using Win32Interop;
-using Win32Interop.Win32Constants;
+using static Win32Interop.Win32Constants;
 
 namespace EldeVel.Controller.Actions.ActionState
 {

@@ -330,6 +330,20 @@ namespace EldeVel.Controller.CommonGuiCommands.Base
             // Bitmap derives from Image, so this forwards to the two-argument Image overload.
             InitIcons(pIconSmall, pIconBig);
         }
+
+        /// <summary>
+        /// Executes the command.
+        /// </summary>
+        public abstract void Execute();
+
+        /// <summary>
+        /// Executes the command with an argument; by default the argument is ignored.
+        /// </summary>
+        /// <param name="pArgument">The command argument.</param>
+        public virtual void Execute(object pArgument)
+        {
+            Execute();
+        }
         #endregion /Public Methods/
 
         #region Protected Methods:

@@ -17,7 +17,6 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using GesturesAnalyser.GestureInfoClasses;
-using EldeVel.Controller.ToolPalette.settings;
 using System.Windows.Controls;
 
 namespace EldeVel.Controller.ToolPalette.Settings

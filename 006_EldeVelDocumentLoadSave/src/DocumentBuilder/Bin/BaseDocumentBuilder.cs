@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using EldeVel.Model.Property;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Geometry;
 using EldeVel.DocumentLoadSave.Exceptions;
 using Pen = EldeVel.Model.Drawn.Pen;
 

@@ -2,10 +2,8 @@ using System;
 using System.IO;
 
 using EldeVel.Model;
-using EldeVel.File;
 using EldeVel.Utility;
 using EldeVel.Model.Property;
-using EldeVel.Model.PhotoShadow;
 using EldeVel.DocumentLoadSave.Exceptions;
 
 namespace EldeVel.DocumentLoadSave.DocumentLoad.IPB

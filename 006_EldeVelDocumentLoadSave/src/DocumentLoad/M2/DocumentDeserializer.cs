@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.Geometry;
 using EldeVel.Model.Abstractions;
 using EldeVel.Utility;
 using EldeVel.DocumentLoadSave.Exceptions;
@@ -53,7 +52,7 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.M2
             DocumentBuilderArgs builderArgs = new DocumentBuilderArgs(buildersRepository, pLoadArgs.TempDir, isGItem, pCorrectedFiles);
 
             // deserialize Document
-            IObjectBuilder documentBuilder = buildersRepository.GetObjectBuilder("Document");
+            IDocumentBuilder documentBuilder = buildersRepository.GetObjectBuilder("Document");
             // The cast throws InvalidCastException if the "Document" builder returns some other
             // type.
             Document loadedDoc = (Document)documentBuilder.BuildObject(builderArgs, documentNode);

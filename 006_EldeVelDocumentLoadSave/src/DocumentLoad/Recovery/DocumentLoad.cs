@@ -9,7 +9,7 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.Recovery
 {
   internal sealed class DocumentLoad : BaseDocumentLoad
   {
-    public override EldeVel.DocumentLoadSave.DocumentLoad.DocumentType Type
+    public override EldeVel.DocumentLoadSave.DocumentType Type
     {
       get
       {

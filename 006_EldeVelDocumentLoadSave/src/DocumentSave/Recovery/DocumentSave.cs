@@ -4,7 +4,7 @@ namespace EldeVel.DocumentLoadSave.DocumentSave.Recovery
   using System.IO;
   using Model;
   using Exceptions;
-  using Utility;
+  using EldeVel.Utility;
 
   /// <summary>
   /// Сохранить документ для backup.

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using EldeVel.Model;
-using EldeVel.Model.Geometry;
 using EldeVel.Model.Property;
 using EldeVel.Model.Abstractions;
 using EldeVel.Utility;

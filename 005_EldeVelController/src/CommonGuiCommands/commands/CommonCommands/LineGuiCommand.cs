@@ -10,7 +10,6 @@ using EldeVel.Model.Profiler;
 using EldeVel.Controller.Properties;
 using EldeVel.Localization;
 using System.Windows;
-using EldeVel.Model.Interface.Tool;
 using EldeVel.Model.SingletonRepository; 
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands

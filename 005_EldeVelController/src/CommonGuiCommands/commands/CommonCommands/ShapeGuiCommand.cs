@@ -8,7 +8,6 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Profiler;
 using EldeVel.Model.ToolPalette;
 using EldeVel.Utility;
-using EldeVel.Controller.ToolPalette.Shapes;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
 {

@@ -16,7 +16,6 @@ using EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands;
 using EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands.RunToolsCommands;
 using EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands.UndoRedoCommands;
 using EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands;
-using EldeVel.Controller.CommonGuiCommands.commands.FC.commands;
 using EldeVel.Utility;
 using EldeVel.Model.Interface;
 using EldeVel.Controller.CommonGuiCommands.Base;

@@ -85,6 +85,16 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
         /// Returns the name used for the audio check: the BLOB name for audio attachments, the
         /// attachment name for PDF ones, and empty otherwise or when nothing was built.
         /// </summary>
+        protected override AbstractLink CreateInstance()
+        {
+            return new AbstractLink();
+        }
+
+        protected override AbstractLink GetEmptyValue()
+        {
+            return new AbstractLink();
+        }
+
         private static string BuildAttachment( DocumentBuilderArgs pBuilderArgs, XmlNode pNode, AbstractLink pLink )
         {
             string attachmentName = string.Empty;

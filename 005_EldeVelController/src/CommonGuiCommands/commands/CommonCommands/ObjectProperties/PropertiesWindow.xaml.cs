@@ -30,7 +30,6 @@ using Color = System.Drawing.Color;
 using FontStyle = System.Drawing.FontStyle;
 using Image = System.Drawing.Image;
 using Point = System.Windows.Point;
-using EldeVel.Model.Drawn.MathDrawn;
 using Size = System.Drawing.Size;
 using Group = EldeVel.Model.Drawn.Group;
 

@@ -20,7 +20,6 @@ using EldeVel.Model.Interface.Parameters;
 using WPFScreen = System.Windows.Forms.Screen;
 using EldeVel.Graphics;
 using EldeVel.Model.SingletonRepository;
-using EldeVel.Interaction.Elementary;
 using EldeVel.Configuration;
 using EldeVel.Model.Abstractions;
 

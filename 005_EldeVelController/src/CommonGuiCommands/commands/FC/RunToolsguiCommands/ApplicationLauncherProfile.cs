@@ -16,7 +16,6 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Profiler;
 using EldeVel.Model.Property;
 using Win32Interop;
-using EldeVel.app.Utility;
 using EldeVel.Controller.Properties;
 using EldeVel.Localization;
 

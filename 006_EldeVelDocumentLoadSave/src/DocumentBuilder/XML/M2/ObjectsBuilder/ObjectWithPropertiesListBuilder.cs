@@ -5,6 +5,7 @@ using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
 using EldeVel.Utility;
+using EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder;
 
 namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder {
     internal sealed class ObjectWithPropertiesListBuilder : ListBuilder<ObjectWithProperties> {

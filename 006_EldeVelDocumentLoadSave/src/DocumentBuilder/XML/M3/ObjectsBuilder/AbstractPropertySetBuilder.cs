@@ -3,7 +3,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
   using System.Xml;
   using EldeVel.Model.Property;
   using Model;
-  using Utility;
+  using EldeVel.Utility;
   using XML.ObjectsBuilder;
   using Exceptions;
 

@@ -1,8 +1,7 @@
 using System.Xml;
 
 using EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder;
-using EldeVel.Localization.Document;
-using EldeVel.Model.Document;
+using static EldeVel.Model.Document;
 
 namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 {

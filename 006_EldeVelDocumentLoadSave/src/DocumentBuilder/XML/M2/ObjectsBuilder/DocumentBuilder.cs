@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Xml;
+using EldeVel.DocumentLoadSave.M2;
+
+namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
+{
+	/// <summary>
+	/// Reads the M2 document: the pages, then the attachments and the optional texts under their
+	/// M2 element names.
+	/// </summary>
+	internal sealed class DocumentBuilder : XML.ObjectsBuilder.DocumentBuilder
+	{
+		protected override Model.Document BuildObjectInternal(DocumentBuilderArgs pBuilderArgs, XmlNode node)
+		{
+			var doc = base.BuildObjectInternal(pBuilderArgs, node);
+			var newArgs = pBuilderArgs.GetNewArgs(doc);
+			XmlNode tmpNode;
+			if (TryGetChildNode(node, DocumentConsts.Attachments, out tmpNode))
+				doc.Attachments.AddRange(GetNodeValue<List<Model.Attachment>>(newArgs, tmpNode));
+			if (TryGetChildNode(node, DocumentConsts.Author, out tmpNode))
+				doc.Author = GetNodeStringValue(tmpNode);
+			if (TryGetChildNode(node, DocumentConsts.Comments, out tmpNode))
+				doc.Comments = GetNodeStringValue(tmpNode);
+			if (TryGetChildNode(node, DocumentConsts.Title, out tmpNode))
+				doc.Title = GetNodeStringValue(tmpNode);
+			return doc;
+		}
+	}
+}
