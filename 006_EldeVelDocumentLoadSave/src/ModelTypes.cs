@@ -13,6 +13,7 @@ using EldeVel.Model.Property;
 using ArrayList = System.Collections.ArrayList;
 using Group = EldeVel.Model.Drawn.Group;
 using Line = EldeVel.Model.Drawn.Line;
+using Pen = EldeVel.Model.Drawn.Pen;
 
 namespace EldeVel.DocumentLoadSave
 {

@@ -16,7 +16,6 @@ using EldeVel.Utility;
 using EldeVel.Utility.LayoutManager;
 using EldeVel.Utility.Logger;
 using Win32Interop;
-using Win32Interop.WinDef;
 using InkNote.Utility;
 using EldeVel.Controller.ToolPalette;
 

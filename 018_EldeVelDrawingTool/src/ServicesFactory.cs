@@ -8,7 +8,6 @@ using EldeVel.Model.UndoRedo;
 using EldeVel.Model.UndoRedo.Interface;
 using EldeVel.Utility;
 using EldeVel.Utility.dialogs;
-using EldeVel.Utility.gui.dg.dialogs;
 using EldeVel.Utility.interfaces;
 using EldeVel.Utility.LayoutManager;
 using EldeVel.Model.interfaces;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using EldeVel.Utility.LayoutManager;
 using Win32Interop;
-using EldeVel.Utility.Message;
 using System.Runtime.InteropServices;
 using InkNote.Utility;
 

@@ -1,9 +1,9 @@
 /*
  * Stand-in under Mono on Linux for the rest of the Windows API the code calls (gdi32, winmm,
  * version, shell32, comctl32), and for the product family's own native DLLs that can't be had
- * (MouseHooker, CommonLocalization, AviConverter, DXScreenShot). GDI drawing on device contexts
- * has no device here: objects are dummy handles and drawing does nothing. The rest does the
- * plainest thing that lets the code run.
+ * (MouseHooker, CommonLocalization, AviConverter, DXScreenShot). Bitmaps, device contexts and
+ * the copies that capture the screen are in gdi32.c; pens, lines and mapping modes draw nothing
+ * here. The rest does the plainest thing that lets the code run.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -17,15 +17,7 @@ typedef uint32_t DWORD;
 /* gdi32 */
 static intptr_t next_gdi = 0x1000;
 static void *gdi_object(void) { return (void *)__atomic_add_fetch(&next_gdi, 1, __ATOMIC_RELAXED); }
-void *CreateCompatibleDC(void *dc) { return gdi_object(); }
-void *CreateCompatibleBitmap(void *dc, int w, int h) { return gdi_object(); }
 void *CreatePen(int style, int width, int64_t color) { return gdi_object(); }
-void *CreateSolidBrush(int64_t color) { return gdi_object(); }
-void *SelectObject(void *dc, void *obj) { return gdi_object(); }
-BOOL DeleteDC(void *dc) { return 1; }
-int DeleteObject(void *obj) { return 1; }
-int BitBlt(void *dst, int x, int y, int w, int h, void *src, int sx, int sy, int rop) { return 1; }
-int GetDIBits(void *dc, void *bmp, DWORD start, DWORD lines, void *bits, void *info, DWORD usage) { return 0; }
 int GetDeviceCaps(void *dc, int index)
 {
     switch (index) {

@@ -1,10 +1,11 @@
 /*
  * Stand-in for the Windows user32 API under Mono on Linux: Windows itself can't be had here.
  * It exports only the functions the code calls. Where a job rests on it, it does the real work
- * on the X display that Mono's Windows Forms use: window lookup by title, visibility, window
- * rectangles, raising a window, the cursor position and the screen size. A window handle is an
- * X window id, as Mono's Control.Handle is. Messages to other windows, menus, icons, scroll bars
- * and touch input do the plainest thing that lets the code run.
+ * on the X display that Mono's Windows Forms use: window lookup by title or point, visibility,
+ * window rectangles, raising a window, the cursor position and the screen size (device contexts
+ * are in gdi32.c). A window handle is an
+ * X window id, as Mono's Control.Handle is. Messages to other windows, hooks, menus, icons,
+ * scroll bars and touch input do the plainest thing that lets the code run.
  */
 #include <X11/Xlib.h>
 #include <X11/Xutil.h>
@@ -19,18 +20,20 @@ typedef struct { int left, top, right, bottom; } RECT;
 typedef struct { DWORD size; int flags; void *cursor; POINT pos; } CURSORINFO;
 typedef struct { DWORD size; RECT window, client; DWORD style, exStyle, status, cxBorders, cyBorders; uint16_t atom, version; } WINDOWINFO;
 
-/* Its own connection, so no request interleaves with Mono's; calls are serialized. */
+/* Its own connection, so no request interleaves with Mono's; calls are serialized. gdi32.c
+ * shares it. */
+#define INTERNAL __attribute__((visibility("hidden")))
 static Display *dpy;
 static pthread_mutex_t xlock = PTHREAD_MUTEX_INITIALIZER;
 
-static Display *x_begin(void)
+INTERNAL Display *x_begin(void)
 {
     pthread_mutex_lock(&xlock);
     if (!dpy) dpy = XOpenDisplay(NULL);
     if (!dpy) pthread_mutex_unlock(&xlock);
     return dpy;
 }
-static void x_end(void) { pthread_mutex_unlock(&xlock); }
+INTERNAL void x_end(void) { pthread_mutex_unlock(&xlock); }
 
 /* Depth-first search of the window tree below w for a window that has title (or, with title
  * NULL, is the window target). It only visits windows that exist, so it raises no X error. */
@@ -183,7 +186,23 @@ BOOL PostMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return 1; }
 intptr_t SendMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return 0; }
 long BroadcastSystemMessage(DWORD flags, DWORD recipients, DWORD msg, int w, intptr_t l) { return 1; }
 
-void *WindowFromPoint(POINT p) { return NULL; }
+/* The top-level window under the point: the root window's child that holds it. */
+void *WindowFromPoint(POINT p)
+{
+    Window root, child = 0;
+    int x, y;
+    if (x_begin()) {
+        root = DefaultRootWindow(dpy);
+        XTranslateCoordinates(dpy, root, root, p.x, p.y, &x, &y, &child);
+        x_end();
+    }
+    return (void *)(uintptr_t)child;
+}
+
+/* No global hook can be set outside Windows: the hook gets a handle but is never called. */
+void *SetWindowsHookEx(int id, void *proc, void *module, DWORD thread) { return (void *)(intptr_t)(0x10000 + id); }
+BOOL UnhookWindowsHookEx(void *hook) { return 1; }
+intptr_t CallNextHookEx(void *hook, int code, intptr_t w, intptr_t l) { return 0; }
 void *RealChildWindowFromPoint(void *parent, POINT p) { return NULL; }
 void *GetParent(void *h) { return NULL; }
 void *GetWindow(void *h, DWORD cmd) { return NULL; }
@@ -201,9 +220,6 @@ void *GetSystemMenu(void *h, BOOL revert) { return NULL; }
 int EnableMenuItem(void *menu, DWORD item, DWORD enable) { return -1; }
 int SetClipboardViewer(int h) { return 0; }
 BOOL ChangeClipboardChain(void *remove, void *next) { return 1; }
-void *GetWindowDC(void *h) { return NULL; }
-int ReleaseDC(void *h, void *dc) { return 1; }
-int FillRect(void *dc, const RECT *r, void *brush) { return 1; }
 void *CopyIcon(void *icon) { return NULL; }
 BOOL DestroyIcon(void *icon) { return 1; }
 BOOL GetIconInfo(void *icon, void *info) { return 0; }

@@ -13,33 +13,24 @@ using EldeVel.Model.UndoRedo;
 using EldeVel.Model.UndoRedo.Interface;
 using EldeVel.Utility;
 using Xunit;
+using Pen = EldeVel.Model.Drawn.Pen;
+
+// The tests share the model's services and the settings file.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EldeVelModel.Tests
 {
     /// <summary>
-    /// The services the program hands the model: the page undo stacks and the default settings.
+    /// The services the program hands the model: the page undo stacks and the settings.
     /// </summary>
-    internal sealed class TestServices : IServicesFactory, IEBConfigManager
+    internal sealed class TestServices : IServicesFactory
     {
-        private IEBProperties m_Properties;
-
-        public TestServices()
-        {
-            var properties = new EBProperties();
-            properties.SetDefaultConfiguration();
-            m_Properties = properties;
-        }
-
         public object CreateServiceOfType(Type pType)
         {
             if (pType == typeof(IUndoRedoStackService))
                 return new UndoRedoStackService();
-            return pType == typeof(IEBConfigManager) ? this : null;
+            return pType == typeof(IEBConfigManager) ? CommonConfiguration.EBConfigManager.Instance() : null;
         }
-
-        public IEBProperties GetProperties() { return m_Properties; }
-
-        public void SetProperties(IEBProperties properties) { m_Properties = properties; }
     }
 
     public class ModelTests

@@ -11,8 +11,6 @@ using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Model.UndoRedo;
 using EldeVel.Utility;
-using EldeVel.Utility.interop;
-using EldeVel.Utility.windows;
 using EldeVel.Utility.dialogs;
 using EldeVel.Localization;
 

@@ -1,10 +1,6 @@
 using System.Windows.Forms;
 using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;
-using EldeVel.Controller.Undo;
-using EldeVel.Global.Interface;
-using EldeVel.Global.Interface.Utility;
-using EldeVel.Global.Provider;
 using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using EldeVel.Controller.CommonGuiCommands.Base;
-using EldeVel.DocumentLoadSave.Concrete.Windows;
 using EldeVel.DrawingTool.GuiCommands.Utilities;
 using EldeVel.Localization;
 using EldeVel.Model.Drawn;

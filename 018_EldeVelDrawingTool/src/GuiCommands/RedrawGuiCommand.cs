@@ -3,9 +3,7 @@ using CommonGuiCommands.@base;
 using CommonGuiCommands.GuiCommandManager;
 using EldeVel.Model.Interface;
 using Win32Interop;
-using EldeVel.Graphics.Interface;
 using EldeVel.Graphics;
-using EldeVel.Utility.Utility;
 using EldeVel.Localization;
 
 namespace EldeVel.DrawingTool.GuiCommands

@@ -16,7 +16,6 @@ using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
-using EldeVel.Model.Configuration;
 using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;

@@ -14,7 +14,6 @@ using PWB_GuiCommands = EldeVel.Localization.Locale;
 using EldeVel.Model;
 using EldeVel.Graphics;
 using EldeVel.View;
-using EldeVel.Utility.WindowsHelper;
 using System.Windows.Forms;
 
 #endregion

@@ -24,7 +24,7 @@ using EldeVel.Utility;
 namespace EldeVel.Controller.ToolPalette.Settings
 {
     [ContentProperty("Children")]
-    public partial class ToolSettingsTab : ContentControl, ISettingsTab
+    public abstract partial class ToolSettingsTab : ContentControl, ISettingsTab
     {
         public ToolSettingsTab()
         {
@@ -131,6 +131,15 @@ namespace EldeVel.Controller.ToolPalette.Settings
         {
             get { return m_person != null; }
         }
+
+        /// <summary>The profile of the tool this tab edits.</summary>
+        protected abstract AbstractProfiler GetToolProfile(IPerson person);
+
+        /// <summary>The command whose variant images the palette redraws.</summary>
+        protected abstract GuiCommandType GetGuiCommandType();
+
+        /// <summary>Shows the selected variant of the temporary profile in the tab's controls.</summary>
+        protected abstract void ReadToolVariantSettings();
 
         public virtual void ReadSettings(IPerson person)
         {

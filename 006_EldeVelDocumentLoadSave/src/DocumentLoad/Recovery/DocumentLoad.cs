@@ -23,7 +23,7 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.Recovery
       {
         pLoadArgs.CurrLoadProgress = 0M;
         CheckLoadParams(pLoadArgs);
-        string xmlFileName = Utility.GetDOSFileName(pLoadArgs.FileName);
+        string xmlFileName = Model.Utility.GetDOSFileName(pLoadArgs.FileName);
         pLoadArgs.CurrLoadProgress = 5M;
         return LoadDocument(pLoadArgs, xmlFileName);
       }

@@ -17,7 +17,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
 			XmlElement properties = BuildElement(pBuilderArgs, result, "Properties");
 			foreach (KeyValuePair<PropertyTypes, AbstractPropertyValue> property in pObject)
 			{
-				string valueType = M3.ModelTypes.Instance.GetXMLElementName(property.Value.GetType());
+				string valueType = DocumentLoadSave.M3.ModelTypes.Instance.GetXMLElementName(property.Value.GetType());
 				if (valueType == ModelTypes.NonSerializablePropertyValue)
 					continue;
 				XmlElement item = BuildElement(pBuilderArgs, properties, m_ANYTYPE_NODE);

@@ -18,12 +18,12 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
 			pBuilderArgs.CurrSaveProgress = 2;
 			BuildElement(pBuilderArgs.GetLimitedBuilderArgs(90), result, DocumentConsts.Pages, pObject.Pages);
 			pBuilderArgs.CurrSaveProgress = 90;
-			BuildElement(pBuilderArgs.GetLimitedBuilderArgs(99), result, M3.DocumentConsts.Attachments, pObject.Attachments);
+			BuildElement(pBuilderArgs.GetLimitedBuilderArgs(99), result, DocumentLoadSave.M3.DocumentConsts.Attachments, pObject.Attachments);
 			pBuilderArgs.CurrSaveProgress = 99;
-			BuildElement(pBuilderArgs, result, M3.DocumentConsts.DocumentInfo, pObject.Info);
-			BuildElement(pBuilderArgs, result, M3.DocumentConsts.Author, pObject.Author);
-			BuildElement(pBuilderArgs, result, M3.DocumentConsts.Comments, pObject.Comments);
-			BuildElement(pBuilderArgs, result, M3.DocumentConsts.Title, pObject.Title);
+			BuildElement(pBuilderArgs, result, DocumentLoadSave.M3.DocumentConsts.DocumentInfo, pObject.Info);
+			BuildElement(pBuilderArgs, result, DocumentLoadSave.M3.DocumentConsts.Author, pObject.Author);
+			BuildElement(pBuilderArgs, result, DocumentLoadSave.M3.DocumentConsts.Comments, pObject.Comments);
+			BuildElement(pBuilderArgs, result, DocumentLoadSave.M3.DocumentConsts.Title, pObject.Title);
 			pBuilderArgs.CurrSaveProgress = 100;
 			return result;
 		}

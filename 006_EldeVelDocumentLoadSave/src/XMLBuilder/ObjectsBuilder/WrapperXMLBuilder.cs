@@ -63,7 +63,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
                     XmlElement objectNode = BuildElement(objectBuilderArgs, wrapperNode, m_ANYTYPE_NODE, obj);
 
                     // write appropriate type attribute
-                    this.BuildTypeAttribute(objectBuilderArgs, objectNode, ModelTypes.Instance.GetXMLElementName(obj.GetType()));
+                    this.BuildTypeAttribute(objectBuilderArgs, objectNode, DocumentLoadSave.M3.ModelTypes.Instance.GetXMLElementName(obj.GetType()));
 
                     // update save progress
                     pBuilderArgs.CurrSaveProgress = currSaveProgress;

@@ -121,8 +121,8 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands
 		/// </summary>
 		private static void ChangeIcons(IGuiCommandManager mng)
 		{
-			mng.GetCommand(GuiCommandType.Undo).InitIcons(Resources.undo_s, Resources.undo, Resources.undo_s_kid, Resources.undo_kid);
-			mng.GetCommand(GuiCommandType.Redo).InitIcons(Resources.redo_s, Resources.redo, Resources.redo_s_kid, Resources.redo_kid);
+			mng.GetCommand(GuiCommandType.TP_Undo).InitIcons(Resources.undo_s, Resources.undo, Resources.undo_s_kid, Resources.undo_kid);
+			mng.GetCommand(GuiCommandType.TP_Redo).InitIcons(Resources.redo_s, Resources.redo, Resources.redo_s_kid, Resources.redo_kid);
 			mng.GetCommand(GuiCommandType.CloseToolPalette).InitIcons(Resources.close_s, Resources.close, Resources.close_s_kid, Resources.close_kid);
 			mng.GetCommand(GuiCommandType.SelectedTool).InitIcons(Resources.menu_30_s, Resources.menu_30, Resources.menu_30_s_kid, Resources.menu_30_kid);
 			mng.GetCommand(GuiCommandType.ObjectsPanel).InitIcons(Resources.pen_select_s, Resources.pen_select_s, Resources.pen_select_s_kid, Resources.pen_select_s_kid);

@@ -23,7 +23,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2
 		{
 			switch (pTypeName)
 			{
-				case "Document": return new DocumentBuilder();
+				case "Document": return new ObjectsBuilder.DocumentBuilder();
 				case "Attachment": return new AttachmentBuilder();
 				case "ColorPropertyValue": return new ColorPropertyValueBuilder();
 				case "AbstractPropertySet": return new AbstractPropertySetBuilder();

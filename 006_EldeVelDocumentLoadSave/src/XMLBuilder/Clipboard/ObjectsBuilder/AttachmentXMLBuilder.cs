@@ -3,6 +3,7 @@ using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using System.Xml;
 using System.IO;
+using EldeVel.Utility;
 
 namespace EldeVel.DocumentLoadSave.XMLBuilder.Clipboard.ObjectsBuilder
 {

@@ -47,7 +47,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
                     // The temporary name is joined onto the corrected file's directory. For
                     // example, directory "C:\doc" and temporary "a.bin" give "C:\doc\a.bin" before
                     // the name is corrected.
-                    aCorrectedPathExternal = Utility.CorrectFileName(aDirectory + @"\" + aPathForXMLTemporary);
+                    aCorrectedPathExternal = DocumentLoadSave.Utility.CorrectFileName(aDirectory + @"\" + aPathForXMLTemporary);
 
                     // A temporary name such as "..\x" resolves outside the directory, so in that
                     // case the corrected path is used and no file is moved.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using EldeVel.DocumentLoadSave.M2;
 
 namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
 {
@@ -15,13 +14,13 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
 			var doc = base.BuildObjectInternal(pBuilderArgs, node);
 			var newArgs = pBuilderArgs.GetNewArgs(doc);
 			XmlNode tmpNode;
-			if (TryGetChildNode(node, DocumentConsts.Attachments, out tmpNode))
+			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Attachments, out tmpNode))
 				doc.Attachments.AddRange(GetNodeValue<List<Model.Attachment>>(newArgs, tmpNode));
-			if (TryGetChildNode(node, DocumentConsts.Author, out tmpNode))
+			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Author, out tmpNode))
 				doc.Author = GetNodeStringValue(tmpNode);
-			if (TryGetChildNode(node, DocumentConsts.Comments, out tmpNode))
+			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Comments, out tmpNode))
 				doc.Comments = GetNodeStringValue(tmpNode);
-			if (TryGetChildNode(node, DocumentConsts.Title, out tmpNode))
+			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Title, out tmpNode))
 				doc.Title = GetNodeStringValue(tmpNode);
 			return doc;
 		}

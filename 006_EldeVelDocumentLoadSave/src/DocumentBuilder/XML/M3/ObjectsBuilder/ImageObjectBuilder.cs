@@ -45,7 +45,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
           // both share one directory.
           string correctedFileName = pBuilderArgs.CorrectedFiles[fileName];
           string directoryName = Path.GetDirectoryName(correctedFileName);
-          string temporaryFileName = Utility.CorrectFileName(directoryName + "\\" + fileNameTemporary);
+          string temporaryFileName = DocumentLoadSave.Utility.CorrectFileName(directoryName + "\\" + fileNameTemporary);
           // The temporary name comes from the XML, so a value with ".." or a rooted path could
           // point outside the directory; such names are rejected before any file is moved.
           if (!IsInsideDirectory(directoryName, temporaryFileName))
