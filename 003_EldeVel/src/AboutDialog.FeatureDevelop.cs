@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using EldeVel.Localization;
 
 using Win32Interop;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 using System.Runtime.InteropServices;
 
 namespace EldeVel

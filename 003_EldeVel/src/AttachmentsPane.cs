@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using EldeVel.Controller;
 using EldeVel.Controller.Actions;
-using EldeVel.GUI.Controls;
 using EldeVel.Graphics;
 using EldeVel.Model;
 using CommonConfiguration;

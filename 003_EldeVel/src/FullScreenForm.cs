@@ -12,7 +12,6 @@ using EldeVel.Model.Commands;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Property;
-using EldeVel.Model.Visual;
 using EldeVel.Utility;
 using EldeVel.View;
 using EldeVel.DocumentLoadSave;

@@ -6,9 +6,6 @@ using EldeVel.GUI;
 using EldeVel.Utility;
 using EldeVel.Localization;
 using EldeVel.Model;
-using EldeVel.Model.Collections;
-using EldeVel.Model.Geometrical;
-using EldeVel.Utility.Collections;
 using EldeVel.Controller;
 
 namespace EldeVel

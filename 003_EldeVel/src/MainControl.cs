@@ -20,30 +20,22 @@ using System.Reflection;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
-using EldeVel.DocumentLoadSave.SpecialExchangeFormat;
-using EldeVel.GUI.Docking;
 
 using EldeVel.Graphics;
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Enum;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
 using EldeVel.View;
 using FormsTimer = System.Windows.Forms.Timer;
 using EldeVel.GUI;
-using EldeVel.Model.ReadingRouteProgram.Abstraction;
-using PointF = EldeVel.Utility.PointF;
-using Size = EldeVel.Utility.Size;
 using EldeVel.Localization;
 
-using SuperficialViewModeEnum = EldeVel.DocumentLoadSave.SpecialExchangeFormat.SuperficialViewModeEnum;
-using SuperficialViewMode = EldeVel.DocumentLoadSave.SpecialExchangeFormat.SuperficialViewMode;
 using EldeVel.Configuration;
 using CommonConfiguration;
 
-using AudioFeedbackStyle = EldeVel.Utility.AudioFeedbackStyle;
 using Keys = System.Windows.Forms.Keys;
 using System.Security.Cryptography;
 using Selection = EldeVel.Model.Selection;
@@ -55,6 +47,134 @@ namespace EldeVel
     /// </summary>
 	public partial class MainControl : System.Windows.Forms.UserControl, IPointerActionListener, IDragDropListener, IForm
 	{
+        #region Fields and set-up
+        private System.ComponentModel.IContainer components;
+        private Panel panelPages;
+        private SplitContainer splitContainer;
+        private Panel panelLeft;
+        private Panel panelLeftBorder;
+        private GraphicsView graphicsViewLeft;
+        private ContextMenu menuWithoutSelection;
+        private IconMenuItem menuItemPasteWS;
+        private MenuItem menuSeparator3;
+        private Panel panelRight;
+        private Panel panelRightBorder;
+        private GraphicsView graphicsViewRight;
+        private IconMenuItem menuItemRecognize;
+        private IconMenuItem menuItemRecognitionLanguages;
+
+        /// <summary>Culture ids of the recognition language items, in the order of those items.</summary>
+        private readonly List<int> m_CultureIDsList = new List<int>();
+        private readonly List<IMenuListener> m_ZoomMenuListener = new List<IMenuListener>();
+        /// <summary>Zoom of each view in dual page mode.</summary>
+        private readonly Dictionary<IView, int> DSModeZoomHash = new Dictionary<IView, int>();
+        private bool isDualMode;
+        private bool graphicsViewLeftFocused = true;
+        private bool graphicsViewRightFocused;
+        private NavigationPane navigator;
+
+        /// <summary>Raised when a change clears the document's saved flag.</summary>
+        public event EventHandler OnFileModified;
+
+        public MainControl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>The two page views; the services are built around them before Initialize.</summary>
+        public IView ViewLeft { get { return graphicsViewLeft; } }
+        public IView ViewRight { get { return graphicsViewRight; } }
+
+        /// <summary>
+        /// Joins the control to the started services: it listens to the controller's model changes
+        /// and builds the two context menus from the mouse person's commands.
+        /// </summary>
+        public void Initialize(NavigationPane pNavigator)
+        {
+            navigator = pNavigator;
+            ServiceManager.GetController().AddModelChangedListener(this);
+            InitializeMenuFigureProp();
+            InitializeMenuWithoutSelection();
+        }
+
+        private static IGuiCommandManager GetGuiManager()
+        {
+            return ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager;
+        }
+
+        /// <summary>Two pages side by side when true; the right view is hidden when false.</summary>
+        public bool IsDualMode
+        {
+            get { return isDualMode; }
+            set
+            {
+                isDualMode = value;
+                splitContainer.Panel2Collapsed = !value;
+                if (!value)
+                    FocusOnGraphicsViewLeft(true);
+                PageIndexChanged(this, ServiceManager.GetController().GetCurrentPageIndex(), ServiceManager.GetController().GetCurrentPageIndex());
+                LayoutViews();
+            }
+        }
+
+        /// <summary>Makes the other view the controller's active view.</summary>
+        private void ChangeActiveView()
+        {
+            if (ServiceManager.GetController().ActiveView == graphicsViewLeft)
+                FocusOnGraphicsViewRight(false, false);
+            else
+                FocusOnGraphicsViewLeft(false, false);
+        }
+
+        private void FocusOnGraphicsView(GraphicsView view)
+        {
+            if (view == graphicsViewRight)
+                FocusOnGraphicsViewRight(true);
+            else
+                FocusOnGraphicsViewLeft(true);
+        }
+
+        private void FocusOnGraphicsViewLeft(bool pFocus)
+        {
+            FocusOnGraphicsViewLeft(pFocus, true);
+        }
+
+        private void FocusOnGraphicsViewRight(bool pFocus)
+        {
+            FocusOnGraphicsViewRight(pFocus, true);
+        }
+
+        /// <summary>Makes the left view active; pFocus also gives it the keyboard focus and pUpdate refreshes the controls.</summary>
+        private void FocusOnGraphicsViewLeft(bool pFocus, bool pUpdate)
+        {
+            graphicsViewLeftFocused = true;
+            graphicsViewRightFocused = false;
+            ServiceManager.GetController().ActiveView = graphicsViewLeft;
+            if (pFocus)
+                graphicsViewLeft.Focus();
+            if (pUpdate)
+                UpdateAllControls(graphicsViewLeft.GetSelection());
+        }
+
+        private void FocusOnGraphicsViewRight(bool pFocus, bool pUpdate)
+        {
+            graphicsViewRightFocused = true;
+            graphicsViewLeftFocused = false;
+            ServiceManager.GetController().ActiveView = graphicsViewRight;
+            if (pFocus)
+                graphicsViewRight.Focus();
+            if (pUpdate)
+                UpdateAllControls(graphicsViewRight.GetSelection());
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+        #endregion
+
         #region Lock methods
         /// <summary>
         /// Starts by clearing and disabling all four lock commands, so an empty selection leaves

@@ -2,7 +2,6 @@ using System;
 using EldeVel.EldeVelGuiCommands;
 using EldeVel.Model;
 using EldeVel.Model.Interface;
-using EldeVel.Utility.Interfaces;
 using EldeVel.Utility.LayoutManager;
 using CommonConfiguration;
 using EldeVel.Controller;

@@ -27,6 +27,7 @@ using EldeVel.Model.Property;
 using Control = System.Windows.Forms.Control;
 using Win32Types = Win32Interop.Win32Types;
 using Gdi32 = Win32Interop.Gdi32;
+using Pen = System.Drawing.Pen;
 
 namespace EldeVel.Graphics
 {

@@ -25,7 +25,7 @@ using EldeVel.Model.Media;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
 using Win32Interop;
-using Win32Interop.Win32Types;
+using static Win32Interop.Win32Types;
 using Font = System.Drawing.Font;
 using Pen = System.Drawing.Pen;
 

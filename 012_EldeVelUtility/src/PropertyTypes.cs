@@ -80,6 +80,7 @@ namespace EldeVel.Utility
 		UniformPolygonModifierKey,
 		Width,
 		all,
+		OnMaster,
 		BackColor = TypeBackgroundColor,
 		BackGroundColor = TypeBackgroundColor,
 		Background = TypeBackgroundColor,

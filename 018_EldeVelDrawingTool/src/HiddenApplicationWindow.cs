@@ -206,7 +206,7 @@ namespace EldeVel.DrawingTool
                         {
                             needCancel = !opresult;
                         };
-                    manager.GetCommand(GuiCommandType.SaveWhiteBoard).Execute(closeCallback);
+                    manager.GetCommand(GuiCommandType.WBExitConfirmationDialogCommand).Execute(closeCallback);
                 }
                 else
                 {

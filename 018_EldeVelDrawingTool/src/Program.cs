@@ -58,6 +58,8 @@ namespace EldeVel.DrawingTool
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            // The shared parts (the tool palette among them) take the drawing tool's branches.
+            EldeVel.Configuration.GlobalSettings.AppType = EldeVel.Configuration.GlobalSettings.ApplicationType.DrawingTool;
             DrawingToolManager pendingManager = new DrawingToolManager();
             Application.Run(pendingManager.CreateApplicationContext());
         }

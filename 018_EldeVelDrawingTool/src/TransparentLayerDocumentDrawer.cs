@@ -6,6 +6,7 @@ using EldeVel.Model;
 using EldeVel.Model.Drawn;
 using EldeVel.Graphics;
 using System.Drawing;
+using Pen = System.Drawing.Pen;
 
 namespace EldeVel.DrawingTool
 {

@@ -1,40 +1,47 @@
+using System;
 using System.IO;
 using CommonConfiguration;
 using Xunit;
 
 namespace EldeVelModel.Tests
 {
-    public class EBConfigManagerTests
+    public class EBConfigManagerTests : IDisposable
     {
+        private readonly EBConfigManager m_Manager = EBConfigManager.Instance();
+
+        // The program deletes its temp folder at exit; the tests drop the file and the folder.
+        public void Dispose()
+        {
+            File.Delete(m_Manager.FilePath);
+            Directory.Delete(m_Manager.GetProperties().TempDirectory, true);
+        }
+
         [Fact]
         public void SettingWrittenIsReadBackFromTheFile()
         {
-            EBConfigManager manager = EBConfigManager.Instance();
-            var props = manager.GetProperties();
+            var props = m_Manager.GetProperties();
             props.SaveTimer = 17;
             props.OpenPictureFolder = "pictures";
-            manager.SetProperties(props);
-            manager.SaveConfig();
+            m_Manager.SetProperties(props);
+            m_Manager.SaveConfig();
 
-            manager.Reload();
+            m_Manager.Reload();
 
-            Assert.Equal(17, manager.GetProperties().SaveTimer);
-            Assert.Equal("pictures", manager.GetProperties().OpenPictureFolder);
-            File.Delete(manager.FilePath);
+            Assert.Equal(17, m_Manager.GetProperties().SaveTimer);
+            Assert.Equal("pictures", m_Manager.GetProperties().OpenPictureFolder);
         }
 
         [Fact]
         public void FirstStartGivesDefaultsAndOwnTempDirectory()
         {
-            EBConfigManager manager = EBConfigManager.Instance();
-            File.Delete(manager.FilePath);
+            File.Delete(m_Manager.FilePath);
 
-            manager.Reload();
+            m_Manager.Reload();
 
-            Assert.Equal(5, manager.GetProperties().SaveTimer);
-            Assert.Equal(".peb", manager.GetProperties().PEBXextension);
-            Assert.NotEqual(Path.GetTempPath(), manager.GetProperties().TempDirectory);
-            Assert.True(Directory.Exists(manager.GetProperties().TempDirectory));
+            Assert.Equal(5, m_Manager.GetProperties().SaveTimer);
+            Assert.Equal(".peb", m_Manager.GetProperties().PEBXextension);
+            Assert.NotEqual(Path.GetTempPath(), m_Manager.GetProperties().TempDirectory);
+            Assert.True(Directory.Exists(m_Manager.GetProperties().TempDirectory));
         }
     }
 }

@@ -64,7 +64,8 @@ namespace EldeVelModel.Tests
         {
             Pen pen = Draw(10, 20);
             Assert.Equal(2, pen.Points.Count);
-            Assert.Equal(new PointF(10, 20), pen.Position);
+            // A click keeps two points one unit apart; Position is their centre.
+            Assert.Equal(new PointF(10.5f, 20), pen.Position);
 
             m_Page.UndoRedoStack.Undo();
             Assert.Equal(0, m_Page.Count);
@@ -79,11 +80,11 @@ namespace EldeVelModel.Tests
             new GroupSelectionCommand(m_Page, Select(first, second)).Execute(PointF.Empty, PointF.Empty);
             var group = Assert.IsType<Group>(Assert.Single(m_Page.ToList()));
             Assert.Equal(2, group.Count);
-            Assert.Equal(new PointF(30, 20), group.Position);
+            Assert.Equal(new PointF(30.5f, 20), group.Position);
 
             var move = new MoveSelectionCommand(m_Page, Select(group), null, null);
             move.Execute(new PointF(0, 0), new PointF(5, 7));
-            Assert.Equal(new PointF(35, 27), m_Page[0].Position);
+            Assert.Equal(new PointF(35.5f, 27), m_Page[0].Position);
 
             new DeleteSelectionCommand(m_Page, Select(m_Page[0])).Execute(PointF.Empty, PointF.Empty);
             Assert.Equal(0, m_Page.Count);
@@ -95,8 +96,8 @@ namespace EldeVelModel.Tests
         public void LockedObjectsStayOutOfAGroup()
         {
             Pen locked = Draw(10, 10), free = Draw(50, 30), other = Draw(90, 30);
-            new ChangeSelectionLockModeCommand(Select(locked), LockMode.Regular, m_Page).Execute(PointF.Empty, PointF.Empty);
-            Assert.Equal(LockMode.Regular, locked.LockMode);
+            new ChangeSelectionLockModeCommand(Select(locked), LockMode.Locked, m_Page).Execute(PointF.Empty, PointF.Empty);
+            Assert.Equal(LockMode.Locked, locked.LockMode);
 
             new GroupSelectionCommand(m_Page, Select(locked, free, other)).Execute(PointF.Empty, PointF.Empty);
             Assert.Contains(locked, m_Page.ToList());

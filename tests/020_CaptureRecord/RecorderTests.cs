@@ -73,7 +73,7 @@ namespace CaptureRecord.Tests
                 Pump(300);   // the load timer picks the folder for temporary files
                 ((Button)Field(form, "btnCaptureScreen")).PerformClick();
                 Pump(2500);
-                form.Action_Pause();
+                form.GetType().GetMethod("btnPause_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
                 ((Thread)Field(form, "backgroundThread")).Join(5000);
                 string aviFile = (string)Field(form, "szTmpAviFilePath");
                 form.prepareStop(false);
@@ -140,6 +140,8 @@ namespace CaptureRecord.Tests
                         return;
                     }
                 };
+                form.Show();
+                Pump(300);   // the load timer picks the folder for temporary files
                 timer.Start();
                 form.Action_Settings();
                 Assert.Equal(10, Consts.GetInstance().GetIntValue("nFps"));

@@ -12,7 +12,6 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.interfaces;
 using EldeVel.Utility;
 using EldeVel.Model;
-using EldeVel.GuiCommands.FormatCommands.CommandsToRemove;
 using EldeVel.Properties;
 using System.IO;
 using System.Windows;

@@ -1,9 +1,6 @@
 using System;
 using EldeVel.Model.Interface;
-using EldeVel.Model.Figure;
 using EldeVel.Utility;
-using EldeVel.Controller.Interface;
-using EldeVel.Controller.GuiCommands;
 using EldeVel.Controller;
 using System.Drawing;
 using EldeVel.Controller.CommonGuiCommands.Base;

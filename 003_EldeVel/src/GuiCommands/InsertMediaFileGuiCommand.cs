@@ -3,7 +3,6 @@ using EldeVel.Model;
 using CommonConfiguration;
 using EldeVel.Configuration;
 using EldeVel.Localization;
-using EldeVel.Model.DrawEngine;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Controller;

@@ -7,9 +7,7 @@ using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using EldeVel.Model.Interface;
 using EldeVel.Model;
-using EldeVel.Model.Command;
 using EldeVel.Controller;
-using EldeVel.Model.Drawn.Media;
 
 namespace EldeVel.GuiCommands
 {

@@ -6,7 +6,6 @@
  */
 using System.Windows.Forms;
 using EldeVel.Configuration;
-using EldeVel.Controller.BlockClipBoard;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
 using EldeVel.Model.Interface;

@@ -8,7 +8,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using EldeVel.Component;
 using EldeVel.components;
 using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;

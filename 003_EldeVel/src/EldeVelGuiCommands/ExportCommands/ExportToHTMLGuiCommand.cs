@@ -6,7 +6,6 @@
  * was supplied.
  */
 using System;
-using EldeVel.Component;
 using EldeVel.Configuration;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.GUI;

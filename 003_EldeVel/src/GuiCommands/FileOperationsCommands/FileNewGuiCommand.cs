@@ -29,7 +29,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
             {
                 try
                 {
-                    Process.Start(string.Format("{0}EldeVel.exe", AppDomain.CurrentDomain.BaseDirectory));
+                    Process.Start(string.Format("{0}EldeVel.exe", AppDomain.CurrentDomain.BaseDirectory), "EB_FROM_INTATV");
                 }
                 catch (Exception ex)
                 {

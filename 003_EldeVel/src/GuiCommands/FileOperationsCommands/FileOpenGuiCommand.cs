@@ -8,7 +8,6 @@ using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Settings;
-using EldeVel.UI;
 using EldeVel.Utility;
 using EldeVel.Configuration;
 
@@ -118,7 +117,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
 				{
 					try
 					{
-						Process.Start(AppDomain.CurrentDomain.BaseDirectory + "EldeVel.exe", "\"" + strFile + "\"");
+						Process.Start(AppDomain.CurrentDomain.BaseDirectory + "EldeVel.exe", "EB_FROM_INTATV false \"" + strFile + "\"");
 						if( ext != ".pe~" )
 							m_MainForm.MainFormMenu.AddFilenameToRecentFilesMenu( strFile );
 					}

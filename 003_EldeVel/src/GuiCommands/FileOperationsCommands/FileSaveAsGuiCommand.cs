@@ -1,7 +1,6 @@
 using CommonConfiguration;
 
 using EldeVel.Controller.CommonGuiCommands.Base;
-using EldeVel.DocumentLoadSave.Interface;
 using EldeVel.GUI;
 using EldeVel.Localization;
 

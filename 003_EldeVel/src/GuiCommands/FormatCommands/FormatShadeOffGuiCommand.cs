@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using EldeVel.Controller;
 using EldeVel.Utility;
 using EldeVel.Model.Interface;
-using EldeVel.Model.Command;
 using EldeVel.Localization;
-using EldeVel.Model.Common;
 #endregion
 namespace EldeVel.GuiCommands.FormatCommands
 {

@@ -4,7 +4,6 @@ using EldeVel.Utility;
 using EldeVel.Model.Drawn;
 using EldeVel.Localization;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Geometrical;
 using EldeVel.Model.Interface;
 
 namespace EldeVel.GuiCommands.MediaCommands

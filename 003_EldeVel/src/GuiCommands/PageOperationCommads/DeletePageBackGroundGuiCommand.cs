@@ -3,7 +3,6 @@ using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Commands;
-using EldeVel.Model.Commands.ModifyPageCommand;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 

@@ -7,7 +7,6 @@ using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Commands.Dialogs;
-using EldeVel.Model.Commands.ModifyPageCommand;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using Win32Interop;

@@ -8,7 +8,6 @@ using EldeVel.Configuration;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
 using EldeVel.Model.Interface;
-using EldeVel.Presentation.UI_components;
 using EldeVel.Utility;
 
 namespace EldeVel.GuiCommands.ToolBarsCommands

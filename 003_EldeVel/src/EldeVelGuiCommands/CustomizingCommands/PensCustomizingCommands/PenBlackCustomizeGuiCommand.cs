@@ -1,11 +1,8 @@
-using EldeVel.Controller.CommonGuiCommands.commands.OfflineSettingsCommands;
 using EldeVel.Model;
-using EldeVel.Model.Collections.Manager;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using EldeVel.Localization;
-using EldeVel.Temporary;
 using System.Windows.Forms;
 
 namespace EldeVel.EldeVelGuiCommands.CustomizingCommands.PensCustomizingCommands
