@@ -9,11 +9,14 @@ namespace EldeVelModel.Tests
     {
         private readonly EBConfigManager m_Manager = EBConfigManager.Instance();
 
-        // The program deletes its temp folder at exit; the tests drop the file and the folder.
+        // The program deletes its temp folder at exit; the tests drop the file and this run's
+        // empty folder, never recursively and never the system temp folder itself.
         public void Dispose()
         {
             File.Delete(m_Manager.FilePath);
-            Directory.Delete(m_Manager.GetProperties().TempDirectory, true);
+            string dir = m_Manager.GetProperties().TempDirectory;
+            if (Path.GetFullPath(dir).TrimEnd('/') != Path.GetFullPath(Path.GetTempPath()).TrimEnd('/'))
+                Directory.Delete(dir);
         }
 
         [Fact]

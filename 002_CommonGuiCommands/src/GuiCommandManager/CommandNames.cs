@@ -4,19 +4,13 @@
  * values, so each number is the member's position. About is 0 and therefore the default value, and
  * inserting a member before the end renumbers every member after it.
  */
-using CommonGuiCommands.commands.DrawingCommands;
-using CommonGuiCommands.commands.FileCommands;
-using CommonGuiCommands.commands.PageSelectionCommands;
 using CommonGuiCommands.commands.SelectPensCommands;
 using CommonGuiCommands.commands.UndoRedoCommands;
-using CommonGuiCommands.commands.ViewCommands;
 using EldeVel.Model.Interface;
 using EldeVel.Model;
 using CommonGuiCommands.@base;
 using CommonGuiCommands.commands;
-using CommonGuiCommands.commands.ModificationCommands;
 using CommonGuiCommands.commands.RunToolsCommands;
-using CommonGuiCommands.commands.MediaCommands;
 
 namespace CommonGuiCommands.GuiCommandManager
 {
@@ -171,6 +165,10 @@ namespace CommonGuiCommands.GuiCommandManager
         /// <summary>
         /// Adding members after this last one leaves all existing numbers unchanged.
         /// </summary>
-        ToggleScreenKeyboard
+        ToggleScreenKeyboard,
+        // Read by the drawing tool's command manager.
+        Laser,
+        Ellipse,
+        Rectangle
     }
 }

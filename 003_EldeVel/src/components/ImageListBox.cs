@@ -10,6 +10,7 @@ using Win32Const = Win32Interop.Win32Constants;
 
 namespace EldeVel.components
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Double buffered listbox that displays
     /// images in the individual items. A given image

@@ -1,5 +1,4 @@
-using CommonGuiCommands;
-using CommonGuiCommands.@base;
+using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Localization;
 using EldeVel.Utility;
@@ -13,8 +12,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     internal sealed class FormatFixAllowMoveAndRotateGuiCommand : AbstractGuiRadioCommand
     {
         private readonly IController m_Controller;
-        public FormatFixAllowMoveAndRotateGuiCommand(IController pController)
-            : base(GuiCommandManager.CommandNames.Toggle_Fixed, Locale.AllowMoveAndRotate)
+        public FormatFixAllowMoveAndRotateGuiCommand(IPerson pPerson, IController pController)
+            : base(pPerson, GuiCommandType.FormatFixAllowMoveAndRotate, Locale.AllowMoveAndRotate)
         {
             m_Controller = pController;
 

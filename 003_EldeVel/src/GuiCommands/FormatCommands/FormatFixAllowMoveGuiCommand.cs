@@ -1,4 +1,4 @@
-using CommonGuiCommands.@base;
+using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
@@ -12,8 +12,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     {
         private readonly IController m_Controller;
 
-        public FormatFixAllowMoveGuiCommand(IController pController)
-            : base(EldeVel.GuiCommands.EldeVelCommandManager.EBGuiCommandManager.CommandNames.FormatLockStatusGuiCommand, Locale.AllowMove)
+        public FormatFixAllowMoveGuiCommand(IPerson pPerson, IController pController)
+            : base(pPerson, GuiCommandType.FormatFixAllowMove, Locale.AllowMove)
         {
             m_Controller = pController;
         }

@@ -5,7 +5,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Commands;
 
 using EldeVel.Utility;
-using CommonGuiCommands.@base;
+using EldeVel.Controller.CommonGuiCommands.Base;
  
 
 #endregion
@@ -16,8 +16,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     {
         private readonly IController m_Controller;
 
-        public FormatFlipHorizontalGuiCommand( IController pController ) :
-            base( CommonGuiCommands.GuiCommandManager.CommandNames.FormatFlipHorizontal, Locale.RightLeft )
+        public FormatFlipHorizontalGuiCommand(IPerson pPerson, IController pController) :
+            base( pPerson, GuiCommandType.FormatFlipHorizontal, Locale.RightLeft )
         {
             m_Controller = pController;
         }

@@ -1,4 +1,4 @@
-using CommonGuiCommands.@base;
+using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
@@ -12,8 +12,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     {
         private readonly IController m_Controller;
 
-        public FormatOrderToFrontGuiCommand(IController pController)
-            : base(EldeVel.GuiCommands.EldeVelCommandManager.EBGuiCommandManager.CommandNames.FormatOrderToFront, Locale.BringToFront)
+        public FormatOrderToFrontGuiCommand(IPerson pPerson, IController pController)
+            : base(pPerson, GuiCommandType.FormatOrderToFront, Locale.BringToFront)
         {
             m_Controller = pController;
         }

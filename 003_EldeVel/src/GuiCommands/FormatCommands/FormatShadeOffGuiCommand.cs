@@ -1,7 +1,5 @@
 #region Using
-using CommonGuiCommands.@base;
-using EldeVel.GuiCommands.EldeVelCommandManager;
-using CommonGuiCommands;
+using EldeVel.Controller.CommonGuiCommands.Base;
 using System.Windows.Forms;
 using EldeVel.Controller;
 using EldeVel.Utility;
@@ -16,8 +14,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     sealed class FormatShadeOffGuiCommand : AbstractGuiCheckableCommand
     {
         private readonly IController m_Controller;
-        public FormatShadeOffGuiCommand(IController pController)
-            : base(GuiCommandManager.CommandNames.FormatShadeOff, Locale.Off)
+        public FormatShadeOffGuiCommand(IPerson pPerson, IController pController)
+            : base(pPerson, GuiCommandType.FormatShadeOff, Locale.Off)
         {
             this.m_Controller = pController;
         }

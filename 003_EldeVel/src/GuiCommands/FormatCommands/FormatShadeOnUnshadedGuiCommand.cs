@@ -1,12 +1,9 @@
-using EldeVel.GuiCommands.EldeVelCommandManager;
-using CommonGuiCommands.@base;
+using EldeVel.Controller.CommonGuiCommands.Base;
 using System.Windows.Forms;
-using CommonGuiCommands;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
-using CommandNames = CommonGuiCommands.GuiCommandManager.CommandNames;
 
 namespace EldeVel.GuiCommands.FormatCommands
 {
@@ -17,8 +14,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     {
         private readonly IController m_Controller;
 
-        public FormatShadeOnUnshadedGuiCommand(IController pController) :
-            base(CommandNames.shadeonU, Locale.OnU)
+        public FormatShadeOnUnshadedGuiCommand(IPerson pPerson, IController pController) :
+            base(pPerson, GuiCommandType.FormatShadeOnUnshaded, Locale.OnU)
         {
             this.m_Controller = pController;
         }

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace EldeVel.components.SidePanel
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     ///   Very dumb implementation of list view of images
     /// </summary>

@@ -14,6 +14,7 @@ using EldeVel.Utility;
 
 namespace EldeVel.components.SidePanel.PagesList
 {
+    using Graphics = System.Drawing.Graphics;
     public sealed class PageListView : ImagesListView
     {
         private enum ScrollDirection
