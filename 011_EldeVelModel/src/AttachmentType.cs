@@ -18,6 +18,7 @@ namespace EldeVel.Utility
         Attachment = BLOB,
         Embedded = BLOB,
         EA_DETAIL = BLOB,
+        CommittedFile = BLOB,
         FlashObject,
         OleObject,
     }

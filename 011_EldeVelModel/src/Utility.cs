@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -16,6 +17,16 @@ namespace EldeVel.Model
     /// </summary>
     public static class Utility
     {
+        /// <summary>
+        /// Brings the window with the given handle to the front, shown in its normal size.
+        /// </summary>
+        public static void ShowWindow(int hWnd)
+        {
+            IntPtr handle = new IntPtr(hWnd);
+            User32.ShowWindow(handle, Win32Constants.ShowWindow.SW_SHOWNORMAL);
+            User32.SetForegroundWindow(handle);
+        }
+
         /// <summary>
         /// Adds to pResult every object of pObjects with the groups opened, down to the single
         /// objects; a page or group passed in gives its own children. Objects shaded at start are

@@ -29,6 +29,17 @@ namespace InkNote.Utility
 		public int bottom;
 	}
 
+	/// <summary>
+	/// Text passed between the add-in and the drawing tool through a named file mapping (a
+	/// presentation's or an ink file's full path).
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public class TextDataInfo
+	{
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+		public string strText;
+	}
+
 	#endregion
 
 	#region Enumulate Type Definitions for API
@@ -43,6 +54,25 @@ namespace InkNote.Utility
 		SlideShowEnd,
 		CheckPESFile, 
 		CheckDrawData, 
+
+		// The names the add-in (Connect) and the drawing tool (HiddenApplicationWindow) send and
+		// handle the same requests under.
+		InkAwareInfoTypeDataSend = GetImageData,
+		InkAwareInfoTypeDataAckReturn = ClearTransparentPageObject,
+		InkAwareInfoTypeGetPesData = GetSlideShowData,
+		InkAwareInfoTypePesDataAckReturn = ClearSlideShowData,
+		InkAwareInfoTypeStartSlideShow = SlideShowBegin,
+		InkAwareInfoTypeSlideShowNext = SlideShowNext,
+		InkAwareInfoTypeEndSlideShow = SlideShowEnd,
+		InkAwareInfoTypeBeginSlideShow = CheckPESFile,
+		InkAwareInfoTypeIsCanSaveData = CheckDrawData,
+		PPT_SAVE = GetSlideShowData,
+		PPT_CLEAR_PPT_ASSOCIATION = ClearSlideShowData,
+		PPT_START_PRESENTATION = SlideShowBegin,
+		PPT_SLIDE_SHOW_BEGIN = SlideShowNext,
+		PPT_SLIDE_SHOW_END = SlideShowEnd,
+		PPT_IsWhiteBoardEdited = CheckPESFile,
+		PPT_BEGIN_CHECKONLY = CheckDrawData,
 	}
 
 
@@ -57,11 +87,23 @@ namespace InkNote.Utility
 		HaveData = 104,
 		DrawToolIsnotRunning = 105,
 		ErrorInPESFile = 106,
+
+		// The names the add-in and InkAwareInterop read the same codes under.
+		InkAwareResultSuccess = Done,
+		Clear = Done,
+		InkAwareResultError = Error,
+		InkAwareResultNoData = NoData,
+		InkAwareResultIsCanSavedata = HaveData,
+		InkAwareInfoStartSlideShowFoundPesAndPptData = HaveData,
+		InkAwareResultNotRunning = DrawToolIsnotRunning,
+		NonActive = DrawToolIsnotRunning,
+		InkAwareResultErrorLoadedFile = ErrorInPESFile,
 	}
 
 	public enum CustomShapeType
 	{
-		DoubleBracket
+		DoubleBracket,
+		Bracket = DoubleBracket
 	}
 	#endregion
 

@@ -792,7 +792,7 @@ namespace InkNote.Utility
             tmpPage.Properties[EldeVel.Utility.PropertyTypes.BackgroundColor].Value = Color.White;
             newdoc.InsertPage(tmpPage, 0);
 
-            DocumentSave.IDocumentSave iSaver = Factory.GetDocumentSaver(DocumentType.PEBFile);
+            DocumentSave.IDocumentSave iSaver = Factory.GetDocumentSaver(DocumentType.Document_4_0);
             DocumentSave.DocumentSaveArgs iSaverArg = new DocumentSave.DocumentSaveArgs(newdoc, newdoc.Filename);
             if (iSaver.CanSave(iSaverArg))
             {
@@ -818,7 +818,7 @@ namespace InkNote.Utility
             if (File.Exists(fileName))
             {
                 DocumentLoad.DocumentLoadArgs pebFilesPathArg = new DocumentLoad.DocumentLoadArgs(fileName);
-                DocumentLoad.IDocumentLoad pebFilesIo = Factory.GetDocumentLoader(DocumentType.PEBFiles);
+                DocumentLoad.IDocumentLoad pebFilesIo = Factory.GetDocumentLoader(DocumentType.Document_4_0);
                 if (pebFilesIo.CanLoad(pebFilesPathArg))
                 {
                     try

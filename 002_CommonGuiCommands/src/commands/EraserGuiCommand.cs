@@ -2,7 +2,9 @@ using CommonGuiCommands.@base;
 using EldeVel.Localization;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 
@@ -14,12 +16,12 @@ namespace CommonGuiCommands.commands
     /// </summary>
     internal sealed class EraserGuiCommand : AbstractGuiRadioCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
         public EraserGuiCommand(IController pController)
             : base(GuiCommandManager.CommandNames.Eraser, Locale.Eraser)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()
@@ -37,7 +39,7 @@ namespace CommonGuiCommands.commands
                 case 5: m_Controller.CreationMouseCursor = MouseCursor.Text_lg; break;
             }
 
-            var propertySet = EraserProfile.Instance.GetPropertySet(SelectedIndex);
+            var propertySet = ServiceManager.GetPersonManager().GetMousePerson().Profile.EraserProfile[SelectedIndex];
             var controller = new SimpleObjectCreationFactory(typeof(Eraser), null, propertySet);
             m_Controller.SetFactory(controller);
             m_Controller.Mode = PresenterMode.Creator;

@@ -4,6 +4,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 
 using CommonGuiCommands.@base;
+using CommonConfiguration;
 using EldeVel.Configuration;
 using EldeVel.Localization;
 using EldeVel.Model;
@@ -48,6 +49,7 @@ namespace CommonGuiCommands.commands
                 m_CurrentPrintPage = 0;
 
                 var printDocument = new PrintDocument();
+                var properties = EBConfigManager.Instance().GetProperties();
 
                 printDocument.PrintPage += new PrintPageEventHandler(event_PrintPage);
                 printDocument.PrinterSettings.MinimumPage = 1;
@@ -71,9 +73,9 @@ namespace CommonGuiCommands.commands
                 if (dialogToPrint.ShowDialog() == DialogResult.OK)
                 {
                     printDocument = (PrintDocument)dialogToPrint.Document;
-                    GlobalSettings.PrintDocument = printDocument;
-                    // The chosen printer settings are saved to Config.xml before printing.
-                    GlobalSettings.SaveConfigurationToFile("Config.xml");
+                    properties.PrintDocument = printDocument;
+                    // The chosen printer settings are saved before printing.
+                    EBConfigManager.Instance().SaveConfig();
 
                     // Pages before FromPage are removed from the front of the clone. Index 0 of
                     // the clone is then the first page to print. For example, with FromPage=3, two
@@ -97,10 +99,10 @@ namespace CommonGuiCommands.commands
 
                 // The stored PrintDocument is disposed and replaced with a fresh one. This is the
                 // same object that was just saved.
-                if (GlobalSettings.PrintDocument != null && GlobalSettings.PrintDocument is PrintDocument)
+                if (properties.PrintDocument != null && properties.PrintDocument is PrintDocument)
                 {
-                    (GlobalSettings.PrintDocument as PrintDocument).Dispose();
-                    GlobalSettings.PrintDocument = new PrintDocument();
+                    (properties.PrintDocument as PrintDocument).Dispose();
+                    properties.PrintDocument = new PrintDocument();
                 }
             }
             catch (Exception ex)
@@ -132,7 +134,7 @@ namespace CommonGuiCommands.commands
                 var pw = (int)page.Frame.Point2.X;
                 var ph = (int)page.Frame.Point2.Y;
 
-                var bmpFull = m_Controller.ActiveView.Engine.ToImageEx(m_Controller.ActiveView, page, pw, ph, pw, ph, false) as Bitmap;
+                var bmpFull = m_Controller.ActiveView.Engine.ToImageEx(page, pw, ph, pw, ph, false) as Bitmap;
 
                 // The page is disposed as soon as it is rendered, so each clone page is used once.
                 page.Dispose();

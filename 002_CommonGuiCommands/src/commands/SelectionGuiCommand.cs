@@ -1,6 +1,7 @@
 using CommonGuiCommands.@base;
 using EldeVel.Configuration;
 using EldeVel.Localization;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 
@@ -11,7 +12,7 @@ namespace CommonGuiCommands.commands
   /// </summary>
   internal sealed class SelectionGuiCommand : AbstractGuiRadioCommand
   {
-    private readonly IController m_Controller;
+    private readonly BaseController m_Controller;
 
     /// <summary>
     /// Constructor
@@ -20,7 +21,7 @@ namespace CommonGuiCommands.commands
     public SelectionGuiCommand(IController pController) : 
         base(GuiCommandManager.CommandNames.Selection, Locale.Select)
     {      
-      m_Controller = pController;
+      m_Controller = (BaseController)pController;
     }
     #region ICommand Members
 

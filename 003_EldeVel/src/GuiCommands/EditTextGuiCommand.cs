@@ -1,13 +1,14 @@
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
+using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;
+using EldeVel.Model.utility;
 using EldeVel.Utility;
 
 namespace EldeVel.GuiCommands
 {
     /// <summary>
-    /// Registers the text edit entry with no Execute of its own, so it runs the base class
-    /// behavior.
+    /// Opens the text editor on the one selected text object.
     /// </summary>
     internal sealed class EditTextGuiCommand : AbstractGuiCommand
     {
@@ -17,6 +18,12 @@ namespace EldeVel.GuiCommands
             : base(person, GuiCommandType.EDIT_TEXT, Locale.TextEdit)
         {
             m_controller = controller;
+        }
+
+        public override void Execute()
+        {
+            if (m_controller.Selection.Count == 1 && m_controller.Selection[0] is Text)
+                new TextObjectEditor(m_controller, m_controller.ActiveView, (Text)m_controller.Selection[0]).EditTextObject();
         }
     }
 }

@@ -18,6 +18,11 @@ namespace EldeVel.Model.Drawn
 	/// </summary>
 	public sealed class Flash : BaseMediaObject
 	{
+		/// <summary>
+		/// Picture of the movie as it was last shown, kept with the object on the clipboard.
+		/// </summary>
+		public Bitmap BitmapScreenShot { get; set; }
+
 		#region Constructors
 		/// <summary>
 		/// Default constructor.

@@ -3,7 +3,9 @@ using CommonGuiCommands.@base;
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using EldeVel.Localization;
@@ -16,12 +18,12 @@ namespace CommonGuiCommands.commands.SelectPensCommands
     /// </summary>
     internal sealed class PenBlackGuiCommand : AbstractGuiColoredCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
         public PenBlackGuiCommand(IController pController)
             : base(GuiCommandManager.CommandNames.PenBlack, Locale.BlackMarker, true)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         /// <see cref="CommonGuiCommands.@base.AbstractGuiCommand"/>
@@ -29,10 +31,11 @@ namespace CommonGuiCommands.commands.SelectPensCommands
         {
             // The index is set before CurrentColor is read, so the button colour matches the
             // selected variant.
-            BlackPenProfile.Instance.CurrentIndex = SelectedIndex;
-            Color = BlackPenProfile.Instance.CurrentColor;
+            var profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.BlackPenProfile;
+            profile.CurrentIndex = SelectedIndex;
+            Color = profile.CurrentColor;
 
-            var propertySet = BlackPenProfile.Instance.GetProfiles()[SelectedIndex];
+            var propertySet = profile[SelectedIndex];
             // New strokes become Pen objects built from the selected property set. The cursor and
             // auto-grouping follow pen mode.
             m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, propertySet));

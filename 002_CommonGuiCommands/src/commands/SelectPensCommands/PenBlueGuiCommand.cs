@@ -3,7 +3,9 @@ using CommonGuiCommands.@base;
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using EldeVel.Localization;
@@ -16,22 +18,23 @@ namespace CommonGuiCommands.commands.SelectPensCommands
     /// </summary>
     internal sealed class PenBlueGuiCommand : AbstractGuiColoredCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
         public PenBlueGuiCommand(IController pController)
             : base(GuiCommandManager.CommandNames.PenBlue, Locale.BlueMarker, true)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()
         {
             // Setting CurrentIndex first makes CurrentColor return the colour of the chosen
             // variant.
-            BluePenProfile.Instance.CurrentIndex = SelectedIndex;
-            Color = BluePenProfile.Instance.CurrentColor;
+            var profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.BluePenProfile;
+            profile.CurrentIndex = SelectedIndex;
+            Color = profile.CurrentColor;
 
-            var propertySet = BluePenProfile.Instance.GetProfiles()[SelectedIndex];
+            var propertySet = profile[SelectedIndex];
             m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, propertySet));
             m_Controller.Mode = PresenterMode.Creator;
             m_Controller.CreationMouseCursor = MouseCursor.Pen;

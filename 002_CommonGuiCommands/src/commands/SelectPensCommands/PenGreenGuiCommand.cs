@@ -3,7 +3,9 @@ using CommonGuiCommands.@base;
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using EldeVel.Localization;
@@ -16,21 +18,22 @@ namespace CommonGuiCommands.commands.SelectPensCommands
     /// </summary>
     internal class PenGreenGuiCommand : AbstractGuiColoredCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
         public PenGreenGuiCommand(IController pController)
             : base(GuiCommandManager.CommandNames.PenGreen, Locale.GreenMarker, true)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
           }
 
         public override void Execute()
         {
             // The profile index is set first, so CurrentColor below reflects the chosen variant.
-            GreenPenProfile.Instance.CurrentIndex = SelectedIndex;
-            Color = GreenPenProfile.Instance.CurrentColor;
+            var profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.GreenPenProfile;
+            profile.CurrentIndex = SelectedIndex;
+            Color = profile.CurrentColor;
 
-            var propertySet = GreenPenProfile.Instance.GetProfiles()[SelectedIndex];
+            var propertySet = profile[SelectedIndex];
             // From now on, drawing creates Pen objects with this profile's properties. Mode, both
             // cursors and AutoGroup are then set so the view behaves as pen-drawing.
             m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, propertySet));

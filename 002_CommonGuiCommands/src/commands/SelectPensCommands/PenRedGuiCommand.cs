@@ -8,7 +8,9 @@ using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Profiler;
 using EldeVel.Model.Property;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
 using CommonGuiCommands.@base;
 
@@ -16,19 +18,20 @@ namespace CommonGuiCommands.commands.SelectPensCommands
 {
     internal sealed class PenRedGuiCommand : AbstractGuiColoredCommand
     {
-        readonly IController m_Controller;
+        readonly BaseController m_Controller;
         public PenRedGuiCommand(IController pController) : base(GuiCommandManager.CommandNames.PenRed, Locale.RedMarker, true)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()
         {
-            RedPenProfile.Instance.CurrentIndex = SelectedIndex;
-            Color = RedPenProfile.Instance.CurrentColor;
+            var profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.RedPenProfile;
+            profile.CurrentIndex = SelectedIndex;
+            Color = profile.CurrentColor;
 
             // SelectedIndex must be a valid position in the profile list.
-            AbstractPropertySet ap = RedPenProfile.Instance.GetProfiles()[SelectedIndex];
+            AbstractPropertySet ap = profile[SelectedIndex];
             m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, ap));
             m_Controller.Mode = PresenterMode.Model;
             m_Controller.CreationMouseCursor = MouseCursor.ModelCursor;

@@ -5,6 +5,7 @@
 using System.Windows.Forms;
 
 using EldeVel.Localization;
+using EldeVel.Controller;
 using EldeVel.Model.Interface;
 using CommonGuiCommands.@base;
 
@@ -12,11 +13,11 @@ namespace CommonGuiCommands.commands.UndoRedoCommands
 {
     internal sealed class UndoGuiCommand : AbstractGuiCommand
     {
-        readonly IController m_Controller;
+        readonly BaseController m_Controller;
         public UndoGuiCommand(IController pController) : base(GuiCommandManager.CommandNames.Undo, Locale.Undo)
         {
             _shortcut = Shortcut.CtrlZ;
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
         public override void Execute()
         {
