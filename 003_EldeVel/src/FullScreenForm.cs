@@ -16,6 +16,7 @@ using EldeVel.Utility;
 using EldeVel.View;
 using EldeVel.DocumentLoadSave;
 using Win32Interop;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 namespace EldeVel
 {
 	public sealed class FullScreenForm : System.Windows.Forms.Form, IDragDropListener

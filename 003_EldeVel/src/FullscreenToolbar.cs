@@ -7,6 +7,7 @@ using EldeVel.Utility;
 using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Controller;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel
 {

@@ -28,6 +28,7 @@ using EldeVel.Model.SingletonRepository;
 using EldeVel.Properties;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using Win32Interop;
+using Resources = EldeVel.Properties.Resources;
 #endregion
 
 namespace EldeVel

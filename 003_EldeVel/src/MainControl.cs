@@ -39,6 +39,7 @@ using CommonConfiguration;
 using Keys = System.Windows.Forms.Keys;
 using System.Security.Cryptography;
 using Selection = EldeVel.Model.Selection;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel
 {
@@ -854,6 +855,50 @@ namespace EldeVel
             {
                 item.Checked = (item.Index == langIndex);
             }
+        }
+	        private MenuItem objectContextMenuSeparator2;
+
+        /// <summary>Group needs two or more objects selected, Ungroup a selected group.</summary>
+        private void UpdateGroupUngroupContextMenu(Selection selection)
+        {
+            IGuiCommandManager manager = GetGuiManager();
+            manager.EnableCommand(GuiCommandType.Group, selection.Count > 1);
+            manager.EnableCommand(GuiCommandType.Ungroup, selection.Any(o => o is Group));
+        }
+
+        /// <summary>Recognition is offered only for a selection that holds something to recognize.</summary>
+        private void UpdateRecognizeContextMenu(Selection selection)
+        {
+            menuItemRecognize.Visible = selection.IsSelectionForTxtRecognition;
+            menuItemRecognitionLanguages.Visible = selection.IsSelectionForTxtRecognition;
+        }
+
+        /// <summary>Hands the zoom of the active view to the zoom menu listeners.</summary>
+        private void UpdateZoomMenu()
+        {
+            IView view = ServiceManager.GetController().ActiveView;
+            updateZoomValue(view.IsFitWidth() ? int.MaxValue : view.IsEntirePage() ? int.MinValue : (int)Math.Round(view.Zoom * 100));
+        }
+
+        /// <summary>Hands on the zoom kept for the view that shows the page at pageIndex, else the active view's.</summary>
+        private void UpdateZoomMenu(int pageIndex)
+        {
+            foreach (KeyValuePair<IView, int> entry in DSModeZoomHash)
+            {
+                if (entry.Key.Page != null && ServiceManager.GetController().GetDocument().Pages.IndexOf(entry.Key.Page) == pageIndex)
+                {
+                    updateZoomValue(entry.Value);
+                    return;
+                }
+            }
+            UpdateZoomMenu();
+        }
+
+        /// <summary>Keeps the active view's zoom before the control moves to the full screen form.</summary>
+        public void SaveZoomInNormalMode()
+        {
+            IView view = ServiceManager.GetController().ActiveView;
+            DSModeZoomHash[view] = (int)Math.Round(view.Zoom * 100);
         }
 	}
 }

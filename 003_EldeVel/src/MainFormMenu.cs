@@ -10,6 +10,8 @@ using EldeVel.Model.Interface;
 using EldeVel.Localization;
 using EldeVel.Configuration;
 using EldeVel.Properties;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
+using Resources = EldeVel.Properties.Resources;
 
 
 

@@ -1179,7 +1179,7 @@ namespace EldeVel
 		private void CheckButtonsWidth()
 		{
 			float maxWidth = 0;
-			using (Graphics g = CreateGraphics())
+			using (System.Drawing.Graphics g = CreateGraphics())
 			{
 				SizeF size = g.MeasureString(Locale.RemoveAmps(Locale.Gallery), galleryBtn.Font);
 				if (maxWidth < size.Width)
@@ -1206,7 +1206,7 @@ namespace EldeVel
 
 		private void CheckTitleWidth()
 		{
-			using (Graphics g = CreateGraphics())
+			using (System.Drawing.Graphics g = CreateGraphics())
 			{
 				SizeF size;
 				// While the label is blank, the stored title is measured so it can reappear once

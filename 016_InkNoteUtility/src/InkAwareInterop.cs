@@ -17,6 +17,8 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Autoshapes;
 using EldeVel.Utility;
 using EldeVel.DocumentLoadSave;
+using DocumentSave = EldeVel.DocumentLoadSave.DocumentSave;
+using DocumentLoad = EldeVel.DocumentLoadSave.DocumentLoad;
 using Microsoft.Win32;
 using System.Drawing.Imaging;
 using System.Diagnostics;

@@ -15,15 +15,9 @@ using InkNote.Utility;
 
 using EldeVel.Model;
 using EldeVel.Model.Drawn;
-using EldeVel.Model.Serialization;
 using EldeVel.Model.Abstractions;
-using EldeVel.Model.Text;
 using Win32Interop;
-using Win32Interop.WinForms;
-using Win32Interop.Enums;
 using System.Windows;
-using EldeVel.Model.Editable;
-using EldeVel.Model.ImageEffects;
 namespace InkNoteTool
 {
     [GuidAttribute("11F1FD92-247E-4945-8D5F-C661FE2C0E8E"), ProgId("InkNoteTool.Connect")]

@@ -25,6 +25,7 @@ using EldeVel.EldeVelGuiCommands.ExportCommands;
 using EldeVel.EldeVelGuiCommands.CustomizingCommands;
 using EldeVel.EldeVelGuiCommands.CustomizingCommands.PensCustomizingCommands;
 using EldeVel.EldeVelGuiCommands.DualSinglePageModesCommands;
+using Resources = EldeVel.Properties.Resources;
 
 namespace EldeVel.EldeVelGuiCommands
 {

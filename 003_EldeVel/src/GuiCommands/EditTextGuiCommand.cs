@@ -22,8 +22,9 @@ namespace EldeVel.GuiCommands
 
         public override void Execute()
         {
-            if (m_controller.Selection.Count == 1 && m_controller.Selection[0] is Text)
-                new TextObjectEditor(m_controller, m_controller.ActiveView, (Text)m_controller.Selection[0]).EditTextObject();
+            Model.Selection selection = m_controller.ActiveView.GetSelection();
+            if (selection.Count == 1 && selection[0] is Text)
+                new TextObjectEditor(m_controller, m_controller.ActiveView, (Text)selection[0]).EditTextObject();
         }
     }
 }

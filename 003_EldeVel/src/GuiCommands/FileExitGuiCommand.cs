@@ -18,6 +18,7 @@ using EldeVel.Utility;
 using EldeVel.Utility.Logger;
 
 using Win32Interop;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.GuiCommands
 {

@@ -8,6 +8,7 @@ using EldeVel.Utility.Logger;
 
 namespace EldeVel.components
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Caches one thumbnail per image file, in memory and in a ".tmb" file written next to the
     /// image.

@@ -17,6 +17,7 @@ using EldeVel.Model.Profiler;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Localization;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 #endregion
 

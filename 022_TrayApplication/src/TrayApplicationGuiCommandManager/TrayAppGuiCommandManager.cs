@@ -1,5 +1,7 @@
 using EldeVel.Controller.CommonGuiCommands.GuiCommandManager;
+using EldeVel.Controller.CommonGuiCommands.commands.CommonCommands;
 using EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands.RunToolsCommands;
+using EldeVel.GuiCommands;
 using EldeVel.Utility;
 using TrayApplication.TrayAppGuiCommands;
 
@@ -41,12 +43,12 @@ namespace TrayApplication.TrayApplicationGuiCommandManager
             Register(new SpotlightToolGuiCommand(Person));
             Register(new RecorderToolGuiCommand(Person));
             Register(new CalibrateToolGuiCommand(Person));
-            GetCommand(GuiCommandType.DRAWING_TOOL).InitIcons(Properties.Resources.DrawingTool, Properties.Resources.DrawingTool);
-            GetCommand(GuiCommandType.KEYBOARD_TOOL).InitIcons(Properties.Resources.keyboard_sm, Properties.Resources.keyboard_sm);
+            GetCommand(GuiCommandType.FingerToolsPaint).InitIcons(Properties.Resources.DrawingTool, Properties.Resources.DrawingTool);
+            GetCommand(GuiCommandType.ToggleScreenKeyboard).InitIcons(Properties.Resources.keyboard_sm, Properties.Resources.keyboard_sm);
             GetCommand(GuiCommandType.MAGNIFIER_TOOL).InitIcons(Properties.Resources.magnifier_sm, Properties.Resources.magnifier_sm);
-            GetCommand(GuiCommandType.SCREEN_SHADE_TOOL).InitIcons(Properties.Resources.screenShade_sm, Properties.Resources.screenShade_sm);
-            GetCommand(GuiCommandType.SPOTLIGHT_TOOL).InitIcons(Properties.Resources.spotlight_sm, Properties.Resources.spotlight_sm);
-            GetCommand(GuiCommandType.RECORDER_TOOL).InitIcons(Properties.Resources.recorder_sm, Properties.Resources.recorder_sm);
+            GetCommand(GuiCommandType.ScreenShadeTool).InitIcons(Properties.Resources.screenShade_sm, Properties.Resources.screenShade_sm);
+            GetCommand(GuiCommandType.SpotlightTool).InitIcons(Properties.Resources.spotlight_sm, Properties.Resources.spotlight_sm);
+            GetCommand(GuiCommandType.RecorderTool).InitIcons(Properties.Resources.recorder_sm, Properties.Resources.recorder_sm);
 
         }
     }

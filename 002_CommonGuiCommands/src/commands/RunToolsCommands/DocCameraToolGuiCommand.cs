@@ -39,11 +39,11 @@ namespace CommonGuiCommands.commands.RunToolsCommands
         /// </summary>
         private void Instance_DocCameraPathChanged(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(CommonSettings.DocCameraPath))
+            if (string.IsNullOrEmpty(TTConfigManager.Instance().GetProperties().DocCameraPath))
             {
-                CommonSettings.Load();
+                TTConfigManager.Instance().Reload();
             }
-            m_exeFilePath = CommonSettings.DocCameraPath;
+            m_exeFilePath = TTConfigManager.Instance().GetProperties().DocCameraPath;
             UpdateEnabledState();
         }
 	

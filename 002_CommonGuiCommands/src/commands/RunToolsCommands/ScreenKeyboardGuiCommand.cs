@@ -1,5 +1,5 @@
 using CommonGuiCommands.@base;
-using EldeVel.Model;
+using EldeVel.Utility;
 using CommonGuiCommands.GuiCommandManager;
 
 
@@ -17,7 +17,7 @@ namespace CommonGuiCommands.commands.RunToolsCommands
 
         public override void Execute()
         {
-            Utility.StartOnScreenKeyboard();
+            OnScreenKeyboard.StartOnScreenKeyboard();
         }
     }
 }

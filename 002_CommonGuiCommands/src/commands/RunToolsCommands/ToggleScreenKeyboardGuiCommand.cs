@@ -3,7 +3,7 @@ using CommonConfiguration;
 using CommonGuiCommands.@base;
 using EldeVel;
 using EldeVel.Localization;
-using EldeVel.Model;
+using EldeVel.Utility;
 
 namespace CommonGuiCommands.commands.RunToolsCommands
 {
@@ -33,7 +33,7 @@ namespace CommonGuiCommands.commands.RunToolsCommands
                             CommonSettings.OnScreenKeyboard.Keyboard);
 
       // Check if a keyboard is launched
-      IntPtr keyboardWin = Utility.GetKeyboardWindowHandle(ref isAlreadyLaunched);
+      IntPtr keyboardWin = OnScreenKeyboard.GetKeyboardWindowHandle(ref isAlreadyLaunched);
       // A non-zero handle means some keyboard window exists.
       m_isKeyboardLaunched = (keyboardWin != IntPtr.Zero);
       if (m_isKeyboardLaunched)
@@ -49,12 +49,12 @@ namespace CommonGuiCommands.commands.RunToolsCommands
       if (!m_isKeyboardLaunched)
       {
         // Launch On Screen Keyboard ...
-        m_isKeyboardLaunched = Utility.StartOnScreenKeyboard35(is3_5Keyboard);
+        m_isKeyboardLaunched = OnScreenKeyboard.StartOnScreenKeyboard35(is3_5Keyboard);
       }
       else
       {
         // ... Or close
-        Utility.CloseKeyboardWindow();
+        OnScreenKeyboard.CloseKeyboardWindow();
         // After closing, the command always shows as unchecked.
         m_isKeyboardLaunched = false;
       }

@@ -5,6 +5,7 @@ using EldeVel.GUI;
 using EldeVel.Localization;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Interface;
+using EldeVel.Utility;
 
 namespace EldeVel.GuiCommands.FileOperationsCommands
 {

@@ -1,3 +1,4 @@
+using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Localization;
@@ -11,8 +12,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     /// </summary>
     internal sealed class FormatFixAllowMoveAndRotateGuiCommand : AbstractGuiRadioCommand
     {
-        private readonly IController m_Controller;
-        public FormatFixAllowMoveAndRotateGuiCommand(IPerson pPerson, IController pController)
+        private readonly BaseController m_Controller;
+        public FormatFixAllowMoveAndRotateGuiCommand(IPerson pPerson, BaseController pController)
             : base(pPerson, GuiCommandType.FormatFixAllowMoveAndRotate, Locale.AllowMoveAndRotate)
         {
             m_Controller = pController;

@@ -1,3 +1,4 @@
+using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
@@ -10,9 +11,9 @@ namespace EldeVel.GuiCommands.FormatCommands
     /// </summary>
     internal sealed class FormatFixAllowMoveGuiCommand : AbstractGuiRadioCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
-        public FormatFixAllowMoveGuiCommand(IPerson pPerson, IController pController)
+        public FormatFixAllowMoveGuiCommand(IPerson pPerson, BaseController pController)
             : base(pPerson, GuiCommandType.FormatFixAllowMove, Locale.AllowMove)
         {
             m_Controller = pController;

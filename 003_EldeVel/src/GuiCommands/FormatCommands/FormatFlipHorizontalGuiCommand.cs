@@ -1,5 +1,6 @@
 #region Using
 
+using EldeVel.Controller;
 using EldeVel.Localization;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Commands;
@@ -14,9 +15,9 @@ namespace EldeVel.GuiCommands.FormatCommands
 {
     sealed class FormatFlipHorizontalGuiCommand : AbstractGuiCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
-        public FormatFlipHorizontalGuiCommand(IPerson pPerson, IController pController) :
+        public FormatFlipHorizontalGuiCommand(IPerson pPerson, BaseController pController) :
             base( pPerson, GuiCommandType.FormatFlipHorizontal, Locale.RightLeft )
         {
             m_Controller = pController;

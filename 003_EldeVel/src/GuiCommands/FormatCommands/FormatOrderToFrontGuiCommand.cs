@@ -1,3 +1,4 @@
+using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
@@ -10,9 +11,9 @@ namespace EldeVel.GuiCommands.FormatCommands
     /// </summary>
     internal sealed class FormatOrderToFrontGuiCommand : AbstractGuiCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
-        public FormatOrderToFrontGuiCommand(IPerson pPerson, IController pController)
+        public FormatOrderToFrontGuiCommand(IPerson pPerson, BaseController pController)
             : base(pPerson, GuiCommandType.FormatOrderToFront, Locale.BringToFront)
         {
             m_Controller = pController;

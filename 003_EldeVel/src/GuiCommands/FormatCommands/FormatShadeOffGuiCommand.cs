@@ -13,8 +13,8 @@ namespace EldeVel.GuiCommands.FormatCommands
     /// </summary>
     sealed class FormatShadeOffGuiCommand : AbstractGuiCheckableCommand
     {
-        private readonly IController m_Controller;
-        public FormatShadeOffGuiCommand(IPerson pPerson, IController pController)
+        private readonly BaseController m_Controller;
+        public FormatShadeOffGuiCommand(IPerson pPerson, BaseController pController)
             : base(pPerson, GuiCommandType.FormatShadeOff, Locale.Off)
         {
             this.m_Controller = pController;

@@ -1,3 +1,4 @@
+using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using System.Windows.Forms;
 using EldeVel.Model.Commands;
@@ -12,9 +13,9 @@ namespace EldeVel.GuiCommands.FormatCommands
      ***************************************************************************************/
     internal sealed class FormatShadeOnUnshadedGuiCommand : AbstractGuiCheckableCommand
     {
-        private readonly IController m_Controller;
+        private readonly BaseController m_Controller;
 
-        public FormatShadeOnUnshadedGuiCommand(IPerson pPerson, IController pController) :
+        public FormatShadeOnUnshadedGuiCommand(IPerson pPerson, BaseController pController) :
             base(pPerson, GuiCommandType.FormatShadeOnUnshaded, Locale.OnU)
         {
             this.m_Controller = pController;

@@ -1,6 +1,7 @@
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
 using EldeVel.Model.Interface;
+using EldeVel.Utility;
 
 namespace EldeVel.GuiCommands.NavigatorCommands
 {

@@ -11,6 +11,8 @@ using EldeVel.Model;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Properties;
 using EldeVel.Utility;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
+using Resources = EldeVel.Properties.Resources;
 
 namespace EldeVel.components.SidePanel.PagesList
 {
