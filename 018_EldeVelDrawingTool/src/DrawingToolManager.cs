@@ -77,7 +77,7 @@ namespace EldeVel.DrawingTool
             //tune commands for pens in drawind tool
             TunePenCommands();
             //subscribe to white board command change
-            EldeVel.Model.Interface.IGuiCommand zWBCommand = zMousePerson.GuiCommandManager.GetCommand(EldeVel.Utility.GuiCommandType.WhiteBoardCommand);
+            EldeVel.Model.Interface.IGuiCommand zWBCommand = zMousePerson.GuiCommandManager.GetCommand(EldeVel.Utility.GuiCommandType.WhiteBackground);
             // Toggling the whiteboard command updates manipulation rights and whiteboard mode in
             // OnWBCommandChanged.
             zWBCommand.Changed += OnWBCommandChanged;

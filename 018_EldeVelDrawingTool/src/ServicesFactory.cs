@@ -54,7 +54,7 @@ namespace EldeVel.DrawingTool
             }
             else if( pType == typeof( IPersonManager ) )
             {
-                servTmp = new PersonManager( m_GuiCommands );
+                servTmp = new PersonManager( m_GuiCommands, new EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.FingerGuiCommands() );
             }
             else if( pType == typeof( IController ) )
             {

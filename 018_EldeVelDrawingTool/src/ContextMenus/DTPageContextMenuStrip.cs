@@ -39,13 +39,13 @@ namespace EldeVel.DrawingTool.ContextMenus
 		/// </summary>
 		private void InitializeMenu( )
 		{	
-			this.AddToolStipItem( Locale.AllClear,GuiCommandType.Erase );
+			this.AddToolStipItem( Locale.AllClear,GuiCommandType.ClearAll );
 			this.AddToolStipItem( Locale.Paste,GuiCommandType.Paste );
 			this.AddToolStipItem( Locale.SelectAll,GuiCommandType.SelectAll );			
-			this.AddToolStipItem( Locale.RemoveAccelerationKeys(Locale.DeletePageBackground), GuiCommandType.ClearBackground );			
-			this.AddToolStipItem( Locale.UnlockAll,GuiCommandType.UnLockAll );			
-			this.AddToolStipItem( Locale.DisplayAllShade,GuiCommandType.HighlightAll );
-			this.AddToolStipItem( Locale.PageProperties,GuiCommandType.Properties );
+			this.AddToolStipItem( Locale.RemoveAccelerationKeys(Locale.DeletePageBackground), GuiCommandType.WbPageBgDel );			
+			this.AddToolStipItem( Locale.UnlockAll,GuiCommandType.FormatFixUnlockAll );			
+			this.AddToolStipItem( Locale.DisplayAllShade,GuiCommandType.DisplayAllShade );
+			this.AddToolStipItem( Locale.PageProperties,GuiCommandType.WBPageSetting );
         }
 		#endregion
 

@@ -27,8 +27,8 @@ namespace EldeVel.DrawingTool.ContextMenus
         private ToolStripDropDownMenu CreateFlipSubMenu()
         {
             var menu = new ToolStripDropDownMenu();
-            AddToolStipItem(menu, Locale.RightLeft, GuiCommandType.Flip);
-            AddToolStipItem(menu, Locale.UpDown, GuiCommandType.Flop);
+            AddToolStipItem(menu, Locale.RightLeft, GuiCommandType.FormatFlipHorizontal);
+            AddToolStipItem(menu, Locale.UpDown, GuiCommandType.FlipVertical);
 
             return menu;
         }
@@ -36,10 +36,10 @@ namespace EldeVel.DrawingTool.ContextMenus
         private ToolStripDropDownMenu CreateLockSubMenu()
         {
             var menu = new ToolStripDropDownMenu();
-            AddToolStipItem(menu, Locale.Unlock, GuiCommandType.Unlock);
-            AddToolStipItem(menu, Locale.LockInPlace, GuiCommandType.LockInPlace);
-            AddToolStipItem(menu, Locale.AllowMove, GuiCommandType.AllowMove);
-            AddToolStipItem(menu, Locale.AllowMoveAndRotate, GuiCommandType.AllowMoveAndRotate);
+            AddToolStipItem(menu, Locale.Unlock, GuiCommandType.LOCK);
+            AddToolStipItem(menu, Locale.LockInPlace, GuiCommandType.FormatFixLockInPlace);
+            AddToolStipItem(menu, Locale.AllowMove, GuiCommandType.FormatFixAllowMove);
+            AddToolStipItem(menu, Locale.AllowMoveAndRotate, GuiCommandType.FormatFixAllowMoveAndRotate);
 
             return menu;
         }
@@ -47,10 +47,10 @@ namespace EldeVel.DrawingTool.ContextMenus
         private ToolStripDropDownMenu CreateOrderSubMenu()
         {
             var menu = new ToolStripDropDownMenu();
-            AddToolStipItem(menu, Locale.BringToFront, GuiCommandType.BringToFront);
-            AddToolStipItem(menu, Locale.SendToBack, GuiCommandType.SendToBack);
-            AddToolStipItem(menu, Locale.BringToForward, GuiCommandType.BringForward);
-            AddToolStipItem(menu, Locale.SendBackward, GuiCommandType.SendBackward);
+            AddToolStipItem(menu, Locale.BringToFront, GuiCommandType.FormatOrderToFront);
+            AddToolStipItem(menu, Locale.SendToBack, GuiCommandType.FormatOrderToBack);
+            AddToolStipItem(menu, Locale.BringToForward, GuiCommandType.OrderStepToFront);
+            AddToolStipItem(menu, Locale.SendBackward, GuiCommandType.FormatOrderStepToBack);
 
             return menu;
         }
@@ -58,9 +58,9 @@ namespace EldeVel.DrawingTool.ContextMenus
         private ToolStripDropDownMenu CreateShadeSubMenu()
         {
             var menu = new ToolStripDropDownMenu();
-            AddToolStipItem(menu, Locale.Off, GuiCommandType.ShadeOff);
-            AddToolStipItem(menu, Locale.OnS, GuiCommandType.ShadeOnS);
-            AddToolStipItem(menu, Locale.OnU, GuiCommandType.ShadeOnU);
+            AddToolStipItem(menu, Locale.Off, GuiCommandType.FormatShadeOff);
+            AddToolStipItem(menu, Locale.OnS, GuiCommandType.FormatShadeOnShaded);
+            AddToolStipItem(menu, Locale.OnU, GuiCommandType.FormatShadeOnUnshaded);
 
             return menu;
         }
@@ -70,10 +70,10 @@ namespace EldeVel.DrawingTool.ContextMenus
             var menu = new ToolStripDropDownMenu();
             AddToolStipItem(menu, Locale.TpfPlay, GuiCommandType.MediaPlay);
             AddToolStipItem(menu, Locale.TpfPause, GuiCommandType.MediaPause);
-            AddToolStipItem(menu, Locale.TpfStop, GuiCommandType.MediaStop);
-            AddToolStipItem(menu, Locale.TpfBackward, GuiCommandType.MediaStepBack);
-            AddToolStipItem(menu, Locale.TpfForward, GuiCommandType.MediaStepForward);
-            AddToolStipItem(menu, Locale.TpfLoop, GuiCommandType.MediaLoop);
+            AddToolStipItem(menu, Locale.TpfStop, GuiCommandType.MediaStopCommand);
+            AddToolStipItem(menu, Locale.TpfBackward, GuiCommandType.MediaBWCommand);
+            AddToolStipItem(menu, Locale.TpfForward, GuiCommandType.TPF_FWD);
+            AddToolStipItem(menu, Locale.TpfLoop, GuiCommandType.MEDIA_LOOP);
 
             return menu;
         }
@@ -81,8 +81,8 @@ namespace EldeVel.DrawingTool.ContextMenus
         private void InitializeMenu()
         {
             // The order of these calls sets the item and separator order in the menu.
-            AddToolStipItem(Locale.Cut, GuiCommandType.Cut, true);
-            AddToolStipItem(Locale.Copy, GuiCommandType.Copy, true);
+            AddToolStipItem(Locale.Cut, GuiCommandType.EditCut, true);
+            AddToolStipItem(Locale.Copy, GuiCommandType.COPY, true);
             AddToolStipItem(Locale.Paste, GuiCommandType.Paste, true);
             AddToolStipItem(Locale.Delete, GuiCommandType.Delete, true);
 
@@ -102,7 +102,7 @@ namespace EldeVel.DrawingTool.ContextMenus
             AddToolStipItem(Locale.TpfMediaContext, CreateMediaSubMenu());
             AddSeporator();
 
-            AddToolStipItem(Locale.SetItemProperties, GuiCommandType.SettingsShow);
+            AddToolStipItem(Locale.SetItemProperties, GuiCommandType.SelectionProperties);
         }
     }
 

@@ -13,7 +13,7 @@ namespace EldeVel.DrawingTool.GuiCommands
     internal sealed class GoToNextPageGuiCommand : AbstractGuiCommand
     {
         public GoToNextPageGuiCommand(IPerson pPerson)
-            : base(pPerson, GuiCommandType.NavigationForward, Locale.NextPage)
+            : base(pPerson, GuiCommandType.PageShowNext, Locale.NextPage)
         {
             IController zController = EldeVel.Model.SingletonRepository.ServiceManager.GetController();
             zController.PageIndexChanged += Controller_PageIndexChanged;

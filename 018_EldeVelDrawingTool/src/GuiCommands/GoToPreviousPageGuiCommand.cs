@@ -25,7 +25,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         /// </summary>
         /// <param name="pPerson">Person that is executing this command.</param>
         public GoToPreviousPageGuiCommand(IPerson pPerson)
-            : base(pPerson, GuiCommandType.PreviousPageCommand, Locale.PreviousPage)
+            : base(pPerson, GuiCommandType.PageShowPrevious, Locale.PreviousPage)
         {
             IController zController = EldeVel.Model.SingletonRepository.ServiceManager.GetController();
             zController.PageIndexChanged += Controller_PageIndexChanged;

@@ -22,7 +22,7 @@ namespace EldeVel.DrawingTool.GuiCommands
 		/// </summary>
 		/// <param name="pController">Object Controller</param>
         /// <param name="pPerson">The IPerson instance that will execute the GuiCommand.</param>
-        public MediaPauseGuiCommand(IPerson pPerson, IController pController) : base( pPerson, GuiCommandType.ChangeShade, Locale.TpfPause )
+        public MediaPauseGuiCommand(IPerson pPerson, IController pController) : base( pPerson, GuiCommandType.MediaPause, Locale.TpfPause )
         {
 			m_Controller = pController;   
 		}

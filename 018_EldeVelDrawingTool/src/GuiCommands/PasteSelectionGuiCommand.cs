@@ -12,7 +12,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         private readonly IController m_Controller;
 
         public PasteSelectionGuiCommand(IPerson pPerson, IController pController) : 
-            base(pPerson, GuiCommandType.ePasteSelection, Locale.Paste)
+            base(pPerson, GuiCommandType.Paste, Locale.Paste)
         {
             Shortcut = Shortcut.CtrlV;
             m_Controller = pController;

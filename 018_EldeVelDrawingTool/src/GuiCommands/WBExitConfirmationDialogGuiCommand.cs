@@ -83,7 +83,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                 {
                     bool isDataSaved = false;
                     //saving white board 
-                    IGuiCommand zCommand = zGuiManager.GetCommand(GuiCommandType.SaveWhiteBoardCommand);
+                    IGuiCommand zCommand = zGuiManager.GetCommand(GuiCommandType.PageSet);
                     // The save command reports its outcome through this callback. The flag is read
                     // right after Execute returns, so only an outcome reported during that call
                     // counts, and otherwise false is returned as if the user had cancelled.

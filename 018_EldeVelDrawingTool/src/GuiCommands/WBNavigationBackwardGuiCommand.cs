@@ -21,7 +21,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         /// <param name="pPerson"></param>
         /// <param name="pController"></param>
         public WBNavigationBackwardGuiCommand(IPerson pPerson, IController pController)
-            : base(pPerson, GuiCommandType.WbNavigationBackward, Locale.DTPrevPage)
+            : base(pPerson, GuiCommandType.PreviousPageButton, Locale.DTPrevPage)
         {
             m_Controller = pController;
             m_Controller.PageIndexChanged += m_Controller_PageIndexChanged;

@@ -26,7 +26,7 @@ namespace EldeVel.DrawingTool.GuiCommands
 		/// <param name="pPerson">The Gui Party.</param>
 		/// <param name="pController">The controller.</param>
 		public WBNavigationForwardGuiCommand(IPerson pPerson, IController pController)
-			: base(pPerson, GuiCommandType.WBPageForward, Locale.DTNextPage)
+			: base(pPerson, GuiCommandType.NextPageButton, Locale.DTNextPage)
 		{
 			m_Controller = pController;
 			m_Controller.PageIndexChanged += m_Controller_PageIndexChanged;

@@ -94,7 +94,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                                 bool isDataSaved = false;
                                 // The save result is read after Execute returns, so the callback
                                 // must run synchronously for the check below to see it.
-                                ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(GuiCommandType.eDTSaveWB).Execute((Action<bool>)((bool opresult) =>
+                                ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(GuiCommandType.PageSet).Execute((Action<bool>)((bool opresult) =>
                                 {
                                     isDataSaved = opresult;
                                 }));
@@ -128,7 +128,7 @@ namespace EldeVel.DrawingTool.GuiCommands
             // failure.
             int loadResult = (int)EldeVel.DocumentLoadSave.DocumentLoad.EDocumentLoadResults.DOCUMENT_LOAD_INVALID_FILE;
             DocumentLoad.DocumentLoadArgs args = new DocumentLoad.DocumentLoadArgs(fileName);
-            Document _pendingDocument = EldeVel.DocumentLoadSave.Utility.LoadDocument(DocumentType.PB, args, out loadResult, pSender);
+            Document _pendingDocument = EldeVel.DocumentLoadSave.Utility.LoadDocument(DocumentType.Default, args, out loadResult, pSender);
             if (_pendingDocument != null)
             {
                 // A file that loads but is not shaped like a whiteboard is rejected as an invalid

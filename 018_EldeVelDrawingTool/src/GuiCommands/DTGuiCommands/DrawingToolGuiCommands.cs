@@ -97,16 +97,16 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
             // Each lookup below finds a command registered earlier by its type. The two-argument
             // InitIcons calls pass the small image first and the large one second, going by the
             // _sm and _big resource pairs.
-            m_manager.GetCommand(GuiCommandType.EditCopy).InitIcons(Resources.copy_sm, Resources.copy);
+            m_manager.GetCommand(GuiCommandType.COPY).InitIcons(Resources.copy_sm, Resources.copy);
             m_manager.GetCommand(GuiCommandType.EditCut)
                      .InitIcons(Resources.cut_sm,
                                 Resources.cut_big);
 
-            m_manager.GetCommand(GuiCommandType.SelectionPaste)
+            m_manager.GetCommand(GuiCommandType.Paste)
                      .InitIcons(Resources.paste_sm, // small icon for paste
                                 Resources.paste_big); // large icon for paste
 
-            m_manager.GetCommand(GuiCommandType.EditDelete)
+            m_manager.GetCommand(GuiCommandType.Delete)
                      .InitIcons(Resources.delete_sm, // small icon for delete
                                 Resources.delete_big); // large icon for delete
 
@@ -124,18 +124,18 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
             m_manager.GetCommand(GuiCommandType.PageSet).
                 InitIcons(Resources.save, Resources.save);
 
-            m_manager.GetCommand(GuiCommandType.WBOpenFileGuiCommand).
+            m_manager.GetCommand(GuiCommandType.eDTOpenFile).
                 InitIcons(Resources.open, Resources.open);
 
             // The four-argument form passes the regular small and large pair followed by the
             // matching pair from the _kid resources.
-            m_manager.GetCommand(GuiCommandType.WhiteBoard).
+            m_manager.GetCommand(GuiCommandType.WhiteBackground).
                 InitIcons(Resources.whiteboard_s, Resources.whiteboard, Resources.whiteboard_s_kid, Resources.whiteboard_kid);
 
-            // From here on, each command is registered just before its icon call, which keeps the
-            // register-then-look-up order.
+            // From here on, each command is registered before its icon call; the page-button icons
+            // go to the whiteboard navigation commands registered above.
             m_manager.Register(new CaptureScreenDTGuiCommand(controller, person));
-            m_manager.GetCommand(GuiCommandType.CapturedData).
+            m_manager.GetCommand(GuiCommandType.CaptureScreenDT).
                 InitIcons(Resources.capture_s, Resources.capture, Resources.capture_s_kid, Resources.capture_kid);
 
 
@@ -144,11 +144,11 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
                 InitIcons(Resources.appli_ppt_s, Resources.appli_ppt, Resources.appli_ppt_s_kid, Resources.appli_ppt_kid);
 
             m_manager.Register(new GoToNextPageGuiCommand(person));
-            m_manager.GetCommand(GuiCommandType.NavigationForward).
+            m_manager.GetCommand(GuiCommandType.NextPageButton).
                 InitIcons(Resources.nextPage_big, Resources.nextPage_big);
 
             m_manager.Register(new GoToPreviousPageGuiCommand(person));
-            m_manager.GetCommand(GuiCommandType.NavigationBackward).
+            m_manager.GetCommand(GuiCommandType.PreviousPageButton).
                 InitIcons(Resources.prevPage_big, Resources.prevPage_big);
 
             // Register print command
