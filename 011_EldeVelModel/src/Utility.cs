@@ -18,6 +18,14 @@ namespace EldeVel.Model
     public static class Utility
     {
         /// <summary>
+        /// True while the key with the given virtual-key code is held down.
+        /// </summary>
+        public static bool IsKeyPressed(int vKey)
+        {
+            return (Win32Functions.GetKeyState(vKey) & 0x8000) != 0;
+        }
+
+        /// <summary>
         /// Brings the window with the given handle to the front, shown in its normal size.
         /// </summary>
         public static void ShowWindow(int hWnd)

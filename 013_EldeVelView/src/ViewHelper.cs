@@ -502,7 +502,7 @@ namespace EldeVel.View
             var person = SingletonRepository.ServiceManager.GetPersonManager().GetMousePerson();
             // Markers, icons and figures are hit-tested only in presenter mode. In any other mode,
             // the controller decides the cursor.
-            if (person.Mode == PresenterMode.PresenterMode)
+            if (person.Mode == PresenterMode.Editing)
             {
                 MarkerType markerUnderMouse = m_View.Engine.IsPointOnMarker(m_View, pMouseLocation);
 
