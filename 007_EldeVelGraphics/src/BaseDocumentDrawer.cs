@@ -352,6 +352,60 @@ namespace EldeVel.Graphics
         }
 
         /// <summary>
+        /// Draws one object under WorldTransform, which holds the parent's world matrix on entry:
+        /// hidden, unflagged and culled objects are skipped, the object's own matrix is prepended,
+        /// the per-type helper draws it (a container draws its children), then its shade and its
+        /// link icon follow.
+        /// </summary>
+        private void DrawObjectInternal(ObjectWithProperties obj, Graphics graphics, float scale, bool isHighQuality,
+                                        bool shouldDrawIcons, bool drawToImage)
+        {
+            if (!obj.Visible || !ShouldDrawObject(graphics, obj))
+            {
+                return;
+            }
+
+            WorldTransform.Multiply(obj.TransformMatrix, MatrixOrder.Prepend);
+            var container = obj as BaseContainerObject;
+            if (container != null)
+            {
+                Matrix containerTransform = WorldTransform;
+                foreach (ObjectWithProperties child in container)
+                {
+                    DrawObject(child, graphics, scale, isHighQuality, shouldDrawIcons, drawToImage, containerTransform);
+                }
+                WorldTransform = containerTransform;
+            }
+            else if (obj.RenderFlag)
+            {
+                if (obj is Highliter || obj is BaseMarker || obj is Line)
+                {
+                    using (Pen lPen = CreatePen(obj, scale))
+                    {
+                        if (obj is Highliter) DrawHighliter((Highliter)obj, graphics, lPen);
+                        else if (obj is BaseMarker) DrawPen((BaseMarker)obj, graphics, lPen);
+                        else DrawLine((Line)obj, graphics, lPen);
+                    }
+                }
+                else if (obj is FilledObject) DrawAutoShape((FilledObject)obj, graphics, scale, isHighQuality);
+                else if (obj is BaseObjectWithText) DrawText((BaseObjectWithText)obj, graphics, scale, isHighQuality);
+                else if (obj is ImageObject) DrawImage((ImageObject)obj, graphics, drawToImage);
+                else if (obj is Eraser) DrawEraser((Eraser)obj, graphics, (int)(((Eraser)obj).EraserWidth * scale));
+                // The live media control stands on the screen only; an image or bitmap has no place for it.
+                else if (obj is BaseMediaObject && !drawToImage) DrawMediaObject((BaseMediaObject)obj, graphics);
+            }
+
+            if (obj.Shade.ShadeType != ShadeType.None)
+            {
+                DrawShade(graphics, obj, shouldDrawIcons);
+            }
+            if (shouldDrawIcons && obj.Link.LinkType != LinkType.None && obj.Shade.ShadeType != ShadeType.AroundRectangle)
+            {
+                DrawLink(obj, graphics);
+            }
+        }
+
+        /// <summary>
         /// Visibility test. It unions the object's bounds with its shade and link icon bounds, then
         /// checks whether anything overlaps the visible clip region expressed in world coordinates.
         /// </summary>

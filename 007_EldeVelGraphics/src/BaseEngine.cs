@@ -33,6 +33,7 @@ namespace EldeVel.Graphics
 {
     using Graphics = System.Drawing.Graphics;
     using Utility = EldeVel.Model.Utility;
+    using SingletonRepository = EldeVel.Model.SingletonRepository;
 
     /// <summary>
     /// This class encapsulates graphics operations needed for displaying and changing any kind of Interactive Object.
@@ -816,6 +817,24 @@ namespace EldeVel.Graphics
             if (currentSelection.Contains(onObj))
                 result = currentSelection.ID;
             return result;
+        }
+
+        /// <summary>
+        /// The ID of the topmost temporary object under the point, or Guid.Empty when none is.
+        /// </summary>
+        private Guid HitTestTemporaryObjects(IView pControl, PointF pPoint, Page pPage)
+        {
+            if (pPage != null)
+            {
+                for (int i = pPage.TemporaryObjects.Count - 1; i >= 0; i--)
+                {
+                    if (GetGroupFigureAtPoint(pPage.TemporaryObjects[i], pPoint) != null)
+                    {
+                        return pPage.TemporaryObjects[i].ID;
+                    }
+                }
+            }
+            return Guid.Empty;
         }
 
         /// <summary>

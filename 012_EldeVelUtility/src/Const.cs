@@ -8,8 +8,20 @@ namespace EldeVel.Utility
 		public const string PBRotatorProcessName = "Rotator";
 	}
 
+	/// <summary>
+	/// The connected device as the tools' settings store it (ConnectDeviceType accepts 1 and 2,
+	/// with 1 the default).
+	/// </summary>
 	public enum DeviceType
 	{
-		DEVICE_WB
+		DEVICE_WB = 1
+	}
+
+	public static class DevType
+	{
+		/// <summary>
+		/// The other device type the settings accept; it has its own help file.
+		/// </summary>
+		public const int TT_AVC = 2;
 	}
 }

@@ -45,7 +45,7 @@ namespace TrayApplication.TrayApplicationGuiCommandManager
             Register(new CalibrateToolGuiCommand(Person));
             GetCommand(GuiCommandType.FingerToolsPaint).InitIcons(Properties.Resources.DrawingTool, Properties.Resources.DrawingTool);
             GetCommand(GuiCommandType.ToggleScreenKeyboard).InitIcons(Properties.Resources.keyboard_sm, Properties.Resources.keyboard_sm);
-            GetCommand(GuiCommandType.MAGNIFIER_TOOL).InitIcons(Properties.Resources.magnifier_sm, Properties.Resources.magnifier_sm);
+            GetCommand(GuiCommandType.MagnifierTool).InitIcons(Properties.Resources.magnifier_sm, Properties.Resources.magnifier_sm);
             GetCommand(GuiCommandType.ScreenShadeTool).InitIcons(Properties.Resources.screenShade_sm, Properties.Resources.screenShade_sm);
             GetCommand(GuiCommandType.SpotlightTool).InitIcons(Properties.Resources.spotlight_sm, Properties.Resources.spotlight_sm);
             GetCommand(GuiCommandType.RecorderTool).InitIcons(Properties.Resources.recorder_sm, Properties.Resources.recorder_sm);

@@ -1,0 +1,100 @@
+using System.Drawing;
+using EldeVel.Graphics;
+using EldeVel.Model;
+using EldeVel.Model.Abstractions;
+using EldeVel.Model.Autoshapes;
+using EldeVel.Model.Interface;
+using EldeVel.Model.Property;
+using EldeVel.Utility;
+using Xunit;
+using Pen = EldeVel.Model.Drawn.Pen;
+
+namespace EldeVelGraphics.Tests
+{
+    /// <summary>
+    /// An engine as the program's views have one: its pages are drawn by the Eldevel drawer.
+    /// </summary>
+    internal sealed class PageEngine : BaseEngine
+    {
+        protected override IDocumentDrawer CreateDocumentDrawer(IDocumentDrawer pDrawer)
+        {
+            return new EldevelDocumentDrawer(m_MenuMarker.Width, 1f, pDrawer != null ? pDrawer.Page : null);
+        }
+
+        protected override void DrawSelection(Selection pSelection, float pWidth, float pHeight, Graphics pGraphics) { }
+        public override void InvalidateRegion(IView pView, Page pPage, AbstractRectangle pRegion) { }
+        public override Bitmap ToTransparentBitmap(Page pPage, int pWidth, int pHeight, int pOriginalWidth, int pOriginalHeight) { return null; }
+    }
+
+    public class DrawerTests
+    {
+        private static Bitmap Export(Page page)
+        {
+            var bitmap = new Bitmap(400, 300);
+            using (var engine = new PageEngine())
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                engine.ToImage(page, graphics, 400, 300, 400, 300, false);
+            }
+            return bitmap;
+        }
+
+        private static bool Differs(Bitmap bitmap, Rectangle area, Color background)
+        {
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    if (bitmap.GetPixel(x, y).ToArgb() != background.ToArgb())
+                        return true;
+            return false;
+        }
+
+        [Fact]
+        public void PageWithStrokeShapeAndTextIsDrawnWhereTheObjectsStand()
+        {
+            var page = new Page { BackgroundColor = Color.White };
+
+            // A stroke from (-180,-100) to (-20,-100) in world units, stored around its centre.
+            var pen = new Pen(new AbstractPropertySet());
+            pen.Properties.Add(PropertyTypes.Color, new ColorPropertyValue(Color.Red));
+            pen.Properties.Add(PropertyTypes.LineWeight, new LineWeightPropertyValue(6));
+            pen.Points.AddRange(new[] { new PointF(-80, 0), new PointF(0, 0), new PointF(80, 0) });
+            pen.Frame = new AbstractRectangle(PointF.Empty, new PointF(160, 0));
+            pen.Position = new PointF(-100, -100);
+            page.Add(pen);
+
+            // A filled square of 100 x 100 standing at (100,-50).
+            var square = new Square();
+            square.CreateObject();
+            square.Scale = new PointF(0.5f, 0.5f);
+            square.Position = new PointF(100, -50);
+            square.Properties.Add(PropertyTypes.FillColor, new ColorPropertyValue(Color.Blue));
+            square.Properties.Add(PropertyTypes.LineColor, new ColorPropertyValue(Color.Black));
+            square.Properties.Add(PropertyTypes.LineWeight, new LineWeightPropertyValue(2));
+            page.Add(square);
+
+            // The default text box spans 200 x 60 around (-100,80).
+            var text = new Text();
+            text.Position = new PointF(-100, 80);
+            page.Add(text);
+
+            // A hidden object is not drawn.
+            var hidden = new Square();
+            hidden.CreateObject();
+            hidden.Scale = new PointF(0.2f, 0.2f);
+            hidden.Position = new PointF(150, 100);
+            hidden.Properties.Add(PropertyTypes.FillColor, new ColorPropertyValue(Color.Green));
+            hidden.Visible = false;
+            page.Add(hidden);
+
+            using (Bitmap bitmap = Export(page))
+            {
+                // World (0,0) is the bitmap's centre (200,150).
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(300, 100).ToArgb());
+                Assert.True(Differs(bitmap, new Rectangle(0, 205, 200, 50), Color.White));
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(350, 250).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 10).ToArgb());
+            }
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using EldeVel.Controller.CommonGuiCommands.Base;
+using EldeVel.DrawingTool;
+using EldeVel.DrawingTool.GuiCommands;
+using EldeVel.Model;
+using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
+using Xunit;
+
+namespace EldeVelDrawingTool.Tests
+{
+    /// <summary>
+    /// The drawing tool as Program.Main builds it: its manager, view and command set, driven through
+    /// the mouse person's own command manager. The services are process-wide, so one tool serves
+    /// every test and the tests run one after another.
+    /// </summary>
+    public class DrawingToolTests
+    {
+        private static readonly object m_Lock = new object();
+        private static DrawingToolManager m_Manager;
+
+        private static IGuiCommandManager Commands
+        {
+            get
+            {
+                lock (m_Lock)
+                {
+                    if (m_Manager == null)
+                    {
+                        EldeVel.Configuration.GlobalSettings.AppType = EldeVel.Configuration.GlobalSettings.ApplicationType.DrawingTool;
+                        m_Manager = new DrawingToolManager();
+                    }
+                }
+                return ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager;
+            }
+        }
+
+        private static IController Controller { get { return ServiceManager.GetController(); } }
+
+        private static void Draw(Page pPage)
+        {
+            pPage.Add(new EldeVel.Model.Drawn.Line(new PointF(10, 10), new PointF(200, 120)));
+        }
+
+        [Fact]
+        public void StartsOnTheTransparentPageAfterTenWhitePages()
+        {
+            lock (m_Lock)
+            {
+                IGuiCommandManager commands = Commands;
+                ((AbstractGuiCheckableCommand)commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+                Assert.Equal(11, Controller.GetDocument().Pages.Count);
+                Assert.Equal(10, Controller.GetCurrentPageIndex());
+                Assert.Equal("Transparent", Controller.ActiveView.Page.Caption);
+            }
+        }
+
+        [Fact]
+        public void WhiteboardModeGoesToTheWhitePagesAndBack()
+        {
+            lock (m_Lock)
+            {
+                var whiteBoard = (AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground);
+                whiteBoard.Checked = false;
+                whiteBoard.Checked = true;
+                Assert.Equal(0, Controller.GetCurrentPageIndex());
+                Assert.True(Controller.IsManipulationsAllowed);
+                whiteBoard.Checked = false;
+                Assert.Equal(10, Controller.GetCurrentPageIndex());
+            }
+        }
+
+        [Fact]
+        public void PageButtonsStepThroughTheWhitePagesAndStopAtTheLast()
+        {
+            lock (m_Lock)
+            {
+                var whiteBoard = (AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground);
+                whiteBoard.Checked = true;
+                Controller.SetCurrentPage(0);
+                IGuiCommand next = Commands.GetCommand(GuiCommandType.NextPageButton);
+                next.Execute();
+                Assert.Equal(1, Controller.GetCurrentPageIndex());
+                Commands.GetCommand(GuiCommandType.PreviousPageButton).Execute();
+                Assert.Equal(0, Controller.GetCurrentPageIndex());
+                Controller.SetCurrentPage(9);
+                Assert.False(next.Enabled);
+                next.Execute();
+                Assert.Equal(9, Controller.GetCurrentPageIndex());
+                whiteBoard.Checked = false;
+            }
+        }
+
+        [Fact]
+        public void ClearAllEmptiesTheCurrentPage()
+        {
+            lock (m_Lock)
+            {
+                IGuiCommand clearAll = Commands.GetCommand(GuiCommandType.ClearAll);
+                Draw(Controller.ActiveView.Page);
+                Controller.FireModelChanged(null);
+                clearAll.Execute();
+                Assert.Equal(0, Controller.ActiveView.Page.Count);
+            }
+        }
+
+        [Fact]
+        public void EraseAllEmptiesEveryWhitePageOnceSaved()
+        {
+            lock (m_Lock)
+            {
+                IGuiCommand eraseAll = Commands.GetCommand(GuiCommandType.New);
+                Draw(Controller.GetDocument().Pages[3]);
+                Controller.GetDocument().Pages[5].BackgroundColor = Color.Yellow;
+                WhiteBoardGuiCommand.IsWBSaved = true;
+                eraseAll.Execute();
+                Assert.False(DrawingToolManager.IsWBContainsObjects());
+                Assert.Equal(0, Controller.GetCurrentPageIndex());
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+            }
+        }
+
+        [Fact]
+        public void SavedWhiteboardOpensAsTenPages()
+        {
+            lock (m_Lock)
+            {
+                var save = (WBSaveFileGuiCommand)Commands.GetCommand(GuiCommandType.PageSet);
+                string file = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid() + ".pwb");
+                Draw(Controller.GetDocument().Pages[2]);
+                WhiteBoardGuiCommand.IsWBSaved = false;
+                Assert.True(save.Save(file));
+                Assert.True(WhiteBoardGuiCommand.IsWBSaved);
+                int result;
+                Document loaded = EldeVel.DocumentLoadSave.Utility.LoadDocument(EldeVel.DocumentLoadSave.DocumentType.Default,
+                    new EldeVel.DocumentLoadSave.DocumentLoad.DocumentLoadArgs(file), out result, null);
+                Assert.Equal(10, loaded.Pages.Count);
+                Assert.Equal(1, loaded.Pages[2].Count);
+                File.Delete(file);
+            }
+        }
+    }
+}
