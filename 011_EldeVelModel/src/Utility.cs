@@ -18,6 +18,57 @@ namespace EldeVel.Model
     public static class Utility
     {
         /// <summary>
+        /// Media objects of the list are left out of the next drawing pass.
+        /// </summary>
+        public static void SetNotRenderFlagMedia(IEnumerable<ObjectWithProperties> pObjects)
+        {
+            foreach (ObjectWithProperties obj in pObjects)
+                if (obj is BaseMediaObject)
+                    obj.RenderFlag = false;
+        }
+
+        /// <summary>
+        /// Only the media objects of the list are drawn in the next drawing pass.
+        /// </summary>
+        public static void SetRenderFlagMedia(IEnumerable<ObjectWithProperties> pObjects)
+        {
+            foreach (ObjectWithProperties obj in pObjects)
+                obj.RenderFlag = obj is BaseMediaObject;
+        }
+
+        /// <summary>
+        /// Every object of the list is drawn again.
+        /// </summary>
+        public static void SetRenderFlagAll(IEnumerable<ObjectWithProperties> pObjects)
+        {
+            foreach (ObjectWithProperties obj in pObjects)
+                obj.RenderFlag = true;
+        }
+
+        /// <summary>
+        /// Returns the page's single objects that lie after (above) the media object and overlap
+        /// it, to be drawn into its picture; pIsAfter tells whether there are any.
+        /// </summary>
+        public static List<ObjectWithProperties> SetRenderFlagBeforeAfter(Page pPage, BaseMediaObject pMedia, ref bool pIsAfter)
+        {
+            List<ObjectWithProperties> objects = new List<ObjectWithProperties>();
+            GetUngroupedObjects(new ObjectWithProperties[] { pPage }, objects, false);
+            int index = objects.IndexOf(pMedia);
+            RectangleF bounds = pMedia.GetBounds();
+            List<ObjectWithProperties> after = new List<ObjectWithProperties>();
+            for (int i = index + 1; i < objects.Count && index >= 0; i++)
+            {
+                if (((RectangleF)objects[i].GetBounds()).IntersectsWith(bounds))
+                {
+                    objects[i].RenderFlag = true;
+                    after.Add(objects[i]);
+                }
+            }
+            pIsAfter = after.Count > 0;
+            return after;
+        }
+
+        /// <summary>
         /// True while the key with the given virtual-key code is held down.
         /// </summary>
         public static bool IsKeyPressed(int vKey)

@@ -1,13 +1,17 @@
+using System;
 using System.Drawing;
 using EldeVel.Graphics;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Autoshapes;
+using EldeVel.Model.Settings;
+using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
 using Xunit;
 using Pen = EldeVel.Model.Drawn.Pen;
+using Text = EldeVel.Model.Drawn.Text;
 
 namespace EldeVelGraphics.Tests
 {
@@ -26,8 +30,24 @@ namespace EldeVelGraphics.Tests
         public override Bitmap ToTransparentBitmap(Page pPage, int pWidth, int pHeight, int pOriginalWidth, int pOriginalHeight) { return null; }
     }
 
+    /// <summary>
+    /// The settings service the program hands the model; shapes take their colours from it.
+    /// </summary>
+    internal sealed class TestServices : IServicesFactory
+    {
+        public object CreateServiceOfType(Type pType)
+        {
+            return pType == typeof(IEBConfigManager) ? CommonConfiguration.EBConfigManager.Instance() : null;
+        }
+    }
+
     public class DrawerTests
     {
+        public DrawerTests()
+        {
+            ServiceManager.Initialize(new TestServices());
+        }
+
         private static Bitmap Export(Page page)
         {
             var bitmap = new Bitmap(400, 300);
@@ -67,9 +87,9 @@ namespace EldeVelGraphics.Tests
             square.CreateObject();
             square.Scale = new PointF(0.5f, 0.5f);
             square.Position = new PointF(100, -50);
-            square.Properties.Add(PropertyTypes.FillColor, new ColorPropertyValue(Color.Blue));
-            square.Properties.Add(PropertyTypes.LineColor, new ColorPropertyValue(Color.Black));
-            square.Properties.Add(PropertyTypes.LineWeight, new LineWeightPropertyValue(2));
+            square.Properties[PropertyTypes.FillColor] = new ColorPropertyValue(Color.Blue);
+            square.Properties[PropertyTypes.LineColor] = new ColorPropertyValue(Color.Black);
+            square.Properties[PropertyTypes.LineWeight] = new LineWeightPropertyValue(2);
             page.Add(square);
 
             // The default text box spans 200 x 60 around (-100,80).
@@ -82,7 +102,7 @@ namespace EldeVelGraphics.Tests
             hidden.CreateObject();
             hidden.Scale = new PointF(0.2f, 0.2f);
             hidden.Position = new PointF(150, 100);
-            hidden.Properties.Add(PropertyTypes.FillColor, new ColorPropertyValue(Color.Green));
+            hidden.Properties[PropertyTypes.FillColor] = new ColorPropertyValue(Color.Green);
             hidden.Visible = false;
             page.Add(hidden);
 

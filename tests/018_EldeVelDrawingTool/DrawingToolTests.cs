@@ -43,7 +43,9 @@ namespace EldeVelDrawingTool.Tests
 
         private static void Draw(Page pPage)
         {
-            pPage.Add(new EldeVel.Model.Drawn.Line(new PointF(10, 10), new PointF(200, 120)));
+            var pen = new EldeVel.Model.Drawn.Pen();
+            pen.Points = new System.Collections.Generic.List<PointF> { new PointF(10, 10), new PointF(200, 120), new PointF(300, 40) };
+            pPage.Add(pen);
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace EldeVel.Model.Abstractions
         private Shade m_Shade;//признак маскировки для говарящих рук
         private bool m_Visible; //видимость объекта        
         private bool m_IsDrawGifFrontMedia = false;
+        [NonSerialized]
+        private bool m_DoNotRender; //the drawer skips the object while set
 
         private Matrix m_transformMatrix = null;
         private Matrix m_invertedTransformMatrix = null;
@@ -47,6 +49,16 @@ namespace EldeVel.Model.Abstractions
         private bool m_isInvertedGlobalTransformMatrixValid = false;
 
         #endregion Fields
+
+        /// <summary>
+        /// Whether the document drawer draws this object; the engine clears it for a pass that
+        /// draws only some objects and sets it again afterwards (see Utility.SetRenderFlag*).
+        /// </summary>
+        public bool RenderFlag
+        {
+            get { return !m_DoNotRender; }
+            set { m_DoNotRender = !value; }
+        }
 
         #region Ctor(s)
 
