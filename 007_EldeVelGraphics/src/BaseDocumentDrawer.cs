@@ -360,7 +360,7 @@ namespace EldeVel.Graphics
         private void DrawObjectInternal(ObjectWithProperties obj, Graphics graphics, float scale, bool isHighQuality,
                                         bool shouldDrawIcons, bool drawToImage)
         {
-            if (!obj.Visible || !ShouldDrawObject(graphics, obj))
+            if (!obj.Visible || !obj.RenderFlag || !ShouldDrawObject(graphics, obj))
             {
                 return;
             }
@@ -376,7 +376,7 @@ namespace EldeVel.Graphics
                 }
                 WorldTransform = containerTransform;
             }
-            else if (obj.RenderFlag)
+            else
             {
                 if (obj is Highliter || obj is BaseMarker || obj is Line)
                 {

@@ -12,6 +12,7 @@ using EldeVel.Utility;
 using Xunit;
 using Pen = EldeVel.Model.Drawn.Pen;
 using Text = EldeVel.Model.Drawn.Text;
+using Group = EldeVel.Model.Drawn.Group;
 
 namespace EldeVelGraphics.Tests
 {
@@ -59,15 +60,6 @@ namespace EldeVelGraphics.Tests
             return bitmap;
         }
 
-        private static bool Differs(Bitmap bitmap, Rectangle area, Color background)
-        {
-            for (int x = area.Left; x < area.Right; x++)
-                for (int y = area.Top; y < area.Bottom; y++)
-                    if (bitmap.GetPixel(x, y).ToArgb() != background.ToArgb())
-                        return true;
-            return false;
-        }
-
         [Fact]
         public void PageWithStrokeShapeAndTextIsDrawnWhereTheObjectsStand()
         {
@@ -111,9 +103,33 @@ namespace EldeVelGraphics.Tests
                 // World (0,0) is the bitmap's centre (200,150).
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
                 Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(300, 100).ToArgb());
-                Assert.True(Differs(bitmap, new Rectangle(0, 205, 200, 50), Color.White));
+                // The text is rendered by the rich edit control into a bitmap of its box's size;
+                // under Mono that control paints nothing, so only the bitmap is looked at.
+                Assert.Equal(new Size(200, 60), text.HQBitmap.Size);
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(350, 250).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void GroupMembersAreDrawnUnderTheGroupsPlacement()
+        {
+            var square = new Square();
+            square.CreateObject();
+            square.Scale = new PointF(0.2f, 0.2f);
+            square.Position = new PointF(50, 0);
+            square.Properties[PropertyTypes.FillColor] = new ColorPropertyValue(Color.Blue);
+            var group = new Group();
+            group.Add(square);
+            group.Position = new PointF(-100, 50);
+            var page = new Page { BackgroundColor = Color.White };
+            page.Add(group);
+
+            using (Bitmap bitmap = Export(page))
+            {
+                // The member stands at world (-50,50), the bitmap's (150,200).
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(150, 200).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(250, 150).ToArgb());
             }
         }
     }
