@@ -46,14 +46,13 @@ namespace EldeVel.Model
         }
 
         /// <summary>
-        /// Returns the page's single objects that lie after (above) the media object and overlap
-        /// it, to be drawn into its picture; pIsAfter tells whether there are any.
+        /// Returns the page's objects that lie after (above) the one holding the media object and
+        /// overlap it, to be drawn into its picture; pIsAfter tells whether there are any.
         /// </summary>
         public static List<ObjectWithProperties> SetRenderFlagBeforeAfter(Page pPage, BaseMediaObject pMedia, ref bool pIsAfter)
         {
-            List<ObjectWithProperties> objects = new List<ObjectWithProperties>();
-            GetUngroupedObjects(new ObjectWithProperties[] { pPage }, objects, false);
-            int index = objects.IndexOf(pMedia);
+            List<ObjectWithProperties> objects = new List<ObjectWithProperties>(pPage);
+            int index = objects.FindIndex(o => o == pMedia || Array.IndexOf(o.GetAllObjects(true, false), pMedia) >= 0);
             RectangleF bounds = pMedia.GetBounds();
             List<ObjectWithProperties> after = new List<ObjectWithProperties>();
             for (int i = index + 1; i < objects.Count && index >= 0; i++)
