@@ -19,7 +19,7 @@ namespace EldeVel
                 case (AttachmentType.FlashObject):
                     atttributes = ((AbstractBLOBObject)att).Source.GetBLOBStreamSize() + " " + Locale.Bytes;
                                                                                                                             break;
-                case (AttachmentType.OleObject):
+                case (AttachmentType.OleObject) when AttachmentType.OleObject != AttachmentType.Hyperlink:
                     // Cuts from the last backslash to the end, so "C:\docs\a.doc" becomes
                     // "C:\docs".
                     atttributes = att.Path.Remove(att.Path.LastIndexOf('\\'), att.Path.Length - att.Path.LastIndexOf('\\'));

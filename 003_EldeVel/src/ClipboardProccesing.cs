@@ -16,6 +16,7 @@ using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Dialogs;
 using EldeVel.Model.Drawn;
+using Group = EldeVel.Model.Drawn.Group;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Property;

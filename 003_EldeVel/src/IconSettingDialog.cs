@@ -51,7 +51,7 @@ namespace EldeVel
         public IconSettingDialog()
         {
             InitializeComponent();
-			((Form)this).SetRightToLeft();
+			RTLUtility.SetRightToLeft(this);
             SetLocalization();
         }
 

@@ -455,7 +455,7 @@ namespace EldeVel
 			PageListMenu = new ContextMenu();
 
 			// Create menu
-			MenuItem newItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddNewPage), 0, true,commandManager.GetCommand(GuiCommandType.NewPage));
+			IconMenuItem newItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddNewPage), 0, true,commandManager.GetCommand(GuiCommandType.NewPage));
 			MenuItem clearItem				= new IconMenuItem(Locale.RemoveAmps(Locale.ClearPage), 1, true, commandManager.GetCommand(GuiCommandType.ClearPage));
 			MenuItem deleteBkItem			= new IconMenuItem(Locale.RemoveAmps(Locale.DeletePageBackground), 2, true, commandManager.GetCommand(GuiCommandType.DeleteBackgroundPage));
 			MenuItem deleteItem				= new IconMenuItem(Locale.RemoveAmps(Locale.DeleteCurrentPage), 3, true, commandManager.GetCommand(GuiCommandType.DeletePage));
@@ -993,7 +993,7 @@ namespace EldeVel
 			{
 				if (obj is BaseMediaObject)
 				{
-					((obj as BaseMediaObject).MediaControl.AutoStart = false);
+					(obj as BaseMediaObject).MediaControl.AutoStart = false;
 				}
 			}
 

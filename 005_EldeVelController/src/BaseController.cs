@@ -24,6 +24,7 @@ using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.UndoRedo.Interface;
 using EldeVel.Utility;
 using Control=System.Windows.Forms.Control;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller
 {

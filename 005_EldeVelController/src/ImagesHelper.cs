@@ -18,6 +18,8 @@ using Win32Interop;
 
 namespace EldeVel.Controller
 {
+    using Graphics = System.Drawing.Graphics;
+
     public static class ImagesHelper
     {
         /// <summary>
@@ -60,7 +62,7 @@ namespace EldeVel.Controller
         /// device-independent unit. PNG keeps the alpha channel. The stream stays open because it
         /// is the BitmapImage's source.
         /// </summary>
-        public static BitmapImage ConvertImageToWPF(Image image)
+        public static BitmapImage ConvertImageToWPF(this Image image)
         {
             var bitmap = new Bitmap(image);
             bitmap.SetResolution(96, 96);
@@ -73,6 +75,13 @@ namespace EldeVel.Controller
             bitmapImage.EndInit();
 
             return bitmapImage;
+        }
+
+        /// <summary>Mirrors the image for a right-to-left language.</summary>
+        public static void SetRightToLeft(this Image image)
+        {
+            if (EldeVel.Localization.Locale.IsRightToLeft)
+                image.RotateFlip(RotateFlipType.RotateNoneFlipX);
         }
 
         public static Bitmap MakeBlackAndWhiteImage(Image sourceBitmap)

@@ -2,7 +2,7 @@
  * Stand-in under Mono on Linux for the rest of the Windows API the code calls (gdi32, winmm,
  * version, shell32, comctl32), and for the product family's own native DLLs that can't be had
  * (MouseHooker, CommonLocalization, AviConverter, DXScreenShot). Bitmaps, device contexts and
- * the copies that capture the screen are in gdi32.c; pens, lines and mapping modes draw nothing
+ * the copies that capture the screen, pens and lines are in gdi32.c; mapping modes change nothing
  * here. The rest does the plainest thing that lets the code run.
  */
 #include <stdint.h>
@@ -15,9 +15,6 @@ typedef int BOOL;
 typedef uint32_t DWORD;
 
 /* gdi32 */
-static intptr_t next_gdi = 0x1000;
-static void *gdi_object(void) { return (void *)__atomic_add_fetch(&next_gdi, 1, __ATOMIC_RELAXED); }
-void *CreatePen(int style, int width, int64_t color) { return gdi_object(); }
 int GetDeviceCaps(void *dc, int index)
 {
     switch (index) {
@@ -26,9 +23,7 @@ int GetDeviceCaps(void *dc, int index)
     default: return 0;
     }
 }
-int Polyline(void *dc, const void *points, int count) { return 1; }
 int SetMapMode(void *dc, int mode) { return 1; }
-int SetROP2(void *dc, int mode) { return 13; } /* the previous mode: R2_COPYPEN */
 int SetViewportExtEx(void *dc, int x, int y, void *size) { return 1; }
 int SetWindowExtEx(void *dc, int x, int y, void *size) { return 1; }
 

@@ -17,21 +17,6 @@ using Group = EldeVel.Model.Drawn.Group;
 namespace EldeVelGraphics.Tests
 {
     /// <summary>
-    /// An engine as the program's views have one: its pages are drawn by the Eldevel drawer.
-    /// </summary>
-    internal sealed class PageEngine : BaseEngine
-    {
-        protected override IDocumentDrawer CreateDocumentDrawer(IDocumentDrawer pDrawer)
-        {
-            return new EldevelDocumentDrawer(m_MenuMarker.Width, 1f, pDrawer != null ? pDrawer.Page : null);
-        }
-
-        protected override void DrawSelection(Selection pSelection, float pWidth, float pHeight, Graphics pGraphics) { }
-        public override void InvalidateRegion(IView pView, Page pPage, AbstractRectangle pRegion) { }
-        public override Bitmap ToTransparentBitmap(Page pPage, int pWidth, int pHeight, int pOriginalWidth, int pOriginalHeight) { return null; }
-    }
-
-    /// <summary>
     /// The settings service the program hands the model; shapes take their colours from it.
     /// </summary>
     internal sealed class TestServices : IServicesFactory
@@ -52,7 +37,7 @@ namespace EldeVelGraphics.Tests
         private static Bitmap Export(Page page)
         {
             var bitmap = new Bitmap(400, 300);
-            using (var engine = new PageEngine())
+            using (var engine = new GDIEngine2())
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 engine.ToImage(page, graphics, 400, 300, 400, 300, false);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using EldeVel.Model;
+using EldeVel.Model.Abstractions;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.SingletonRepository;
@@ -22,6 +23,14 @@ namespace EldeVelView.Tests
 
     internal sealed class PointerView : GraphicsView
     {
+        public readonly List<Rectangle> Invalidated = new List<Rectangle>();
+
+        protected override void OnInvalidated(InvalidateEventArgs pEventArgs)
+        {
+            Invalidated.Add(pEventArgs.InvalidRect);
+            base.OnInvalidated(pEventArgs);
+        }
+
         public void PressAt(int pX, int pY)
         {
             OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, pX, pY, 0));
@@ -115,6 +124,25 @@ namespace EldeVelView.Tests
                 view.PressAt(900, 700);
 
                 Assert.Equal(new[] { new PointF(50, 50) }, listener.Downs);
+            }
+        }
+
+        /// <summary>
+        /// A region the engine is told to repaint is repainted together with the one before it,
+        /// so a moved outline leaves no trace where it stood.
+        /// </summary>
+        [Fact]
+        public void InvalidatedRegion_IsRepaintedWithThePreviousOne()
+        {
+            using (var view = new PointerView())
+            {
+                view.Page = new Page();
+                view.CreateControl();
+
+                view.Engine.InvalidateRegion(view, view.Page, new AbstractRectangle(new PointF(-100, -100), new PointF(-50, -50)));
+                view.Engine.InvalidateRegion(view, view.Page, new AbstractRectangle(new PointF(0, 0), new PointF(50, 50)));
+
+                Assert.Equal(Rectangle.FromLTRB(299, 199, 451, 351), view.Invalidated[view.Invalidated.Count - 1]);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace EldeVel.GuiCommands
         private readonly IPerson m_Person;
 
         public SelectAllGuiCommand(IPerson pPerson, IController pController)
-            : base(pPerson, GuiCommandType.SelectAll, Localization.SelectAll) 
+            : base(pPerson, GuiCommandType.SelectAll, Localization.Locale.SelectAll) 
         {
             m_Controller = pController;
             m_Person = pPerson;

@@ -18,6 +18,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
+using Logger = EldeVel.Utility.Logger;
 
 namespace EldeVel.Controller.Multitouch
 {

@@ -207,7 +207,7 @@ namespace EldeVel.Controller.Multitouch
                 string path = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "EldeVelMM.exe");
                 Process.Start(path);
             }
-            catch (FileNotFoundException)
+            catch (Exception e) when (e is FileNotFoundException || (e as Win32Exception)?.NativeErrorCode == 2)
             {
                 EldeVelLogManager.Logger.LogError("Can't start EldeVelMM.exe: file not found");
             }
@@ -1061,7 +1061,7 @@ namespace EldeVel.Controller.Multitouch
                     ti.y = info.ptPixelLocationRaw.y * 100;
                     ti.dwID = (int)info.pointerId;
                     ti.hSource = info.sourceDevice;
-                    ti.dwTime = info.dwTime;
+                    ti.dwTime = (int)info.dwTime;
 
                     // The else-if order makes Down win over Update, and Update win over Up, when
                     // several flags are set. If none is set, dwFlags has no event, and

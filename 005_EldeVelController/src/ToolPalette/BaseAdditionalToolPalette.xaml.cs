@@ -30,6 +30,7 @@ using EldeVel.Utility;
 using Win32Interop;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.ToolPalette
 {

@@ -268,8 +268,8 @@ namespace EldeVel.Controller.ToolPalette
             bool isGeneral = m_person.Profile.SettingsOfMenuProfile.IsGeneral;
 
             ImageBrush imgBrush = new ImageBrush();
-            System.Drawing.Image imgScaledDown = Resources.bed_30_s;
-            System.Drawing.Image img = Resources.bed_30;
+            System.Drawing.Image imgScaledDown = Properties.Resources.bed_30_s;
+            System.Drawing.Image img = Properties.Resources.bed_30;
 
             // Each branch replaces only the image the brush will actually use (the small one when
             // isSmallIcon is true, otherwise the normal one) and calls SetRightToLeft on it. The
@@ -280,12 +280,12 @@ namespace EldeVel.Controller.ToolPalette
                 {
                     if (isSmallIcon == true)
                     {
-                        imgScaledDown = Resources.bed_30_s;
+                        imgScaledDown = Properties.Resources.bed_30_s;
                         imgScaledDown.SetRightToLeft();
                     }
                     else
                     {
-                        img = Resources.bed_30;
+                        img = Properties.Resources.bed_30;
                         img.SetRightToLeft();
                     }
                 }
@@ -293,12 +293,12 @@ namespace EldeVel.Controller.ToolPalette
                 {
                     if (isSmallIcon == true)
                     {
-                        imgScaledDown = Resources.bed_18_s;
+                        imgScaledDown = Properties.Resources.bed_18_s;
                         imgScaledDown.SetRightToLeft();
                     }
                     else
                     {
-                        img = Resources.bed_18;
+                        img = Properties.Resources.bed_18;
                         img.SetRightToLeft();
                     }
                 }
@@ -309,12 +309,12 @@ namespace EldeVel.Controller.ToolPalette
                 {
                     if (isSmallIcon == true)
                     {
-                        imgScaledDown = Resources.bed_30_kid_s;
+                        imgScaledDown = Properties.Resources.bed_30_kid_s;
                         imgScaledDown.SetRightToLeft();
                     }
                     else
                     {
-                        img = Resources.bed_30_kid;
+                        img = Properties.Resources.bed_30_kid;
                         img.SetRightToLeft();
                     }
                 }
@@ -322,12 +322,12 @@ namespace EldeVel.Controller.ToolPalette
                 {
                     if (isSmallIcon == true)
                     {
-                        imgScaledDown = Resources.bed_18_kid_s;
+                        imgScaledDown = Properties.Resources.bed_18_kid_s;
                         imgScaledDown.SetRightToLeft();
                     }
                     else
                     {
-                        img = Resources.bed_18_kid;
+                        img = Properties.Resources.bed_18_kid;
                         img.SetRightToLeft();
                     }
                 }
@@ -352,13 +352,13 @@ namespace EldeVel.Controller.ToolPalette
             {
                 if (IsFullSize == true)
                 {
-                    sizeCommand.InitIcons(Resources.menu_18_s_arabic, Resources.menu_18_arabic,
-                                            Resources.menu_18_s_kid_arabic, Resources.menu_18_kid_arabic);
+                    sizeCommand.InitIcons(Properties.Resources.menu_18_s_arabic, Properties.Resources.menu_18_arabic,
+                                            Properties.Resources.menu_18_s_kid_arabic, Properties.Resources.menu_18_kid_arabic);
                 }
                 else
                 {
-                    sizeCommand.InitIcons(Resources.menu_30_s_arabic, Resources.menu_30_arabic,
-                                            Resources.menu_30_s_kid_arabic, Resources.menu_30_kid_arabic);
+                    sizeCommand.InitIcons(Properties.Resources.menu_30_s_arabic, Properties.Resources.menu_30_arabic,
+                                            Properties.Resources.menu_30_s_kid_arabic, Properties.Resources.menu_30_kid_arabic);
                 }
     
            }
@@ -366,13 +366,13 @@ namespace EldeVel.Controller.ToolPalette
             {
                 if (IsFullSize == true)
                 {
-                    sizeCommand.InitIcons(Resources.menu_18_s, Resources.menu_18,
-                                            Resources.menu_18_s_kid, Resources.menu_18_kid);
+                    sizeCommand.InitIcons(Properties.Resources.menu_18_s, Properties.Resources.menu_18,
+                                            Properties.Resources.menu_18_s_kid, Properties.Resources.menu_18_kid);
                 }
                 else
                 {
-                    sizeCommand.InitIcons(Resources.menu_30_s, Resources.menu_30,
-                                            Resources.menu_30_s_kid, Resources.menu_30_kid);
+                    sizeCommand.InitIcons(Properties.Resources.menu_30_s, Properties.Resources.menu_30,
+                                            Properties.Resources.menu_30_s_kid, Properties.Resources.menu_30_kid);
                 }
             }
 

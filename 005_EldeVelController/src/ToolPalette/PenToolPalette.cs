@@ -235,8 +235,8 @@ namespace EldeVel.Controller.ToolPalette
             var smallSize = m_person.Profile.SettingsOfMenuProfile.IsSmall;
             var general = m_person.Profile.SettingsOfMenuProfile.IsGeneral;
             var imageBrush = new ImageBrush();
-            var generalKidSmall = Resources.bed_09_s;
-            var generalKidLar = Resources.bed_09;
+            var generalKidSmall = Properties.Resources.bed_09_s;
+            var generalKidLar = Properties.Resources.bed_09;
 
             // Each branch reassigns only the variable for the chosen size and passes that one
             // image to RTLUtility.SetRightToLeft. The variable for the other size keeps its
@@ -245,12 +245,12 @@ namespace EldeVel.Controller.ToolPalette
             {
                 if (smallSize)
                 {
-                    generalKidSmall = Resources.bed_09_s;
+                    generalKidSmall = Properties.Resources.bed_09_s;
                     RTLUtility.SetRightToLeft(generalKidSmall);
                 }
                 else
                 {
-                    generalKidLar = Resources.bed_09;
+                    generalKidLar = Properties.Resources.bed_09;
                     RTLUtility.SetRightToLeft(generalKidLar);
                 }
             }
@@ -258,12 +258,12 @@ namespace EldeVel.Controller.ToolPalette
             {
                 if (smallSize)
                 {
-                    generalKidSmall = Resources.bed_09_kid_s;
+                    generalKidSmall = Properties.Resources.bed_09_kid_s;
                     RTLUtility.SetRightToLeft(generalKidSmall);
                 }
                 else
                 {
-                    generalKidLar = Resources.bed_09_kid;
+                    generalKidLar = Properties.Resources.bed_09_kid;
                     RTLUtility.SetRightToLeft(generalKidLar);
                 }
             }

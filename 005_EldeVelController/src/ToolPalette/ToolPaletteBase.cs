@@ -27,6 +27,7 @@ using EldeVel.Model.Profiler;
 using EldeVel.Model.ToolPalette;
 using EldeVel.Utility;
 using WinFormsRectangle = System.Drawing.Rectangle;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 
 namespace EldeVel.Controller.ToolPalette

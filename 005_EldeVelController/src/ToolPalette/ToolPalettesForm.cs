@@ -31,6 +31,7 @@ using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
 using ButtonBase = System.Windows.Controls.Primitives.ButtonBase;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.ToolPalette
 {
@@ -1217,15 +1218,15 @@ namespace EldeVel.Controller.ToolPalette
 			TTProperties.PaletteTabPositions pos = TTConfigManager.Instance().GetProperties().PaletteTabPosition;
 			switch (pos)
 			{
-				case TTProperties.PaletteTabPositions.Both:
+				case TTProperties.PaletteTabPositions.BothSides:
 					m_LeftTab.Visibility = Visibility.Visible;
 					m_RightTab.Visibility = Visibility.Visible;
 					break;
-				case TTProperties.PaletteTabPositions.Right:
+				case TTProperties.PaletteTabPositions.RightSide:
 					m_LeftTab.Visibility = Visibility.Visible;
 					m_RightTab.Visibility = Visibility.Hidden;
 					break;
-				case TTProperties.PaletteTabPositions.Left:
+				case TTProperties.PaletteTabPositions.LeftSide:
 					m_LeftTab.Visibility = Visibility.Hidden;
 					m_RightTab.Visibility = Visibility.Visible;
 					break;

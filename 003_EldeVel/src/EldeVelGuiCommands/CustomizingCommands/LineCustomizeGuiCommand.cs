@@ -21,6 +21,9 @@ namespace EldeVel.EldeVelGuiCommands.CustomizingCommands
 {
     abstract class CustomizeGuiCommandBase : AbstractGuiRadioCommand
     {
+        /// <summary>The object-type keys the properties dialog accepts.</summary>
+        protected enum CustomizeTypes { text }
+
         private readonly FullScreenForm m_FullScreenForm;
         private readonly MainForm m_MainForm;
         private readonly IController m_Controller;

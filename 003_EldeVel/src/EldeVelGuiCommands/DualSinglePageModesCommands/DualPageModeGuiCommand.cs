@@ -16,7 +16,7 @@ namespace EldeVel.EldeVelGuiCommands.DualSinglePageModesCommands
         private readonly IPerson m_Person;
 
         public DualPageModeGuiCommand(IPerson pPerson, MainForm pForm)
-            :base(pPerson, GuiCommandType.DualPageMode, Localization.DualPageDisplay)
+            :base(pPerson, GuiCommandType.DualPageMode, Localization.Locale.DualPageDisplay)
         {
             m_Mainform = pForm;
             m_Person = pPerson;

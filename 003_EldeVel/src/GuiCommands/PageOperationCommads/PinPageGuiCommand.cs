@@ -15,7 +15,7 @@ namespace EldeVel.GuiCommands.PageOperationCommads
         private readonly MainForm m_MainForm;
 
         public PinPageGuiCommand(IPerson pPerson, MainForm pForm)
-            : base(pPerson, GuiCommandType.PinPage, Localization.ClampPage)
+            : base(pPerson, GuiCommandType.PinPage, Localization.Locale.ClampPage)
         {
             m_MainForm = pForm;
             // Starts with Enabled false, and this class never sets it again, so other code must

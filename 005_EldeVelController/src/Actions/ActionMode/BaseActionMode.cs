@@ -23,6 +23,7 @@ using EldeVel.Utility;
 using EldeVel.Utility.Logger;
 using Point = System.Drawing.Point;
 using EldeVel.Localization;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

@@ -14,6 +14,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
 using EldeVel.Utility.Logger;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

@@ -26,6 +26,7 @@ using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Windows.Size;
 using Vector = System.Windows.Vector;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

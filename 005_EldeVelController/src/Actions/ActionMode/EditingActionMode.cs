@@ -24,6 +24,8 @@ using EldeVel.Utility;
 using EldeVel.Utility.Logger;
 using Rectangle=System.Drawing.Rectangle;
 using Win32Interop;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
+using Logger = EldeVel.Utility.Logger;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

@@ -10,6 +10,7 @@ using System.Drawing;
 
 using EldeVel.Model;
 using EldeVel.Model.Interface;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionMode
 {

@@ -23,6 +23,7 @@ using EldeVel.Utility.Logger;
 using Win32Interop;
 using static Win32Interop.Win32Constants;
 using Point=System.Drawing.Point;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.Actions.ActionState
 {

@@ -21,6 +21,8 @@ using EldeVel.Utility;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands
 {
+    using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Command initiating current page printing.
     /// </summary>

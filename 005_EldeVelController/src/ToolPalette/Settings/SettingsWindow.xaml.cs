@@ -22,6 +22,7 @@ using EldeVel.Utility;
 using EldeVel.Model.Settings;
 using EldeVel.Graphics;
 using Win32Interop;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.ToolPalette.Settings
 {

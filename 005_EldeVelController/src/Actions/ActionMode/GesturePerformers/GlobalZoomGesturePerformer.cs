@@ -16,6 +16,7 @@ using EldeVel.Model.SingletonRepository;
 using GesturesAnalyser;
 using Win32Interop;
 using EldeVel.Graphics;
+using GestureInfoClasses = GesturesAnalyser.GestureInfoClasses;
 
 namespace EldeVel.Controller.Actions.ActionMode.GesturePerformers
 {

@@ -14,6 +14,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Model.ToolPalette;
 using EldeVel.Utility;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
 {

@@ -15,6 +15,7 @@ using EldeVel.Model.Profiler;
 using EldeVel.Configuration;
 using Win32Interop;
 using System.Windows.Forms;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
 {

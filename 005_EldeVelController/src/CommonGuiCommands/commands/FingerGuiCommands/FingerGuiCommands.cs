@@ -23,6 +23,7 @@ using EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.SelectPensCom
 using EldeVel.Controller.Properties;
 using System.Windows.Forms;
 using EldeVel.Model.SingletonRepository;
+using Resources = EldeVel.Controller.Properties.Resources;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands
 {

@@ -10,6 +10,7 @@ using EldeVel.Model;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {

@@ -32,6 +32,7 @@ using Image = System.Drawing.Image;
 using Point = System.Windows.Point;
 using Size = System.Drawing.Size;
 using Group = EldeVel.Model.Drawn.Group;
+using Page = EldeVel.Model.Page;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.ObjectProperties
 {
@@ -804,7 +805,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.ObjectPro
                     rtfText = RTFFormater.SetFontName(textSettingsBlock.TextFontFamily, rtfText);
                     break;
                 case EventType.TextSize:
-                    rtfText = RTFFormater.SetFontSize(textSettingsBlock.TextFontSize, rtfText);
+                    rtfText = RTFFormater.SetFontSize((int)textSettingsBlock.TextFontSize, rtfText);
                     break;
                 case EventType.TextAlignment:
                     rtfText = RTFFormater.SetParagrafAlignment(textSettingsBlock.TextAligment, rtfText);
@@ -813,9 +814,9 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.ObjectPro
                     FontStyle newStyle = textSettingsBlock.TextFontStyle;
                     // Each of bold, italic and underline is set or cleared separately from its
                     // flag, so all three change together even if only one was toggled.
-                    rtfText = RTFFormater.SetFontBold((FontStyle.Bold & newStyle) != 0, rtfText);
-                    rtfText = RTFFormater.SetFontItalic((FontStyle.Italic & newStyle) != 0, rtfText);
-                    rtfText = RTFFormater.SetFontUnderline((FontStyle.Underline & newStyle) != 0, rtfText);
+                    rtfText = RTFFormater.SetFontBold((System.Drawing.FontStyle.Bold & newStyle) != 0, rtfText);
+                    rtfText = RTFFormater.SetFontItalic((System.Drawing.FontStyle.Italic & newStyle) != 0, rtfText);
+                    rtfText = RTFFormater.SetFontUnderline((System.Drawing.FontStyle.Underline & newStyle) != 0, rtfText);
                     break;
             }
             abstractText.RTFText = rtfText;

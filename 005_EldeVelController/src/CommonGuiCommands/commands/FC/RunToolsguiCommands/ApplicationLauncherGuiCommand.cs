@@ -17,6 +17,7 @@ using EldeVel.Model.Commands;
 using EldeVel.Model.Interface;
 using EldeVel.Model.Profiler;
 using EldeVel.Utility;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands
 {

@@ -18,6 +18,7 @@ using EldeVel.Model.Property;
 using Win32Interop;
 using EldeVel.Controller.Properties;
 using EldeVel.Localization;
+using Resources = EldeVel.Controller.Properties.Resources;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands {
     internal class ApplicationLauncherProfile : AbstractProfiler {

@@ -12,6 +12,7 @@ using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands.RunToolsCommands
 {

@@ -11,6 +11,7 @@ using EldeVel.Model;
 using EldeVel.Localization;
 using System.Windows.Forms;
 using EldeVel.Controller.CommonGuiCommands.Base;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.commands.RunToolsCommands
 {
