@@ -137,7 +137,7 @@ namespace EldeVel
             ToolsForm.Toolbar = ToolBarManager.FullscreenToolToolbar;
             ToolsForm.ControlBox = true;
             ToolsForm.Name = "FullScreenMenuTools";
-            ToolsForm.GuiCommand = GuiCommandType.eViewToolbarTools;
+            ToolsForm.GuiCommand = GuiCommandType.ViewFullscreenText;
             ToolsForm.m_Clicker = PageForm.m_Clicker;
             
             FileForm = new FullscreenToolbar(Locale.RemoveAmps(Locale.FileEditToolbar));
@@ -146,14 +146,14 @@ namespace EldeVel
             FileForm.Toolbar = ToolBarManager.FullscreenFileToolbar;
             FileForm.ControlBox = true;
             FileForm.Name = "FullScreenMenueFile";
-            FileForm.GuiCommand = GuiCommandType.eViewToolbarFile;
+            FileForm.GuiCommand = GuiCommandType.FullScreenFileToolbar;
 
             ViewForm = new FullscreenToolbar(Locale.RemoveAmps(Locale.ViewToolbar));
             ViewForm.Size = new Size(104, 33);
             ViewForm.Toolbar = ToolBarManager.FullscreenViewToolbar;
             ViewForm.ControlBox = true;
             ViewForm.Name = "FullScreenMenueView";
-            ViewForm.GuiCommand = GuiCommandType.eViewToolbarView;
+            ViewForm.GuiCommand = GuiCommandType.ViewToolBarjButton;
 
             // Owned forms stay above this full-screen form and are minimized with it.
             PageForm.Owner = this;
@@ -489,7 +489,7 @@ namespace EldeVel
 						ToolsForm.Location = new Point(int.Parse((string)xn.Attributes["X"].Value) + Location.X, int.Parse(xn.Attributes["Y"].Value) + Location.Y);
                         // Keeps the checked state of the menu command in step with the restored
                         // visibility.
-                        GuiCommandManager.CheckCommand(GuiCommandType.eViewToolbarTools, ToolsForm.Visible);
+                        GuiCommandManager.CheckCommand(GuiCommandType.ViewFullscreenText, ToolsForm.Visible);
 
                         // don't show toolbars if main window is not displayed on primary monitor and there is just one monitor
                         if (System.Windows.Forms.Screen.AllScreens.Length == 1
@@ -504,7 +504,7 @@ namespace EldeVel
 					{
 						FileForm.Visible = bool.Parse((string)xn.Attributes["Show"].Value);
 						FileForm.Location = new Point(int.Parse((string)xn.Attributes["X"].Value) + Location.X, int.Parse(xn.Attributes["Y"].Value) + Location.Y);
-                        GuiCommandManager.CheckCommand(GuiCommandType.eViewToolbarFile, FileForm.Visible);
+                        GuiCommandManager.CheckCommand(GuiCommandType.FullScreenFileToolbar, FileForm.Visible);
 
                         // don't show toolbars if main window is not displayed on primary monitor and there is just one monitor
                         if (System.Windows.Forms.Screen.AllScreens.Length == 1
@@ -531,7 +531,7 @@ namespace EldeVel
 					{
 						ViewForm.Visible = bool.Parse((string)xn.Attributes["Show"].Value);
 						ViewForm.Location = new Point(int.Parse((string)xn.Attributes["X"].Value) + Location.X, int.Parse(xn.Attributes["Y"].Value) + Location.Y);
-                        GuiCommandManager.CheckCommand(GuiCommandType.eViewToolbarView, ViewForm.Visible);
+                        GuiCommandManager.CheckCommand(GuiCommandType.ViewToolBarjButton, ViewForm.Visible);
 
                         // don't show toolbars if main window is not displayed on primary monitor and there is just one monitor
                         if (System.Windows.Forms.Screen.AllScreens.Length == 1
@@ -569,9 +569,9 @@ namespace EldeVel
                 PageForm.Toolbar = ToolBarManager.FullscreenPageToolbar;
             }
             IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-            ToolsForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.eViewToolbarTools);
-            ViewForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.eViewToolbarView);
-            FileForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.eViewToolbarFile);
+            ToolsForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.ViewFullscreenText);
+            ViewForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.ViewToolBarjButton);
+            FileForm.Visible = pShow && GuiCommandManager.IsCommandChecked(GuiCommandType.FullScreenFileToolbar);
             ToolBarManager.Instance.UpdateDisabledImages();
             if (pShow && ToolBarManager.Instance.IsTextVisible)
             {
@@ -591,8 +591,8 @@ namespace EldeVel
 		private void FullScreenForm_Closing(System.Object pSender, System.ComponentModel.CancelEventArgs pEventArgs)
 		{
             IGuiCommandManager GuiCommandManager =  GetGuiCommandManager();
-			GuiCommandManager.GetCommand(GuiCommandType.eFileExit).Execute();
-			pEventArgs.Cancel = Convert.ToBoolean((GuiCommandManager.GetCommand(GuiCommandType.eFileExit) as FileExitGuiCommand).Resumed);
+			GuiCommandManager.GetCommand(GuiCommandType.FileExit).Execute();
+			pEventArgs.Cancel = Convert.ToBoolean((GuiCommandManager.GetCommand(GuiCommandType.FileExit) as FileExitGuiCommand).Resumed);
 		}
 
 		/// <summary>
@@ -671,7 +671,7 @@ namespace EldeVel
             try
             {
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-                GuiCommandManager.GetCommand(GuiCommandType.eDelete).Execute();
+                GuiCommandManager.GetCommand(GuiCommandType.Delete).Execute();
                 return true;
             
             }
@@ -733,7 +733,7 @@ namespace EldeVel
             try
             {
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-                GuiCommandManager.GetCommand(GuiCommandType.eSelectAll).Execute();
+                GuiCommandManager.GetCommand(GuiCommandType.SelectAll).Execute();
                 return true;
 
             }
@@ -750,7 +750,7 @@ namespace EldeVel
             try
             {
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-                GuiCommandManager.GetCommand(GuiCommandType.eFileFullScreenMode).Execute();
+                GuiCommandManager.GetCommand(GuiCommandType.FullScreen).Execute();
             }
             catch (Exception exception1)
             {
@@ -766,7 +766,7 @@ namespace EldeVel
             try
             {
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-                GuiCommandManager.GetCommand(GuiCommandType.eDocUnGroup).Execute();
+                GuiCommandManager.GetCommand(GuiCommandType.Ungroup).Execute();
                 return true;
 
             }
@@ -786,7 +786,7 @@ namespace EldeVel
             try
             {
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-                GuiCommandManager.GetCommand(GuiCommandType.eDocUnGroup).Execute();
+                GuiCommandManager.GetCommand(GuiCommandType.Ungroup).Execute();
 
             }
             catch (Exception exception1)
@@ -827,52 +827,52 @@ namespace EldeVel
 
 		private static void OnMenuPageNext()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.ePageForward).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.GoToNextPage).Execute();
 		}
 
 		private static void OnMenuPageBack()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.ePageBack).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.GoToPreviousPage).Execute();
 		}
 
 		private static void OnMenuUndo()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eUndo).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.TP_Undo).Execute();
 		}
 
 		private static void OnMenuRedo()
 		{			
-			GetGuiCommandManager().GetCommand(GuiCommandType.eRedo).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.TP_Redo).Execute();
 		}
 
 		private static void OnMenuCopy()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eCopy).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.Copy).Execute();
 		}
 
 		private static void OnMenuPaste()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.ePaste).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.Paste).Execute();
 		}
 
 		private static void OnMenuCut()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eCut).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.Cut).Execute();
 		}
 
 		private static void OnMenuNew()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eNew).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.FileNew).Execute();
 		}
 
 		private static void OnMenuOpen()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eOpen).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.FileOpen).Execute();
 		}
 
 		private static void OnMenuSave()
 		{
-			GetGuiCommandManager().GetCommand(GuiCommandType.eSave).Execute();
+			GetGuiCommandManager().GetCommand(GuiCommandType.FileSave).Execute();
 		}
 		
 		//Override the atl winmain function message.
@@ -1065,7 +1065,7 @@ namespace EldeVel
                     {
                         bResumed = result;
                     };
-                    GetGuiCommandManager().GetCommand(GuiCommandType.eFileExit)
+                    GetGuiCommandManager().GetCommand(GuiCommandType.FileExit)
                         .Execute(onCancelResult);
                     if (bResumed)
                     {

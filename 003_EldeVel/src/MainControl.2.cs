@@ -113,16 +113,16 @@ namespace EldeVel
             order.Index = 8;
 
             IconMenuItem bringToFront = new IconMenuItem(Locale.RemoveAmps(Locale.BringToFront), 0, true,
-                                                xcommandManger.GetCommand(GuiCommandType.BringToFront));
+                                                xcommandManger.GetCommand(GuiCommandType.FormatOrderToFront));
             
             IconMenuItem sendToBack = new IconMenuItem(Locale.RemoveAmps(Locale.SendToBack), 1, true,
-                                            xcommandManger.GetCommand(GuiCommandType.SendToBack));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatOrderToBack));
             
             IconMenuItem bringToForward = new IconMenuItem(Locale.RemoveAmps(Locale.BringToForward), 2, true,
-                                            xcommandManger.GetCommand(GuiCommandType.BringToForward));
+                                            xcommandManger.GetCommand(GuiCommandType.OrderStepToFront));
             
             IconMenuItem sendBackward = new IconMenuItem(Locale.RemoveAmps(Locale.SendBackward), 2, true,
-                                            xcommandManger.GetCommand(GuiCommandType.SendBackward));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatOrderStepToBack));
 
             // The four ordering commands become the Order submenu in the order front, back,
             // forward, backward.
@@ -137,7 +137,7 @@ namespace EldeVel
             flipMenuItem.Index = 9;
 
             IconMenuItem flipHorizontalMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.RightLeft), 0, true,
-                                            xcommandManger.GetCommand(GuiCommandType.FlipHorizontal));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatFlipHorizontal));
             
             IconMenuItem flipVerticalMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.UpDown), 1, true,
                                             xcommandManger.GetCommand(GuiCommandType.FlipVertical));
@@ -152,16 +152,16 @@ namespace EldeVel
             // The lock choices use a longer IconMenuItem overload that takes two numbers. For each
             // item, both numbers equal its position 0 to 3 in the Lock submenu.
             IconMenuItem unlockMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.Unlock), 0, 0, true, false, true,
-                                            xcommandManger.GetCommand(GuiCommandType.Unlock));
+                                            xcommandManger.GetCommand(GuiCommandType.LOCK));
             
             IconMenuItem lockInPlaceMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.LockInPlace), 1, 1, true, false, true,
-                                            xcommandManger.GetCommand(GuiCommandType.LockInPlace));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatFixLockInPlace));
             
             IconMenuItem moveLockMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.AllowMove), 2, 2, true, false, true,
-                                            xcommandManger.GetCommand(GuiCommandType.LockMove));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatFixAllowMove));
             
             IconMenuItem moveRotateMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.AllowMoveAndRotate), 3, 3, true, false, true,
-                                            xcommandManger.GetCommand(GuiCommandType.LockMoveRotate));
+                                            xcommandManger.GetCommand(GuiCommandType.FormatFixAllowMoveAndRotate));
 
             // PaintDotInMenu is set on all four lock choices alike. No other item in this menu
             // sets it.
@@ -207,11 +207,11 @@ namespace EldeVel
             // items at 0 to 4, a separator at 5 and the loop item at 6.
             IconMenuItem objectContextMenuTPF = new IconMenuItem(Locale.TpfMediaContext);
             IconMenuItem objectContextMenuTPFPlay = new IconMenuItem(Locale.TpfPlay, 0, false,
-                                            xcommandManger.GetCommand(GuiCommandType.TpfPlay));
+                                            xcommandManger.GetCommand(GuiCommandType.MediaPlay));
             IconMenuItem objectContextMenuTPFPause = new IconMenuItem(Locale.TpfPause, 1, false,
-                                            xcommandManger.GetCommand(GuiCommandType.TpfPause));
+                                            xcommandManger.GetCommand(GuiCommandType.MediaPause));
             IconMenuItem objectContextMenuTPFStop = new IconMenuItem(Locale.TpfStop, 2, false,
-                                            xcommandManger.GetCommand(GuiCommandType.TpfStop));
+                                            xcommandManger.GetCommand(GuiCommandType.SelectedMediaStop));
             IconMenuItem objectContextMenuTPFBackward = new IconMenuItem(Locale.TpfBackward, 3, false,
                                             xcommandManger.GetCommand(GuiCommandType.TpfBackward));
             IconMenuItem objectContextMenuTPFForward = new IconMenuItem(Locale.TpfForward, 4, false,
@@ -219,12 +219,12 @@ namespace EldeVel
             MenuItem objectContextMenuTPFSeperator1 = new MenuItem("-");
             objectContextMenuTPFSeperator1.Index = 5;
             IconMenuItem objectContextMenuTPFLoop = new IconMenuItem(Locale.TpfLoop, 6, false,
-                                            xcommandManger.GetCommand(GuiCommandType.TpfLoop));
+                                            xcommandManger.GetCommand(GuiCommandType.Loop));
 
             MenuItem objectContextMenuSeparator6 = new MenuItem("-");
             objectContextMenuSeparator6.Index = 19;
 
-            IconMenuItem itemProperties = new IconMenuItem(Locale.RemoveAmps(Locale.SetItemProperties), 20, true, xcommandManger.GetCommand(GuiCommandType.ItemProperties));
+            IconMenuItem itemProperties = new IconMenuItem(Locale.RemoveAmps(Locale.SetItemProperties), 20, true, xcommandManger.GetCommand(GuiCommandType.SetItemProperties));
 
             // The media submenu sits at position 18, between the separators at 17 and 19. It is
             // created disabled, and nothing in this method enables it.
@@ -275,16 +275,16 @@ namespace EldeVel
             IconMenuItem shadeMenuItem = new IconMenuItem(Locale.RemoveAmps(Locale.Shade));
             shadeMenuItem.MenuItems.AddRange(new MenuItem[]
                                                  {
-                                                        new IconMenuItem(Locale.RemoveAmps(Locale.Off),0, 0, true,  false, true, manager.GetCommand(GuiCommandType.ShadeOff)),
+                                                        new IconMenuItem(Locale.RemoveAmps(Locale.Off),0, 0, true,  false, true, manager.GetCommand(GuiCommandType.FormatShadeOff)),
                                                         new IconMenuItem(Locale.RemoveAmps(Locale.OnS),1, 0, true, false, true,
-                                            manager.GetCommand(GuiCommandType.ShadeOnShadow)),
+                                            manager.GetCommand(GuiCommandType.FormatShadeOnShaded)),
                                                         new IconMenuItem(Locale.RemoveAmps(Locale.OnU),2, 0, true, false, true,  
-                                            manager.GetCommand(GuiCommandType.ShadeOnUnder)),
+                                            manager.GetCommand(GuiCommandType.FormatShadeOnUnshaded)),
                                                         new MenuItem("-"),
                                                         new IconMenuItem(Locale.RemoveAmps(Locale.ShadeColor), 4, 0, false, false, true,
-                                            manager.GetCommand(GuiCommandType.SelectShadeColor)),
+                                            manager.GetCommand(GuiCommandType.ShadeColorGuiCommand)),
                                                         new IconMenuItem(Locale.RemoveAmps(Locale.ShadeColorAsBackground), 5, 0, false, false, true,
-                                            manager.GetCommand(GuiCommandType.SelectShadeColorAsBgColor))
+                                            manager.GetCommand(GuiCommandType.ShadeColorAsBackground))
                                                  });
             // The caller owns the returned item and adds it to the selection menu.
             return shadeMenuItem;
@@ -338,7 +338,7 @@ namespace EldeVel
                                            3, false, xcommandManger.GetCommand(GuiCommandType.DeleteBackground));
 
             IconMenuItem optionShowShade = new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.DisplayAllShade),
-                                            4, false, xcommandManger.GetCommand(GuiCommandType.ShadeShow));
+                                            4, false, xcommandManger.GetCommand(GuiCommandType.DisplayAllShade));
 
             IconMenuItem unlockMenuItem = new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.UnlockAll),
                                         5, true, xcommandManger.GetCommand(GuiCommandType.UnlockAll));
@@ -348,7 +348,7 @@ namespace EldeVel
             
             // Page Properties is added after a separator, below the six page actions.
             IconMenuItem pageProperties = new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.PageProperties),
-                                                    6, true, xcommandManger.GetCommand(GuiCommandType.PageProperty));
+                                                    6, true, xcommandManger.GetCommand(GuiCommandType.PAGE_PROPERTIES));
             #endregion
 
             #region Add items to menu
@@ -567,7 +567,7 @@ namespace EldeVel
             // The cast requires the DisplayTwoPages command to be an AbstractGuiCheckableCommand.
             // Its Checked state and a page count above one choose the layout, so a one-page
             // document always takes the single-page path, even when two-page display is on.
-            AbstractGuiCheckableCommand command = (AbstractGuiCheckableCommand)GetGuiManager().GetCommand(GuiCommandType.DisplayTwoPages);
+            AbstractGuiCheckableCommand command = (AbstractGuiCheckableCommand)GetGuiManager().GetCommand(GuiCommandType.DualPageMode);
             if (command.Checked && pDocument.Pages.Count > 1)
             {
                 // Both paths open the document at page 0. They differ only in which views are
@@ -848,12 +848,12 @@ namespace EldeVel
             // active-view switches. In every other case, only the active view is recalculated.
             IGuiCommandManager manager = GetGuiManager();
             // if in fullscreen mode
-            if (((GuiCommands.FullScreenGuiCommand)manager.GetCommand(GuiCommandType.Fullscreen)).IsExecuting)
+            if (((GuiCommands.FullScreenGuiCommand)manager.GetCommand(GuiCommandType.FullScreen)).IsExecuting)
             {
                 //re-set some values because of layout.
                 MakeFullScreen(GuiCommands.FullScreenGuiCommand.IsfullScreen);
             }
-            else if (manager.IsCommandChecked(GuiCommandType.DisplayTwoPages) && ServiceManager.GetController() != null)
+            else if (manager.IsCommandChecked(GuiCommandType.DualPageMode) && ServiceManager.GetController() != null)
             {
                 // 1st time
                 try

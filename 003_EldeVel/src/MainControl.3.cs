@@ -614,8 +614,8 @@ namespace EldeVel
             var containsMediaObjectWithLoop = selection.ContainsMediaObjects();
             var containsFlashMedia = selection.ContainsFlashMedia();
 
-            guiCommandManager.EnableCommand(GuiCommandType.PlayMediaObject, containsMediaObjectWithLoop);
-            guiCommandManager.EnableCommand(GuiCommandType.StopAllMediaObject, containsMediaObjectWithLoop);
+            guiCommandManager.EnableCommand(GuiCommandType.MediaPlay, containsMediaObjectWithLoop);
+            guiCommandManager.EnableCommand(GuiCommandType.SelectedMediaStop, containsMediaObjectWithLoop);
             guiCommandManager.EnableCommand(GuiCommandType.RestoreMediaPosterFrame, containsMediaObjectWithLoop);
             guiCommandManager.EnableCommand(GuiCommandType.PlayFlash, containsFlashMedia);
             guiCommandManager.EnableCommand(GuiCommandType.StopFlash, containsFlashMedia);
@@ -632,14 +632,14 @@ namespace EldeVel
                 // a mixed selection enables grouping.
                 if (selection.ContainsMediaObjectsOnly())
                 {
-                    guiCommandManager.EnableCommand(GuiCommandType.OrderFront, false);
-                    guiCommandManager.EnableCommand(GuiCommandType.OrderBack, false);
+                    guiCommandManager.EnableCommand(GuiCommandType.FormatOrderToFront, false);
+                    guiCommandManager.EnableCommand(GuiCommandType.FormatOrderToBack, false);
                     guiCommandManager.EnableCommand(GuiCommandType.TimelineDialog, false);
-                    guiCommandManager.EnableCommand(GuiCommandType.GroupObjects, false);
+                    guiCommandManager.EnableCommand(GuiCommandType.Group, false);
                 }
                 else
                 {
-                    guiCommandManager.EnableCommand(GuiCommandType.GroupObjects, true);
+                    guiCommandManager.EnableCommand(GuiCommandType.Group, true);
                 }
             }
         }

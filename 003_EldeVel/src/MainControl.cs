@@ -80,6 +80,8 @@ namespace EldeVel
         public MainControl()
         {
             InitializeComponent();
+            graphicsViewLeft.AnimationTimer = new EldeVel.Controller.AnimationTimer(graphicsViewLeft);
+            graphicsViewRight.AnimationTimer = new EldeVel.Controller.AnimationTimer(graphicsViewRight);
         }
 
         /// <summary>The two page views; the services are built around them before Initialize.</summary>
@@ -244,10 +246,10 @@ namespace EldeVel
         {
 
             IGuiCommandManager manager = GetGuiManager();
-            manager.EnableCommand(GuiCommandType.OrderObjectsFirst, false);
-            manager.EnableCommand(GuiCommandType.OrderObjectsForward, false);
-            manager.EnableCommand(GuiCommandType.OrderObjectsBack, false);
-            manager.EnableCommand(GuiCommandType.OrderObjectsLast, false);
+            manager.EnableCommand(GuiCommandType.FormatOrderToFront, false);
+            manager.EnableCommand(GuiCommandType.OrderStepToFront, false);
+            manager.EnableCommand(GuiCommandType.FormatOrderStepToBack, false);
+            manager.EnableCommand(GuiCommandType.FormatOrderToBack, false);
 
 
             // Proceeds only when every selected item is NONE (LockItemsAll checked by the lock
@@ -285,15 +287,15 @@ namespace EldeVel
                 // selection.
                 if (min > 0)
                 {
-                    manager.EnableCommand(GuiCommandType.OrderObjectsBack, true);
+                    manager.EnableCommand(GuiCommandType.FormatOrderStepToBack, true);
                     if (selection.Count == 1)
-                        manager.EnableCommand(GuiCommandType.OrderObjectsFirst, true);
+                        manager.EnableCommand(GuiCommandType.FormatOrderToFront, true);
                 }
                 if (max < SingletonRepository.ServiceManager.GetController().GetCurrentPage().Count - 1)
                 {
-                    manager.EnableCommand(GuiCommandType.OrderObjectsLast, true);
+                    manager.EnableCommand(GuiCommandType.FormatOrderToBack, true);
                     if (selection.Count == 1)
-                        manager.EnableCommand(GuiCommandType.OrderObjectsForward, true);
+                        manager.EnableCommand(GuiCommandType.OrderStepToFront, true);
                 }
             }
         }
@@ -387,9 +389,9 @@ namespace EldeVel
 
             // These four are reset to disabled so they are enabled only by the unlocked-selection
             // branch below.
-            manager.EnableCommand(GuiCommandType.PageProperties, false);
+            manager.EnableCommand(GuiCommandType.PAGE_PROPERTIES, false);
             manager.EnableCommand(GuiCommandType.SelectionMenu, false);
-            manager.EnableCommand(GuiCommandType.Properties, false);
+            manager.EnableCommand(GuiCommandType.SetItemProperties, false);
             manager.EnableCommand(GuiCommandType.PublishMedia, false);
             
             // DeleteBackground follows whether the active view's page has a background image.
@@ -404,9 +406,9 @@ namespace EldeVel
                 // With a non-empty, fully unlocked selection the navigator is deactivated.
                 // PublishMedia additionally needs exactly one item.
                 navigator.IsActive = false;
-                manager.EnableCommand(GuiCommandType.PageProperties, true);
+                manager.EnableCommand(GuiCommandType.PAGE_PROPERTIES, true);
                 manager.EnableCommand(GuiCommandType.SelectionMenu, true);
-                manager.EnableCommand(GuiCommandType.Properties, CanShowProperties(selection));
+                manager.EnableCommand(GuiCommandType.SetItemProperties, CanShowProperties(selection));
                 
                 if (selection.Count == 1)
                     manager.EnableCommand(GuiCommandType.PublishMedia, true);
@@ -453,22 +455,22 @@ namespace EldeVel
                 // when the right view shows page 0 while the left view is hidden.
                 if ((SingletonRepository.ServiceManager.GetController().GetDocument().GetPageIndex(graphicsViewLeft.Page) == SingletonRepository.ServiceManager.GetController().GetDocument().Pages.Count - 1 && !graphicsViewRight.Visible) || (SingletonRepository.ServiceManager.GetController().GetDocument().GetPageIndex(graphicsViewRight.Page) == 0 && !graphicsViewLeft.Visible))
                 {
-                    manager.EnableCommand(GuiCommandType.DeletePages, false);
+                    manager.EnableCommand(GuiCommandType.DeletePage, false);
                 }
                 else
                 {
-                    manager.EnableCommand(GuiCommandType.DeletePages, true);
+                    manager.EnableCommand(GuiCommandType.DeletePage, true);
                 }
             }
             else
             {
-               manager.EnableCommand(GuiCommandType.DeletePages, false);
+               manager.EnableCommand(GuiCommandType.DeletePage, false);
             }
             // A single-page document whose active view is pinned re-enables DeletePages,
             // overriding the result above.
             if (SingletonRepository.ServiceManager.GetController().GetPagesCount() == 1 && SingletonRepository.ServiceManager.GetController().ActiveView.IsPinned)
             {
-                manager.EnableCommand(GuiCommandType.DeletePages, true);
+                manager.EnableCommand(GuiCommandType.DeletePage, true);
             }
             CheckVideoMenu(selection);
 
@@ -512,8 +514,8 @@ namespace EldeVel
             GraphicsView gr = GetFocusedGraphicsView();
             GraphicsView other = (gr != graphicsViewRight) ? graphicsViewRight : graphicsViewLeft;
 
-            IGuiCommand command1 = imanager.GetCommand(GuiCommandType.PreviousPage);
-            IGuiCommand command2 = imanager.GetCommand(GuiCommandType.NextPage);
+            IGuiCommand command1 = imanager.GetCommand(GuiCommandType.GoToPreviousPage);
+            IGuiCommand command2 = imanager.GetCommand(GuiCommandType.GoToNextPage);
 
             // Both commands start disabled, and each assignment is skipped when the manager has no
             // such command.
@@ -583,21 +585,21 @@ namespace EldeVel
         {
             IGuiCommandManager manager = GetGuiManager();
 
-            manager.CheckCommand(GuiCommandType.ShadeNone, false);
-            manager.CheckCommand(GuiCommandType.ShadeIn, false);
-            manager.CheckCommand(GuiCommandType.ShadeOut, false);
+            manager.CheckCommand(GuiCommandType.FormatShadeOff, false);
+            manager.CheckCommand(GuiCommandType.FormatShadeOnShaded, false);
+            manager.CheckCommand(GuiCommandType.FormatShadeOnUnshaded, false);
 
-            manager.EnableCommand(GuiCommandType.ShadeNone, false);
-            manager.EnableCommand(GuiCommandType.ShadeIn, false);
-            manager.EnableCommand(GuiCommandType.ShadeOut, false);
+            manager.EnableCommand(GuiCommandType.FormatShadeOff, false);
+            manager.EnableCommand(GuiCommandType.FormatShadeOnShaded, false);
+            manager.EnableCommand(GuiCommandType.FormatShadeOnUnshaded, false);
             manager.EnableCommand(GuiCommandType.ShadeAllNone, false);
             manager.EnableCommand(GuiCommandType.ShadeAllShow, false);
 
             if (selection.Count > 0)
             {
-                manager.EnableCommand(GuiCommandType.ShadeNone, true);
-                manager.EnableCommand(GuiCommandType.ShadeIn, true);
-                manager.EnableCommand(GuiCommandType.ShadeOut, true);
+                manager.EnableCommand(GuiCommandType.FormatShadeOff, true);
+                manager.EnableCommand(GuiCommandType.FormatShadeOnShaded, true);
+                manager.EnableCommand(GuiCommandType.FormatShadeOnUnshaded, true);
                 manager.EnableCommand(GuiCommandType.ShadeAllNone, true);
                 manager.EnableCommand(GuiCommandType.ShadeAllShow, true);
                 bool isAllNone = true;
@@ -615,11 +617,11 @@ namespace EldeVel
                         isAllOut = false;
                 }
                 if (isAllNone)
-                    manager.CheckCommand(GuiCommandType.ShadeNone, true);
+                    manager.CheckCommand(GuiCommandType.FormatShadeOff, true);
                 if (isAllIn)
-                    manager.CheckCommand(GuiCommandType.ShadeIn, true);
+                    manager.CheckCommand(GuiCommandType.FormatShadeOnShaded, true);
                 if (isAllOut)
-                    manager.CheckCommand(GuiCommandType.ShadeOut, true);
+                    manager.CheckCommand(GuiCommandType.FormatShadeOnUnshaded, true);
             }
 
 
@@ -653,13 +655,13 @@ namespace EldeVel
         {
             IGuiCommandManager manager = GetGuiManager();
 
-            manager.EnableCommand(GuiCommandType.CutDelete, false);
+            manager.EnableCommand(GuiCommandType.Delete, false);
             manager.EnableCommand(GuiCommandType.Cut, false);
             manager.EnableCommand(GuiCommandType.Copy, false);
 
             if (manager.IsCommandChecked(GuiCommandType.LockItemsAll) && selection.Count > 0)
             {
-                manager.EnableCommand(GuiCommandType.CutDelete, true);
+                manager.EnableCommand(GuiCommandType.Delete, true);
                 manager.EnableCommand(GuiCommandType.Cut, true);
                 manager.EnableCommand(GuiCommandType.Copy, true);
             }
@@ -830,8 +832,8 @@ namespace EldeVel
         {
             IGuiCommandManager manager = GetGuiManager();
 
-            manager.EnableCommand(GuiCommandType.Undo, SingletonRepository.ServiceManager.GetController().CanUndo());
-            manager.EnableCommand(GuiCommandType.Redo, SingletonRepository.ServiceManager.GetController().CanRedo());
+            manager.EnableCommand(GuiCommandType.TP_Undo, SingletonRepository.ServiceManager.GetController().CanUndo());
+            manager.EnableCommand(GuiCommandType.TP_Redo, SingletonRepository.ServiceManager.GetController().CanRedo());
         }
         #endregion
 
@@ -899,6 +901,110 @@ namespace EldeVel
         {
             IView view = ServiceManager.GetController().ActiveView;
             DSModeZoomHash[view] = (int)Math.Round(view.Zoom * 100);
+        }
+
+        /// <summary>Lays the views out again for full screen (whole page, no scrolling) or for the normal window.</summary>
+        public void MakeFullScreen(bool pFullScreen)
+        {
+            foreach (IView view in new IView[] { graphicsViewLeft, graphicsViewRight })
+            {
+                if (pFullScreen)
+                    view.DisableScroll();
+                else
+                    view.EnableScroll();
+                bool changed;
+                view.RecalculateZoom(out changed);
+            }
+        }
+
+        /// <summary>Fills the page context menu once; Initialize normally has done it already.</summary>
+        private void LoadPageMenu()
+        {
+            if (menuWithoutSelection.MenuItems.Count == 0)
+                InitializeMenuWithoutSelection();
+        }
+
+        private void MainFormDragEnter(IView view, object sender, DragEventArgs e)
+        {
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        private void MainFormDragOver(IView view, object sender, DragEventArgs e)
+        {
+            MainFormDragEnter(view, sender, e);
+        }
+
+        private void MainFormDragLeave(IView view, object sender, EventArgs e)
+        {
+            view.Page.ClearTemporaryObjects();
+        }
+
+        /// <summary>Files dropped on a view (from the gallery or the desktop) are inserted where they were dropped.</summary>
+        private void MainFormDragDrop(IView view, object sender, DragEventArgs e)
+        {
+            string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
+            if (files == null)
+                return;
+            for (int i = 0; i < files.Length; i++)
+                LoadObject(files[i], false, e.X, e.Y, i, null);
+        }
+
+        /// <summary>
+        /// Inserts a picture file or opens a book file; with no file name the attachment becomes a
+        /// text object. nX and nY are screen coordinates (negative for a random place in the
+        /// visible part of the page) and i staggers several objects by 30 pixels.
+        /// </summary>
+        public void LoadObject(string pFileName, bool bSaveFolder, int nX, int nY, int i, Attachment atSource)
+        {
+            IController controller = ServiceManager.GetController();
+            if (pFileName == null)
+            {
+                if (atSource != null)
+                    controller.CreateTextWithOldAttach(GetPointToInsertObject(nX, nY, i), atSource);
+                return;
+            }
+            string ext = System.IO.Path.GetExtension(pFileName).ToLower();
+            if (ext == ".peb" || ext == ".ipb" || ext == EBConfigManager.Instance().GetProperties().PEBXextension)
+            {
+                GetGuiManager().GetCommand(GuiCommandType.FileOpen).Execute(pFileName);
+                return;
+            }
+            if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff", ".png", ".wmf", ".emf" }, ext) < 0)
+            {
+                EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Ffailopen);
+                return;
+            }
+            try
+            {
+                if (bSaveFolder)
+                    EBConfigManager.Instance().GetProperties().OpenPictureFolder = System.IO.Path.GetDirectoryName(pFileName);
+                ImageBlobSource source = (ImageBlobSource)BLOBSourceManager.GetBlobSource(pFileName, (string)null, (System.IO.MemoryStream)null, Locale.CopyMediaObject, true);
+                Image image = Image.FromStream(source.GetBLOBStream());
+                // Pictures of 100 pixels or more are shown at a fifth; smaller ones so that their short side is 10.
+                float scale = image.Height >= 100 && image.Width >= 100 ? 0.2f : 10f / Math.Min(image.Width, image.Height);
+                controller.CreateImage(source, GetPointToInsertObject(nX, nY, i), scale);
+            }
+            catch (Exception e)
+            {
+                ExceptionService.Instance.HandleException("Unable to load image file.", e);
+                EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Ffailopen);
+            }
+        }
+
+        private static PointF GetPointToInsertObject(int nX, int nY, int i)
+        {
+            IView view = ServiceManager.GetController().ActiveView;
+            if (nX >= 0 && nY >= 0)
+            {
+                Point p = view.PointToClient(new Point(nX + 30 * i, nY + 30 * i));
+                if (p.X >= 0 && p.Y >= 0 && p.X < view.Width && p.Y < view.Height)
+                    return view.ViewPointToWorldPoint(p);
+            }
+            AbstractRectangle frame = ServiceManager.GetController().GetCurrentPage().Frame;
+            RectangleF r = view.GetViewRectangle();
+            Random random = new Random();
+            return new PointF((r.X - 0.5f + r.Width * (float)random.NextDouble()) * frame.Width,
+                              (r.Y - 0.5f + r.Height * (float)random.NextDouble()) * frame.Height);
         }
 	}
 }

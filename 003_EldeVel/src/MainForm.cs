@@ -151,15 +151,6 @@ namespace EldeVel
             m_MainControl.LoadObject(pFileName, bSaveFolder, nX, nY, i, atSource);
         }
 
-        /// <summary>
-        /// Sets the picture as the current page's background when the file is a background image;
-        /// returns false when it is not one, so that the caller inserts it as an object.
-        /// </summary>
-        public bool LoadBackgroundImage(string pFileName)
-        {
-            return m_MainControl.LoadBackgroundImage(pFileName);
-        }
-
         /// <summary>Click of a recent-file menu item: its Tag holds the file path.</summary>
         public void OnFilePress(object sender, EventArgs e)
         {

@@ -66,9 +66,9 @@ namespace EldeVel
 						
 						new IconMenuItem(	Locale.Export,       4, 
 											new IconMenuItem[]{
-												new IconMenuItem( Locale.Image,  0, true, guiManager.GetCommand(GuiCommandType.FileExportImage)),
-												new IconMenuItem( Locale.HTML,   1, true, guiManager.GetCommand(GuiCommandType.FileExportHtml )),
-												new IconMenuItem( Locale.PDF,    2, true, guiManager.GetCommand(GuiCommandType.FileExportPdf  ))
+												new IconMenuItem( Locale.Image,  0, true, guiManager.GetCommand(GuiCommandType.EXPORT_TO_PICTURE)),
+												new IconMenuItem( Locale.HTML,   1, true, guiManager.GetCommand(GuiCommandType.ExportHTML )),
+												new IconMenuItem( Locale.PDF,    2, true, guiManager.GetCommand(GuiCommandType.ExportToPDF  ))
 						                    }, 
                                             true)
 						});
@@ -76,16 +76,16 @@ namespace EldeVel
 			// Index follows its place in the menu.
 			m_fileMenuItem.MenuItems.Add(CreateMenuSeparator(5));
 			m_fileMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(  Locale.PrintPreview, 6, 	    true, guiManager.GetCommand(GuiCommandType.FilePrintPreview)),
-						new IconMenuItem(  Locale.Print,        7, Shortcut.CtrlP, true, guiManager.GetCommand(GuiCommandType.FilePrint))
+						new IconMenuItem(  Locale.PrintPreview, 6, 	    true, guiManager.GetCommand(GuiCommandType.PrintPreview)),
+						new IconMenuItem(  Locale.Print,        7, Shortcut.CtrlP, true, guiManager.GetCommand(GuiCommandType.Print))
 					});
 			m_fileMenuItem.MenuItems.Add(CreateMenuSeparator(8));
 			m_fileMenuItem.MenuItems.AddRange(new IconMenuItem[]{
 						new IconMenuItem(Locale.Setting, 9,
 											new IconMenuItem[]{
-												new IconMenuItem(Locale.Information,  0, true, guiManager.GetCommand(GuiCommandType.DocumentInfo    )),
-												new IconMenuItem(Locale.ExportImage,  1, true, guiManager.GetCommand(GuiCommandType.DocumentImageSize)),
-												new IconMenuItem(Locale.SettingFile,  2, true, guiManager.GetCommand(GuiCommandType.ShowSystemSettings))
+												new IconMenuItem(Locale.Information,  0, true, guiManager.GetCommand(GuiCommandType.FileInformation    )),
+												new IconMenuItem(Locale.ExportImage,  1, true, guiManager.GetCommand(GuiCommandType.ExportImageTool)),
+												new IconMenuItem(Locale.SettingFile,  2, true, guiManager.GetCommand(GuiCommandType.FileSettingProp))
 											}, true)
 					});
 			
@@ -105,34 +105,34 @@ namespace EldeVel
         {
             IGuiCommandManager guiManager = GetGuiManager();
 
-		    IconMenuItem pasteMenu = new IconMenuItem( Locale.Paste,      5, Shortcut.CtrlV, false, guiManager.GetCommand(GuiCommandType.EditPaste));
+		    IconMenuItem pasteMenu = new IconMenuItem( Locale.Paste,      5, Shortcut.CtrlV, false, guiManager.GetCommand(GuiCommandType.Paste));
 		    // Paste takes its starting enabled state from the paste command at build time.
-		    pasteMenu.Enabled      = guiManager.GetCommand(GuiCommandType.EditPaste).Enabled;
+		    pasteMenu.Enabled      = guiManager.GetCommand(GuiCommandType.Paste).Enabled;
 			
 			m_editMenuItem = new MenuItem(Locale.Edit);
             m_editMenuItem.Index = 1;
 			m_editMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.Undo,  0, Shortcut.CtrlZ , false, guiManager.GetCommand(GuiCommandType.Undo)),
-						new IconMenuItem(Locale.Redo,  1, Shortcut.CtrlY , false, guiManager.GetCommand(GuiCommandType.Redo)) 
+						new IconMenuItem(Locale.Undo,  0, Shortcut.CtrlZ , false, guiManager.GetCommand(GuiCommandType.TP_Undo)),
+						new IconMenuItem(Locale.Redo,  1, Shortcut.CtrlY , false, guiManager.GetCommand(GuiCommandType.TP_Redo)) 
 					});
 			m_editMenuItem.MenuItems.Add( CreateMenuSeparator(2) );
 			m_editMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.Cut,       3, Shortcut.CtrlX, false, guiManager.GetCommand(GuiCommandType.EditCut   )),
-						new IconMenuItem(Locale.Copy,      4, Shortcut.CtrlC, false, guiManager.GetCommand(GuiCommandType.EditCopy  )),
+						new IconMenuItem(Locale.Cut,       3, Shortcut.CtrlX, false, guiManager.GetCommand(GuiCommandType.Cut   )),
+						new IconMenuItem(Locale.Copy,      4, Shortcut.CtrlC, false, guiManager.GetCommand(GuiCommandType.Copy  )),
 						pasteMenu,
-						new IconMenuItem(Locale.Delete,    6, Shortcut.Del,   false, guiManager.GetCommand(GuiCommandType.EditDelete)),
+						new IconMenuItem(Locale.Delete,    6, Shortcut.Del,   false, guiManager.GetCommand(GuiCommandType.Delete)),
 						new IconMenuItem(Locale.SelectAll, 7,                 false, guiManager.GetCommand(GuiCommandType.SelectAll))
 					});
 			m_editMenuItem.MenuItems.Add( CreateMenuSeparator(8) );
 			m_editMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.TextEdit,  9,                 false, guiManager.GetCommand(GuiCommandType.EditTextEdit))
+						new IconMenuItem(Locale.TextEdit,  9,                 false, guiManager.GetCommand(GuiCommandType.EDIT_TEXT))
 					});
 			m_editMenuItem.MenuItems.Add( CreateMenuSeparator(10) );
 			m_editMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.DisplayAllShade, 11, false, guiManager.GetCommand(GuiCommandType.DocumentDisplayAllShading))
+						new IconMenuItem(Locale.DisplayAllShade, 11, false, guiManager.GetCommand(GuiCommandType.DisplayAllShade))
 					});
 			m_editMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.UnlockAll,       12, false, guiManager.GetCommand(GuiCommandType.EditUnlockAll))
+						new IconMenuItem(Locale.UnlockAll,       12, false, guiManager.GetCommand(GuiCommandType.UnlockAll))
 					});
 
             // Mirror if needed
@@ -147,8 +147,8 @@ namespace EldeVel
 			m_insertMenuItem = new MenuItem(Locale.Insert);
             m_insertMenuItem.Index = 2;
 			m_insertMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.PictureFile,         0, true, guiManager.GetCommand(GuiCommandType.InsertPictureFile)),
-						new IconMenuItem(Locale.Tpfmedia,            1, true, guiManager.GetCommand(GuiCommandType.InsertTpFile))
+						new IconMenuItem(Locale.PictureFile,         0, true, guiManager.GetCommand(GuiCommandType.OBJECT_INSERT_PICTURE)),
+						new IconMenuItem(Locale.Tpfmedia,            1, true, guiManager.GetCommand(GuiCommandType.InsertMedia))
 					});
 
 			return m_insertMenuItem;
@@ -157,8 +157,8 @@ namespace EldeVel
         {
             IGuiCommandManager guiManager = GetGuiManager();
 
-		    IconMenuItem nextPage    = new IconMenuItem( Locale.GoToNextPage,     5, true, guiManager.GetCommand(GuiCommandType.NextPage    ));
-			IconMenuItem previousPage= new IconMenuItem( Locale.GoToPreviousPage, 6, true, guiManager.GetCommand(GuiCommandType.PreviousPage));
+		    IconMenuItem nextPage    = new IconMenuItem( Locale.GoToNextPage,     5, true, guiManager.GetCommand(GuiCommandType.GoToNextPage    ));
+			IconMenuItem previousPage= new IconMenuItem( Locale.GoToPreviousPage, 6, true, guiManager.GetCommand(GuiCommandType.GoToPreviousPage));
 			// Next and Prior are the Page Down and Page Up keys.
 			nextPage.CustomShortcut                 = Keys.Next;
 			previousPage.CustomShortcut             = Keys.Prior;
@@ -167,9 +167,9 @@ namespace EldeVel
             m_pageMenuItem.Index = 3;
 			m_pageMenuItem.MenuItems.AddRange(new IconMenuItem[]{
 						new IconMenuItem(Locale.AddNewPage,     0, true, guiManager.GetCommand(GuiCommandType.AddNewPage    )),
-						new IconMenuItem(Locale.AddCopyPage,    1, true, guiManager.GetCommand(GuiCommandType.AddCopyPage   )),
+						new IconMenuItem(Locale.AddCopyPage,    1, true, guiManager.GetCommand(GuiCommandType.ViewPageAdd   )),
 						new IconMenuItem(Locale.ClearPage,      2, true, guiManager.GetCommand(GuiCommandType.ClearPage     )),
-						new IconMenuItem(Locale.DeleteCurrentPage, 3, true, guiManager.GetCommand(GuiCommandType.DeleteCurrentPage))
+						new IconMenuItem(Locale.DeleteCurrentPage, 3, true, guiManager.GetCommand(GuiCommandType.DeletePage))
 					});
 			m_pageMenuItem.MenuItems.Add( CreateMenuSeparator(4) );
 			m_pageMenuItem.MenuItems.AddRange(new IconMenuItem[]{
@@ -189,16 +189,16 @@ namespace EldeVel
 			m_viewMenuItem = new MenuItem(Locale.View);
             m_viewMenuItem.Index = 4;
 			m_viewMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.PageSorter,  0, 0, true, true, true, guiManager.GetCommand(GuiCommandType.ViewPagesorter)),
-						new IconMenuItem(Locale.Gallery,     1, 0, true, false, true,guiManager.GetCommand(GuiCommandType.ViewGallery)),
-						new IconMenuItem(Locale.Attachments, 2, 0, true, false, true,guiManager.GetCommand(GuiCommandType.InsertAttachmentMenu))
+						new IconMenuItem(Locale.PageSorter,  0, 0, true, true, true, guiManager.GetCommand(GuiCommandType.PageSorterActivated)),
+						new IconMenuItem(Locale.Gallery,     1, 0, true, false, true,guiManager.GetCommand(GuiCommandType.GlleryActivate)),
+						new IconMenuItem(Locale.Attachments, 2, 0, true, false, true,guiManager.GetCommand(GuiCommandType.AttachmentsActivated))
 					});						
 			m_viewMenuItem.MenuItems.Add( CreateMenuSeparator(3) );
 			m_viewMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.FileEditToolbar, 4, false, true, true, guiManager.GetCommand(GuiCommandType.DisplayFileToolbar)),
-						new IconMenuItem(Locale.PageToolbar,     5, false, true, true, guiManager.GetCommand(GuiCommandType.DisplayPageToolbar)),
-						new IconMenuItem(Locale.ToolToolbar,     6, false, true, true, guiManager.GetCommand(GuiCommandType.DisplayToolToolbar)),
-						new IconMenuItem(Locale.ZoomToolbar,     7, false, true, true, guiManager.GetCommand(GuiCommandType.DisplayZoomToolbar))
+						new IconMenuItem(Locale.FileEditToolbar, 4, false, true, true, guiManager.GetCommand(GuiCommandType.FileEditToolBar)),
+						new IconMenuItem(Locale.PageToolbar,     5, false, true, true, guiManager.GetCommand(GuiCommandType.PageToolbar)),
+						new IconMenuItem(Locale.ToolToolbar,     6, false, true, true, guiManager.GetCommand(GuiCommandType.ToolToolBar)),
+						new IconMenuItem(Locale.ZoomToolbar,     7, false, true, true, guiManager.GetCommand(GuiCommandType.ZoomToolBar))
 					});
 			m_viewMenuItem.MenuItems.Add( CreateMenuSeparator(8) );
 			
@@ -208,23 +208,23 @@ namespace EldeVel
 			zoomMenuItem.MergeMenu(MenuController.GetInstance().ZoomMenu);
 			
 			m_viewMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.CaptureScreenToolbar, 9, true, guiManager.GetCommand(GuiCommandType.InsertScreenShot)),
-						new IconMenuItem(Locale.MagnifierTool,       10, true, guiManager.GetCommand(GuiCommandType.MagnifierTool)),
-						new IconMenuItem(Locale.ScreenShadeTool,     11, true, guiManager.GetCommand(GuiCommandType.ScreenShadingTool)),
-						new IconMenuItem(Locale.SpotLightTool,       12, true, guiManager.GetCommand(GuiCommandType.SpotLightTool)),
-						new IconMenuItem(Locale.ScreenKeyboard,      13, guiManager.GetCommand(GuiCommandType.ShowScreenKeyboard).Enabled, guiManager.GetCommand(GuiCommandType.ShowScreenKeyboard)),
-						new IconMenuItem(Locale.DocCamera,           14, guiManager.GetCommand(GuiCommandType.ShowDocumentCamera).Enabled, guiManager.GetCommand(GuiCommandType.ShowDocumentCamera))
+						new IconMenuItem(Locale.CaptureScreenToolbar, 9, true, guiManager.GetCommand(GuiCommandType.CaptureScreen)),
+						new IconMenuItem(Locale.MagnifierTool,       10, true, guiManager.GetCommand(GuiCommandType.Magnifier)),
+						new IconMenuItem(Locale.ScreenShadeTool,     11, true, guiManager.GetCommand(GuiCommandType.ScreenShade)),
+						new IconMenuItem(Locale.SpotLightTool,       12, true, guiManager.GetCommand(GuiCommandType.Spotlight)),
+						new IconMenuItem(Locale.ScreenKeyboard,      13, guiManager.GetCommand(GuiCommandType.ScreenKeyboard).Enabled, guiManager.GetCommand(GuiCommandType.ScreenKeyboard)),
+						new IconMenuItem(Locale.DocCamera,           14, guiManager.GetCommand(GuiCommandType.DocCamera).Enabled, guiManager.GetCommand(GuiCommandType.DocCamera))
 					});
 
 			m_viewMenuItem.MenuItems.Add( CreateMenuSeparator(15) );
 			m_viewMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.FullScreen,    16, true,  guiManager.GetCommand(GuiCommandType.ViewFullscreen)),
+						new IconMenuItem(Locale.FullScreen,    16, true,  guiManager.GetCommand(GuiCommandType.FullScreen)),
 						zoomMenuItem,
-						new IconMenuItem(Locale.ClampPage,     17, false, guiManager.GetCommand(GuiCommandType.LockPage))
+						new IconMenuItem(Locale.ClampPage,     17, false, guiManager.GetCommand(GuiCommandType.PinPage))
 					});
 			m_viewMenuItem.MenuItems.Add( CreateMenuSeparator(18) );
 			m_viewMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.IconSetting,    19, true, guiManager.GetCommand(GuiCommandType.IconsDialog))
+						new IconMenuItem(Locale.IconSetting,    19, true, guiManager.GetCommand(GuiCommandType.IconSettings))
 					});
 
             // Mirror if needed
@@ -239,44 +239,44 @@ namespace EldeVel
             m_formatMenuItem = new MenuItem(Locale.Format);
             m_formatMenuItem.Index = 5;
 			m_formatMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-							new IconMenuItem(Locale.SetItemProperties,      0, false, guiManager.GetCommand(GuiCommandType.ShowContextMenu))
+							new IconMenuItem(Locale.SetItemProperties,      0, false, guiManager.GetCommand(GuiCommandType.SetItemProperties))
 						});
 			m_formatMenuItem.MenuItems.Add( CreateMenuSeparator(1) );
 			m_formatMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-                        new IconMenuItem(Locale.Group,       2, Shortcut.CtrlG, false, guiManager.GetCommand(GuiCommandType.ObjectGroup)),
-						new IconMenuItem(Locale.Ungroup,     3, Shortcut.CtrlU, false, guiManager.GetCommand(GuiCommandType.ObjectUngroup))
+                        new IconMenuItem(Locale.Group,       2, Shortcut.CtrlG, false, guiManager.GetCommand(GuiCommandType.Group)),
+						new IconMenuItem(Locale.Ungroup,     3, Shortcut.CtrlU, false, guiManager.GetCommand(GuiCommandType.Ungroup))
 					});
 			m_formatMenuItem.MenuItems.Add( CreateMenuSeparator(4) );
 			m_formatMenuItem.MenuItems.AddRange(new IconMenuItem[]{
 						new IconMenuItem(Locale.Flip, 5,
 									 new IconMenuItem[]{
-									    new IconMenuItem(Locale.RightLeft, 0, true, guiManager.GetCommand(GuiCommandType.FlipHorizontal)),
+									    new IconMenuItem(Locale.RightLeft, 0, true, guiManager.GetCommand(GuiCommandType.FormatFlipHorizontal)),
 									    new IconMenuItem(Locale.UpDown,    1, true, guiManager.GetCommand(GuiCommandType.FlipVertical))
                                  }, true),
 						new IconMenuItem(Locale.Order, 6,
 									 new IconMenuItem[]{
-										new IconMenuItem(Locale.BringToFront,    0, true, guiManager.GetCommand(GuiCommandType.ObjectBringToTop)),
-										new IconMenuItem(Locale.SendToBack,      1, true, guiManager.GetCommand(GuiCommandType.ObjectSendToBottom)),
-										new IconMenuItem(Locale.BringToForward,  2, true, guiManager.GetCommand(GuiCommandType.ObjectBringForward)),
-										new IconMenuItem(Locale.SendBackward,    3, true, guiManager.GetCommand(GuiCommandType.ObjectSendBackward))
+										new IconMenuItem(Locale.BringToFront,    0, true, guiManager.GetCommand(GuiCommandType.FormatOrderToFront)),
+										new IconMenuItem(Locale.SendToBack,      1, true, guiManager.GetCommand(GuiCommandType.FormatOrderToBack)),
+										new IconMenuItem(Locale.BringToForward,  2, true, guiManager.GetCommand(GuiCommandType.OrderStepToFront)),
+										new IconMenuItem(Locale.SendBackward,    3, true, guiManager.GetCommand(GuiCommandType.FormatOrderStepToBack))
 									 }, true),
 						new IconMenuItem(Locale.Lock, 7,
 									 new IconMenuItem[]{
-									    new IconMenuItem(Locale.Unlock,          0, 0, true, false, true, guiManager.GetCommand(GuiCommandType.ObjectUnlock)),
-									    new IconMenuItem(Locale.LockInPlace,     1, 1, true, false, true, guiManager.GetCommand(GuiCommandType.ObjectLock)),
-									    new IconMenuItem(Locale.AllowMove,       2, 2, true, false, true, guiManager.GetCommand(GuiCommandType.ObjectAllowMove)),
-									    new IconMenuItem(Locale.AllowMoveAndRotate, 3, 3, true, false, true, guiManager.GetCommand(GuiCommandType.ObjectAllowMoveAndRotate))
+									    new IconMenuItem(Locale.Unlock,          0, 0, true, false, true, guiManager.GetCommand(GuiCommandType.LOCK)),
+									    new IconMenuItem(Locale.LockInPlace,     1, 1, true, false, true, guiManager.GetCommand(GuiCommandType.FormatFixLockInPlace)),
+									    new IconMenuItem(Locale.AllowMove,       2, 2, true, false, true, guiManager.GetCommand(GuiCommandType.FormatFixAllowMove)),
+									    new IconMenuItem(Locale.AllowMoveAndRotate, 3, 3, true, false, true, guiManager.GetCommand(GuiCommandType.FormatFixAllowMoveAndRotate))
 										}, true),
 						new IconMenuItem(Locale.Shade, 8,
 									 new MenuItem[]{
-									    new IconMenuItem(Locale.Off,             0, 0, true, false, true, guiManager.GetCommand(GuiCommandType.ShadeOff)),
-									    new IconMenuItem(Locale.OnS,             1, 0, true, false, true, guiManager.GetCommand(GuiCommandType.ShadeSelected)),
-									    new IconMenuItem(Locale.OnU,             2, 0, true, false, true, guiManager.GetCommand(GuiCommandType.ShadeUnselected)),
+									    new IconMenuItem(Locale.Off,             0, 0, true, false, true, guiManager.GetCommand(GuiCommandType.FormatShadeOff)),
+									    new IconMenuItem(Locale.OnS,             1, 0, true, false, true, guiManager.GetCommand(GuiCommandType.FormatShadeOnShaded)),
+									    new IconMenuItem(Locale.OnU,             2, 0, true, false, true, guiManager.GetCommand(GuiCommandType.FormatShadeOnUnshaded)),
 									    new MenuItem("-"),
-									    new IconMenuItem(guiManager.GetCommand(GuiCommandType.ShadeFringeLayerUp)),
-									    new IconMenuItem(guiManager.GetCommand(GuiCommandType.ShadeFringeLayerDown))
+									    new IconMenuItem(guiManager.GetCommand(GuiCommandType.ShadeColorGuiCommand)),
+									    new IconMenuItem(guiManager.GetCommand(GuiCommandType.ShadeColorAsBackground))
 										}, true),
-						new IconMenuItem(Locale.Link, 9, false, guiManager.GetCommand(GuiCommandType.ObjectLink))
+						new IconMenuItem(Locale.Link, 9, false, guiManager.GetCommand(GuiCommandType.Link))
 					});
             
             ((IconMenuItem)m_formatMenuItem.MenuItems[7].MenuItems[0]).PaintDotInMenu = true;
@@ -309,7 +309,7 @@ namespace EldeVel
 			IconMenuItem shapeMenu =       new IconMenuItem( Locale.Shapes,      12, new IconMenuItem[]{ new IconMenuItem(0, true)},true);
 			// Shape recognition runs a command directly, so it has no submenu and no Popup
 			// refresh.
-			IconMenuItem ShapeRecognitionMenu = new IconMenuItem( Locale.ShapeRecognition,9, false, guiManager.GetCommand(GuiCommandType.STPenShapeMode));
+			IconMenuItem ShapeRecognitionMenu = new IconMenuItem( Locale.ShapeRecognition,9, false, guiManager.GetCommand(GuiCommandType.ShapeRecognition));
 			    ShapeRecognitionMenu.Image    = Resources.recog_shape_16.ToBitmap();
 			    
 			IconMenuItem textMenu =        new IconMenuItem( Locale.TextTool,    13, new IconMenuItem[]{ new IconMenuItem(0, true)},true);
@@ -380,8 +380,8 @@ namespace EldeVel
 			        });
 			
 			m_toolMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.Select,        0, true, guiManager.GetCommand(GuiCommandType.STActivateSelectTool )),
-						new IconMenuItem(Locale.InfiniteClonerSelect, 1, true, guiManager.GetCommand(GuiCommandType.STActivateSelectToolAndInfClone))
+						new IconMenuItem(Locale.Select,        0, true, guiManager.GetCommand(GuiCommandType.Selection )),
+						new IconMenuItem(Locale.InfiniteClonerSelect, 1, true, guiManager.GetCommand(GuiCommandType.Cloner))
 					});
 			m_toolMenuItem.MenuItems.Add( CreateMenuSeparator(2) );
 			m_toolMenuItem.MenuItems.AddRange(new IconMenuItem[]{
@@ -426,9 +426,9 @@ namespace EldeVel
             m_helpMenuItem = new MenuItem(Locale.Help);
             m_helpMenuItem.Index = 7;
 			m_helpMenuItem.MenuItems.AddRange(new IconMenuItem[]{
-						new IconMenuItem(Locale.HelpTopics,    0, Shortcut.F1, true, guiManager.GetCommand(GuiCommandType.HelpHelpTopics)),
-						new IconMenuItem(Locale.HelpDownload,  1, true, guiManager.GetCommand(GuiCommandType.APP_MIGRATE_LAUNCH)),
-						new IconMenuItem(Locale.About,         2, true, guiManager.GetCommand(GuiCommandType.HelpAbout))
+						new IconMenuItem(Locale.HelpTopics,    0, Shortcut.F1, true, guiManager.GetCommand(GuiCommandType.SHOW_HELPTOPICS)),
+						new IconMenuItem(Locale.HelpDownload,  1, true, guiManager.GetCommand(GuiCommandType.HelpUpdateCheck)),
+						new IconMenuItem(Locale.About,         2, true, guiManager.GetCommand(GuiCommandType.AboutBook))
 					});
 			
 			return m_helpMenuItem;

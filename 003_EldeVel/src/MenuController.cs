@@ -139,35 +139,35 @@ namespace EldeVel
                 // In right-to-left layouts the percent labels are wrapped by StringFormatLRO. The
                 // two entries without a percent are added as they are.
                 this.m_ZoomMenu.MenuItems.AddRange(new IconMenuItem[]{
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent300),0,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_300)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent200),1,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_200)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent150),2,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_150)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent125),3,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_125)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent100),4,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_100)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent75),5,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_75)),
-				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent50),6,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_50)),
-				new IconMenuItem(Locale.EntirePage,7,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_ENTIRE_PAGE)),
-				new IconMenuItem(Locale.PageWidth,8,0,true, true, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_PAGE_WIDTH))});
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent300),0,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom300)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent200),1,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom200)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent150),2,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom150)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent125),3,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom125)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent100),4,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom100)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent75),5,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom75)),
+				new IconMenuItem(RTLUtility.StringFormatLRO(Locale.Percent50),6,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom50)),
+				new IconMenuItem(Locale.EntirePage,7,0,true, false, true,guiManager.GetCommand(GuiCommandType.FitToPage)),
+				new IconMenuItem(Locale.PageWidth,8,0,true, true, true,guiManager.GetCommand(GuiCommandType.FitToWidth))});
             }
             else
             {
                 this.m_ZoomMenu.MenuItems.AddRange(new IconMenuItem[]{
-				new IconMenuItem(Locale.Percent300,0,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_300)),
-				new IconMenuItem(Locale.Percent200,1,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_200)),
-				new IconMenuItem(Locale.Percent150,2,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_150)),
-				new IconMenuItem(Locale.Percent125,3,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_125)),
-				new IconMenuItem(Locale.Percent100,4,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_100)),
-				new IconMenuItem(Locale.Percent75,5,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_75)),
-				new IconMenuItem(Locale.Percent50,6,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_50)),
-				new IconMenuItem(Locale.EntirePage,7,0,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_ENTIRE_PAGE)),
-				new IconMenuItem(Locale.PageWidth,8,0,true, true, true,guiManager.GetCommand(GuiCommandType.TYPE_ZOOM_PAGE_WIDTH))});
+				new IconMenuItem(Locale.Percent300,0,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom300)),
+				new IconMenuItem(Locale.Percent200,1,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom200)),
+				new IconMenuItem(Locale.Percent150,2,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom150)),
+				new IconMenuItem(Locale.Percent125,3,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom125)),
+				new IconMenuItem(Locale.Percent100,4,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom100)),
+				new IconMenuItem(Locale.Percent75,5,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom75)),
+				new IconMenuItem(Locale.Percent50,6,0,true, false, true,guiManager.GetCommand(GuiCommandType.Zoom50)),
+				new IconMenuItem(Locale.EntirePage,7,0,true, false, true,guiManager.GetCommand(GuiCommandType.FitToPage)),
+				new IconMenuItem(Locale.PageWidth,8,0,true, true, true,guiManager.GetCommand(GuiCommandType.FitToWidth))});
             }
             // The separator takes position 9 so that the numbering stays continuous with the items
             // on either side.
             this.m_ZoomMenu.MenuItems.Add(MainFormMenu.CreateMenuSeparator(9));
             this.m_ZoomMenu.MenuItems.AddRange(new IconMenuItem[]{
-			new IconMenuItem(Locale.SinglePageDisplay,10,1,true, true, true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_SINGLE_PAGE)),
-			new IconMenuItem(Locale.DualPageDisplay,11,1,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_DUAL_PAGE))});
+			new IconMenuItem(Locale.SinglePageDisplay,10,1,true, true, true,guiManager.GetCommand(GuiCommandType.SingleNormalizePageMode)),
+			new IconMenuItem(Locale.DualPageDisplay,11,1,true, false, true,guiManager.GetCommand(GuiCommandType.DualPageMode))});
         }
 
         private void InitFullscreenToolbarsMenu()
@@ -176,9 +176,9 @@ namespace EldeVel
             // Cleared first so that repeated calls do not add the items twice.
             this.m_FullscreenToolbarsMenu.MenuItems.Clear();
             this.m_FullscreenToolbarsMenu.MenuItems.AddRange(new IconMenuItem[]{
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.FileEditToolbar),0,-1,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_FILE_EDIT_TOOLBAR)),
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ToolToolbar),1,-1,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_TOOL_TOOLBAR)),
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ViewToolbar),2,-1,true, false, true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_VIEW_TOOLBAR))});
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.FileEditToolbar),0,-1,true, false, true,guiManager.GetCommand(GuiCommandType.FileEditToolBar)),
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ToolToolbar),1,-1,true, false, true,guiManager.GetCommand(GuiCommandType.ToolToolBar)),
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ViewToolbar),2,-1,true, false, true,guiManager.GetCommand(GuiCommandType.ViewToolBarjButton))});
         }
 
         private void InitToolbarsMenu()
@@ -188,10 +188,10 @@ namespace EldeVel
             // This uses a different IconMenuItem overload from the zoom and fullscreen menus, with
             // no second integer.
             this.m_ToolbarsMenu.MenuItems.AddRange(new IconMenuItem[]{
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.FileEditToolbar),0,false,true,true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_FILE_EDIT_TOOLBAR)),
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.PageToolbar),1,false,true,true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_PAGE_TOOLBAR)),
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ToolToolbar),2,false,true,true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_TOOL_TOOLBAR)),
-			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ZoomToolbar),3,false,true,true,guiManager.GetCommand(GuiCommandType.TYPE_VIEW_TOGGLE_ZOOM_TOOLBAR))});
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.FileEditToolbar),0,false,true,true,guiManager.GetCommand(GuiCommandType.FileEditToolBar)),
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.PageToolbar),1,false,true,true,guiManager.GetCommand(GuiCommandType.PageToolbar)),
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ToolToolbar),2,false,true,true,guiManager.GetCommand(GuiCommandType.ToolToolBar)),
+			new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ZoomToolbar),3,false,true,true,guiManager.GetCommand(GuiCommandType.ZoomToolBar))});
             // Applied after the items are added so it covers the full menu.
             RTLUtility.SetRightToLeft(this.m_ToolbarsMenu);
         }
@@ -317,7 +317,7 @@ namespace EldeVel
             m_LineMenu.MenuItems.Clear();
             IGuiCommandManager guiManager = this.GetGuiManager();
             LineProfile lineProfile = ServiceManager.GetPersonManager().GetMousePerson().Profile.LineProfile;
-            LineGuiCommand lineCommand = (LineGuiCommand)guiManager.GetCommand(GuiCommandType.TYPE_LINE);
+            LineGuiCommand lineCommand = (LineGuiCommand)guiManager.GetCommand(GuiCommandType.Line);
 
 
             // Regenerates previews before they are read, so the menu shows the profile's current
@@ -346,7 +346,7 @@ namespace EldeVel
             this.m_LineMenu.MenuItems.Add(new MenuItem("-"));
 
             // With N images the customize item sits at index N+1, after the separator at N.
-            this.m_LineMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.TYPE_LINE_CUSTOMIZE)));
+            this.m_LineMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.LineCustomize)));
 
             //set the selected index of m_LineMenuItem checked
             this.m_LineMenu.MenuItems[lineCommand.SelectedIndex].Checked = true;
@@ -436,7 +436,7 @@ namespace EldeVel
         {
             m_HighlighterMenu.MenuItems.Clear();
             IGuiCommandManager guiManager = this.GetGuiManager();
-            HighlighterGuiCommand highliterCommand = (HighlighterGuiCommand)guiManager.GetCommand(GuiCommandType.TYPE_HIGHLIGHTER);
+            HighlighterGuiCommand highliterCommand = (HighlighterGuiCommand)guiManager.GetCommand(GuiCommandType.Highlighter);
 
             AbstractProfiler profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.HighlighterProfile;
             profile.InitToolVariantImages(engine);
@@ -453,7 +453,7 @@ namespace EldeVel
 
             this.m_HighlighterMenu.MenuItems.Add(new MenuItem("-"));
 
-            this.m_HighlighterMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.TYPE_HIGHLIGHTER_CUSTOMIZE)));
+            this.m_HighlighterMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.CustomizeHighlighterButton)));
 
             // Variants are checked by position, so variant items must stay first, ahead of the
             // separator.
@@ -464,7 +464,7 @@ namespace EldeVel
         {
             m_TextMenu.MenuItems.Clear();
             IGuiCommandManager guiManager = this.GetGuiManager();
-            TextGuiCommand textCommand = (TextGuiCommand)guiManager.GetCommand(GuiCommandType.TYPE_TEXT);
+            TextGuiCommand textCommand = (TextGuiCommand)guiManager.GetCommand(GuiCommandType.Text);
 
             TextProfile profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.TextProfile;
             profile.InitToolVariantImages(engine);
@@ -482,7 +482,7 @@ namespace EldeVel
 
             this.m_TextMenu.MenuItems.Add(new MenuItem("-"));
 
-            this.m_TextMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.TYPE_TEXT_CUSTUMIZE)));
+            this.m_TextMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.TextCustomizing)));
 
             this.m_TextMenu.MenuItems[textCommand.SelectedIndex].Checked = true;
         }
@@ -495,7 +495,7 @@ namespace EldeVel
         {
             m_EraserMenu.MenuItems.Clear();
             IGuiCommandManager guiManager = this.GetGuiManager();
-            EraserGuiCommand eraserCommand = (EraserGuiCommand)guiManager.GetCommand(GuiCommandType.TYPE_ERASER);
+            EraserGuiCommand eraserCommand = (EraserGuiCommand)guiManager.GetCommand(GuiCommandType.Eraser);
 
             AbstractProfiler profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.EraserProfile;
             profile.InitToolVariantImages(engine);
@@ -525,7 +525,7 @@ namespace EldeVel
             m_ShapeMenu.MenuItems.Clear();
             IGuiCommandManager guiManager = this.GetGuiManager();
 
-            ShapeGuiCommand shapeCommand = (ShapeGuiCommand)guiManager.GetCommand(GuiCommandType.TYPE_SHAPE);
+            ShapeGuiCommand shapeCommand = (ShapeGuiCommand)guiManager.GetCommand(GuiCommandType.DrawVariantShape);
 
             ShapeProfile profile = ServiceManager.GetPersonManager().GetMousePerson().Profile.ShapeProfile;
             profile.InitToolVariantImages(engine);
@@ -543,7 +543,7 @@ namespace EldeVel
 
             this.m_ShapeMenu.MenuItems.Add(new MenuItem("-"));
 
-            this.m_ShapeMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.TYPE_SHAPE_CUSTOMIZE)));
+            this.m_ShapeMenu.MenuItems.Add(new IconMenuItem(guiManager.GetCommand(GuiCommandType.CustomizeShape)));
 
             this.m_ShapeMenu.MenuItems[shapeCommand.SelectedIndex].Checked = true;
         }

@@ -455,13 +455,13 @@ namespace EldeVel
 			PageListMenu = new ContextMenu();
 
 			// Create menu
-			IconMenuItem newItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddNewPage), 0, true,commandManager.GetCommand(GuiCommandType.NewPage));
+			IconMenuItem newItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddNewPage), 0, true,commandManager.GetCommand(GuiCommandType.AddNewPage));
 			MenuItem clearItem				= new IconMenuItem(Locale.RemoveAmps(Locale.ClearPage), 1, true, commandManager.GetCommand(GuiCommandType.ClearPage));
-			MenuItem deleteBkItem			= new IconMenuItem(Locale.RemoveAmps(Locale.DeletePageBackground), 2, true, commandManager.GetCommand(GuiCommandType.DeleteBackgroundPage));
+			MenuItem deleteBkItem			= new IconMenuItem(Locale.RemoveAmps(Locale.DeletePageBackground), 2, true, commandManager.GetCommand(GuiCommandType.DeleteBackground));
 			MenuItem deleteItem				= new IconMenuItem(Locale.RemoveAmps(Locale.DeleteCurrentPage), 3, true, commandManager.GetCommand(GuiCommandType.DeletePage));
-			MenuItem cloneItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddCopyPage), 4, true,commandManager.GetCommand(GuiCommandType.ClonePageAfter));
+			MenuItem cloneItem				= new IconMenuItem(Locale.RemoveAmps(Locale.AddCopyPage), 4, true,commandManager.GetCommand(GuiCommandType.ViewPageAdd));
 			MenuItem lineItem				= new MenuItem("-")	{Index = 5};
-			MenuItem propsItem				= new IconMenuItem(Locale.RemoveAmps(Locale.PageProperties), 6, true, commandManager.GetCommand(GuiCommandType.ShowPageProps));
+			MenuItem propsItem				= new IconMenuItem(Locale.RemoveAmps(Locale.PageProperties), 6, true, commandManager.GetCommand(GuiCommandType.PAGE_PROPERTIES));
 
 			// The items are added in the same order as the indices 0–6 given to each constructor,
 			// with the separator at 5.
@@ -779,7 +779,7 @@ namespace EldeVel
 		private void pageSorterBtn_Click(object sender, EventArgs e)
 		{
 			IGuiCommandManager commandManager = GetGuiManager();
-			commandManager.GetCommand(GuiCommandType.ShowPageSorter).Execute();
+			commandManager.GetCommand(GuiCommandType.PageSorterActivated).Execute();
 		}
 
 		/// <summary>
@@ -975,7 +975,7 @@ namespace EldeVel
 		private static void SetPageProperties()
 		{
 			IGuiCommandManager commandManager = GetGuiManager();
-			commandManager.GetCommand(GuiCommandType.ShowPageProps).Execute();
+			commandManager.GetCommand(GuiCommandType.PAGE_PROPERTIES).Execute();
 		}
 
 		public void OnPageClone()
@@ -1011,7 +1011,7 @@ namespace EldeVel
 		private void galleryBtn_Click(object sender, EventArgs e)
 		{
 			IGuiCommandManager commandManager = GetGuiManager();
-			commandManager.GetCommand(GuiCommandType.ShowGallery).Execute();
+			commandManager.GetCommand(GuiCommandType.GlleryActivate).Execute();
 		}
 
 		public	void ShowGallery()
@@ -1056,7 +1056,7 @@ namespace EldeVel
 		private void attachmentsBtn_Click(object sender, EventArgs e)
 		{
 			IGuiCommandManager commandManager = GetGuiManager();
-			commandManager.GetCommand(GuiCommandType.ShowAttachmentsPane).Execute();
+			commandManager.GetCommand(GuiCommandType.AttachmentsActivated).Execute();
 		}
 
 		public void ShowAttachments()

@@ -198,61 +198,6 @@ namespace EldeVel.Controller
 				}
 			}
 		}
-		protected abstract void AddToAutoGroup(ObjectWithProperties obj);
-
-		public abstract bool AutoGroup
-		{
-			get;
-			set;
-		}
-
-		/// <summary>
-		/// Get current selection
-		/// </summary>
-		public Selection Selection
-		{
-			get
-			{
-				return this.ActiveView.Engine.GetSelection();
-			}
-		}
-
-		/// <summary>
-		/// Get current presenter mode
-		/// </summary>
-		public PresenterMode Mode
-		{
-			get
-			{
-				return m_Mode;
-			}
-			set
-			{
-				// Each visible view is made active in turn so that Selection refers to its engine.
-				// This also swaps the current undo stack and the link executor, which are restored
-				// with the saved view at the end.
-				IView savedActiveView = ActiveView;
-				m_Mode = value;
-				foreach (IView view in availableViews)
-				{
-					ActiveView = view;
-					if (ActiveView.Visible)
-					{
-						// Entering a creation mode clears every visible view's selection, so no
-						// handles remain while drawing.
-						if (value == PresenterMode.Edit || value == PresenterMode.Layout)
-						{
-							if (this.Selection.Count != 0)
-							{
-								this.Selection.Clear();
-							}
-						}
-						ActiveView.OnModeChanged(value);
-					}
-				}
-				ActiveView = savedActiveView;
-			}
-		}
 
 		public void CreateImage(BGPageSource pSource, PointF pfPosition, int nWidth, int nHeight, float fScale)
 		{
@@ -333,28 +278,6 @@ namespace EldeVel.Controller
             this.ApplyModifySelectionCommand(x1, x2, y1, y2, clearSelection, this.Selection);
         }
 
-        /// <summary>
-        /// Modify selection
-        /// </summary>
-        /// <param name="type">command type</param>
-        /// <param name="arg">command argument</param>
-        /// <param name="x1">first x</param>
-        /// <param name="x2">second x</param>       
-        /// <param name="y1">first y</param> 
-        /// <param name="y2">second y</param>
-        public void ModifySelection(CommandType type, object arg, float x1, float x2, float y1, float y2, bool clearSelection)
-        {
-            this.m_CurCommand = this.GetCommand
-                (
-                type,
-                CommandStyle.Sizable,
-                this.Selection,
-                arg,
-                this.ActiveView,
-                this.ActiveView.Engine
-                );
-            this.ApplyModifySelectionCommand(x1, x2, y1, y2, clearSelection, this.Selection);
-        }
 
         public void ModifySelection(CommandType type, object arg, float x1, float x2, float y1, float y2, bool clearSelection, Selection selection)
         {
@@ -666,10 +589,6 @@ namespace EldeVel.Controller
 			}
 		}
 
-		public void SetFactory(CreationFactory factory)
-		{
-			this.m_Factory = factory;
-		}
 
 		/// <summary>
 		/// SelectAll all building blocks
@@ -2499,17 +2418,6 @@ namespace EldeVel.Controller
 			}
 		}
 
-		/// <summary>
-		/// Check if object can be added to group
-		/// </summary>
-		/// <param name="groupRect">group rect</param>
-		/// <param name="objectRect">checking object's rect</param>
-		/// <returns>can be added or not</returns>
-		public static bool CheckAutoGroupCondition(AbstractRectangle groupRect, AbstractRectangle objectRect)
-		{
-			// Every object currently qualifies for auto-grouping.
-			return true;
-		}
 
 		/// <summary>
 		/// Command getter

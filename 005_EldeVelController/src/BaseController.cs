@@ -350,6 +350,114 @@ namespace EldeVel.Controller
 		}
 
 		/// <summary>
+		/// Adds an object to the mouse pen's pending group; the old controller's one-argument form.
+		/// </summary>
+		protected virtual void AddToAutoGroup(ObjectWithProperties obj)
+		{
+			this.AddToAutoGroup(obj, MousePerson.PersonID);
+		}
+
+		/// <summary>
+		/// Whether the mouse pen's objects are grouped automatically (see SetAutoGroup).
+		/// </summary>
+		public virtual bool AutoGroup
+		{
+			get { return this.m_AutoGrouped.Contains(MousePerson.PersonID); }
+			set { this.SetAutoGroup(MousePerson.PersonID, value); }
+		}
+
+		/// <summary>
+		/// The mouse person, who now holds the creation mode and factory the old controller kept.
+		/// </summary>
+		private static IPerson MousePerson
+		{
+			get { return SingletonRepository.ServiceManager.GetPersonManager().GetMousePerson(); }
+		}
+
+		/// <summary>
+		/// Get current selection
+		/// </summary>
+		public Selection Selection
+		{
+			get
+			{
+				return this.ActiveView.GetSelection();
+			}
+		}
+
+		/// <summary>
+		/// Get current presenter mode
+		/// </summary>
+		public PresenterMode Mode
+		{
+			get
+			{
+				return MousePerson.Mode;
+			}
+			set
+			{
+				// Each visible view is made active in turn so that Selection refers to its engine.
+				// This also swaps the current undo stack and the link executor, which are restored
+				// with the saved view at the end.
+				IView savedActiveView = ActiveView;
+				MousePerson.Mode = value;
+				foreach (IView view in m_AvailableViews)
+				{
+					ActiveView = view;
+					if (ActiveView.Visible)
+					{
+						// Entering a creation mode clears every visible view's selection, so no
+						// handles remain while drawing.
+						if (value == PresenterMode.Edit || value == PresenterMode.Layout)
+						{
+							if (this.Selection.Count != 0)
+							{
+								this.Selection.Clear();
+							}
+						}
+						ActiveView.OnModeChanged(value);
+					}
+				}
+				ActiveView = savedActiveView;
+			}
+		}
+
+        /// <summary>
+        /// Modify selection
+        /// </summary>
+        /// <param name="type">command type</param>
+        /// <param name="arg">command argument</param>
+        /// <param name="x1">first x</param>
+        /// <param name="x2">second x</param>       
+        /// <param name="y1">first y</param> 
+        /// <param name="y2">second y</param>
+        public void ModifySelection(CommandType type, object arg, float x1, float x2, float y1, float y2, bool clearSelection)
+        {
+            CommandManager.Instance.ModifySelection
+                (
+                new GetCommandParams(type, CommandStyle.Sizable, this.Selection, arg, this),
+                new PointF(x1, y1), new PointF(x2, y2), clearSelection, this
+                );
+        }
+
+		public void SetFactory(CreationFactory factory)
+		{
+			MousePerson.Factory = factory;
+		}
+
+		/// <summary>
+		/// Check if object can be added to group
+		/// </summary>
+		/// <param name="groupRect">group rect</param>
+		/// <param name="objectRect">checking object's rect</param>
+		/// <returns>can be added or not</returns>
+		public static bool CheckAutoGroupCondition(AbstractRectangle groupRect, AbstractRectangle objectRect)
+		{
+			// Every object currently qualifies for auto-grouping.
+			return true;
+		}
+
+		/// <summary>
 		/// Set the specified mouse cursor on all views managed by this presenter
 		/// </summary>
 		public void SetAllViewsMouseCursor(MouseCursor pMouseCursor)

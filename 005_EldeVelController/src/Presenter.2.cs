@@ -48,14 +48,12 @@ namespace EldeVel.Controller
                 {
                     if (m_GroupList.Count > 0) //Добавляем в список объектов для группировки текущий объект
                     {
-                        float dummy;
-                        // Bound of everything collected so far; the out value is not used here.
-                        // The new object is tested against this whole bound, not just against the
-                        // last object added.
-                        AbstractRectangle groupBound = Selection.GetBoundFor(m_GroupList as IList<ObjectWithProperties>, out dummy);
+                        // Bound of everything collected so far. The new object is tested against
+                        // this whole bound, not just against the last object added.
+                        AbstractRectangle groupBound = ObjectWithProperties.GetBoundFor(m_GroupList);
                         // A distant object first closes the current group and clears the list, so
                         // it then becomes the first member of a new group.
-                        if (!CheckAutoGroupCondition(groupBound, Selection.GetBoundFor(obj)))
+                        if (!CheckAutoGroupCondition(groupBound, ObjectWithProperties.GetBoundFor(new[] { obj })))
                         {
                             this.DoAutoGroup();
                         }

@@ -15,6 +15,7 @@ namespace EldeVel.Utility
         Link = File,
         Shortcut = File,
         FilePath = File,
+        FilePathStorage = File,
         Attachment = BLOB,
         Embedded = BLOB,
         EA_DETAIL = BLOB,

@@ -35,6 +35,15 @@ namespace EldeVel.Utility
 
         public HorizontalAlignment Alignment { get; set; }
 
+        /// <summary>
+        /// True for the value 3, which lies outside the defined alignments and marks texts of mixed
+        /// alignment.
+        /// </summary>
+        public bool IsAlignmentUnknown()
+        {
+            return Alignment == (HorizontalAlignment)3;
+        }
+
         public object Clone()
         {
             return MemberwiseClone();

@@ -103,7 +103,8 @@ static void *dc_bitmap(void *dc)
 static Obj *state(void *dc)
 {
     Obj *c = find(dc, 0, 0);
-    return c && c->kind != 'd' && c->kind != 'w' && c->kind != 'f' ? NULL : c ? c : dc ? add('f', dc) : NULL;
+    if (!c) return dc ? add('f', dc) : NULL;
+    return c->kind == 'd' || c->kind == 'w' || c->kind == 'f' ? c : NULL;
 }
 
 /* The pixels of a bitmap, as rows of ARGB words, until GdipBitmapUnlockBits. */

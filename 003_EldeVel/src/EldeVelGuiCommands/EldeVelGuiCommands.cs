@@ -229,8 +229,8 @@ namespace EldeVel.EldeVelGuiCommands
             // a time. Each cast throws InvalidCastException if the command found is not an
             // AbstractGuiRadioCommand.
             toolBarsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.FileEditToolBar));
-            toolBarsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.PageToolBar));
-            toolBarsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.ToolsToolBar));
+            toolBarsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.PageToolbar));
+            toolBarsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.ToolToolBar));
 
             //FileEditToolbar Command
             Register(new FileEditToolBarGuiCommand(person, m_MainForm, true));
@@ -277,15 +277,15 @@ namespace EldeVel.EldeVelGuiCommands
             // All fixed zoom levels, Entire Page and Fit Width form one radio group, so choosing
             // any of them clears the others. The zoom commands above must all be registered before
             // these lookups.
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z50));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z75));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z100));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z125));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z150));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z200));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Z300));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.ZEntirePage));
-            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.ZFitWidth));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom50));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom75));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom100));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom125));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom150));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom200));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Zoom300));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.FitToPage));
+            zradio.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.FitToWidth));
 
             //SinglePageMode
             Register(new SinglePageModeGuiCommand(person,m_MainForm));
@@ -379,14 +379,14 @@ namespace EldeVel.EldeVelGuiCommands
 
 
             //Line command
-            GetCommand(GuiCommandType.LineDraw).InitIcons(Resources.line_sm, Resources.line_big); 
+            GetCommand(GuiCommandType.Line).InitIcons(Resources.line_sm, Resources.line_big); 
            
             //Text command
             Register(new TextGuiCommand(person));
             // TextDraw joins the tools radio group below, together with LineDraw and ShapeDraw.
-            GetCommand(GuiCommandType.TextDraw).InitIcons(Resources.text_sm, Resources.text_big); 
+            GetCommand(GuiCommandType.Text).InitIcons(Resources.text_sm, Resources.text_big); 
             //Shape command
-            GetCommand(GuiCommandType.ShapeDraw).InitIcons(Resources.shapes_sm, Resources.shapes_big); 
+            GetCommand(GuiCommandType.DrawVariantShape).InitIcons(Resources.shapes_sm, Resources.shapes_big); 
 
 
             // Only icons are set for ShapeRecognition here; it is not added to any radio group.
@@ -441,11 +441,11 @@ namespace EldeVel.EldeVelGuiCommands
             // to be registered, which happened in the pen customising block above.
             GetCommand(GuiCommandType.FancyPen).InitIcons(Resources.pen_fancy_16, Resources.pen_fancy_24);
             toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Highlighter));
-            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.LineDraw));
+            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Line));
             // Eraser is grouped here, but its icons are assigned later in ChangeIcons.
             toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Eraser));
-            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.TextDraw));
-            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.ShapeDraw));
+            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.Text));
+            toolsRadios.AddCommand((AbstractGuiRadioCommand)GetCommand(GuiCommandType.DrawVariantShape));
 
             //Show Helptopics command 
             Register(new ShowHelptopicsGuiCommand(person));
@@ -523,15 +523,15 @@ namespace EldeVel.EldeVelGuiCommands
 
             // Screenshot, Medium, Shade, Spotlight and KeyboardBoard only receive icons here; none
             // of them is placed in a radio group in this class.
-            GetCommand(GuiCommandType.Screenshot).InitIcons(Resources.capture_sm, Resources.capturescreen_big);
-            GetCommand(GuiCommandType.Medium).InitIcons(Resources.magnifier_sm, Resources.magnigier_big);
-            GetCommand(GuiCommandType.Shade).InitIcons(Resources.shade_sm, Resources.shade_big);
+            GetCommand(GuiCommandType.CaptureScreen).InitIcons(Resources.capture_sm, Resources.capturescreen_big);
+            GetCommand(GuiCommandType.Magnifier).InitIcons(Resources.magnifier_sm, Resources.magnigier_big);
+            GetCommand(GuiCommandType.ScreenShade).InitIcons(Resources.shade_sm, Resources.shade_big);
             GetCommand(GuiCommandType.Spotlight).InitIcons(Resources.spotlight_sm, Resources.spotlight_big);
-            GetCommand(GuiCommandType.KeyboardBoard).InitIcons(Resources.keyb_sm, Resources.keyb_big);
+            GetCommand(GuiCommandType.ScreenKeyboard).InitIcons(Resources.keyb_sm, Resources.keyb_big);
 
             // Undo and Redo get icons in the same way; each command is looked up by its type.
-            GetCommand(GuiCommandType.Undo).InitIcons(Resources.undo_sm, Resources.undo_big);
-            GetCommand(GuiCommandType.Redo).InitIcons(Resources.redo_sm, Resources.redo_big);
+            GetCommand(GuiCommandType.TP_Undo).InitIcons(Resources.undo_sm, Resources.undo_big);
+            GetCommand(GuiCommandType.TP_Redo).InitIcons(Resources.redo_sm, Resources.redo_big);
             GetCommand(GuiCommandType.PenGreen).InitIcons(Resources.pengreen_sm, Resources.pengreen_big);
 
             // Highlighter is in the tools radio group, and its icons are set here rather than

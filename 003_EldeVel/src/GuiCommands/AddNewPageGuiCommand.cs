@@ -20,7 +20,7 @@ namespace EldeVel.GuiCommands
     /// The form is kept because Execute reaches the page navigator through it.
     /// </summary>
     public AddNewPageGuiCommand(IPerson pPerson, MainForm pForm)
-      : base(pPerson, EldeVel.Utility.GuiCommandType.NewPage,
+      : base(pPerson, EldeVel.Utility.GuiCommandType.AddNewPage,
       Localization.Locale.AddNewPage)
     {
       m_MainForm = pForm;

@@ -15,7 +15,7 @@ namespace EldeVel.GuiCommands
         private readonly IPerson m_Person;
 
         public CopyGuiCommand(IPerson pPerson, IController pPresenter)
-            : base(pPerson, GuiCommandType.EDIT_COPY, Locale.Copy)
+            : base(pPerson, GuiCommandType.Copy, Locale.Copy)
         {
             Shortcut = Shortcut.CtrlC;
             m_Presenter = pPresenter;
@@ -30,7 +30,7 @@ namespace EldeVel.GuiCommands
             // copy to buffer
             ClipboardProccesing.Instance.Copy(m_Presenter, m_Presenter.GetDocument());
             // make paste command enabled
-            m_Person.GuiCommandManager.GetCommand(GuiCommandType.EDIT_PASTE).Enabled = true;
+            m_Person.GuiCommandManager.GetCommand(GuiCommandType.Paste).Enabled = true;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace EldeVel.GuiCommands
         private readonly IController m_Presenter;
 
         public DeleteGuiCommand(IPerson pPerson, IController pPresenter, MainForm pMainForm)
-            : base(pPerson, GuiCommandType.EDIT_DELETE, Locale.Delete)
+            : base(pPerson, GuiCommandType.Delete, Locale.Delete)
         {
             Shortcut = Shortcut.Del;
             m_Presenter = pPresenter;

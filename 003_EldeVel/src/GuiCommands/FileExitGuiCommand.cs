@@ -39,7 +39,7 @@ namespace EldeVel.GuiCommands
         }
 
 		public FileExitGuiCommand(IPerson pPerson, MainForm pForm, IController pController)
-			: base(pPerson, GuiCommandType.Quit, Locale.Exit)
+			: base(pPerson, GuiCommandType.FileExit, Locale.Exit)
         {
 			m_Resumed = false;
 
@@ -334,7 +334,7 @@ namespace EldeVel.GuiCommands
             var docArgs = new DocumentSaveArgs(m_Controller.GetDocument(), fileToSave);
 
             //Save
-            ((object[])pArgs)[1] = EldeVel.DocumentLoadSave.Utility.SaveDocument(DocumentType.Standard, docArgs, pForm);
+            ((object[])pArgs)[1] = EldeVel.DocumentLoadSave.Utility.SaveDocument(DocumentType.Default, docArgs, pForm);
 
             return null;
         }

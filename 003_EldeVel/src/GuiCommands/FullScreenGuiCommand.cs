@@ -39,7 +39,7 @@ namespace EldeVel.GuiCommands
         /// <param name="pFScreenForm">FullScreenForm</param>
         /// <param name="pController">Application controller object</param>
         public FullScreenGuiCommand(IPerson pPerson, MainForm pForm, FullScreenForm pFScreenForm, IController pController)
-            : base(pPerson, GuiCommandType.FULL_SCREEN, Locale.FullScreen)
+            : base(pPerson, GuiCommandType.FullScreen, Locale.FullScreen)
         {
             IsExecuting = false;
             m_Form = pForm;
@@ -98,14 +98,14 @@ namespace EldeVel.GuiCommands
                 m_FScreenForm.Location = m_Form.Location;
                 m_FScreenForm.WindowState = st;
 
-                var zoomInCommand = (AbstractGuiCheckableCommand)m_Person.GuiCommandManager.GetCommand(GuiCommandType.ZOOM_IN);
-                var zoomOutCommand = (AbstractGuiCheckableCommand)m_Person.GuiCommandManager.GetCommand(GuiCommandType.ZOOM_OUT);
+                var zoomInCommand = (AbstractGuiCheckableCommand)m_Person.GuiCommandManager.GetCommand(GuiCommandType.ZoomIn);
+                var zoomOutCommand = (AbstractGuiCheckableCommand)m_Person.GuiCommandManager.GetCommand(GuiCommandType.ZoomOut);
 
                 // Active zoom-in or zoom-out tool modes are cancelled through NORMAL_MODE before
                 // the view moves between forms.
                 if (zoomInCommand.Checked || zoomOutCommand.Checked)
                 {
-                    m_Person.GuiCommandManager.GetCommand(GuiCommandType.NORMAL_MODE).Execute();
+                    m_Person.GuiCommandManager.GetCommand(GuiCommandType.Selection).Execute();
                 }
 
                 // Passes a point far off screen to ClickerCall before the switch.
@@ -152,7 +152,7 @@ namespace EldeVel.GuiCommands
                 m_FScreenForm.Activate();
 
 
-                TopMostFormManager.Instance.ChangeViewMode(TopMostFormManager.ApplicationViewMode.FULLSCREEN);
+                TopMostFormManager.Instance.ChangeViewMode(TopMostFormManager.ApplicationViewMode.FullScrean);
             }
 
             else
@@ -177,7 +177,7 @@ namespace EldeVel.GuiCommands
                 ToolBarManager.Instance.ShowToolbars(true, false);
                 m_Form.Activate();
 
-                TopMostFormManager.Instance.ChangeViewMode(TopMostFormManager.ApplicationViewMode.NORMAL);
+                TopMostFormManager.Instance.ChangeViewMode(TopMostFormManager.ApplicationViewMode.Normal);
             }
 
             IsExecuting = false;

@@ -36,7 +36,7 @@ namespace EldeVel.GuiCommands
                 }
                 m_Controller.DoAutoGroup();
 
-                m_Person.GuiCommandManager.GetCommand(GuiCommandType.DrawingPointer).Execute();
+                m_Person.GuiCommandManager.GetCommand(GuiCommandType.Selection).Execute();
                 m_Controller.ActiveView.SelectAll();
             }
         }

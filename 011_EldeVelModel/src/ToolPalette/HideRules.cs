@@ -15,5 +15,11 @@ namespace EldeVel.Model.ToolPalette
         HideAfterExecution  = 0x0004,
         HideOnToolListClick = 0x0008,
         HideOnBttnClick     = 0x0010,
+        NeedAdvanced        = 0x0020,
+        NeedFriendsShow     = 0x0040,
+        NeedHaveFunShow     = 0x0080,
+        ShouldUncheckCommandButtons = 0x0100,
+        ShouldUncheckChildButtons   = 0x0200,
+        No = NotDefined,
     }
 }

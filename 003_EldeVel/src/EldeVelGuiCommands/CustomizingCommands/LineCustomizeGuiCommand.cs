@@ -89,7 +89,7 @@ namespace EldeVel.EldeVelGuiCommands.CustomizingCommands
     sealed class LineCustomizeGuiCommand : CustomizeGuiCommandBase
     {       
         public LineCustomizeGuiCommand(IPerson pPerson, MainForm pForm, FullScreenForm pFScreenForm, IController pController) :
-            base(pPerson, pForm, pFScreenForm, pController, GuiCommandType.Line, Locale.CustomizeLines)
+            base(pPerson, pForm, pFScreenForm, pController, GuiCommandType.LineCustomize, Locale.CustomizeLines)
         {
         }
         public override void Execute()

@@ -28,7 +28,7 @@ namespace EldeVel.EldeVelGuiCommands.DualSinglePageModesCommands
             // never leave it.
             if (!Checked)
             {
-                m_Person.GuiCommandManager.CheckCommand(GuiCommandType.DualStoryBoard, false);
+                m_Person.GuiCommandManager.CheckCommand(GuiCommandType.SingleNormalizePageMode, false);
                 Checked = true;
                 m_Mainform.GetMainControl().IsDualMode = true;
             }

@@ -14,7 +14,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
     /// </summary>
     internal sealed class FileNewGuiCommand : AbstractGuiCommand
     {
-        public FileNewGuiCommand(IPerson pPerson) : base(pPerson, GuiCommandType.FILE_NEW, Locale.New)
+        public FileNewGuiCommand(IPerson pPerson) : base(pPerson, GuiCommandType.FileNew, Locale.New)
         {
             Shortcut = Shortcut.CtrlN;
         }

@@ -178,7 +178,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
       int loadResult;
       DocumentLoadArgs loadArgs = new DocumentLoadArgs(strLoadFile);
 
-      Document theDoc = DocumentLoadSave.Utility.LoadDocument(DocumentType.EldeVel, loadArgs, out loadResult, pSender);
+      Document theDoc = DocumentLoadSave.Utility.LoadDocument(DocumentType.Default, loadArgs, out loadResult, pSender);
 
       if (loadResult == -1)
         theDoc = DocumentLoadSave.Utility.LoadDocument(DocumentType.iPackage, loadArgs, out loadResult, pSender);

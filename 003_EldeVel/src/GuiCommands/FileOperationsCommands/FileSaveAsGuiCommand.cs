@@ -24,7 +24,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
         #region Public Constructors
 
         public FileSaveAsGuiCommand(IPerson pPerson)
-            : base(pPerson, GuiCommandType.SaveAs, Locale.SaveAs)
+            : base(pPerson, GuiCommandType.FileSaveAs, Locale.SaveAs)
         {
             m_Person = pPerson;
             Shortcut = Shortcut.F12;

@@ -14,7 +14,7 @@ namespace EldeVel.GuiCommands.MediaCommands
         private readonly IController m_Controller;
 
         public MediaBWGuiCommand(IPerson pPerson, IController pController)
-            : base(pPerson, GuiCommandType.BACWARD_TPF, Locale.TpfBackward)
+            : base(pPerson, GuiCommandType.TpfBackward, Locale.TpfBackward)
         {
             m_Controller = pController;
         }

@@ -18,7 +18,7 @@ namespace EldeVel.GuiCommands.MediaCommands
         private readonly IController m_Controller;
 
         public MediaFWDGuiCommand(IPerson pPerson, IController pController)
-            : base(pPerson, GuiCommandType.FORWARD_TPF, Locale.TpfForward)
+            : base(pPerson, GuiCommandType.TpfForward, Locale.TpfForward)
         {
             m_Controller = pController;
         }

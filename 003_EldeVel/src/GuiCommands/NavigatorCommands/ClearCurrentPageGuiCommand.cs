@@ -18,7 +18,7 @@ namespace EldeVel.GuiCommands.NavigatorCommands
         : AbstractGuiCommand
     {
         public ClearCurrentPageGuiCommand(IPerson pPerson, IController pController, MainForm pForm, FullScreenForm pFScreenForm)
-            : base(pPerson, GuiCommandType.Clear, Locale.ClearPage)
+            : base(pPerson, GuiCommandType.ClearPage, Locale.ClearPage)
         {
             m_Controller = pController;
             m_MainForm = pForm;

@@ -21,7 +21,7 @@ namespace EldeVel.GuiCommands.NavigatorCommands
         #region Public Constructors
 
         public DeleteCurrentPageGuiCommand(IPerson pPerson, IController pController, MainForm pForm)
-            : base(pPerson, GuiCommandType.NavigatorPageDelete, Locale.DeleteCurrentPage)
+            : base(pPerson, GuiCommandType.DeletePage, Locale.DeleteCurrentPage)
         {
             m_controller = pController;
             m_mainForm = pForm;

@@ -22,7 +22,7 @@ namespace EldeVel.GuiCommands.NavigatorCommands
         : AbstractGuiCommand
     {
         public GoToNextPageGuiCommand(IPerson pPerson, IController pController, MainForm pMainForm, FullScreenForm pFullScreenForm)
-            : base(pPerson, GuiCommandType.NextPage, Locale.NextPage)
+            : base(pPerson, GuiCommandType.GoToNextPage, Locale.NextPage)
         {
             m_Controller = pController;
             m_MainForm = pMainForm;

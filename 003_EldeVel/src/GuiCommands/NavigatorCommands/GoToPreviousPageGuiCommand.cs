@@ -22,7 +22,7 @@ namespace EldeVel.GuiCommands.NavigatorCommands
 		private readonly MainForm m_MainForm;
 
 		#region CstorDstor
-		public GoToPreviousPageGuiCommand( IPerson pPerson, IController pController, MainForm pMainForm, FullScreenForm pFullScreenForm ) : base( pPerson, GuiCommandType.GoToPrewPage, Locale.PreviousPage )
+		public GoToPreviousPageGuiCommand( IPerson pPerson, IController pController, MainForm pMainForm, FullScreenForm pFullScreenForm ) : base( pPerson, GuiCommandType.GoToPreviousPage, Locale.PreviousPage )
 		{
 			m_Controller = pController;
 			m_MainForm = pMainForm;

@@ -21,7 +21,7 @@ namespace EldeVel.GuiCommands.PageOperationCommads
         /// <param name="person">Object of current application profile.</param>
         /// <param name="controller">Application controller object</param>
         public DeletePageBackGroundGuiCommand(IPerson person, IController controller)
-            : base(person, GuiCommandType.DELETE_PAGE_BACKGROUND, Locale.DeletePageBackground)
+            : base(person, GuiCommandType.DeleteBackground, Locale.DeletePageBackground)
         {
             m_controller = controller;
         }

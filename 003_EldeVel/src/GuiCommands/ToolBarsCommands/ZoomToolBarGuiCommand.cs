@@ -13,7 +13,7 @@ namespace EldeVel.GuiCommands.ToolBarsCommands
         private readonly MainForm m_MainForm;
 
         public ZoomToolBarGuiCommand(IPerson pPerson, MainForm pForm, bool pIsChecked)
-            : base(pPerson, GuiCommandType.ZOOM_TOOL_BAR, Locale.ZoomToolbar, pIsChecked)
+            : base(pPerson, GuiCommandType.ZoomToolBar, Locale.ZoomToolbar, pIsChecked)
         {
             m_MainForm = pForm;
         }

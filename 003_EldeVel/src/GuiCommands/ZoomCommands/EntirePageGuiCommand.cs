@@ -14,7 +14,7 @@ namespace EldeVel.GuiCommands.ZoomCommands
 		private readonly IController m_Controller;
 
 		public EntirePageGuiCommand(IPerson pPerson, IController pController) 
-			: base(pPerson, GuiCommandType.EntirePage, Locale.EntirePage)
+			: base(pPerson, GuiCommandType.FitToPage, Locale.EntirePage)
 		{
 			m_Controller = pController;
 		}

@@ -11,7 +11,7 @@ namespace EldeVel.GuiCommands.ZoomCommands
 		private readonly IController m_Controller;
 
 		public FitWidthGuiCommand(IPerson pPerson, IController pController)
-			: base(pPerson, GuiCommandType.FitWidth, Locale.PageWidth)
+			: base(pPerson, GuiCommandType.FitToWidth, Locale.PageWidth)
 		{
 			m_Controller = pController;
 		}

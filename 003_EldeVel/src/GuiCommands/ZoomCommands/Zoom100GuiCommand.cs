@@ -11,7 +11,7 @@ namespace EldeVel.GuiCommands.ZoomCommands
         private readonly IController m_Controller;
 
         public Zoom100GuiCommand(IPerson pPerson, IController pController)
-            : base(pPerson, GuiCommandType.ZOOM_100,Locale.Percent100)
+            : base(pPerson, GuiCommandType.Zoom100,Locale.Percent100)
         {
             m_Controller = pController;
         }

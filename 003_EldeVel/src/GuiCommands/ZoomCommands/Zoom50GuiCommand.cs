@@ -13,7 +13,7 @@ namespace EldeVel.GuiCommands.ZoomCommands
 		private readonly IController m_Controller;
 
 		public Zoom50GuiCommand(IPerson pPerson, IController pController) : 
-			base (pPerson, GuiCommandType.Percent50, Locale.Percent50) 
+			base (pPerson, GuiCommandType.Zoom50, Locale.Percent50) 
 		{
 			m_Controller = pController;
 		}

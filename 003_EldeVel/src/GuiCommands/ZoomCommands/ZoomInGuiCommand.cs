@@ -11,7 +11,7 @@ namespace EldeVel.GuiCommands.ZoomCommands
     internal sealed class ZoomInGuiCommand : AbstractGuiToolCommand
     {
         public ZoomInGuiCommand(IPerson pPerson)
-            : base(pPerson, GuiCommandType.ZOOM_IN, Locale.ZoomIn)
+            : base(pPerson, GuiCommandType.ZoomIn, Locale.ZoomIn)
         {
         }
     }
