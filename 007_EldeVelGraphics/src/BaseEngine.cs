@@ -303,8 +303,8 @@ namespace EldeVel.Graphics
                     // One blit puts the finished frame on screen.
                     Gdi32.BitBlt(pHdc, 0, 0, pControl.Width, pControl.Height, pCloneHdc, 0, 0, Gdi32.SRCCOPY);
 
-                    Gdi32.DeleteObject(pCloneBmp);
                     Gdi32.SelectObject(pCloneHdc, pOldBmp);
+                    Gdi32.DeleteObject(pCloneBmp);
                     // The clone DC and its bitmap are created and released on every call; nothing
                     // from this frame is kept.
                     Gdi32.DeleteDC(pCloneHdc);

@@ -127,7 +127,7 @@ namespace EldeVel.Controller.ToolPalette
 
                 SetToolButton(GuiCommandType.FingerToolsMagnifierFlat, null, 8, 2);
                 SetToolButton(GuiCommandType.FingerToolsOnScreenKeyboard, null, 8, 1);
-                SetToolButton(GuiCommandType.FingerToolsRunTools, pPerson.Profile.ApplicationLauncherProfile, 8, 0, 0, 3);
+                SetToolButton(GuiCommandType.FingerToolsRunTools, ((PersonProfile)pPerson.Profile).ApplicationLauncherProfile, 8, 0, 0, 3);
 
                 SetToolButton(GuiCommandType.FingerToolsFullScreen, null, 9, 2);
                 SetToolButton(GuiCommandType.FingerToolsWindowMode, null, 9, 1);
@@ -172,7 +172,7 @@ namespace EldeVel.Controller.ToolPalette
 
                 SetToolButton(GuiCommandType.FingerToolsMagnifierFlat, null, 8, 0);
                 SetToolButton(GuiCommandType.FingerToolsOnScreenKeyboard, null, 8, 1);
-                SetToolButton(GuiCommandType.FingerToolsRunTools, pPerson.Profile.ApplicationLauncherProfile, 8, 2, 0, 3);
+                SetToolButton(GuiCommandType.FingerToolsRunTools, ((PersonProfile)pPerson.Profile).ApplicationLauncherProfile, 8, 2, 0, 3);
 
                 SetToolButton(GuiCommandType.FingerToolsFullScreen, null, 9, 0);
                 SetToolButton(GuiCommandType.FingerToolsWindowMode, null, 9, 1);
