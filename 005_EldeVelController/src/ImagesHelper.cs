@@ -301,6 +301,85 @@ namespace EldeVel.Controller
         }
 
         /// <summary>
+        /// Builds an icon from the module's group icon resource pId: the entry whose width lies
+        /// nearest to size is written with a one-entry ICONDIR header into a stream. Null when a
+        /// resource is missing.
+        /// </summary>
+        private static Icon LoadIconFromLib(IntPtr hLibrary, object pId, int size)
+        {
+            byte[] group = LoadResourceBytes(hLibrary, pId, 14);
+            if (group == null || group.Length < 6)
+                return null;
+            // Group entries are 14 bytes from offset 6; a width byte of 0 means 256.
+            int count = BitConverter.ToUInt16(group, 4), best = -1, bestWidth = 0;
+            for (int i = 0; i < count && 6 + i * 14 + 14 <= group.Length; i++)
+            {
+                int width = group[6 + i * 14] == 0 ? 256 : group[6 + i * 14];
+                if (best < 0 || Math.Abs(width - size) < Math.Abs(bestWidth - size))
+                {
+                    best = i;
+                    bestWidth = width;
+                }
+            }
+            if (best < 0)
+                return null;
+            int entry = 6 + best * 14;
+            byte[] image = LoadResourceBytes(hLibrary, new IntPtr(BitConverter.ToUInt16(group, entry + 12)), 3);
+            if (image == null)
+                return null;
+
+            var dir = new ICONDIR { idReserved = 0, idType = 1, idCount = 1 };
+            var dirEntry = new ICONDIRENTRY
+                {
+                    bWidth = group[entry], bHeight = group[entry + 1], bColorCount = group[entry + 2],
+                    wPlanes = BitConverter.ToUInt16(group, entry + 4), wBitCount = BitConverter.ToUInt16(group, entry + 6),
+                    dwBytesInRes = (uint)image.Length, dwImageOffset = 6 + 16
+                };
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(dir.idReserved); writer.Write(dir.idType); writer.Write(dir.idCount);
+            writer.Write(dirEntry.bWidth); writer.Write(dirEntry.bHeight); writer.Write(dirEntry.bColorCount);
+            writer.Write(dirEntry.bReserved); writer.Write(dirEntry.wPlanes); writer.Write(dirEntry.wBitCount);
+            writer.Write(dirEntry.dwBytesInRes); writer.Write(dirEntry.dwImageOffset);
+            writer.Write(image);
+            stream.Position = 0;
+            return new Icon(stream, size, size);
+        }
+
+        /// <summary>
+        /// Copies one resource of the module; pName is an integer ID as IntPtr or a name string.
+        /// </summary>
+        private static byte[] LoadResourceBytes(IntPtr hModule, object pName, int pType)
+        {
+            IntPtr info = pName is string
+                ? FindResource(hModule, (string)pName, new IntPtr(pType))
+                : FindResource(hModule, (IntPtr)pName, new IntPtr(pType));
+            if (info == IntPtr.Zero)
+                return null;
+            IntPtr data = LockResource(LoadResource(hModule, info));
+            if (data == IntPtr.Zero)
+                return null;
+            var bytes = new byte[SizeofResource(hModule, info)];
+            Marshal.Copy(data, bytes, 0, bytes.Length);
+            return bytes;
+        }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr FindResource(IntPtr hModule, IntPtr lpName, IntPtr lpType);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr FindResource(IntPtr hModule, string lpName, IntPtr lpType);
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LoadResource(IntPtr hModule, IntPtr hResInfo);
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LockResource(IntPtr hResData);
+
+        [DllImport("kernel32.dll")]
+        private static extern uint SizeofResource(IntPtr hModule, IntPtr hResInfo);
+
+        /// <summary>
         /// Integer resource IDs are stored as the IntPtr itself. Named resources are copied to
         /// strings, because the name pointer is valid only during the callback. Returning true
         /// continues the enumeration through all names.

@@ -18,6 +18,7 @@ using EldeVel.Utility.Logger;
 using Win32Interop;
 using InkNote.Utility;
 using EldeVel.Controller.ToolPalette;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.DrawingTool
 {

@@ -17,6 +17,7 @@ using Win32Interop;
 using System.Windows.Forms;
 using CommonConfiguration;
 using MessageBox = EldeVel.Utility.MessageBox;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 	
 namespace EldeVel.DrawingTool
 {

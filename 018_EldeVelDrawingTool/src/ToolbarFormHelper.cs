@@ -15,6 +15,7 @@ using EldeVel.Model.Profiler;
 using EldeVel.Utility;
 using Win32Interop;
 using Message = System.Windows.Forms.Message;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.DrawingTool
 {

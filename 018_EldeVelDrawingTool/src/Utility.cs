@@ -10,6 +10,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Settings;
 using EldeVel.Utility;
 using EldeVel.Utility.dialogs;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 namespace EldeVel.DrawingTool
 {
     /// <summary>

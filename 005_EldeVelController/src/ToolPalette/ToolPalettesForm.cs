@@ -27,6 +27,7 @@ using EldeVel.Utility;
 using EldeVel.Utility.Logger;
 using CommonConfiguration;
 using Win32Interop;
+using EldeVel.Controller.ToolPalette.GuiCommands;
 using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;

@@ -15,6 +15,7 @@ using EldeVel.Utility.dialogs;
 using EldeVel.Localization;
 
 using Win32Interop;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.DrawingTool.ContextMenus
 {

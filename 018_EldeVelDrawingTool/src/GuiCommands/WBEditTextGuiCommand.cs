@@ -14,6 +14,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.Interface.Parameters;
 using EldeVel.Utility;
 using EldeVel.Model.Property;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.DrawingTool.GuiCommands
 {

@@ -15,6 +15,7 @@ using EldeVel.Model;
 using EldeVel.Graphics;
 using EldeVel.View;
 using System.Windows.Forms;
+using SingletonRepository = EldeVel.Model.SingletonRepository;
 
 #endregion
 
