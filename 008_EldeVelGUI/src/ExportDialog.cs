@@ -108,7 +108,10 @@ namespace EldeVel.GUI
 
 		protected static Image Render(IEngine engine, Page page, Size size)
 		{
-			return engine.ToImageEx(page, size.Width, size.Height, (int)page.Frame.Width, (int)page.Frame.Height, false);
+			var image = new Bitmap(size.Width, size.Height);
+			using (Graphics graphics = Graphics.FromImage(image))
+				engine.ToImage(page, graphics, size.Width, size.Height, (int)page.Frame.Width, (int)page.Frame.Height, false);
+			return image;
 		}
 
 		protected static FlowLayoutPanel Row(params Control[] controls)

@@ -321,4 +321,21 @@ namespace CommonConfiguration
             return new Hashtable { { "ToolPaletteGeneral", m_Properties.ToolPaletteGeneral }, { "ToolPaletteSmall", m_Properties.ToolPaletteSmall } };
         }
     }
+
+    /// <summary>
+    /// Settings the tools share that have no settings file of their own.
+    /// </summary>
+    public static class CommonSettings
+    {
+        public enum OnScreenKeyboard
+        {
+            Windows,
+            Keyboard
+        }
+
+        /// <summary>
+        /// Which on-screen keyboard the keyboard command starts; Windows' own unless set.
+        /// </summary>
+        public static OnScreenKeyboard ScreenKeyboard { get; set; }
+    }
 }

@@ -54,17 +54,37 @@ namespace EldeVel.Utility
 			return User32.FindWindow(IsTabTipUse ? TabTipWindowClass : OskWindowClass, null);
 		}
 
-		public static void StartOnScreenKeyboard()
+		/// <summary>
+		/// The keyboard's window; pIsAlreadyLaunched tells whether TabTip's process already runs.
+		/// </summary>
+		public static IntPtr GetKeyboardWindowHandle(ref bool pIsAlreadyLaunched)
+		{
+			pIsAlreadyLaunched = IsTabTipLaunched();
+			return GetKeyboardWindowHandle();
+		}
+
+		public static bool StartOnScreenKeyboard()
 		{
 			string path = IsTabTipUse ? TabTipPath : OskPath;
 			try
 			{
 				Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+				return true;
 			}
 			catch (Exception ex)
 			{
 				EldeVelLogManager.Logger.LogError("On-screen keyboard could not be started: " + path, ex);
+				return false;
 			}
+		}
+
+		/// <summary>
+		/// Starts the keyboard the settings name and tells whether it was started; Windows' own
+		/// keyboard is the only one this class knows how to start.
+		/// </summary>
+		public static bool StartOnScreenKeyboard35(bool pIs35Keyboard)
+		{
+			return StartOnScreenKeyboard();
 		}
 
 		/// <summary>

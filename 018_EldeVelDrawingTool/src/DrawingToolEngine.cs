@@ -67,7 +67,7 @@ namespace EldeVel.DrawingTool
         protected override void DrawSelection(Selection pSelection, float pWidth, float pHeight, System.Drawing.Graphics pGraphics)
         {
             using (Matrix world = CreateWorldToViewTransform(new Size((int)pWidth, (int)pHeight), m_DocumentDrawer.Zoom, m_DocumentDrawer.Zoom))
-            using (Pen pen = new Pen(Color.Blue) { DashStyle = DashStyle.Dash })
+            using (System.Drawing.Pen pen = new System.Drawing.Pen(Color.Blue) { DashStyle = DashStyle.Dash })
             {
                 Matrix oldTransform = m_DocumentDrawer.WorldTransform;
                 foreach (ObjectWithProperties obj in pSelection)

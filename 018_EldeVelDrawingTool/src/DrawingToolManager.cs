@@ -50,7 +50,7 @@ namespace EldeVel.DrawingTool
             // culture.
             EldeVel.Utility.MessageBox.DefaultTitle = EldeVel.Localization.Locale.ElitePanaboardSoftware;
             m_View = new DrawingToolView();
-            m_View.Initialize(new Controller.AnimationTimer(m_View));
+            m_View.Initialize(new EldeVel.Controller.AnimationTimer(m_View));
             ActiveViewHandle = m_View.GetViewHandle();
             // The service manager is built around this view and command set, and GetController and
             // GetPersonManager are used only after this call.
@@ -318,7 +318,7 @@ namespace EldeVel.DrawingTool
         {
             // Only checkable commands are handled. Their Checked state sets both whether
             // manipulations are allowed and whether the view is in whiteboard mode.
-            Controller.CommonGuiCommands.Base.AbstractGuiCheckableCommand zCommand = pSender as Controller.CommonGuiCommands.Base.AbstractGuiCheckableCommand;
+            EldeVel.Controller.CommonGuiCommands.Base.AbstractGuiCheckableCommand zCommand = pSender as EldeVel.Controller.CommonGuiCommands.Base.AbstractGuiCheckableCommand;
             if (zCommand != null)
             {
                 //force change flag alowing manipulations

@@ -66,13 +66,23 @@ namespace EldeVel.DrawingTool
             }
             else if(pType == typeof(IToolPalettesForm))
             {
-                servTmp = new ToolPalettesForm();
+                servTmp = CreateToolPalettesForm();
             }
             else if( pType == typeof(IUndoRedoStackService) )
             {
                 servTmp = new UndoRedoStackService();
             }
             return servTmp;
+        }
+
+        /// <summary>
+        /// The palettes are WPF, which Mono lacks: kept in its own method so that only asking for
+        /// them fails there, not the creation of every other service.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static object CreateToolPalettesForm()
+        {
+            return new ToolPalettesForm();
         }
 	}
 }

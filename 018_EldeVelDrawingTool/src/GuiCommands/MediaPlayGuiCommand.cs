@@ -4,6 +4,7 @@ using EldeVel.Localization;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;
+using EldeVel.Utility;
 
 namespace EldeVel.DrawingTool.GuiCommands
 {

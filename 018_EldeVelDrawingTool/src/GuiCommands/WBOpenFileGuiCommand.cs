@@ -1,6 +1,7 @@
 using EldeVel.Configuration;
 using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.DocumentLoadSave;
+using DocumentLoad = EldeVel.DocumentLoadSave.DocumentLoad;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Interface;
@@ -76,7 +77,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                 // checked again here.
                 if (!Path.GetExtension(path).Equals(".pwb", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    Utility.MessageBox.ShowOKWarning(Locale.Ninvalidformat);
+                    EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Ninvalidformat);
                     return;
                 }
 
@@ -85,7 +86,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                     // Running actions are interrupted before the modal prompt appears.
                     ServiceManager.GetPersonManager().InterruptAllActionsOfAllPersons(true);
 
-                    MsgBoxDialog msgBoxDialog = Utility.MessageBox.GetYesNoCancelWarningMsgTopMost(Locale.WantSave);
+                    MsgBoxDialog msgBoxDialog = EldeVel.Utility.MessageBox.GetYesNoCancelWarningMsgTopMost(Locale.WantSave);
                     DialogResult dr = ServiceManager.GetDialogManager().ShowMesageBox(msgBoxDialog);
                     switch (dr)
                     {
@@ -216,7 +217,7 @@ namespace EldeVel.DrawingTool.GuiCommands
 
         private bool IsWBObject(ObjectWithProperties obj)
         {
-            if (obj.Link.LinkType != Utility.LinkType.None)
+            if (obj.Link.LinkType != EldeVel.Utility.LinkType.None)
             {
                 return false;
             }
@@ -254,15 +255,15 @@ namespace EldeVel.DrawingTool.GuiCommands
             switch (pResult)
             {
                 case (int)EldeVel.DocumentLoadSave.DocumentLoad.EDocumentLoadResults.DOCUMENT_LOAD_INVALID_FILE:
-                    Utility.MessageBox.ShowOKWarning(Locale.Ninvalidformat);
+                    EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Ninvalidformat);
                     return;
                 case (int)EldeVel.DocumentLoadSave.DocumentLoad.EDocumentLoadResults.DOCUMENT_LOAD_FAILED:
-                    Utility.MessageBox.ShowOKWarning(Locale.Ffailopen);
+                    EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Ffailopen);
                     return;
                 case (int)EldeVel.DocumentLoadSave.DocumentLoad.EDocumentLoadResults.DOCUMENT_LOAD_ACCESS_DENIED:
                     // The "*FILE NAME*" placeholder in the localized text is replaced with the
                     // path.
-                    Utility.MessageBox.ShowOKWarning(Locale.Nfolderaccessden.Replace("*FILE NAME*", pFileName));
+                    EldeVel.Utility.MessageBox.ShowOKWarning(Locale.Nfolderaccessden.Replace("*FILE NAME*", pFileName));
                     return;
 
             }
