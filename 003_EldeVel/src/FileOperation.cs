@@ -74,7 +74,7 @@ namespace EldeVel
                     , Path.GetFileNameWithoutExtension(m_Doc.Filename)
                     , dataTime);                  
 
-                DocumentSave.DocumentSaveArgs args = new DocumentSave.DocumentSaveArgs(m_Doc, filename, false);                
+                DocumentLoadSave.DocumentSave.DocumentSaveArgs args = new DocumentLoadSave.DocumentSave.DocumentSaveArgs(m_Doc, filename, false);                
                 
                 int result = DocumentLoadSave.Utility.SaveDocument(DocumentType.EldeVelXML, args, null);
                 // Only after a successful save are the other files in the temp directory deleted,

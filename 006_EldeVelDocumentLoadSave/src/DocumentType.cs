@@ -12,6 +12,14 @@ namespace EldeVel.DocumentLoadSave
 		Document_2_0,
 		IPB,
 		IPS,
-		Recovery
+		Recovery,
+		// Names the program's other versions give these formats.
+		Pex = Default,
+		DOCTYPE_PEBBOOK = Default,
+		Pebx = Document_2_0,
+		Owl = Document_2_0,
+		iPackage = IPB,
+		EldeVelXML = Recovery,
+		MacPowerPoint = Recovery
 	}
 }

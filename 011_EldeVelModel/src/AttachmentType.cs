@@ -9,6 +9,8 @@ namespace EldeVel.Utility
         BLOB,
         File,
         URL,
+        FlashObject,
+        OleObject,
         Url = URL,
         LocalFile = File,
         Hyperlink = URL,
@@ -20,7 +22,5 @@ namespace EldeVel.Utility
         Embedded = BLOB,
         EA_DETAIL = BLOB,
         CommittedFile = BLOB,
-        FlashObject,
-        OleObject,
     }
 }

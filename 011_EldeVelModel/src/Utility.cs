@@ -212,6 +212,75 @@ namespace EldeVel.Model
             return buffer.ToString();
         }
 
+        /// <summary>
+        /// Readies objects that come from a file or the clipboard, groups opened: no audio plays
+        /// for them yet, and each media object without a control gets one loaded with its file.
+        /// </summary>
+        public static void ProcessObjects(IEnumerable<ObjectWithProperties> pObjects)
+        {
+            var objects = new List<ObjectWithProperties>();
+            GetUngroupedObjects(pObjects, objects, true, true);
+            foreach (ObjectWithProperties obj in objects)
+            {
+                if (obj.Link != null && obj.Link.LinkType == LinkType.AudioOut)
+                    obj.Link.LinkType = LinkType.AudioInRecord;
+                if (obj is BaseMediaObject)
+                    CreateMediaControl((BaseMediaObject)obj);
+            }
+        }
+
+        /// <summary>
+        /// Gives every media object of the book its control, loaded with its file, so that its
+        /// frame stands on the page; the progress runs over the pages.
+        /// </summary>
+        public static void GenerateFreezeFrameForDoc(IProgressForm pProgressForm, Document pDoc)
+        {
+            for (int i = 0; i < pDoc.Pages.Count; i++)
+            {
+                var objects = new List<ObjectWithProperties>();
+                GetUngroupedObjects(pDoc.Pages[i], objects, true);
+                foreach (ObjectWithProperties obj in objects)
+                    if (obj is BaseMediaObject)
+                        CreateMediaControl((BaseMediaObject)obj);
+                if (pProgressForm != null)
+                    pProgressForm.SetProgress((i + 1) * 100 / pDoc.Pages.Count);
+            }
+        }
+
+        private static void CreateMediaControl(BaseMediaObject pMedia)
+        {
+            if (pMedia.MediaControl != null || !File.Exists(pMedia.FileName) || !BaseMediaObject.IsMediaFeatureEnabled())
+                return;
+            try
+            {
+                pMedia.CreateControl();
+            }
+            catch (Exception ex)
+            {
+                ExceptionService.Instance.HandleException(ex.Message, ex);
+            }
+        }
+
+        /// <summary>
+        /// Objects of the book, groups opened, whose ID is empty or already taken by an earlier
+        /// object get a new one, so that every ID is unique.
+        /// </summary>
+        public static void FixedDocumentIds(Document pDoc)
+        {
+            var ids = new HashSet<Guid>();
+            foreach (Page page in pDoc.Pages)
+            {
+                var objects = new List<ObjectWithProperties>();
+                GetUngroupedObjects(page, objects, true, true);
+                foreach (ObjectWithProperties obj in objects)
+                    if (!ids.Add(obj.ID) || obj.ID == Guid.Empty)
+                    {
+                        obj.ID = Guid.NewGuid();
+                        ids.Add(obj.ID);
+                    }
+            }
+        }
+
         public static DialogResult ShowMessageBox(LocaleStringName pText, LocaleStringName pCaption, MessageBoxIcon pIcon)
         {
             return System.Windows.Forms.MessageBox.Show(LocaleStringConverter.GetString(pText), LocaleStringConverter.GetString(pCaption),

@@ -1065,7 +1065,7 @@ namespace EldeVel.components
 		public object WriteFileWithProgress(IProgressForm pForm, object args)
 		{
 			pForm.UpdateAll();
-			DocumentSave.DocumentSaveArgs args1 = new DocumentSave.DocumentSaveArgs(
+			DocumentLoadSave.DocumentSave.DocumentSaveArgs args1 = new DocumentLoadSave.DocumentSave.DocumentSaveArgs(
 				m_Doc,
 				(string)((object[])args)[0],
 				false

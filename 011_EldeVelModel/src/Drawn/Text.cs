@@ -1,4 +1,5 @@
 using EldeVel.Model.Abstractions;
+using EldeVel.Model.Property;
 using EldeVel.Model.Visitors;
 
 namespace EldeVel.Model.Drawn
@@ -10,6 +11,11 @@ namespace EldeVel.Model.Drawn
     {
         public Text() : this(new AbstractTextualObject())
         {
+        }
+
+        public Text(AbstractPropertySet pProperties) : this()
+        {
+            Properties = pProperties;
         }
 
         public Text(AbstractTextualObject pAbstractTextualObject) : base(pAbstractTextualObject)

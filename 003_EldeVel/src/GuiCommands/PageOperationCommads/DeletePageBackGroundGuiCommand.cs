@@ -3,6 +3,7 @@ using EldeVel.Controller.CommonGuiCommands.Base;
 using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Commands;
+using ModifyPageArgument = EldeVel.Model.Commands.ModifyPageCommand.ModifyPageArgument;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;
 

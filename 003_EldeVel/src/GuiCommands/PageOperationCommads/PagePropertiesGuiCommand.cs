@@ -6,6 +6,7 @@ using EldeVel.Localization;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
 using EldeVel.Model.Commands;
+using ModifyPageArgument = EldeVel.Model.Commands.ModifyPageCommand.ModifyPageArgument;
 using EldeVel.Model.Commands.Dialogs;
 using EldeVel.Model.Interface;
 using EldeVel.Utility;

@@ -311,8 +311,8 @@ namespace EldeVel.Model.Commands.Dialogs
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnDeleteLink = new System.Windows.Forms.Button();
             this.pnlContent = new System.Windows.Forms.Panel();
-            this.ctlLinkToUrl = new EldeVel.Model.WebPagePane();
-            this.ctlLinkToPage = new EldeVel.Model.PageFilePane();
+            this.ctlLinkToUrl = new WebPagePane();
+            this.ctlLinkToPage = new PageFilePane();
             this.ctlLinkToFile = new EldeVel.Model.ComputerFile();
             this.ctlLinkToAttachment = new EldeVel.Model.Dialogs.ObjectAttachTab();
             this.gbxLaunchingKind = new System.Windows.Forms.GroupBox();

@@ -6,19 +6,19 @@ using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
 
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
     /***************************************************************************************
      * Gui Commands for the Shade on Unshaded(Format Shade menu item)
      ***************************************************************************************/
-    internal sealed class FormatShadeOnUnshadedGuiCommand : AbstractGuiCheckableCommand
+    public sealed class FormatShadeOnUnshadedGuiCommand : AbstractGuiCheckableCommand
     {
         private readonly BaseController m_Controller;
 
-        public FormatShadeOnUnshadedGuiCommand(IPerson pPerson, BaseController pController) :
+        public FormatShadeOnUnshadedGuiCommand(IPerson pPerson, IController pController) :
             base(pPerson, GuiCommandType.FormatShadeOnUnshaded, Locale.OnU)
         {
-            this.m_Controller = pController;
+            this.m_Controller = (BaseController)pController;
         }
 
         /// <summary>

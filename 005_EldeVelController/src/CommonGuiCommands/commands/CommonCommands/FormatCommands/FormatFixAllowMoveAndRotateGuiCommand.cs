@@ -5,18 +5,18 @@ using EldeVel.Localization;
 using EldeVel.Utility;
 using EldeVel.Model.Profiler;
 
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
     /// <summary>
     /// Command belongs to "Fixieren (Schieben + Drehen off)" to togle with auf Button unter Format "Sperren (Schieben+drehen off)" 
     /// </summary>
-    internal sealed class FormatFixAllowMoveAndRotateGuiCommand : AbstractGuiRadioCommand
+    public sealed class FormatFixAllowMoveAndRotateGuiCommand : AbstractGuiRadioCommand
     {
         private readonly BaseController m_Controller;
-        public FormatFixAllowMoveAndRotateGuiCommand(IPerson pPerson, BaseController pController)
+        public FormatFixAllowMoveAndRotateGuiCommand(IPerson pPerson, IController pController)
             : base(pPerson, GuiCommandType.FormatFixAllowMoveAndRotate, Locale.AllowMoveAndRotate)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
 
         }
 

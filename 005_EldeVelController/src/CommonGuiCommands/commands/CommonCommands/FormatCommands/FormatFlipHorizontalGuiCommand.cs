@@ -11,16 +11,16 @@ using EldeVel.Controller.CommonGuiCommands.Base;
 
 #endregion
 
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
-    sealed class FormatFlipHorizontalGuiCommand : AbstractGuiCommand
+    public sealed class FormatFlipHorizontalGuiCommand : AbstractGuiCommand
     {
         private readonly BaseController m_Controller;
 
-        public FormatFlipHorizontalGuiCommand(IPerson pPerson, BaseController pController) :
+        public FormatFlipHorizontalGuiCommand(IPerson pPerson, IController pController) :
             base( pPerson, GuiCommandType.FormatFlipHorizontal, Locale.RightLeft )
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()

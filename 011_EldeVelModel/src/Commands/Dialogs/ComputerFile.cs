@@ -3,9 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using EldeVel.Localization;
+using EldeVel.Model.Abstractions;
+using EldeVel.Model.Interface;
+using EldeVel.Utility;
 
 
-namespace EldeVel
+namespace EldeVel.Model
 {
 	/// <summary>
 	/// Control for attaching a computer file: a path chosen by typing or browsing, and whether it
@@ -21,6 +24,7 @@ namespace EldeVel
         private RadioButton rbtnFileCopy;
         private RadioButton rbtnFileShortCut;
         private Label lblWarning;
+        private IController m_Controller;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -194,6 +198,66 @@ namespace EldeVel
             }
             else
                 return false;
+        }
+
+        /// <summary>
+        /// The document that the link's attachment is added to.
+        /// </summary>
+        public void Initialize(IController controller)
+        {
+            m_Controller = controller;
+        }
+
+        public bool IsFileValid()
+        {
+            return System.IO.File.Exists(Path);
+        }
+
+        /// <summary>
+        /// Reading the link adds its attachment to the document: a copy of the file stored in the
+        /// book, or a shortcut to its path.
+        /// </summary>
+        public Link Link
+        {
+            get
+            {
+                Attachment attachment;
+                if (IsFileCopy())
+                {
+                    attachment = new Attachment(BLOBSourceManager.GetBlobSource(Path, true));
+                    attachment.DisplayName = System.IO.Path.GetFileName(attachment.Source.GetBLOBName());
+                    attachment.AttachmentType = AttachmentType.BLOB;
+                }
+                else
+                {
+                    attachment = new Attachment();
+                    attachment.Path = Path;
+                    attachment.AttachmentType = AttachmentType.LocalFile;
+                }
+                attachment.Name = System.IO.Path.GetFileName(Path);
+                m_Controller.GetDocument().AddAttachment(attachment);
+                return new Link(LinkType.Attachment, attachment);
+            }
+            set
+            {
+                if (!CanEditLink(value))
+                    return;
+                var attachment = (Attachment)value.LinkObject;
+                bool copy = attachment.AttachmentType == AttachmentType.BLOB;
+                Path = copy ? attachment.Source.GetBLOBName() : attachment.Path;
+                rbtnFileCopy.Checked = copy;
+                rbtnFileShortCut.Checked = !copy;
+            }
+        }
+
+        /// <summary>
+        /// True for a link to a file attachment, stored in the book or a shortcut.
+        /// </summary>
+        public bool CanEditLink(Link link)
+        {
+            var attachment = link == null ? null : link.LinkObject as Attachment;
+            return link != null && link.LinkType == LinkType.Attachment && attachment != null
+                   && (attachment.AttachmentType == AttachmentType.BLOB || attachment.AttachmentType == AttachmentType.File);
         }
 
         private void btnBrowse_Click(object sender, System.EventArgs e)

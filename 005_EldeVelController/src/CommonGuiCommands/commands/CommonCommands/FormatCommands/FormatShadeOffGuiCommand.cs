@@ -6,18 +6,18 @@ using EldeVel.Utility;
 using EldeVel.Model.Interface;
 using EldeVel.Localization;
 #endregion
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
     /// <summary>
     /// Turns shading off on the selected objects and checks this command.
     /// </summary>
-    sealed class FormatShadeOffGuiCommand : AbstractGuiCheckableCommand
+    public sealed class FormatShadeOffGuiCommand : AbstractGuiCheckableCommand
     {
         private readonly BaseController m_Controller;
-        public FormatShadeOffGuiCommand(IPerson pPerson, BaseController pController)
+        public FormatShadeOffGuiCommand(IPerson pPerson, IController pController)
             : base(pPerson, GuiCommandType.FormatShadeOff, Locale.Off)
         {
-            this.m_Controller = pController;
+            this.m_Controller = (BaseController)pController;
         }
 
         public override void Execute()

@@ -4,19 +4,19 @@ using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
 
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
     /// <summary>
     /// Brings the selected objects to the front of the drawing order.
     /// </summary>
-    internal sealed class FormatOrderToFrontGuiCommand : AbstractGuiCommand
+    public sealed class FormatOrderToFrontGuiCommand : AbstractGuiCommand
     {
         private readonly BaseController m_Controller;
 
-        public FormatOrderToFrontGuiCommand(IPerson pPerson, BaseController pController)
+        public FormatOrderToFrontGuiCommand(IPerson pPerson, IController pController)
             : base(pPerson, GuiCommandType.FormatOrderToFront, Locale.BringToFront)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()

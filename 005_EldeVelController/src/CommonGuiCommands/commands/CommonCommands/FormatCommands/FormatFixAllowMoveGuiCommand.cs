@@ -4,19 +4,19 @@ using EldeVel.Model.Interface;
 using EldeVel.Utility;
 using EldeVel.Localization;
 
-namespace EldeVel.GuiCommands.FormatCommands
+namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.FormatCommands
 {
     /// <summary>
     /// Radio command that applies the AllowResize lock mode to the selected objects.
     /// </summary>
-    internal sealed class FormatFixAllowMoveGuiCommand : AbstractGuiRadioCommand
+    public sealed class FormatFixAllowMoveGuiCommand : AbstractGuiRadioCommand
     {
         private readonly BaseController m_Controller;
 
-        public FormatFixAllowMoveGuiCommand(IPerson pPerson, BaseController pController)
+        public FormatFixAllowMoveGuiCommand(IPerson pPerson, IController pController)
             : base(pPerson, GuiCommandType.FormatFixAllowMove, Locale.AllowMove)
         {
-            m_Controller = pController;
+            m_Controller = (BaseController)pController;
         }
 
         public override void Execute()
