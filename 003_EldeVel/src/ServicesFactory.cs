@@ -53,11 +53,21 @@ namespace EldeVel
             else if (pType == typeof(IController))
                 retValue = new Presenter(m_NavigationPane, m_ViewLeft, m_ViewRight);
             else if (pType == typeof(IToolPalettesForm))
-                retValue = new ToolPalettesForm();
+                retValue = CreateToolPalettesForm();
             else if (pType == typeof(IUndoRedoStackService))
                 retValue = new UndoRedoStackService();
 
             return retValue;
+        }
+
+        /// <summary>
+        /// The palettes are WPF, which Mono lacks: kept in its own method so that only asking for
+        /// them fails there, not the creation of every other service.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static object CreateToolPalettesForm()
+        {
+            return new ToolPalettesForm();
         }
     }
 
