@@ -64,8 +64,11 @@ namespace EldeVel
             FileOperation.m_pForm = this;
             components.GalleryPane.m_pForm = this;
 
+            // Layout waits for the show: the navigation pane's size handler needs the panes its Load makes.
+            SuspendLayout();
             Controls.Add(m_MainControl);
             Controls.Add(Navigator);
+            ResumeLayout(false);
             FileOperation.CreateNewDocument(controller);
             m_MainControl.Initialize(Navigator);
 
