@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using EldeVel.Utility.Logger;
 using EldeVel.Model.Interface;
 using EldeVel.Model.interfaces;
+using EldeVel.Model.SingletonRepository;
 
 namespace EldeVel.Controller
 {
@@ -137,7 +138,10 @@ namespace EldeVel.Controller
             var mouseUser = this.CreateNewPerson(MOUSE_PERSON_ID);
             // No handler is attached yet, so the event raised for this default person reaches
             // nobody.
-            mouseUser.AddAction(Person.MOUSE_ACTION_ID);
+            IAction mouseAction = mouseUser.AddAction(Person.MOUSE_ACTION_ID);
+            // The controller's views hand their mouse input to the mouse person's action.
+            foreach (IView view in ServiceManager.GetController().GetAvailableViews())
+                view.AddMouseListener(mouseAction);
         }
 
         private Person CreateNewPerson(uint pUserID)

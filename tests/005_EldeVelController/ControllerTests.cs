@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using EldeVel.Controller;
 using EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands;
 using EldeVel.Model;
+using EldeVel.Model.Commands;
+using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Model.UndoRedo;
@@ -61,20 +63,24 @@ namespace EldeVelController.Tests
         private readonly Panel m_Panel = new Panel { AutoScroll = true, Size = new Size(900, 700) };
         private readonly MouseView m_View = new MouseView();
         private readonly IController m_Controller;
-        private readonly IGuiCommandManager m_Commands;
 
         public ControllerTests()
         {
             m_Panel.Controls.Add(m_View);
             ServiceManager.Initialize(new TestServices(m_View));
             m_Controller = ServiceManager.GetController();
-            m_Commands = ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager;
         }
 
         public void Dispose()
         {
             m_View.Dispose();
             m_Panel.Dispose();
+        }
+
+        /// <summary>The mouse person's commands, as the program's menus and palettes run them.</summary>
+        private IGuiCommandManager m_Commands
+        {
+            get { return ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager; }
         }
 
         private Page Page
@@ -129,7 +135,7 @@ namespace EldeVelController.Tests
         [Fact]
         public void UndoAndRedoCommands_TakeBackAndRestoreTheStroke()
         {
-            DrawStroke();
+            new CreatePenCommand(Page, new SimpleObjectCreationFactory(typeof(Pen), null, null)).Execute(new PointF(10, 20), new PointF(10, 20));
             m_Commands.GetCommand(GuiCommandType.TP_Undo).Execute();
             Assert.Empty(Page.ToList());
             m_Commands.GetCommand(GuiCommandType.TP_Redo).Execute();
