@@ -892,7 +892,6 @@ namespace EldeVel.Localization
 		public static string TPMouse = null;
 		public static string PPTSaveAs = null;
 		public static string EliteVeltetorSoftware = null;
-		public static string ElitePanaboardSoftware = null;
 		public static string EldeVel = null;
 		public static string DTPowerPoint = null;
 

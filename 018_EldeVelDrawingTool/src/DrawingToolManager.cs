@@ -48,7 +48,7 @@ namespace EldeVel.DrawingTool
             EldeVel.Localization.Locale.GetInstance().SetLocalization(System.Globalization.CultureInfo.CurrentCulture);
             // The locale is set first so that this title and all later text come from the current
             // culture.
-            EldeVel.Utility.MessageBox.DefaultTitle = EldeVel.Localization.Locale.ElitePanaboardSoftware;
+            EldeVel.Utility.MessageBox.DefaultTitle = EldeVel.Localization.Locale.EliteVeltetorSoftware;
             m_View = new DrawingToolView();
             m_View.Initialize(new EldeVel.Controller.AnimationTimer(m_View));
             ActiveViewHandle = m_View.GetViewHandle();

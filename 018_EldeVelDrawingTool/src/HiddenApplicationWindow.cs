@@ -290,7 +290,7 @@ namespace EldeVel.DrawingTool
             if (IsTransparentLayerHasDataToSave())
             {
                 m_CustomMessageBox = new CustomMessageBox(
-                    EldeVel.Localization.Locale.ElitePanaboardSoftware,
+                    EldeVel.Localization.Locale.EliteVeltetorSoftware,
                     EldeVel.Localization.Locale.AllStrokesErasedMsg,
                     EldeVel.Localization.Locale.Ok,
                     EldeVel.Localization.Locale.Cancel,
