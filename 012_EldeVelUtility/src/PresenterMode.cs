@@ -21,7 +21,6 @@ namespace EldeVel.Utility
         PointerH,
         PointerV,
         Text,
-        TextRecognition,
         lmMODE_GROUP,
         ClonePicker = Cloning,
         Create = Creating,
@@ -35,5 +34,6 @@ namespace EldeVel.Utility
         Selecting = Editing,
         Zoom_In = ZoomIn,
         Zoom_Out = ZoomOut,
+        TextRecognition = Editing,
     }
 }

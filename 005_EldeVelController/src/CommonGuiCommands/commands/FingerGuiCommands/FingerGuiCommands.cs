@@ -94,7 +94,6 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands
 			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.Selection));
 			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.Eraser));
 			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.Line));
-			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.ShapeRecognition));
 			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.TextRecognition));
 			radioCommandparent.AddCommand((AbstractGuiRadioCommand)mng.GetCommand(GuiCommandType.Highlighter));
 			// ManageUserApp is the type the launcher command is stored under, as the cast after
