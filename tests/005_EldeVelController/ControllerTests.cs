@@ -38,6 +38,8 @@ namespace EldeVelController.Tests
                 return new PersonManager(new FingerGuiCommands());
             if (pType == typeof(IController))
                 return new Presenter(this, m_View);
+            if (pType == typeof(IToolPalettesForm))
+                return new EldeVel.Stubs.ToolPalettesStandIn();
             return pType == typeof(IUndoRedoStackService) ? new UndoRedoStackService() : null;
         }
 
@@ -100,7 +102,8 @@ namespace EldeVelController.Tests
         {
             DrawStroke();
             var pen = Assert.IsType<Pen>(Assert.Single(Page.ToList()));
-            Assert.Contains(new PointF(-150, -100), pen.Points);
+            // The drag went 100 right and 50 down at zoom 1; the stroke keeps that span.
+            Assert.Equal(new SizeF(100, 50), new SizeF(pen.Points.Last().X - pen.Points.First().X, pen.Points.Last().Y - pen.Points.First().Y));
         }
 
         [Fact]

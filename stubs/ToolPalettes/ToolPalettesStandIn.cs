@@ -1,0 +1,43 @@
+// Stand-in for the tool palettes window (005's ToolPalettesForm), which is WPF and cannot run under
+// Mono. The programs' service factories hand it in there, so that the WinForms jobs run without
+// the palettes: it shows no palette, consumes no pen or mouse event and holds no window.
+using System;
+using System.Drawing;
+using System.Windows;
+using System.Windows.Controls;
+using EldeVel.InteractionControls;
+using EldeVel.Model.Interface;
+using EldeVel.Model.Profiler;
+using EldeVel.Utility;
+
+namespace EldeVel.Stubs
+{
+    public class ToolPalettesStandIn : IToolPalettesForm
+    {
+        /// <summary>True where WPF cannot run (Mono), the one place the stand-in is used.</summary>
+        public static bool IsNeeded
+        {
+            get { return Type.GetType("Mono.Runtime") != null; }
+        }
+
+        public IntPtr Win32Handle { get; set; }
+        public Window Window { get { return null; } }
+        public bool FrameworkElementIsInitialized { get { return false; } }
+        public void AddPersonController(uint personId, Control control, bool IsModal) { }
+        public void RemovePersonController(Control control) { }
+        public void AddInitializedHandler(EventHandler Handler) { }
+        public void AddSourceInitializedHandler(EventHandler Handler) { }
+        public object FindElementByName(string name) { return null; }
+        public Window GetPPTToolPalette() { return null; }
+        public Window GetWBToolPalette() { return null; }
+        public bool HandleInputEvent(IPerson person, InteractionEventType eventType, System.Windows.Point point) { return false; }
+        public void SetIsDrawingToolMode(bool pIsDrawingToolMode) { }
+        public void ShowToolPalette(IPerson person, System.Drawing.Point pLocation, Rectangle rAvailableArea) { }
+        public void HideToolPalette(IPerson person) { }
+        public void HideAllToolPalettes() { }
+        public void SendToFront() { }
+        public void UpdateToolVariantImages(IPerson person, AbstractProfiler profile, GuiCommandType guiCommandType) { }
+        public IToolPalette GetPersonToolPalette(uint personId) { return null; }
+        public IToolPalette GetPersonToolPalette(uint personId, bool needCreate) { return null; }
+    }
+}
