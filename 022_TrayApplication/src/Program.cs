@@ -4,6 +4,7 @@
  */
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using EldeVel.Localization;
 using EldeVel.Model.Interface;
@@ -30,7 +31,7 @@ namespace TrayApplication
             TrayAppGuiCommandManager manager = TrayAppGuiCommandManager.Instance;
             manager.RegisterAll();
             var menu = new ContextMenuStrip();
-            foreach (GuiCommandType type in Enum.GetValues(typeof(GuiCommandType)))
+            foreach (GuiCommandType type in Enum.GetValues(typeof(GuiCommandType)).Cast<GuiCommandType>().Distinct())
             {
                 IGuiCommand command = manager.GetCommand(type);
                 if (command != null)
