@@ -307,7 +307,6 @@ namespace EldeVel.Utility
 		MediaStepForward,
 		MediaStopCommand,
 		Medium,
-		Mouse,
 		MouseSelectTool,
 		NORMAL_MODE,
 		NavigationBackward,
@@ -339,7 +338,6 @@ namespace EldeVel.Utility
 		OrderObjectsLast,
 		OrderStepToFront,
 		PAGE_PROPERTIES,
-		PRESENTER,
 		PageProperty,
 		PageSet,
 		PageShowNext,
@@ -370,7 +368,6 @@ namespace EldeVel.Utility
 		PlayFlash,
 		PlayMediaObject,
 		Pointer,
-		PointerCommand,
 		PointerH,
 		PointerV,
 		PrevPage,
@@ -603,5 +600,8 @@ namespace EldeVel.Utility
 		PinkHighliter = PinkHighlighter,
 		DocumentCamera = DocCamera,
 		Whiteboard = WhiteBackground,
+		Mouse = Selection,
+		PRESENTER = Selection,
+		PointerCommand = Selection,
 	}
 }

@@ -92,7 +92,7 @@ namespace EldeVel.DrawingTool
             {
                 zWhitePage = new EldeVel.Model.Page(new EldeVel.Model.Property.AbstractPropertySet());
                 zWhitePage.Caption = String.Format("White_{0}", i);                
-                zWhitePage.Properties.Add(EldeVel.Utility.PropertyTypes.PagesBackColor, new EldeVel.Model.Property.ColorPropertyValue(Color.White));
+                zWhitePage.Properties.Add(EldeVel.Utility.PropertyTypes.Color_FillColor, new EldeVel.Model.Property.ColorPropertyValue(Color.White));
                 zController.GetDocument().AddPage(zWhitePage);
                 // Clearing the undo stack after adding leaves each new page with an empty undo
                 // history.

@@ -637,7 +637,7 @@ namespace EldeVel.DrawingTool
                     else
                     {
                         m_isQueryEndSession = true;
-                        EldeVel.Model.SingletonRepository.ServiceManager.GetToolPalettesForm().Window.Close();
+                        Utility.CloseWindow(EldeVel.Model.SingletonRepository.ServiceManager.GetToolPalettesForm().Window);
                         this.Close();
                         message.Result = new IntPtr(1);
                     }
@@ -674,11 +674,7 @@ namespace EldeVel.DrawingTool
                         && (((int)Win32Constants.Messages.WM_DISPLAYCHANGE == message.Msg)
                         || (SPI_SETWORKAREA == (int)message.WParam)))
                     {
-                        Model.Interface.IToolPalettesForm form = Model.SingletonRepository.ServiceManager.GetToolPalettesForm();
-                        if (form is ToolPalettesForm)
-                        {
-                            (form as ToolPalettesForm).UpdateToolPalettesFormFrame();
-                        }
+                        UpdateToolPalettesFormFrame();
                     }
                     base.WndProc(ref message);
                     break;
@@ -830,7 +826,12 @@ namespace EldeVel.DrawingTool
             bool isWindowMinimized = FormWindowState.Minimized == this.WindowState;
             Model.Interface.IToolPalettesForm toolpalettesForm = Model.SingletonRepository.ServiceManager.GetToolPalettesForm();
             toolpalettesForm.SetIsDrawingToolMode(!isWindowMinimized);
-            toolpalettesForm.Window.Visibility = isWindowMinimized ? System.Windows.Visibility.Hidden : System.Windows.Visibility.Visible;
+            // The WPF palettes window is shown only while the tool is not minimized; the stand-in
+            // that Mono gets (it has no WPF) has no window.
+            if (toolpalettesForm.Window != null)
+            {
+                Utility.SetWindowVisible(toolpalettesForm.Window, !isWindowMinimized);
+            }
 
             NotifyMessageManagerOnDtMode(!isWindowMinimized);
             if (m_Helper != null)
@@ -842,7 +843,7 @@ namespace EldeVel.DrawingTool
                 EldeVel.Model.SingletonRepository.ServiceManager.GetPersonManager();
             if (pPersonManager != null)
             {
-                if (toolpalettesForm.Window.Visibility == System.Windows.Visibility.Visible)
+                if (!isWindowMinimized)
                 {
                     pPersonManager.SendToEPBMsg();
                 }
@@ -850,6 +851,20 @@ namespace EldeVel.DrawingTool
                 {
                     pPersonManager.SendToEPBMultiModelMsg();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the WPF palettes' frame; in its own method so that Mono, which cannot load the
+        /// WPF palettes' type, can still compile WndProc.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void UpdateToolPalettesFormFrame()
+        {
+            Model.Interface.IToolPalettesForm form = Model.SingletonRepository.ServiceManager.GetToolPalettesForm();
+            if (form is ToolPalettesForm)
+            {
+                (form as ToolPalettesForm).UpdateToolPalettesFormFrame();
             }
         }
 

@@ -66,7 +66,7 @@ namespace EldeVel.DrawingTool
             }
             else if(pType == typeof(IToolPalettesForm))
             {
-                servTmp = CreateToolPalettesForm();
+                servTmp = EldeVel.Stubs.ToolPalettesStandIn.IsNeeded ? new EldeVel.Stubs.ToolPalettesStandIn() : CreateToolPalettesForm();
             }
             else if( pType == typeof(IUndoRedoStackService) )
             {

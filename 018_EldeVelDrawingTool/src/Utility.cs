@@ -420,5 +420,21 @@ namespace EldeVel.DrawingTool
             { }
             return calibrationRunning;
         }
+
+        /// <summary>
+        /// Shows (Visible) or hides (Hidden) a WPF window. This and CloseWindow hold the WPF calls
+        /// in methods of their own, so that Mono, which has no WPF, can still compile their callers.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void SetWindowVisible(System.Windows.Window pWindow, bool pVisible)
+        {
+            pWindow.Visibility = pVisible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void CloseWindow(System.Windows.Window pWindow)
+        {
+            pWindow.Close();
+        }
     }
 }

@@ -41,6 +41,17 @@ namespace EldeVelDrawingTool.Tests
 
         private static IController Controller { get { return ServiceManager.GetController(); } }
 
+        /// <summary>A left-button drag over the view, as the window hands its mouse events on.</summary>
+        private static void Drag(params Point[] pPoints)
+        {
+            Control view = Controller.ActiveView.GetControl();
+            Action<string, Point, int> send = (name, p, clicks) => view.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0) });
+            send("OnMouseDown", pPoints[0], 1);
+            foreach (Point p in pPoints) send("OnMouseMove", p, 0);
+            send("OnMouseUp", pPoints[pPoints.Length - 1], 1);
+        }
+
         private static void Draw(Page pPage)
         {
             var pen = new EldeVel.Model.Drawn.Pen();
@@ -58,6 +69,20 @@ namespace EldeVelDrawingTool.Tests
                 Assert.Equal(11, Controller.GetDocument().Pages.Count);
                 Assert.Equal(10, Controller.GetCurrentPageIndex());
                 Assert.Equal("Transparent", Controller.ActiveView.Page.Caption);
+            }
+        }
+
+        [Fact]
+        public void PenDragDrawsAStrokeOnTheTransparentPage()
+        {
+            lock (m_Lock)
+            {
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+                Commands.GetCommand(GuiCommandType.PenBlack).Execute();
+                int before = Controller.ActiveView.Page.Count;
+                Drag(new Point(100, 100), new Point(160, 130), new Point(240, 170));
+                Assert.Equal(before + 1, Controller.ActiveView.Page.Count);
+                Assert.IsType<EldeVel.Model.Drawn.Pen>(Controller.ActiveView.Page[before]);
             }
         }
 
@@ -116,6 +141,7 @@ namespace EldeVelDrawingTool.Tests
             lock (m_Lock)
             {
                 IGuiCommand eraseAll = Commands.GetCommand(GuiCommandType.New);
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = true;
                 Draw(Controller.GetDocument().Pages[3]);
                 Controller.GetDocument().Pages[5].BackgroundColor = Color.Yellow;
                 WhiteBoardGuiCommand.IsWBSaved = true;
@@ -143,6 +169,46 @@ namespace EldeVelDrawingTool.Tests
                 Assert.Equal(10, loaded.Pages.Count);
                 Assert.Equal(1, loaded.Pages[2].Count);
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CaptureScreenAutosavesAPicture()
+        {
+            lock (m_Lock)
+            {
+                IGuiCommand capture = Commands.GetCommand(GuiCommandType.CaptureScreenDT);
+                var properties = CommonConfiguration.TTConfigManager.Instance().GetProperties();
+                properties.Autosave = true;
+                properties.ShowSaveVerificationDialog = false;
+                properties.SaveFolder = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid()) + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(properties.SaveFolder);
+                CommonConfiguration.TTConfigManager.Instance().SetProperties(properties);
+                capture.Execute();
+                for (int i = 0; i < 100 && Directory.GetFiles(properties.SaveFolder).Length == 0; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
+                Assert.Single(Directory.GetFiles(properties.SaveFolder));
+                Assert.False(CaptureScreenDTGuiCommand.IsCapturing);
+                Directory.Delete(properties.SaveFolder, true);
+            }
+        }
+
+        [Fact]
+        public void ExitClosesTheToolWhenNothingIsLeftToSave()
+        {
+            lock (m_Lock)
+            {
+                IGuiCommandManager commands = Commands;
+                Form appWindow = m_Manager.CreateApplicationContext().MainForm;
+                commands.GetCommand(GuiCommandType.PenBlack).Execute();
+                WhiteBoardGuiCommand.IsWBSaved = true;
+                Controller.GetDocument().Pages[10].UndoRedoStack.Clear();
+                appWindow.Close();
+                Assert.True(appWindow.IsDisposed);
+                Assert.True(commands.IsCommandChecked(GuiCommandType.Selection));
             }
         }
     }

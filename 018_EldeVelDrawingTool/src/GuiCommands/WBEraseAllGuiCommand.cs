@@ -61,6 +61,21 @@ namespace EldeVel.DrawingTool.GuiCommands
                 }
                 else
                 {
+                    AskToSaveAndErase();
+                }
+            }
+            // Runs on every path, including when nothing needed erasing, to give focus back to the
+            // form that hosts the active view.
+            m_Controller.ActiveView.GetControl().FindForm().Activate();
+        }
+
+        /// <summary>
+        /// The save prompt is a WPF window: kept in its own method so that Mono, which has no WPF,
+        /// can still run Execute when nothing needs saving.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AskToSaveAndErase()
+        {
                     // Interrupts the actions of every person before the modal prompt appears.
                     ServiceManager.GetPersonManager().InterruptAllActionsOfAllPersons(false);
 
@@ -101,11 +116,6 @@ namespace EldeVel.DrawingTool.GuiCommands
                             EraseAllData();
                             break;
                     }
-                }
-            }
-            // Runs on every path, including when nothing needed erasing, to give focus back to the
-            // form that hosts the active view.
-            m_Controller.ActiveView.GetControl().FindForm().Activate();
         }
 
         private void EraseAllData()

@@ -103,7 +103,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                     // The palette is visible only in whiteboard mode and is hidden rather than
                     // collapsed otherwise; this step is skipped when the form or the palette is
                     // absent.
-                    toolPalette.Visibility = this.Checked ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+                    EldeVel.DrawingTool.Utility.SetWindowVisible(toolPalette, this.Checked);
                 }
             }
             this.m_Controller.ActiveView.OnModeChanged(this.Person.Mode);

@@ -56,7 +56,8 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.M3
 		{
 			string ext = Path.GetExtension(pLoadArgs.FileName ?? string.Empty);
 			return string.Equals(ext, EBConfigManager.Instance().GetProperties().PEBXextension, StringComparison.OrdinalIgnoreCase)
-				|| string.Equals(ext, GlobalSettings.GITEMExtension, StringComparison.OrdinalIgnoreCase);
+				|| string.Equals(ext, GlobalSettings.GITEMExtension, StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(ext, GlobalSettings.PWBExtension, StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>

@@ -35,7 +35,7 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
             IPerson person = mng.Person;
 
             // The back and next images go through RTLUtility here, before they are handed to the
-            // PageShowPrevious and PageShowNext commands further down, so those commands receive
+            // whiteboard's previous and next page commands further down, so those commands receive
             // the images as processed.
             RTLUtility.SetRightToLeft(Resources.back);
             RTLUtility.SetRightToLeft(Resources.next);
@@ -113,10 +113,10 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
             m_manager.GetCommand(GuiCommandType.New).
                 InitIcons(Resources._new, Resources._new);
             
-            m_manager.GetCommand(GuiCommandType.PageShowNext).
+            m_manager.GetCommand(GuiCommandType.NextPageButton).
                 InitIcons(Resources.next, Resources.next);
 
-            m_manager.GetCommand(GuiCommandType.PageShowPrevious).
+            m_manager.GetCommand(GuiCommandType.PreviousPageButton).
                 InitIcons(Resources.back, Resources.back);
             
             // PageSet gets the save image; it is the command WBEraseAllGuiCommand runs when the
@@ -132,8 +132,8 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
             m_manager.GetCommand(GuiCommandType.WhiteBackground).
                 InitIcons(Resources.whiteboard_s, Resources.whiteboard, Resources.whiteboard_s_kid, Resources.whiteboard_kid);
 
-            // From here on, each command is registered before its icon call; the page-button icons
-            // go to the whiteboard navigation commands registered above.
+            // From here on, each command is registered just before its icon call, which keeps the
+            // register-then-look-up order.
             m_manager.Register(new CaptureScreenDTGuiCommand(controller, person));
             m_manager.GetCommand(GuiCommandType.CaptureScreenDT).
                 InitIcons(Resources.capture_s, Resources.capture, Resources.capture_s_kid, Resources.capture_kid);
@@ -144,11 +144,11 @@ namespace EldeVel.DrawingTool.GuiCommands.DTGuiCommands
                 InitIcons(Resources.appli_ppt_s, Resources.appli_ppt, Resources.appli_ppt_s_kid, Resources.appli_ppt_kid);
 
             m_manager.Register(new GoToNextPageGuiCommand(person));
-            m_manager.GetCommand(GuiCommandType.NextPageButton).
+            m_manager.GetCommand(GuiCommandType.PageShowNext).
                 InitIcons(Resources.nextPage_big, Resources.nextPage_big);
 
             m_manager.Register(new GoToPreviousPageGuiCommand(person));
-            m_manager.GetCommand(GuiCommandType.PreviousPageButton).
+            m_manager.GetCommand(GuiCommandType.PageShowPrevious).
                 InitIcons(Resources.prevPage_big, Resources.prevPage_big);
 
             // Register print command
