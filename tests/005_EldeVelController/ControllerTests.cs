@@ -27,15 +27,16 @@ namespace EldeVelController.Tests
     internal sealed class TestServices : IServicesFactory, INavigationPane
     {
         private readonly IView m_View;
+        private readonly EldeVel.MainForm m_MainForm;
 
-        public TestServices(IView pView) { m_View = pView; }
+        public TestServices(IView pView, EldeVel.MainForm pMainForm) { m_View = pView; m_MainForm = pMainForm; }
 
         public object CreateServiceOfType(Type pType)
         {
             if (pType == typeof(IEBConfigManager) || pType == typeof(IPersonConfigManager))
                 return CommonConfiguration.EBConfigManager.Instance();
             if (pType == typeof(IPersonManager))
-                return new PersonManager(new FingerGuiCommands());
+                return new PersonManager(new FingerGuiCommands(), new EldeVel.EldeVelGuiCommands.EldeVelGuiCommands(m_MainForm, new EldeVel.FullScreenForm()));
             if (pType == typeof(IController))
                 return new Presenter(this, m_View);
             if (pType == typeof(IToolPalettesForm))
@@ -62,27 +63,30 @@ namespace EldeVelController.Tests
 
     public class ControllerTests : IDisposable
     {
+        /// <summary>The main program's form, which the program's own commands are handed.</summary>
+        private static readonly EldeVel.MainForm s_MainForm = new EldeVel.MainForm(string.Empty, false, Point.Empty);
         private readonly Panel m_Panel = new Panel { AutoScroll = true, Size = new Size(900, 700) };
         private readonly MouseView m_View = new MouseView();
         private readonly IController m_Controller;
+        /// <summary>The mouse person's commands, as the program's menus and palettes run them.</summary>
+        private readonly IGuiCommandManager m_Commands;
 
+        /// <summary>
+        /// Makes the services before the test's body, as the program does at its start: the
+        /// commands' background monitors never end, and xunit waits on work begun in a test's body.
+        /// </summary>
         public ControllerTests()
         {
             m_Panel.Controls.Add(m_View);
-            ServiceManager.Initialize(new TestServices(m_View));
+            ServiceManager.Initialize(new TestServices(m_View, s_MainForm));
             m_Controller = ServiceManager.GetController();
+            m_Commands = ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager;
         }
 
         public void Dispose()
         {
             m_View.Dispose();
             m_Panel.Dispose();
-        }
-
-        /// <summary>The mouse person's commands, as the program's menus and palettes run them.</summary>
-        private IGuiCommandManager m_Commands
-        {
-            get { return ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager; }
         }
 
         private Page Page

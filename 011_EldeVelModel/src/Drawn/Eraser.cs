@@ -153,7 +153,7 @@ namespace EldeVel.Model.Drawn
         {
             AbstractPropertyValue pv;
             // A missing key and a key stored with a null value are both rejected the same way.
-            if (!eraser.Properties.TryGetValue(PropertyTypes.Type, out pv) || pv == null)
+            if (!eraser.Properties.TryGetValue(PropertyTypes.EraserType, out pv) || pv == null)
             {
                 throw new ArgumentException("Eraser type is not set in abstract property value");
             }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
+using EldeVel.Model.Interface;
 using EldeVel.Model.Property;
 using EldeVel.Utility;
 
@@ -39,6 +42,30 @@ namespace EldeVel.Model.Profiler
                 }
             }
             return values;
+        }
+
+        /// <summary>
+        /// One 146 x 54 menu image a preset, in preset order: the eraser's outline at its size, at
+        /// most 50.
+        /// </summary>
+        public override void InitToolVariantImages(IEngine engine)
+        {
+            base.InitToolVariantImages(engine, 54, 146);
+            for (int i = 0; i < Count; i++)
+            {
+                var image = new Bitmap(146, 54);
+                int size = (int)Math.Min(((LineWeightPropertyValue)this[i][PropertyTypes.LineWeight]).Weight, 50);
+                var frame = new Rectangle(73 - size / 2, 27 - size / 2, size, size);
+                using (Graphics graphics = Graphics.FromImage(image))
+                {
+                    graphics.Clear(Color.White);
+                    if (((EraserTypePropertyValue)this[i][PropertyTypes.EraserType]).EraserType == EraserTypePropertyValues.Round)
+                        graphics.DrawEllipse(Pens.Black, frame);
+                    else
+                        graphics.DrawRectangle(Pens.Black, frame);
+                }
+                m_toolVariantImages.Add(image);
+            }
         }
     }
 }

@@ -125,7 +125,7 @@ namespace EldeVel.Model.Profiler
 
             AbstractPropertySet visualStyles = new AbstractPropertySet();
             visualStyles.Add(
-                PropertyTypes.Color, 
+                PropertyTypes.FillColor, 
                 new ColorPropertyValue(Color.FromArgb(255, 255, 255)));
 
             int count = this.Count;
