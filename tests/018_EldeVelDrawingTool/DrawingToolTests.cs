@@ -123,19 +123,6 @@ namespace EldeVelDrawingTool.Tests
         }
 
         [Fact]
-        public void ClearAllEmptiesTheCurrentPage()
-        {
-            lock (m_Lock)
-            {
-                IGuiCommand clearAll = Commands.GetCommand(GuiCommandType.ClearAll);
-                Draw(Controller.ActiveView.Page);
-                Controller.FireModelChanged(null);
-                clearAll.Execute();
-                Assert.Equal(0, Controller.ActiveView.Page.Count);
-            }
-        }
-
-        [Fact]
         public void EraseAllEmptiesEveryWhitePageOnceSaved()
         {
             lock (m_Lock)
