@@ -8,7 +8,8 @@
  * selected bitmap. A window DC names an X window, and BitBlt from it copies what the X display
  * shows there; pixels off the screen keep what the bitmap held. BitBlt from a memory DC draws its
  * bitmap onto any DC that Graphics.FromHdc accepts. Polyline draws with the selected pen, plain
- * (R2_COPYPEN) or masking the pixels below (R2_MASKPEN, the highlighter).
+ * (R2_COPYPEN) or masking the pixels below (R2_MASKPEN, the highlighter). The mapping mode and
+ * extents of a DC are kept for the rich-edit stand-in (richedit.c), which draws in logical units.
  */
 #include <X11/Xlib.h>
 #include <X11/Xutil.h>
@@ -47,6 +48,7 @@ int GdipSetPenLineCap197819(void *pen, int start, int end, int dash);
 int GdipSetPenLineJoin(void *pen, int join);
 int GdipDrawLinesI(void *graphics, void *pen, const POINT *points, int count);
 int GdipDeletePen(void *pen);
+int GdipScaleWorldTransform(void *graphics, float sx, float sy, int order);
 
 /* user32.c's X connection, and its window-to-screen mapping */
 Display *x_begin(void);
@@ -55,8 +57,9 @@ BOOL ClientToScreen(void *h, POINT *p);
 
 /* Every object made or met here, so that a handle from elsewhere is never taken for one:
  * 'd' memory DC (handle: its graphics), 'w' window DC, 'm' bitmap (handle: the libgdiplus
- * bitmap), 'b' brush, 'p' pen, and 'f' the pen and mix mode of a DC from Graphics.GetHdc. */
-typedef struct Obj { struct Obj *next; char kind; void *handle, *bitmap, *first, *pen; uintptr_t window; uint32_t argb; int width, rop; } Obj;
+ * bitmap), 'b' brush, 'p' pen, and 'f' the pen, mix and mapping mode of a DC from Graphics.GetHdc.
+ * ext holds a DC's window and then viewport extents. */
+typedef struct Obj { struct Obj *next; char kind; void *handle, *bitmap, *first, *pen; uintptr_t window; uint32_t argb; int width, rop, map, ext[4]; } Obj;
 static Obj *objects;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 /* Where a libgdiplus graphics keeps its image: found on the first memory DC. */
@@ -241,6 +244,35 @@ static void *draw_on(void *dc)
     if (!dc || find(dc, 'w', 0) || GdipCreateFromHDC(dc, &g)) return NULL;
     GdipSetInterpolationMode(g, 5); /* nearest neighbour */
     GdipSetSmoothingMode(g, 3);     /* none */
+    return g;
+}
+
+int SetMapMode(void *dc, int mode)
+{
+    Obj *c = state(dc);
+    int old = c && c->map ? c->map : 1; /* MM_TEXT */
+    if (c) c->map = mode;
+    return c ? old : 0;
+}
+static int extent(void *dc, int x, int y, int at)
+{
+    Obj *c = state(dc);
+    if (c) { c->ext[at] = x; c->ext[at + 1] = y; }
+    return c != NULL;
+}
+int SetWindowExtEx(void *dc, int x, int y, void *size) { return extent(dc, x, y, 0); }
+int SetViewportExtEx(void *dc, int x, int y, void *size) { return extent(dc, x, y, 2); }
+
+/* A graphics drawing where dc draws, in its logical units: under MM_ANISOTROPIC one unit spans
+ * viewport extent / window extent pixels (the origins stay 0). A DC from Graphics.GetHdc ends at
+ * ReleaseHdc, which is not seen here: its record goes after this drawing unless it holds a pen. */
+__attribute__((visibility("hidden"))) void *logical_graphics(void *dc)
+{
+    Obj *c = find(dc, 0, 0);
+    void *g = draw_on(dc);
+    if (g && c && c->map == 8 && c->ext[0] && c->ext[1])
+        GdipScaleWorldTransform(g, (float)c->ext[2] / c->ext[0], (float)c->ext[3] / c->ext[1], 0);
+    if (c && c->kind == 'f' && !c->pen) free(find(dc, 'f', 1));
     return g;
 }
 

@@ -2,8 +2,8 @@
  * Stand-in under Mono on Linux for the rest of the Windows API the code calls (gdi32, winmm,
  * version, shell32, comctl32), and for the product family's own native DLLs that can't be had
  * (MouseHooker, CommonLocalization, AviConverter, DXScreenShot). Bitmaps, device contexts and
- * the copies that capture the screen, pens and lines are in gdi32.c; mapping modes change nothing
- * here. The rest does the plainest thing that lets the code run.
+ * the copies that capture the screen, pens, lines and mapping modes are in gdi32.c, the rich-edit
+ * control's drawing in richedit.c. The rest does the plainest thing that lets the code run.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -23,9 +23,6 @@ int GetDeviceCaps(void *dc, int index)
     default: return 0;
     }
 }
-int SetMapMode(void *dc, int mode) { return 1; }
-int SetViewportExtEx(void *dc, int x, int y, void *size) { return 1; }
-int SetWindowExtEx(void *dc, int x, int y, void *size) { return 1; }
 
 /* winmm: no media control interface; a command succeeds and answers an empty string. */
 int64_t timeGetTime(void)

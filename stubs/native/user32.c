@@ -181,9 +181,11 @@ DWORD RegisterWindowMessage(const char *name)
     return 0xC000 + h % 0x4000;
 }
 
-/* Messages reach no window outside Mono's own queue: a post succeeds, a send answers 0. */
+/* Messages reach no window outside Mono's own queue: a post succeeds, a send answers 0, but for
+ * the rich-edit control's EM_FORMATRANGE, which richedit.c answers. */
+INTERNAL intptr_t format_range(void *h, intptr_t render, void *range);
 BOOL PostMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return 1; }
-intptr_t SendMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return 0; }
+intptr_t SendMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return msg == 0x439 ? format_range(h, w, (void *)l) : 0; }
 long BroadcastSystemMessage(DWORD flags, DWORD recipients, DWORD msg, int w, intptr_t l) { return 1; }
 
 /* The top-level window under the point: the root window's child that holds it. */

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using EldeVel.Graphics;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
@@ -88,9 +89,10 @@ namespace EldeVelGraphics.Tests
                 // World (0,0) is the bitmap's centre (200,150).
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
                 Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(300, 100).ToArgb());
-                // The text is rendered by the rich edit control into a bitmap of its box's size;
-                // under Mono that control paints nothing, so only the bitmap is looked at.
+                // The text box spans (0,200) to (200,260); its text leaves pixels that are not
+                // the background there.
                 Assert.Equal(new Size(200, 60), text.HQBitmap.Size);
+                Assert.Contains(Enumerable.Range(0, 200 * 60), i => bitmap.GetPixel(i % 200, 200 + i / 200).ToArgb() != Color.White.ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(350, 250).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 10).ToArgb());
             }

@@ -1,0 +1,82 @@
+/*
+ * Stand-in under Mono on Linux for the one rich-edit control message the code sends,
+ * EM_FORMATRANGE: the rich-edit control is part of Windows, and Mono's RichTextBox does not
+ * answer it. The control is found from its window handle through Mono's embedding API
+ * (Control.FromHandle), and its text is drawn with libgdiplus into the DC, wrapped in the given
+ * rectangle, in the control's font and colour: no rich-text layout. (Mono's RichTextBox itself
+ * drops the runs' own fonts and colours when its window is made.)
+ */
+#include <stddef.h>
+#include <stdint.h>
+
+typedef struct { int left, top, right, bottom; } RECT;
+typedef struct { void *hdc, *target; RECT rc, page; int cpMin, cpMax; } FORMATRANGE;
+typedef struct { float x, y, w, h; } RectF;
+
+/* Mono's embedding API, which the mono executable exports */
+void *mono_threads_enter_gc_unsafe_region(void **stackdata);
+void mono_threads_exit_gc_unsafe_region(void *cookie, void **stackdata);
+void *mono_image_loaded(const char *name);
+void *mono_class_from_name(void *image, const char *space, const char *name);
+void *mono_class_get_method_from_name(void *klass, const char *name, int params);
+void *mono_class_get_property_from_name(void *klass, const char *name);
+void *mono_object_get_class(void *obj);
+void *mono_object_isinst(void *obj, void *klass);
+void *mono_object_unbox(void *obj);
+void *mono_property_get_value(void *property, void *obj, void **params, void **exc);
+void *mono_runtime_invoke(void *method, void *obj, void **params, void **exc);
+uint16_t *mono_string_chars(void *s);
+int mono_string_length(void *s);
+
+/* libgdiplus */
+int GdipMeasureString(void *graphics, const uint16_t *s, int length, void *font, const RectF *layout, void *format,
+                      RectF *box, int *fitted, int *lines);
+int GdipDrawString(void *graphics, const uint16_t *s, int length, void *font, const RectF *layout, void *format, void *brush);
+int GdipCreateSolidFill(uint32_t argb, void **brush);
+int GdipDeleteBrush(void *brush);
+int GdipDeleteGraphics(void *graphics);
+
+void *logical_graphics(void *dc); /* gdi32.c */
+
+/* The value of obj's property, or what its method without arguments returns (a struct's method
+ * runs on the boxed value); NULL where it throws. */
+static void *get(void *obj, const char *name)
+{
+    void *exc = NULL, *p = obj ? mono_class_get_property_from_name(mono_object_get_class(obj), name) : NULL;
+    void *v = p ? mono_property_get_value(p, obj, NULL, &exc) : NULL;
+    return exc ? NULL : v;
+}
+static void *call(void *obj, const char *name, int boxed)
+{
+    void *exc = NULL, *m = obj ? mono_class_get_method_from_name(mono_object_get_class(obj), name, 0) : NULL;
+    void *v = m ? mono_runtime_invoke(m, boxed ? mono_object_unbox(obj) : obj, NULL, &exc) : NULL;
+    return exc ? NULL : v;
+}
+
+/* Draws (render != 0) or only measures the characters cpMin to cpMax (-1: the end) in rc, which
+ * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers), and returns
+ * the index of the first character that does not fit. Managed objects are held only while the
+ * thread stays GC-unsafe, so that the collector sees them here. */
+__attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr_t render, const FORMATRANGE *fr)
+{
+    void *mark, *cookie = mono_threads_enter_gc_unsafe_region(&mark);
+    void *forms = mono_image_loaded("System.Windows.Forms"), *args[] = { &window }, *exc = NULL;
+    void *control = NULL, *text, *font, *color, *g = NULL, *brush = NULL;
+    RectF layout = { fr->rc.left / 15.f, fr->rc.top / 15.f, (fr->rc.right - fr->rc.left) / 15.f, (fr->rc.bottom - fr->rc.top) / 15.f }, box;
+    int start = fr->cpMin, end = 0, fitted = 0, lines;
+    if (forms) control = mono_runtime_invoke(mono_class_get_method_from_name(mono_class_from_name(forms, "System.Windows.Forms", "Control"), "FromHandle", 1), NULL, args, &exc);
+    if (control && !exc && mono_object_isinst(control, mono_class_from_name(forms, "System.Windows.Forms", "RichTextBox"))
+        && (text = get(control, "Text")) && (font = call(get(control, "Font"), "ToHfont", 0))
+        && (color = call(get(control, "ForeColor"), "ToArgb", 1)) && (g = logical_graphics(fr->hdc))) {
+        end = fr->cpMax < 0 || fr->cpMax > mono_string_length(text) ? mono_string_length(text) : fr->cpMax;
+        start = start < 0 ? 0 : start > end ? end : start;
+        GdipMeasureString(g, mono_string_chars(text) + start, end - start, *(void **)mono_object_unbox(font), &layout, NULL, &box, &fitted, &lines);
+        if (render && !GdipCreateSolidFill(*(uint32_t *)mono_object_unbox(color), &brush)) {
+            GdipDrawString(g, mono_string_chars(text) + start, end - start, *(void **)mono_object_unbox(font), &layout, NULL, brush);
+            GdipDeleteBrush(brush);
+        }
+        GdipDeleteGraphics(g);
+    }
+    mono_threads_exit_gc_unsafe_region(cookie, &mark);
+    return g ? start + fitted : 0;
+}
