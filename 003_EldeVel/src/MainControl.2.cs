@@ -324,7 +324,7 @@ namespace EldeVel
             // Clear Page, Paste, Select All, Delete Background, Display All Shade and Unlock All
             // take positions 0 to 5 in the empty-page menu.
             IconMenuItem clearAll = new IconMenuItem(Locale.RemoveAccelerationKeys(Locale.ClearPage),
-                                               0, true, xcommandManger.GetCommand(GuiCommandType.ClearAll));
+                                               0, true, xcommandManger.GetCommand(GuiCommandType.ClearPage));
           
             
             //="Paste"

@@ -2,7 +2,7 @@
  * The main window of EldeVel.exe. It sets the current culture's texts, builds the page editor
  * (MainControl), the navigation pane with its page, gallery and attachment views and the full
  * screen form, and starts the services (controller, persons and their commands) around them. The
- * menu is built from the mouse person's commands. A new book is created at start; the book named
+ * menu and the toolbars are built from the mouse person's commands. A new book is created at start; the book named
  * on the command line is then opened through the open command. Full screen mode moves MainControl
  * between this form and the full screen form.
  */
@@ -68,6 +68,10 @@ namespace EldeVel
             SuspendLayout();
             Controls.Add(m_MainControl);
             Controls.Add(Navigator);
+            // The toolbars stand above the panes, the file toolbar first; each shows while its View menu command is checked.
+            Controls.AddRange(new Control[] { ToolBarManager.MainFormZoomToolbar, ToolBarManager.MainFormToolToolbar,
+                ToolBarManager.MainFormPageToolbar, ToolBarManager.FileToolbar });
+            ToolBarManager.Instance.ShowToolbars(true, false);
             ResumeLayout(false);
             FileOperation.CreateNewDocument(controller);
             m_MainControl.Initialize(Navigator);

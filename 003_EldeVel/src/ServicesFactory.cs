@@ -53,7 +53,7 @@ namespace EldeVel
             else if (pType == typeof(IController))
                 retValue = new Presenter(m_NavigationPane, m_ViewLeft, m_ViewRight);
             else if (pType == typeof(IToolPalettesForm))
-                retValue = CreateToolPalettesForm();
+                retValue = EldeVel.Stubs.ToolPalettesStandIn.IsNeeded ? new EldeVel.Stubs.ToolPalettesStandIn() : CreateToolPalettesForm();
             else if (pType == typeof(IUndoRedoStackService))
                 retValue = new UndoRedoStackService();
 

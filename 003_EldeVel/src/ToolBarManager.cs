@@ -22,17 +22,17 @@ namespace EldeVel
     public sealed class ToolBarManager
     {
         private static readonly GuiCommandType[] FileCommands = { GuiCommandType.FileNew, GuiCommandType.FileOpen, GuiCommandType.FileSave,
-            GuiCommandType.Cut, GuiCommandType.Copy, GuiCommandType.Paste, GuiCommandType.Delete, GuiCommandType.Undo, GuiCommandType.Redo };
+            GuiCommandType.Cut, GuiCommandType.Copy, GuiCommandType.Paste, GuiCommandType.Delete, GuiCommandType.TP_Undo, GuiCommandType.TP_Redo };
         private static readonly GuiCommandType[] PageCommands = { GuiCommandType.GoToPreviousPage, GuiCommandType.GoToNextPage,
             GuiCommandType.AddNewPage, GuiCommandType.FullScreen };
         private static readonly GuiCommandType[] ToolCommands = { GuiCommandType.Selection, GuiCommandType.PenBlack, GuiCommandType.PenRed,
             GuiCommandType.PenBlue, GuiCommandType.PenGreen, GuiCommandType.FancyPen, GuiCommandType.Highlighter, GuiCommandType.Eraser,
-            GuiCommandType.LineDraw, GuiCommandType.ShapeDraw, GuiCommandType.TextDraw, GuiCommandType.ShapeRecognition, GuiCommandType.Cloner,
+            GuiCommandType.Line, GuiCommandType.DrawVariantShape, GuiCommandType.Text, GuiCommandType.ShapeRecognition, GuiCommandType.Cloner,
             GuiCommandType.ZoomIn, GuiCommandType.ZoomOut };
-        private static readonly GuiCommandType[] ViewCommands = { GuiCommandType.Screenshot, GuiCommandType.Medium, GuiCommandType.Shade,
-            GuiCommandType.Spotlight, GuiCommandType.KeyboardBoard, GuiCommandType.DocCamera };
-        private static readonly GuiCommandType[] ZoomCommands = { GuiCommandType.Z50, GuiCommandType.Z75, GuiCommandType.Z100,
-            GuiCommandType.Z125, GuiCommandType.Z150, GuiCommandType.Z200, GuiCommandType.Z300, GuiCommandType.ZEntirePage, GuiCommandType.ZFitWidth };
+        private static readonly GuiCommandType[] ViewCommands = { GuiCommandType.CaptureScreen, GuiCommandType.Magnifier, GuiCommandType.ScreenShade,
+            GuiCommandType.Spotlight, GuiCommandType.ScreenKeyboard, GuiCommandType.DocCamera };
+        private static readonly GuiCommandType[] ZoomCommands = { GuiCommandType.Zoom50, GuiCommandType.Zoom75, GuiCommandType.Zoom100,
+            GuiCommandType.Zoom125, GuiCommandType.Zoom150, GuiCommandType.Zoom200, GuiCommandType.Zoom300, GuiCommandType.FitToPage, GuiCommandType.FitToWidth };
 
         private static ToolBarManager s_Instance;
         private readonly List<ToolBar> m_ToolBars = new List<ToolBar>();
@@ -45,6 +45,9 @@ namespace EldeVel
         public static readonly ToolBar FullscreenPageToolbar = Create(PageCommands);
         public static readonly ToolBar FullscreenToolToolbar = Create(ToolCommands);
         public static readonly ToolBar FullscreenViewToolbar = Create(ViewCommands);
+
+        /// <summary>Makes the toolbars wait for their first use, which comes after the services start.</summary>
+        static ToolBarManager() { }
 
         public static ToolBarManager Instance
         {

@@ -276,6 +276,15 @@ namespace EldeVel.Controller
 						case GuiCommandType.PointerV:
 							SimpleToolSelect(PresenterMode.PointerV);
 							break;
+						case GuiCommandType.ZoomIn:
+							SimpleToolSelect(PresenterMode.ZoomIn);
+							break;
+						case GuiCommandType.ZoomOut:
+							SimpleToolSelect(PresenterMode.ZoomOut);
+							break;
+						case GuiCommandType.Cloner:
+							SimpleToolSelect(PresenterMode.Cloning);
+							break;
 						// An unknown type throws before m_SelectedTool is replaced, so the
 						// previous tool stays selected.
 						default:

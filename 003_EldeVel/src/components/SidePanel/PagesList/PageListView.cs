@@ -888,7 +888,9 @@ namespace EldeVel.components.SidePanel.PagesList
             }
 
 
-            e.Item.BackColor = BackColor;
+            // Setting the colour repaints the item, so it is set only when it differs.
+            if (e.Item.BackColor != BackColor)
+                e.Item.BackColor = BackColor;
             e.DrawBackground();
 
             var calculator = new PageItemRectangles();

@@ -1,0 +1,182 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CommonConfiguration;
+using EldeVel;
+using EldeVel.Model.Interface;
+using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
+using Xunit;
+
+// One main form for the process, as the program has.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EldeVel.Tests
+{
+    /// <summary>Runs the menus' commands on the running main form, as its menu items do.</summary>
+    public class MainFormTests
+    {
+        private static readonly MainForm Form = Start();
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "eldevel-003-" + Path.GetRandomFileName());
+
+        private static MainForm Start()
+        {
+            var form = new MainForm("", false, Point.Empty);
+            form.Show();
+            Pump(300);
+            return form;
+        }
+
+        private static void Pump(int milliseconds)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
+                Application.DoEvents();
+        }
+
+        private static IController Controller
+        {
+            get { return ServiceManager.GetController(); }
+        }
+
+        private static readonly System.Collections.Generic.List<IDisposable> Answers = new System.Collections.Generic.List<IDisposable>();
+
+        /// <summary>Runs the command as its menu item does; the user's answers queued for it end with it.</summary>
+        private static void Run(GuiCommandType type, object argument = null)
+        {
+            IGuiCommand command = ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(type);
+            if (argument == null)
+                command.Execute();
+            else
+                command.Execute(argument);
+            Answers.ForEach(a => a.Dispose());
+            Answers.Clear();
+            Pump(100);
+        }
+
+        /// <summary>Acts on the first control of type T that a dialog of the next command shows and that fits.</summary>
+        private static void OnDialog<T>(Func<T, bool> fits, Action<Form, T> act) where T : Control
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+                {
+                    T control = Controls(dialog).OfType<T>().FirstOrDefault(fits);
+                    if (control != null)
+                    {
+                        timer.Stop();
+                        act(dialog, control);
+                        return;
+                    }
+                }
+            };
+            Answers.Add(timer);
+            timer.Start();
+        }
+
+        /// <summary>Presses the dialog's button of that caption (a message box's Yes, No, OK).</summary>
+        private static void Press(string caption)
+        {
+            OnDialog<Button>(b => b.Text.Replace("&", "") == caption, (d, b) => b.PerformClick());
+        }
+
+        /// <summary>Types the name into the file dialog and presses its Save or Open button.</summary>
+        private static void TypeFileName(string fileName)
+        {
+            OnDialog<ComboBox>(c => c.DropDownStyle == ComboBoxStyle.DropDown, (d, c) =>
+            {
+                c.Text = fileName;
+                d.AcceptButton.PerformClick();
+            });
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child))
+                    yield return grandChild;
+            }
+        }
+
+        /// <summary>A book of one white page, as the program's start makes it.</summary>
+        private static void NewBook()
+        {
+            FileOperation.CreateNewDocument(Controller);
+            Pump(200);
+        }
+
+        /// <summary>Draws a stroke with the black pen on the page, as a mouse drag on the view.</summary>
+        private static void DrawStroke()
+        {
+            Run(GuiCommandType.PenBlack);
+            object view = Form.GetMainControl().ViewLeft;
+            Mouse(view, "OnMouseDown", 100, 100);
+            Mouse(view, "OnMouseMove", 150, 120);
+            Mouse(view, "OnMouseMove", 200, 150);
+            Mouse(view, "OnMouseUp", 200, 150);
+            Pump(100);
+        }
+
+        private static void Mouse(object view, string method, int x, int y)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
+        /// <summary>File > New starts the program again for the new book (the program's start makes the first one).</summary>
+        [Fact]
+        public void File_SaveOpenAndExportImage()
+        {
+            NewBook();
+            Run(GuiCommandType.AddNewPage);
+            string book = Path.Combine(m_Dir, "book" + EBConfigManager.Instance().GetProperties().PEBXextension);
+            Directory.CreateDirectory(m_Dir);
+            TypeFileName(book);
+            Run(GuiCommandType.FileSaveAs);
+            Assert.True(File.Exists(book));
+
+            NewBook();
+            Assert.Equal(1, Controller.GetPagesCount());
+            Run(GuiCommandType.FileOpen, book);
+            Assert.Equal(2, Controller.GetPagesCount());
+
+            EBConfigManager.Instance().GetProperties().ExImgDirName = m_Dir;
+            Press(EldeVel.Localization.Locale.Ok);
+            Run(GuiCommandType.EXPORT_TO_PICTURE);
+            Assert.Equal(2, Directory.GetFiles(m_Dir, "book_*").Length);
+            Directory.Delete(m_Dir, true);
+        }
+
+        [Fact]
+        public void Page_AddCopyAndDelete()
+        {
+            NewBook();
+            DrawStroke();
+            Assert.Single(Controller.GetCurrentPage().ToList());
+            Run(GuiCommandType.ViewPageAdd);
+            Assert.Equal(2, Controller.GetPagesCount());
+            Assert.Single(Controller.GetCurrentPage().ToList());
+            Press("Yes");
+            Run(GuiCommandType.DeletePage);
+            Assert.Equal(1, Controller.GetPagesCount());
+        }
+
+        [Fact]
+        public void Edit_StrokeUndoneAndRedone()
+        {
+            NewBook();
+            DrawStroke();
+            Assert.Single(Controller.GetCurrentPage().ToList());
+            Run(GuiCommandType.TP_Undo);
+            Assert.Empty(Controller.GetCurrentPage().ToList());
+            Run(GuiCommandType.TP_Redo);
+            Assert.Single(Controller.GetCurrentPage().ToList());
+        }
+    }
+}
