@@ -31,7 +31,7 @@ namespace PreLoader.Tests
                     .Where(f => f.LastWriteTime >= start).OrderBy(f => f.LastWriteTime).Last().FullName;
                 string text = File.ReadAllText(log);
                 Assert.Contains("Compiling type \"EldeVel.Program\"", text);
-                Assert.Contains("Compiling type \"EldeVel.Model.", text);
+                Assert.Contains("Compiling type \"EldeVel.Utility.", text);
                 File.Delete(log);
             }
             finally
