@@ -198,5 +198,124 @@ namespace EldeVelDrawingTool.Tests
                 Assert.True(commands.IsCommandChecked(GuiCommandType.Selection));
             }
         }
+
+        [Fact]
+        public void CopyPasteAndDeleteWorkOnTheSelection()
+        {
+            lock (m_Lock)
+            {
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = true;
+                Controller.SetCurrentPage(0);
+                Page page = Controller.GetCurrentPage();
+                Draw(page);
+                Controller.ActiveView.GetSelection().Add(page[0]);
+                Commands.GetCommand(GuiCommandType.COPY).Execute();
+                Commands.GetCommand(GuiCommandType.Paste).Execute();
+                Assert.Equal(2, page.Count);
+                Assert.Same(page[1], Controller.ActiveView.GetSelection()[0]);
+                Assert.Equal(new PointF(page[0].Position.X + 30, page[0].Position.Y + 30), page[1].Position);
+                Commands.GetCommand(GuiCommandType.Delete).Execute();
+                Assert.Equal(1, page.Count);
+                page.Clear();
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+            }
+        }
+
+        [Fact]
+        public void DroppedWhiteboardFileOpensInPlaceOfTheWhitePages()
+        {
+            lock (m_Lock)
+            {
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = true;
+                string file = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid() + ".pwb");
+                Draw(Controller.GetDocument().Pages[6]);
+                Assert.True(((WBSaveFileGuiCommand)Commands.GetCommand(GuiCommandType.PageSet)).Save(file));
+                Controller.GetDocument().Pages[6].Clear();
+                WhiteBoardGuiCommand.IsWBSaved = true;
+                MediaLoad.Instance.LoadObject(file, false, -1, -1, 0, null);
+                Assert.Equal(11, Controller.GetDocument().Pages.Count);
+                Assert.Equal(1, Controller.GetDocument().Pages[6].Count);
+                Assert.Equal(0, Controller.GetCurrentPageIndex());
+                Controller.GetDocument().Pages[6].Clear();
+                File.Delete(file);
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+            }
+        }
+
+        [Fact]
+        public void MediaCommandsDriveTheSelectedVideoAndFlash()
+        {
+            lock (m_Lock)
+            {
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = true;
+                Controller.SetCurrentPage(0);
+                Page page = Controller.GetCurrentPage();
+                // The players' install checks read these settings; "1" says the players are there.
+                ServiceManager.GetEBConfigManager().GetProperties().VideoControl = "1";
+                ServiceManager.GetEBConfigManager().GetProperties().FlashControl = "1";
+                string dir = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid());
+                Directory.CreateDirectory(dir);
+                foreach (string name in new[] { "clip.avi", "movie.swf" })
+                {
+                    File.WriteAllBytes(Path.Combine(dir, name), new byte[] { 1, 2, 3 });
+                    MediaLoad.Instance.LoadObject(Path.Combine(dir, name), true, -1, -1, 0, null);
+                }
+                Assert.Equal(2, page.Count);
+                var video = (AxWMPLib.AxWindowsMediaPlayer)((EldeVel.Model.Drawn.Video)page[0]).MediaControl.Control;
+                var flash = (EldeVel.Model.Media.FlashControl)((EldeVel.Model.Drawn.Flash)page[1]).MediaControl;
+                Controller.ActiveView.GetSelection().Add(page[0]);
+                Controller.ActiveView.GetSelection().Add(page[1]);
+                Commands.GetCommand(GuiCommandType.MediaPause).Execute();
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPaused, video.playState);
+                Commands.GetCommand(GuiCommandType.MediaPlay).Execute();
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, video.playState);
+                Commands.GetCommand(GuiCommandType.MediaStopCommand).Execute();
+                Assert.Equal(WMPLib.WMPPlayState.wmppsStopped, video.playState);
+                Assert.False(flash.Playing);
+                Commands.GetCommand(GuiCommandType.TPF_FWD).Execute();
+                Commands.GetCommand(GuiCommandType.TPF_FWD).Execute();
+                Commands.GetCommand(GuiCommandType.MediaBWCommand).Execute();
+                Assert.Equal(1, flash.CurrentFrame());
+                Commands.GetCommand(GuiCommandType.MEDIA_LOOP).Execute();
+                Assert.True(((EldeVel.Model.Drawn.Video)page[0]).Loop);
+                Assert.True(flash.Loop);
+                Controller.ActiveView.GetSelection().Clear();
+                page.Clear();
+                Directory.Delete(dir, true);
+                ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = false;
+            }
+        }
+
+        [Fact]
+        public void SlideShowGetsOnePageASlideAndThePageButtonsStepIt()
+        {
+            lock (m_Lock)
+            {
+                string file = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid() + ".pptx");
+                using (var zip = new System.IO.Compression.ZipArchive(File.Create(file), System.IO.Compression.ZipArchiveMode.Create))
+                {
+                    for (int i = 1; i <= 3; i++)
+                        zip.CreateEntry("ppt/slides/slide" + i + ".xml");
+                }
+                var powerPoint = EldeVel.DrawingTool.PowerPoint.PowerPointInterop.Instance;
+                Assert.Equal(101, powerPoint.StartPresentation(file));
+                Assert.Equal(13, Controller.GetDocument().Pages.Count);
+                Assert.Equal(10, Controller.GetCurrentPageIndex());
+                IGuiCommand previous = Commands.GetCommand(GuiCommandType.PageShowPrevious);
+                Assert.False(previous.Enabled);
+                Commands.GetCommand(GuiCommandType.PageShowNext).Execute();
+                Commands.GetCommand(GuiCommandType.PageShowNext).Execute();
+                Commands.GetCommand(GuiCommandType.PageShowNext).Execute();
+                Assert.Equal(12, Controller.GetCurrentPageIndex());
+                previous.Execute();
+                Assert.Equal(11, Controller.GetCurrentPageIndex());
+                Assert.True(powerPoint.ClosePresentation(true));
+                Assert.False(powerPoint.PresentationStarted);
+                Assert.Equal(10, Controller.GetCurrentPageIndex());
+                powerPoint.ClearDocument();
+                Assert.Equal(11, Controller.GetDocument().Pages.Count);
+                File.Delete(file);
+            }
+        }
     }
 }

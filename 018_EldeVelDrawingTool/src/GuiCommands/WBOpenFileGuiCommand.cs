@@ -56,6 +56,11 @@ namespace EldeVel.DrawingTool.GuiCommands
 
         public override void Execute()
         {
+            Execute(null);
+        }
+
+        public override void Execute(object pArgument)
+        {
             string initialDirectory;
             string currentDocumentFileName = m_Controller.GetDocument().Filename;
             // The open dialog starts in the current document's folder when that folder still
@@ -69,7 +74,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                 initialDirectory = GlobalSettings.DefaultSaveLoadFolder;
             }
 
-            string path = OpenFile.ShowOpenDialog(Locale.SelectFileToOpen, string.Format("{0}|*{1};", Locale.Ttypedrawingtool, ".pwb"), initialDirectory);
+            string path = pArgument as string ?? OpenFile.ShowOpenDialog(Locale.SelectFileToOpen, string.Format("{0}|*{1};", Locale.Ttypedrawingtool, ".pwb"), initialDirectory);
 
             if (!string.IsNullOrEmpty(path))
             {

@@ -72,7 +72,7 @@ namespace EldeVel.DrawingTool.GuiCommands.Utilities
             if (data.GetDataPresent(OBJECTS_FORMAT))
             {
                 List<ObjectWithProperties> objs = ArrayListDeserializer.CanDeserialize(
-                    EBConfigManager.Instance().GetProperties().TempDirectory, (MemoryStream)data.GetData(OBJECTS_FORMAT), pDocument);
+                    EBConfigManager.Instance().GetProperties().TempDirectory, new MemoryStream(((MemoryStream)data.GetData(OBJECTS_FORMAT)).ToArray()), pDocument);
                 return objs != null && objs.Count > 0;
             }
             return data.GetDataPresent(DataFormats.Bitmap);
@@ -92,7 +92,7 @@ namespace EldeVel.DrawingTool.GuiCommands.Utilities
             if (data.GetDataPresent(OBJECTS_FORMAT))
             {
                 List<ObjectWithProperties> objs = ArrayListDeserializer.Deserialize(
-                    EBConfigManager.Instance().GetProperties().TempDirectory, (MemoryStream)data.GetData(OBJECTS_FORMAT), pDocument);
+                    EBConfigManager.Instance().GetProperties().TempDirectory, new MemoryStream(((MemoryStream)data.GetData(OBJECTS_FORMAT)).ToArray()), pDocument);
                 Page page = pController.GetCurrentPage();
                 page.PasteCounter = page.PasteCounter + 1;
                 float offset = 30f * page.PasteCounter;
@@ -136,7 +136,7 @@ namespace EldeVel.DrawingTool.GuiCommands.Utilities
 
             public override Type GetInstanceType()
             {
-                return typeof(ObjectWithProperties);
+                return typeof(List<ObjectWithProperties>);
             }
 
             public override List<ObjectWithProperties> GetNewInstance()

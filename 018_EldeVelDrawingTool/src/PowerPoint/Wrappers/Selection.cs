@@ -71,9 +71,9 @@ namespace EldeVel.DrawingTool.PowerPoint.Wrappers
         {
             if (!m_IsDisposed)
             {
-                // Releases the runtime-callable wrapper's reference. The field is then nulled, so
-                // later member reads have no object to call.
-                if (m_COMObj != null)
+                // Releases the runtime-callable wrapper's reference (a stand-in's plain object has
+                // none). The field is then nulled, so later member reads have no object to call.
+                if (m_COMObj != null && System.Runtime.InteropServices.Marshal.IsComObject(m_COMObj))
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(m_COMObj);
                 }
