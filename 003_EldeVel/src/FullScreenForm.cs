@@ -617,7 +617,7 @@ namespace EldeVel
 		public bool ProcessF12()
 		{
             IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
-			GuiCommandManager.GetCommand(GuiCommandType.eSettings).Execute();
+			GuiCommandManager.GetCommand(GuiCommandType.FileSaveAs).Execute();
 			return true;
 		}
 

@@ -51,6 +51,8 @@ namespace EldeVel
             Bounds = Screen.FromPoint(cursorPosition).WorkingArea;
 
             m_FullScreenForm = new FullScreenForm();
+            TopMostFormManager.Instance.MainForm = this;
+            TopMostFormManager.Instance.FullScreanForm = m_FullScreenForm;
             m_MainControl = new MainControl();
             m_MainControl.Dock = DockStyle.Fill;
             Navigator = new NavigationPane();
@@ -90,6 +92,8 @@ namespace EldeVel
             NavigationPane.attachPane.m_pForm = this;
             Navigator.SetPresenter(ServiceManager.GetController());
             RTLUtility.SetRightToLeft(this);
+            // The open book's file mapping holds this handle, by which a second start finds it.
+            EldeVel.Configuration.GlobalSettings.MainFormHandle = Handle;
 
             if (!string.IsNullOrEmpty(m_FileName))
                 GetGuiManager().GetCommand(GuiCommandType.FileOpen).Execute(m_FileName);
@@ -167,8 +171,14 @@ namespace EldeVel
         /// <summary>Places the tool palettes over whichever of the two forms is shown.</summary>
         public void UpdateToolPalettesFormPosition()
         {
-            Form form = Visible ? this : (Form)m_FullScreenForm;
+            // The palettes' stand-in (no WPF under Mono) has no window to place.
             System.Windows.Window palettes = ServiceManager.GetToolPalettesForm().Window;
+            if (palettes != null)
+                PlaceToolPalettes(palettes, Visible ? this : (Form)m_FullScreenForm);
+        }
+
+        private static void PlaceToolPalettes(System.Windows.Window palettes, Form form)
+        {
             palettes.Left = form.Left;
             palettes.Top = form.Top;
             palettes.Width = form.Width;

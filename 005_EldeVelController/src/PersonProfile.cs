@@ -834,15 +834,16 @@ namespace EldeVel.Controller
 			// the person's previous factory in place, while mode and auto-grouping are still set.
 			SetCreationMouseCorsor(MouseCursor.CreationCursor);
 			AbstractPropertySet selectedProfileSet = pProfiler[pProfiler.CurrentIndex];
-			// The line-style value is cast straight from the set's FancyPenLineStyle entry.
-			switch ((LineStylePropertyValues) selectedProfileSet[PropertyTypes.FancyPenLineStyle].Value)
+			// The line-style value is cast straight from the set's LineStyle entry, where the fancy
+			// pen profile keeps its six styles.
+			switch ((LineStylePropertyValues) selectedProfileSet[PropertyTypes.LineStyle].Value)
 			{
-				case LineStylePropertyValues.Tape:
-				case LineStylePropertyValues.Neon:
-				case LineStylePropertyValues.CoupledLines:
-				case LineStylePropertyValues.TriangleRidges:
-				case LineStylePropertyValues.CrosstimberRidges:
-				case LineStylePropertyValues.Axes:
+				case LineStylePropertyValues.StyleH:
+				case LineStylePropertyValues.Italic:
+				case LineStylePropertyValues.StyleVdot:
+				case LineStylePropertyValues.StyleU:
+				case LineStylePropertyValues.StyleD:
+				case LineStylePropertyValues.StyleUposD:
 					m_Person.Factory = new SimpleObjectCreationFactory<FancyPen>(null, selectedProfileSet);
 					break;
 			}

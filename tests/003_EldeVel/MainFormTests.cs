@@ -112,14 +112,14 @@ namespace EldeVel.Tests
         }
 
         /// <summary>Draws a stroke with the black pen on the page, as a mouse drag on the view.</summary>
-        private static void DrawStroke()
+        private static void DrawStroke(GuiCommandType tool = GuiCommandType.PenBlack, int y = 100)
         {
-            Run(GuiCommandType.PenBlack);
+            Run(tool);
             object view = Form.GetMainControl().ViewLeft;
-            Mouse(view, "OnMouseDown", 100, 100);
-            Mouse(view, "OnMouseMove", 150, 120);
-            Mouse(view, "OnMouseMove", 200, 150);
-            Mouse(view, "OnMouseUp", 200, 150);
+            Mouse(view, "OnMouseDown", 100, y);
+            Mouse(view, "OnMouseMove", 150, y + 20);
+            Mouse(view, "OnMouseMove", 200, y + 50);
+            Mouse(view, "OnMouseUp", 200, y + 50);
             Pump(100);
         }
 
@@ -141,15 +141,18 @@ namespace EldeVel.Tests
             Run(GuiCommandType.FileSaveAs);
             Assert.True(File.Exists(book));
 
+            // The saved book stays registered as open in this window, so it is reopened from a copy.
+            string copy = Path.Combine(m_Dir, "copy" + Path.GetExtension(book));
+            File.Copy(book, copy);
             NewBook();
             Assert.Equal(1, Controller.GetPagesCount());
-            Run(GuiCommandType.FileOpen, book);
+            Run(GuiCommandType.FileOpen, copy);
             Assert.Equal(2, Controller.GetPagesCount());
 
             EBConfigManager.Instance().GetProperties().ExImgDirName = m_Dir;
             Press(EldeVel.Localization.Locale.Ok);
             Run(GuiCommandType.EXPORT_TO_PICTURE);
-            Assert.Equal(2, Directory.GetFiles(m_Dir, "book_*").Length);
+            Assert.Equal(2, Directory.GetFiles(m_Dir, "copy_*").Length);
             Directory.Delete(m_Dir, true);
         }
 
@@ -177,6 +180,61 @@ namespace EldeVel.Tests
             Assert.Empty(Controller.GetCurrentPage().ToList());
             Run(GuiCommandType.TP_Redo);
             Assert.Single(Controller.GetCurrentPage().ToList());
+        }
+
+        [Fact]
+        public void Insert_NextAndPreviousPageMoveTheCurrentPage()
+        {
+            NewBook();
+            Run(GuiCommandType.AddNewPage);
+            Assert.Equal(1, Controller.GetCurrentPageIndex());
+            Run(GuiCommandType.GoToPreviousPage);
+            Assert.Equal(0, Controller.GetCurrentPageIndex());
+            Run(GuiCommandType.GoToNextPage);
+            Assert.Equal(1, Controller.GetCurrentPageIndex());
+        }
+
+        [Fact]
+        public void View_ZoomLevelsScaleTheView()
+        {
+            NewBook();
+            Run(GuiCommandType.Zoom200);
+            float zoom200 = Controller.ActiveView.Zoom;
+            Run(GuiCommandType.Zoom100);
+            Assert.Equal(zoom200 / 2, Controller.ActiveView.Zoom, 3);
+        }
+
+        [Fact]
+        public void Format_GroupAndUngroupTwoStrokes()
+        {
+            NewBook();
+            DrawStroke();
+            DrawStroke(GuiCommandType.PenRed, 300);
+            Assert.Equal(2, Controller.GetCurrentPage().ToList().Count);
+            Run(GuiCommandType.SelectAll);
+            Run(GuiCommandType.Group);
+            Assert.Single(Controller.GetCurrentPage().ToList());
+            Run(GuiCommandType.SelectAll);
+            Run(GuiCommandType.Ungroup);
+            Assert.Equal(2, Controller.GetCurrentPage().ToList().Count);
+        }
+
+        [Fact]
+        public void Tool_EraserRemovesAStroke()
+        {
+            NewBook();
+            DrawStroke();
+            DrawStroke(GuiCommandType.Eraser);
+            Assert.Empty(Controller.GetCurrentPage().ToList());
+        }
+
+        [Fact]
+        public void Help_AboutOpensItsDialog()
+        {
+            Run(GuiCommandType.AboutBook);
+            Form about = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is AboutDialog && f.Visible);
+            Assert.NotNull(about);
+            about.Close();
         }
     }
 }

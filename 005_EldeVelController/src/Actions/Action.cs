@@ -341,6 +341,7 @@ namespace EldeVel.Controller.Actions
                 case PresenterMode.Cloning:
 					return new CloningActionMode(m_Person, this, PointerActionState);
 				case PresenterMode.CreateOnce:
+				case PresenterMode.Text:
 					return new CreateOnceActionMode(m_Person, this, PointerActionState);
 				case PresenterMode.Creating:
 					return new CreatingActionMode(m_Person, this, PointerActionState);

@@ -49,6 +49,9 @@ namespace EldeVel.Model.Commands
                 case CommandType.UnlockAll:
                     return new UnlockAll(page);
                 case CommandType.GroupSelection:
+                    // The ungroup command asks for the group's result as its enumeration: its items.
+                    if (p.Style == CommandStyle.ResultIsEnum)
+                        goto case CommandType.UngroupSelection;
                     return selection != null ? new GroupSelectionCommand(page, selection) : null;
                 case CommandType.UngroupSelection:
                     return selection != null ? new UngroupSelectionCommand(page, selection) : null;

@@ -4,7 +4,8 @@
  * selection rectangle when outlining returns false. On release it executes the command from the
  * begin point to the end point. The command is kept in m_CurCommand between these calls, so a null
  * command means moves and release draw and create nothing. After release the pointer state is
- * reset and the profile is told the tool was used, by rules that differ for pen and mouse persons.
+ * reset and, when the mode creates one object only, the profile is told the tool was used, by rules
+ * that differ for pen and mouse persons.
  */
 using System;
 using EldeVel.Utility.Logger;
@@ -120,6 +121,7 @@ namespace EldeVel.Controller.Actions.ActionMode
         public override void InnerEndAction()
         {
             base.InnerEndAction();
+            bool lCreatedOne = m_CurCommand != null && ShouldCreateOneObject();
             if (m_CurCommand != null)
             {
                 PointF end = m_PointerActionState.CurrentPoint;
@@ -169,7 +171,7 @@ namespace EldeVel.Controller.Actions.ActionMode
                     toolWasUsed = true;
                 }
             }
-            if (toolWasUsed)
+            if (toolWasUsed && lCreatedOne)
             {
                 m_Person.Profile.HandleToolWasUsed();
             }

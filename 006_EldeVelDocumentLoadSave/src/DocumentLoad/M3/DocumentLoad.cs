@@ -34,6 +34,7 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.M3
 					throw new AlreadyLoadedException("This file is already loaded");
 				}
 				Utility.ReleaseMutex();
+				Utility.CorrectFileMappings(pLoadArgs.FileName);
 				Dictionary<string, string> files;
 				string xmlFileName = Extract(pLoadArgs, out files);
 				pLoadArgs.CurrLoadProgress = 30;
