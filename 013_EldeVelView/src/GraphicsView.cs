@@ -366,7 +366,7 @@ namespace EldeVel.View
 
             m_WatermarkForm.CanShow = true;
             m_WatermarkForm.Owner = FindForm();
-            m_WatermarkForm.Show();
+            m_WatermarkForm.Visible = Visible;
             if (NeedToMakewaterMarkTopMost)
             {
                 m_WatermarkForm.BringToFront();
@@ -420,6 +420,21 @@ namespace EldeVel.View
             if (m_Page != null && m_Engine.CanPaint)
             {
                 m_Engine.OnPaint(this, m_Page, pEventArgs.Graphics, pEventArgs.ClipRectangle);
+            }
+            // The forms around the view may have moved it on the screen without moving it in its parent.
+            UpdateWatermarkFormLocation();
+        }
+
+        /// <summary>
+        /// The watermark form shows over the view only while the view shows (the right view is hidden in single mode).
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs pEventArgs)
+        {
+            base.OnVisibleChanged(pEventArgs);
+            if (m_WatermarkForm != null && m_WatermarkForm.CanShow)
+            {
+                m_WatermarkForm.Visible = Visible;
+                UpdateWatermarkFormLocation();
             }
         }
 
