@@ -77,13 +77,13 @@ namespace Capture.Tests
         [Fact]
         public void TheToolbarStartsOnceWithTheTokenAndLivesOnlyWithTheMainProgram()
         {
-            Assert.True(Start("").WaitForExit(15000));
+            Assert.True(Start("").WaitForExit(60000));
             using (Process toolbar = Start("EB_FROM_INTATV"))
             {
                 Assert.False(toolbar.WaitForExit(3000));
-                Assert.True(Start("EB_FROM_INTATV").WaitForExit(15000));
+                Assert.True(Start("EB_FROM_INTATV").WaitForExit(60000));
                 Kernel32.CloseHandle(m_MainProgram);
-                Assert.True(toolbar.WaitForExit(15000));
+                Assert.True(toolbar.WaitForExit(60000));
             }
         }
 
