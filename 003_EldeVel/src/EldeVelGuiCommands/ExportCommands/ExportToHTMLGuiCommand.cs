@@ -62,10 +62,9 @@ namespace EldeVel.EldeVelGuiCommands.ExportCommands
                         pExpForm.m_pDirName = Path.Combine(GlobalSettings.GetEldevelDirectory(), Path.GetFileNameWithoutExtension(pDoc.Filename));
                     }
 
-                    // Cuts the string at its last backslash to get the parent folder, e.g.
-                    // C:\Books\Lesson becomes C:\Books, and that parent is created if it is
-                    // missing.
-                    String tmpDir = pExpForm.m_pDirName.Remove(pExpForm.m_pDirName.LastIndexOf('\\'), pExpForm.m_pDirName.Length - pExpForm.m_pDirName.LastIndexOf('\\'));
+                    // The parent folder, e.g. C:\Books\Lesson gives C:\Books, is created if it is
+                    // missing (taken by the platform's separator, as Path.Combine above makes it).
+                    String tmpDir = Path.GetDirectoryName(pExpForm.m_pDirName);
                     
                     try
                     {
