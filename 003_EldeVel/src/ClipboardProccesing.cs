@@ -205,7 +205,7 @@ namespace EldeVel
 			// tried.
 			if (clipBoardData.GetDataPresent("PNSObjects30"))
 			{
-				ClipboardProccesing.PastePNSObject((MemoryStream)clipBoardData.GetData("PNSObjects30"), doc, presenter);
+				ClipboardProccesing.PastePNSObject(new MemoryStream(((MemoryStream)clipBoardData.GetData("PNSObjects30")).ToArray()), doc, presenter);
 				return;
 			}
 			
@@ -457,7 +457,7 @@ namespace EldeVel
 			{
 				// Only checks whether the stored objects can be deserialized; nothing is pasted
 				// here.
-				List<ObjectWithProperties> objs = ArrayListDeserializer.CanDeserialize(EBConfigManager.Instance().GetProperties().TempDirectory, (MemoryStream)clipBoardData.GetData("PNSObjects30"), pDocument);
+				List<ObjectWithProperties> objs = ArrayListDeserializer.CanDeserialize(EBConfigManager.Instance().GetProperties().TempDirectory, new MemoryStream(((MemoryStream)clipBoardData.GetData("PNSObjects30")).ToArray()), pDocument);
 				return objs != null && objs.Count > 0;
 			}
 			

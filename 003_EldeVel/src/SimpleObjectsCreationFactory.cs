@@ -19,7 +19,7 @@ namespace EldeVel
 
         public override Type GetInstanceType()
         {
-            return typeof(ObjectWithProperties);
+            return typeof(List<ObjectWithProperties>);
         }
 
         public override List<ObjectWithProperties> GetNewInstance()

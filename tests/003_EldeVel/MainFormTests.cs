@@ -171,7 +171,7 @@ namespace EldeVel.Tests
         }
 
         [Fact]
-        public void Edit_StrokeUndoneAndRedone()
+        public void Edit_StrokeUndoneRedoneCopiedAndPasted()
         {
             NewBook();
             DrawStroke();
@@ -180,6 +180,12 @@ namespace EldeVel.Tests
             Assert.Empty(Controller.GetCurrentPage().ToList());
             Run(GuiCommandType.TP_Redo);
             Assert.Single(Controller.GetCurrentPage().ToList());
+            Run(GuiCommandType.SelectAll);
+            Run(GuiCommandType.Copy);
+            Run(GuiCommandType.Paste);
+            var objects = Controller.GetCurrentPage().ToList();
+            Assert.Equal(2, objects.Count);
+            Assert.Equal(objects[0].Position + new SizeF(30, 30), objects[1].Position);
         }
 
         [Fact]

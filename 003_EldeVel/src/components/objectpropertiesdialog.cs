@@ -1755,6 +1755,7 @@ namespace EldeVel.components
 			switch (lineStyle)
 			{
 				case LineStylePropertyValues.Solid:
+				case LineStylePropertyValues.Straight:
 					this.cmbLineStyle.SelectedIndex = 0;
 					break;
 				case LineStylePropertyValues.Round:
