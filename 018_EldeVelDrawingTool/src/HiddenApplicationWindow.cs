@@ -341,6 +341,20 @@ namespace EldeVel.DrawingTool
             m_driverProcess.Start(false);
         }
 
+        /// <summary>
+        /// Showing this window activates it, which restores the layout (OnActivated); where
+        /// nothing activates a window that is shown (X with no window manager), the layout is
+        /// restored here, so the layered view is not left under this window.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (ActiveForm != this)
+            {
+                OnActivated(e);
+            }
+        }
+
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);

@@ -63,11 +63,13 @@ namespace EldeVel.DrawingTool
         }
 
         /// <summary>
-        /// Puts the tool's child windows (tool palette and temporary windows) back above this
-        /// window and redraws it.
+        /// Brings this window back to the top and puts the tool's child windows (tool palette and
+        /// temporary windows) above it, then redraws it.
         /// </summary>
         public void RestoreWindowsLayout()
         {
+            User32.SetWindowPos(Handle, Win32Constants.HWND_TOPMOST, 0, 0, 0, 0,
+                Win32Constants.SetWindowPos.SWP_NOMOVE | Win32Constants.SetWindowPos.SWP_NOSIZE | Win32Constants.SetWindowPos.SWP_SHOWWINDOW);
             foreach (HandleRef child in WindowsRegister.Instance.GetChildren())
             {
                 if (child.Handle != System.IntPtr.Zero)

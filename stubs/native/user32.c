@@ -210,7 +210,13 @@ void *GetParent(void *h) { return NULL; }
 void *GetWindow(void *h, DWORD cmd) { return NULL; }
 DWORD GetWindowLong(void *h, int index) { return 0; }
 int SetWindowLong(void *h, int index, DWORD value) { return 0; }
-BOOL SetWindowPos(void *h, void *after, int x, int y, int cx, int cy, DWORD flags) { return 1; }
+/* Stacking only (no window manager keeps a top-most band here): HWND_TOP and HWND_TOPMOST raise
+ * the top-level window that holds h; the place and size stay. */
+BOOL SetWindowPos(void *h, void *after, int x, int y, int cx, int cy, DWORD flags)
+{
+    if (flags & 0x4 || (after && after != (void *)-1)) return 1; /* SWP_NOZORDER; other places */
+    return SetForegroundWindow(h);
+}
 BOOL ShowWindow(void *h, int cmd) { return 0; }
 void *SetFocus(void *h) { return NULL; }
 BOOL LockWindowUpdate(void *h) { return 1; }
