@@ -138,6 +138,7 @@ namespace EldeVel.DrawingTool
             if (m_Page != null)
             {
                 m_Engine.OnUpdatePage(this, m_Page);
+                Invalidate();
             }
         }
 
@@ -146,6 +147,7 @@ namespace EldeVel.DrawingTool
             if (m_Page != null)
             {
                 m_Engine.OnUpdatePage(this, m_Page, false);
+                Invalidate();
             }
         }
 
@@ -159,6 +161,7 @@ namespace EldeVel.DrawingTool
             if (m_Page != null)
             {
                 m_Engine.OnUpdatePage(this, m_Page, pUpdateRegion);
+                Invalidate(pUpdateRegion);
             }
         }
 
