@@ -13,7 +13,7 @@ using EldeVel.Model.Interface;
 
 namespace EldeVel.Graphics
 {
-    public sealed class GDIEngine2 : BaseEngine
+    public class GDIEngine2 : BaseEngine
     {
         public override void InvalidateRegion(IView pView, Page pPage, AbstractRectangle pRegion)
         {

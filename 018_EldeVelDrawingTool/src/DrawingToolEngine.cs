@@ -1,18 +1,16 @@
 /*
  * The drawing tool's engine: the whiteboard pages (the first ten) are drawn by the white
  * background drawer, the transparent page and the slide pages by the transparent layer drawer.
+ * Selection markers and invalidation are the book engine's.
  */
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using EldeVel.Graphics;
 using EldeVel.Model;
-using EldeVel.Model.Abstractions;
-using EldeVel.Model.Drawn;
 using EldeVel.Model.Interface;
 
 namespace EldeVel.DrawingTool
 {
-    internal sealed class DrawingToolEngine : BaseEngine
+    internal sealed class DrawingToolEngine : GDIEngine2
     {
         private const int WHITE_BOARD_PAGES_COUNT = 10;
         private readonly IView m_View;
@@ -34,20 +32,6 @@ namespace EldeVel.DrawingTool
             oldDrawer.Dispose();
         }
 
-        public override void InvalidateRegion(IView pView, Page pPage, AbstractRectangle pRegion)
-        {
-            PointF point1 = pView.WorldPointToViewPoint(pRegion.Point1);
-            PointF point2 = pView.WorldPointToViewPoint(pRegion.Point2);
-            RectangleF rect = RectangleF.FromLTRB(System.Math.Min(point1.X, point2.X), System.Math.Min(point1.Y, point2.Y),
-                System.Math.Max(point1.X, point2.X), System.Math.Max(point1.Y, point2.Y));
-            pView.Invalidate(Rectangle.Round(rect));
-        }
-
-        public override Bitmap ToTransparentBitmap(Page pPage, int pWidth, int pHeight, int pOriginalWidth, int pOriginalHeight)
-        {
-            return (Bitmap)ToImageEx(pPage, pWidth, pHeight, pOriginalWidth, pOriginalHeight, true);
-        }
-
         /// <summary>
         /// Called by the base constructor too, before this class's fields are set, so the choice
         /// rests on the page the old drawer held.
@@ -62,27 +46,6 @@ namespace EldeVel.DrawingTool
                 return new WhiteBackgroundDocumentDrawer(markerWidth, zoom, page);
             }
             return new TransparentLayerDocumentDrawer(markerWidth, zoom, page);
-        }
-
-        protected override void DrawSelection(Selection pSelection, float pWidth, float pHeight, System.Drawing.Graphics pGraphics)
-        {
-            using (Matrix world = CreateWorldToViewTransform(new Size((int)pWidth, (int)pHeight), m_DocumentDrawer.Zoom, m_DocumentDrawer.Zoom))
-            using (System.Drawing.Pen pen = new System.Drawing.Pen(Color.Blue) { DashStyle = DashStyle.Dash })
-            {
-                Matrix oldTransform = m_DocumentDrawer.WorldTransform;
-                foreach (ObjectWithProperties obj in pSelection)
-                {
-                    using (Matrix objectTransform = world.Clone())
-                    {
-                        objectTransform.Translate(obj.Position.X, obj.Position.Y);
-                        objectTransform.Rotate(obj.Angle);
-                        m_DocumentDrawer.WorldTransform = objectTransform;
-                        DrawSelectionWidgets(obj, obj.Angle, obj.Frame.Point1, obj.Frame.Point2, pen, pGraphics,
-                            obj is Line, obj is Text, obj.LockMode);
-                    }
-                }
-                m_DocumentDrawer.WorldTransform = oldTransform;
-            }
         }
     }
 }
