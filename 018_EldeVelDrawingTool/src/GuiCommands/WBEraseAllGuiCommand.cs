@@ -61,7 +61,9 @@ namespace EldeVel.DrawingTool.GuiCommands
                 }
                 else
                 {
-                    AskToSaveAndErase();
+                    // Interrupts the actions of every person before the modal prompt appears.
+                    ServiceManager.GetPersonManager().InterruptAllActionsOfAllPersons(false);
+                    SaveOrErase(EldeVel.Stubs.ToolPalettesStandIn.IsNeeded ? AskToSaveInMessageBox() : AskToSave());
                 }
             }
             // Runs on every path, including when nothing needed erasing, to give focus back to the
@@ -71,14 +73,11 @@ namespace EldeVel.DrawingTool.GuiCommands
 
         /// <summary>
         /// The save prompt is a WPF window: kept in its own method so that Mono, which has no WPF,
-        /// can still run Execute when nothing needs saving.
+        /// can still run Execute.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AskToSaveAndErase()
+        private bool? AskToSave()
         {
-                    // Interrupts the actions of every person before the modal prompt appears.
-                    ServiceManager.GetPersonManager().InterruptAllActionsOfAllPersons(false);
-
                     // in the main tool palette, it is the first tool palette: Person ID = 0
                     IToolPalette toolPalette = ServiceManager.GetToolPalettesForm().GetPersonToolPalette(0u);
 
@@ -95,9 +94,32 @@ namespace EldeVel.DrawingTool.GuiCommands
                         // Clears the palette's popup registration once the prompt closes.
                         msgbox.Closed += (sender, args) => toolPalette.RegisterPopupWindow(null);
                     }
+                    return msgbox.ShowDialog();
+        }
+
+        /// <summary>
+        /// The same question where WPF cannot run (Mono), in WPF's plain message box: Yes answers
+        /// true, No false and Cancel null, as the interaction message box does.
+        /// </summary>
+        private static bool? AskToSaveInMessageBox()
+        {
+            switch (System.Windows.MessageBox.Show(Locale.WantSave, EldeVel.Utility.MessageBox.DefaultTitle,
+                System.Windows.MessageBoxButton.YesNoCancel, System.Windows.MessageBoxImage.Exclamation))
+            {
+                case MessageBoxResult.Yes:
+                    return true;
+                case MessageBoxResult.No:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+
+        private void SaveOrErase(bool? pAnswer)
+        {
                     // A true result runs the save command and false erases without saving. Any
                     // other result, such as closing with Cancel, leaves the pages untouched.
-                    switch (msgbox.ShowDialog())
+                    switch (pAnswer)
                     {
                         case true:
                             IGuiCommand command = Person.GuiCommandManager.GetCommand(GuiCommandType.PageSet);
