@@ -16,7 +16,6 @@ namespace EldeVel.Utility
         Layout,
         Layout_Grouped,
         Model,
-        OVERLAY_SCHEDULE_EVENTS,
         Pan,
         PointerH,
         PointerV,
@@ -35,5 +34,6 @@ namespace EldeVel.Utility
         Zoom_In = ZoomIn,
         Zoom_Out = ZoomOut,
         TextRecognition = Editing,
+        OVERLAY_SCHEDULE_EVENTS = Editing,
     }
 }
