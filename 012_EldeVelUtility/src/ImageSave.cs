@@ -58,7 +58,7 @@ namespace EldeVel.Utility
             //Если не установлен или не доступен путь к папке для сохранения используем папку по умолчанию
             if (string.IsNullOrEmpty(folder) || (FileUtilities.CheckFileAccessForWrite(System.IO.Path.Combine(folder, "tmpFFFF.tmp"), false) != (int)CheckFileErrors.NoErrors))
             {
-                folder = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\Panaboard\";
+                folder = Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Panaboard") + Path.DirectorySeparatorChar;
 
                 //гарантируем существование каталога
                 DirectoryInfo dirInfo = new DirectoryInfo(folder);
@@ -78,9 +78,9 @@ namespace EldeVel.Utility
             }
 
             //если каталог получен как из pInitialFolder, так и из профиля то добавить последний элемент каталога, если такого нет
-            //если такой элемент есть (стоит '\'), то ничего не добавляется  
-            if (!folder.EndsWith("\\"))
-                folder += '\\';
+            //если такой элемент есть (стоит разделитель каталогов), то ничего не добавляется  
+            if (!folder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                folder += Path.DirectorySeparatorChar;
 
             return folder;
         }

@@ -42,15 +42,15 @@ namespace EldeVel.Model.Settings
             JPEGCompression = 70;
             ImageFormat = "BMP";
             SystemScreenSaverStatus = "OK";
-            SaveFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\Panaboard";
+            SaveFolder = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Panaboard");
             DocCameraPath = string.Empty;
             VotingSystemPath = string.Empty;
             TeleconferencingSystemPath = string.Empty;
             Autosave = false;
             ShowSaveVerificationDialog = true;
             CalibrateOnStartup = true;
-            PowerPointDefaultFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) +
-                                      "\\Panaboard";
+            PowerPointDefaultFolder = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),
+                                      "Panaboard");
             iConnectDeviceType = 1;
         }
 
