@@ -1,0 +1,164 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CommonConfiguration;
+using EldeVel.Controller.CommonGuiCommands.Base;
+using EldeVel.DrawingTool;
+using EldeVel.DrawingTool.GuiCommands;
+using EldeVel.Model;
+using EldeVel.Model.Interface;
+using EldeVel.Model.Settings;
+using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
+using Xunit;
+
+// The drawing tool's services are process-wide: its test classes share one tool, one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EldeVelDrawingTool.Tests
+{
+    /// <summary>
+    /// What the user sees of the drawing tool's view (its selection frame), the erase-all question
+    /// and the capture's file, on the tool that DrawingToolTests builds.
+    /// </summary>
+    public class DrawingToolViewTests
+    {
+        private static IGuiCommandManager Commands
+        {
+            get
+            {
+                return (IGuiCommandManager)typeof(DrawingToolTests).GetProperty("Commands", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            }
+        }
+
+        private static IController Controller { get { return ServiceManager.GetController(); } }
+
+        private static void SetWhiteBoard(bool pOn)
+        {
+            ((AbstractGuiCheckableCommand)Commands.GetCommand(GuiCommandType.WhiteBackground)).Checked = pOn;
+        }
+
+        private static EldeVel.Model.Drawn.Pen AddPen(Page pPage, params PointF[] pPoints)
+        {
+            var pen = new EldeVel.Model.Drawn.Pen();
+            pen.Points = pPoints.ToList();
+            pPage.Add(pen);
+            return pen;
+        }
+
+        /// <summary>A left-button drag over the view, as its window hands the mouse events on.</summary>
+        private static void Drag(IView pView, params Point[] pPoints)
+        {
+            Control control = pView.GetControl();
+            Action<string, Point> send = (name, p) => control.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+            send("OnMouseDown", pPoints[0]);
+            foreach (Point p in pPoints) send("OnMouseMove", p);
+            send("OnMouseUp", pPoints[pPoints.Length - 1]);
+        }
+
+        /// <summary>Runs pAction while a timer gives pAnswer to the message box it opens.</summary>
+        private static void Answer(DialogResult pAnswer, Action pAction)
+        {
+            bool asked = false;
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        asked = true;
+                        form.DialogResult = pAnswer;
+                    }
+                };
+                timer.Start();
+                pAction();
+            }
+            Assert.True(asked);
+        }
+
+        [Fact]
+        public void SelectionFrameIsDrawnAroundTheSelectedStroke()
+        {
+            SetWhiteBoard(true);
+            Controller.SetCurrentPage(0);
+            Page page = Controller.GetCurrentPage();
+            IView view = Controller.ActiveView;
+            Commands.GetCommand(GuiCommandType.PenBlack).Execute();
+            Drag(view, new Point(100, 100), new Point(200, 160), new Point(300, 120));
+            Commands.GetCommand(GuiCommandType.Selection).Execute();
+            view.GetSelection().Add(page[0]);
+            view.UpdateView();
+            using (var bitmap = new Bitmap(view.Width, view.Height))
+            {
+                // As the view paints itself.
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    view.Engine.OnPaint(view, page, graphics, new Rectangle(Point.Empty, bitmap.Size));
+                }
+                var blue = (from x in Enumerable.Range(0, Math.Min(bitmap.Width, 500))
+                            from y in Enumerable.Range(0, Math.Min(bitmap.Height, 400))
+                            let c = bitmap.GetPixel(x, y)
+                            where c.B > 200 && c.R < 60 && c.G < 60
+                            select new Point(x, y)).ToList();
+                view.GetSelection().Clear();
+                page.Clear();
+                SetWhiteBoard(false);
+                Assert.NotEmpty(blue);
+                // The frame encloses the stroke (100..300, 100..160), not a box moved by half its size.
+                Assert.InRange(blue.Min(p => p.X), 80, 100);
+                Assert.InRange(blue.Max(p => p.X), 300, 320);
+                Assert.InRange(blue.Min(p => p.Y), 80, 100);
+                Assert.InRange(blue.Max(p => p.Y), 160, 180);
+            }
+        }
+
+        [Fact]
+        public void EraseAllOnAnUnsavedWhiteboardAsksAndEachAnswerDoesWhatItSays()
+        {
+            IGuiCommand eraseAll = Commands.GetCommand(GuiCommandType.New);
+            SetWhiteBoard(true);
+            AddPen(Controller.GetDocument().Pages[3], new PointF(10, 10), new PointF(60, 40));
+            WhiteBoardGuiCommand.IsWBSaved = false;
+            Answer(DialogResult.Cancel, eraseAll.Execute);
+            Assert.Equal(1, Controller.GetDocument().Pages[3].Count);
+            Answer(DialogResult.No, eraseAll.Execute);
+            Assert.False(DrawingToolManager.IsWBContainsObjects());
+            SetWhiteBoard(false);
+        }
+
+        [Fact]
+        public void CaptureWithAutosaveWritesIntoTheFolderTheSettingsName()
+        {
+            TTConfigManager config = TTConfigManager.Instance();
+            TTProperties saved = config.GetProperties();
+            TTProperties properties = saved;
+            string folder = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            properties.SaveFolder = folder;
+            properties.Autosave = true;
+            properties.ShowSaveVerificationDialog = false;
+            properties.ImageFormat = "BMP";
+            config.SetProperties(properties);
+            try
+            {
+                Commands.GetCommand(GuiCommandType.CaptureScreenDT).Execute();
+                // The image is saved on the view's thread, which this loop lets run.
+                for (int i = 0; i < 100 && Directory.GetFiles(folder, "IPb-*.bmp").Length == 0; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Single(Directory.GetFiles(folder, "IPb-*.bmp"));
+            }
+            finally
+            {
+                config.SetProperties(saved);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
