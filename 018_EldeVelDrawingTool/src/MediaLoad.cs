@@ -291,18 +291,29 @@ namespace EldeVel.DrawingTool
 				if(SingletonRepository.ServiceManager.GetToolPalettesForm() != null &&
 						SingletonRepository.ServiceManager.GetToolPalettesForm().GetWBToolPalette() != null)
 					{
-					WindowInteropHelper ih = new WindowInteropHelper(SingletonRepository.ServiceManager.GetToolPalettesForm().GetWBToolPalette());
-					if(ih.Handle != IntPtr.Zero)
-					{
-						HwndSource hs;
-						hs = HwndSource.FromHwnd(ih.Handle);
-						m_wbToolPaletteHwnd = hs.Handle;
-					}
+					m_wbToolPaletteHwnd = GetWBToolPaletteHandle();
 				}
 			}
 			m_hasModalDialog = false;
 			Win32Functions.EnumWindows( new Win32Functions.EnumWindowsProc(EnumWindowsProc), IntPtr.Zero );
 			return m_hasModalDialog;
+		}
+
+		/// <summary>
+		/// The palette is a WPF window: its handle is read in its own method, so that Mono, which
+		/// has no WPF (and whose palettes stand-in has no window), can still run HasModalDialog.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static IntPtr GetWBToolPaletteHandle()
+		{
+					WindowInteropHelper ih = new WindowInteropHelper(SingletonRepository.ServiceManager.GetToolPalettesForm().GetWBToolPalette());
+					if(ih.Handle != IntPtr.Zero)
+					{
+						HwndSource hs;
+						hs = HwndSource.FromHwnd(ih.Handle);
+						return hs.Handle;
+					}
+					return IntPtr.Zero;
 		}
 		
 		public bool HandleCopyDataMessage(ref Message message)
