@@ -131,6 +131,35 @@ namespace EldeVelDrawingTool.Tests
         }
 
         [Fact]
+        public void DocumentCameraFileSentToTheToolIsInsertedAtTheViewCentre()
+        {
+            SetWhiteBoard(true);
+            Controller.SetCurrentPage(0);
+            ServiceManager.GetEBConfigManager().GetProperties().VideoControl = "1";
+            string file = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid() + ".avi");
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            // WM_COPYDATA as the document camera program sends it: this process's id and the file's name.
+            IntPtr name = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(file);
+            var data = new Win32Interop.Win32Types.COPYDATASTRUCT { dwData = System.Diagnostics.Process.GetCurrentProcess().Id, cbData = (file.Length + 1) * 2, lpData = name };
+            IntPtr pData = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(data));
+            System.Runtime.InteropServices.Marshal.StructureToPtr(data, pData, false);
+            Message copyData = Message.Create(IntPtr.Zero, 0x4A, IntPtr.Zero, pData);
+            Assert.True(MediaLoad.Instance.HandleCopyDataMessage(ref copyData));
+            // The insert message that the tool posts itself on it.
+            Message insert = Message.Create(IntPtr.Zero, (int)MediaLoad.Instance.m_WM_PbInsMediaMsg, IntPtr.Zero, IntPtr.Zero);
+            Assert.True(MediaLoad.Instance.HandleInsertMediaMessage(ref insert));
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(pData);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(name);
+            Page page = Controller.GetCurrentPage();
+            Assert.Equal((IntPtr)1, insert.Result);
+            Assert.IsType<EldeVel.Model.Drawn.Video>(page[0]);
+            Assert.Equal(Controller.ActiveView.ViewPointToWorldPoint(new PointF(Controller.ActiveView.Width / 2, Controller.ActiveView.Height / 2)), page[0].Position);
+            Assert.False(File.Exists(file));
+            page.Clear();
+            SetWhiteBoard(false);
+        }
+
+        [Fact]
         public void CaptureWithAutosaveWritesIntoTheFolderTheSettingsName()
         {
             TTConfigManager config = TTConfigManager.Instance();
