@@ -49,7 +49,7 @@ namespace EldeVel
             else if (pType == typeof(IEBConfigManager))
                 retValue = EBConfigManager.Instance();
             else if(pType == typeof(IPersonManager))
-                retValue = new PersonManager(new EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.FingerGuiCommands(), m_GuiCommands);
+                retValue = new PersonManager(new EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.FingerGuiCommands(), m_GuiCommands, new EldeVel.Controller.CommonGuiCommands.commands.PenGuiCommands.PenGuiCommands());
             else if (pType == typeof(IController))
                 retValue = new Presenter(m_NavigationPane, m_ViewLeft, m_ViewRight);
             else if (pType == typeof(IToolPalettesForm))

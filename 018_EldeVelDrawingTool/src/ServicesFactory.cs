@@ -54,7 +54,7 @@ namespace EldeVel.DrawingTool
             }
             else if( pType == typeof( IPersonManager ) )
             {
-                servTmp = new PersonManager( m_GuiCommands, new EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.FingerGuiCommands() );
+                servTmp = new PersonManager( m_GuiCommands, new EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.FingerGuiCommands(), new EldeVel.Controller.CommonGuiCommands.commands.PenGuiCommands.PenGuiCommands() );
             }
             else if( pType == typeof( IController ) )
             {

@@ -540,9 +540,12 @@ namespace EldeVel.Controller.ToolPalette
 
 		/// <summary>
 		/// Builds the button and adds it to the tool grid. Only this overload returns the button.
+		/// A command the person's manager does not hold gets no button (null here), as in
+		/// BaseAdditionalToolPalette.
 		/// </summary>
 		protected ButtonBase SetToolButton(GuiCommandType pGuiCommandType, AbstractProfiler toolProfile, int pGridRow, int pGridCol)
 		{
+			if (m_person.GuiCommandManager.GetCommand(pGuiCommandType) == null) { return null; }
 			ButtonBase button = CreateToolButton(pGuiCommandType, toolProfile, pGridRow, pGridCol);
 			toolGrid.Children.Add(button);
             return button;
@@ -550,11 +553,13 @@ namespace EldeVel.Controller.ToolPalette
 
 		protected void SetToolButton(GuiCommandType pGuiCommandType, AbstractProfiler toolProfile, int pGridRow, int pGridCol, int columnsNumber)
 		{
+			if (m_person.GuiCommandManager.GetCommand(pGuiCommandType) == null) { return; }
 			toolGrid.Children.Add(CreateToolButton(pGuiCommandType, toolProfile, pGridRow, pGridCol, columnsNumber));
 		}
 
 		protected void SetToolButton(GuiCommandType pGuiCommandType, AbstractProfiler toolProfile, int pGridRow, int pGridCol, int columnsNumber, int rowsNumber)
 		{
+			if (m_person.GuiCommandManager.GetCommand(pGuiCommandType) == null) { return; }
 			toolGrid.Children.Add(CreateToolButton(pGuiCommandType, toolProfile, pGridRow, pGridCol, columnsNumber, rowsNumber));
 		}
 
@@ -812,6 +817,8 @@ namespace EldeVel.Controller.ToolPalette
 	        // A toggle button is checked first, so its state matches before the same click path
 	        // runs without a real Click event.
 	        ButtonBase button = GetButtonByCommand(type);
+	        // A button left out for want of its command is not clicked.
+	        if (button == null) { return; }
             if (button is ToggleButton)
                 (button as ToggleButton).IsChecked = true;
 	        ButtonClick(button);

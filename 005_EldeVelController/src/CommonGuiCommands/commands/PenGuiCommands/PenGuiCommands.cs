@@ -34,6 +34,10 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.PenGuiCommands
 	    /// </summary>
 	    public void Initialize(IGuiCommandManager mng)
 	    {
+	        // Only pen persons get the pen palette, so the finger/mouse person keeps the finger
+	        // set's radio group (as the main program's commands skip pen persons).
+	        if (!mng.Person.IsPenPerson) return;
+
 	        // All commands get the same person, so they read and write one shared profile.
 	        IPerson person = mng.Person;
 
