@@ -572,8 +572,8 @@ namespace EldeVel.Utility
 		UnLockContents = UnlockAll,
 		GuiCommandTypeLine = Line,
 		GuiCommandTypePolygon = Shape,
-		// The tool palettes' buttons name these commands: each button passes the profile its command
-		// draws with, and the palette refreshes the variant images under the command's own type.
+		// The tool palettes' names for the programs' commands: a drawing tool's button passes the
+		// profile its command draws with, and the variant images are refreshed under the command's type.
 		FingerToolsSettings = System_ChangeSizeToolPalette,
 		TP_GPLines = Line,
 		TP_GP = Shape,
