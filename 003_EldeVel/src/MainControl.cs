@@ -455,22 +455,22 @@ namespace EldeVel
                 // when the right view shows page 0 while the left view is hidden.
                 if ((SingletonRepository.ServiceManager.GetController().GetDocument().GetPageIndex(graphicsViewLeft.Page) == SingletonRepository.ServiceManager.GetController().GetDocument().Pages.Count - 1 && !graphicsViewRight.Visible) || (SingletonRepository.ServiceManager.GetController().GetDocument().GetPageIndex(graphicsViewRight.Page) == 0 && !graphicsViewLeft.Visible))
                 {
-                    manager.EnableCommand(GuiCommandType.DeletePage, false);
+                    manager.EnableCommand(GuiCommandType.DeletePages, false);
                 }
                 else
                 {
-                    manager.EnableCommand(GuiCommandType.DeletePage, true);
+                    manager.EnableCommand(GuiCommandType.DeletePages, true);
                 }
             }
             else
             {
-               manager.EnableCommand(GuiCommandType.DeletePage, false);
+               manager.EnableCommand(GuiCommandType.DeletePages, false);
             }
             // A single-page document whose active view is pinned re-enables DeletePages,
             // overriding the result above.
             if (SingletonRepository.ServiceManager.GetController().GetPagesCount() == 1 && SingletonRepository.ServiceManager.GetController().ActiveView.IsPinned)
             {
-                manager.EnableCommand(GuiCommandType.DeletePage, true);
+                manager.EnableCommand(GuiCommandType.DeletePages, true);
             }
             CheckVideoMenu(selection);
 

@@ -91,6 +91,9 @@ namespace EldeVel
             // has run once it was shown with this form.
             NavigationPane.attachPane.m_pForm = this;
             Navigator.SetPresenter(ServiceManager.GetController());
+            // The page list's menu reads the presenter; the new book's pages get their thumbnails.
+            Navigator.InitPageListMenu();
+            Navigator.FullUpdateNavigator(true);
             RTLUtility.SetRightToLeft(this);
             // The open book's file mapping holds this handle, by which a second start finds it.
             EldeVel.Configuration.GlobalSettings.MainFormHandle = Handle;

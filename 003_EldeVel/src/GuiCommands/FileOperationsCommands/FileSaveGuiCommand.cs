@@ -48,6 +48,11 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
                     fileName = dialog.FileName;
                 }
             }
+            // The book takes the name it is saved under, as a new book takes its first one.
+            document.Filename = fileName;
+            var info = document.Info;
+            info.m_OriginalPath = fileName;
+            document.Info = info;
             int result;
             try
             {
