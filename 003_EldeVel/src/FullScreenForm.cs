@@ -1149,6 +1149,12 @@ namespace EldeVel
 			pPresenter.SetCurrentPage(pPresenter.GetPagesCount() - 1);
 		}		
         
+        /// <summary>The main form hands its clipboard-change message (0x308) here, where a capture is placed.</summary>
+        internal void ClipboardChanged(ref Message message)
+        {
+            WndProc(ref message);
+        }
+
         /// <summary>
         /// On activation, the person manager is notified, the clipboard chain is joined again, the
         /// drawing tool window is told to toggle, and the test window is asked to switch mode.

@@ -94,6 +94,8 @@ namespace EldeVel
             RTLUtility.SetRightToLeft(this);
             // The open book's file mapping holds this handle, by which a second start finds it.
             EldeVel.Configuration.GlobalSettings.MainFormHandle = Handle;
+            // The capture toolbar's images reach the page through the clipboard viewer chain.
+            NextClipboardViewer = (IntPtr)Win32Interop.User32.SetClipboardViewer((int)Handle);
 
             if (!string.IsNullOrEmpty(m_FileName))
                 GetGuiManager().GetCommand(GuiCommandType.FileOpen).Execute(m_FileName);
@@ -107,6 +109,24 @@ namespace EldeVel
             IGuiCommand exit = GetGuiManager().GetCommand(GuiCommandType.FileExit);
             exit.Execute();
             e.Cancel = ((GuiCommands.FileExitGuiCommand)exit).Resumed;
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x308) // WM_DRAWCLIPBOARD: the full screen form places a capture
+            {
+                m_FullScreenForm.ClipboardChanged(ref m);
+                Win32Interop.User32.SendMessage(NextClipboardViewer, m.Msg, m.WParam, m.LParam);
+            }
+            else if (m.Msg == 0x30D) // WM_CHANGECBCHAIN
+            {
+                if (m.WParam == NextClipboardViewer)
+                    NextClipboardViewer = m.LParam;
+                else
+                    Win32Interop.User32.SendMessage(NextClipboardViewer, m.Msg, m.WParam, m.LParam);
+            }
+            else
+                base.WndProc(ref m);
         }
 
         private static IGuiCommandManager GetGuiManager()
