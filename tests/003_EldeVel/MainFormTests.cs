@@ -27,6 +27,8 @@ namespace EldeVel.Tests
         {
             var form = new MainForm("", false, Point.Empty);
             form.Show();
+            // A pen person, which the palette tests use, is made here on the form's thread, as a pen's first input makes it.
+            ServiceManager.GetPersonManager().GetPersonByID(1);
             Pump(300);
             return form;
         }
