@@ -77,6 +77,9 @@ namespace EldeVel
             MenuStyle = source.MenuStyle;
         }
 
+        /// <summary>Copies made by MergeMenu stay icon items bound to the same command.</summary>
+        public override MenuItem CloneMenu() { return new IconMenuItem(this); }
+
         public IGuiCommand Command { get { return m_Command; } }
 
         public Image Image { get { return m_Image; } set { m_Image = value; } }
