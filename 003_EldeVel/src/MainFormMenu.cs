@@ -37,6 +37,18 @@ namespace EldeVel
             m_mainForm = mainForm;
             Initialize();
         }
+        // Keys that the Shortcut enumeration can't hold (Page Down, Page Up) stand in the items' CustomShortcut.
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            foreach (MenuItem top in MenuItems)
+                foreach (MenuItem item in top.MenuItems)
+                    if (item is IconMenuItem && ((IconMenuItem)item).CustomShortcut == keyData)
+                    {
+                        item.PerformClick();
+                        return true;
+                    }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
         public static  MenuItem CreateMenuSeparator(int itemIndex)
 		{
 			MenuItem seperator = new MenuItem()
