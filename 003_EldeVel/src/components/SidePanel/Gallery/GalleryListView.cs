@@ -60,8 +60,8 @@ namespace EldeVel.components.SidePanel.Gallery
             BeginUpdate();
             try
             {
-                // Clear existing items
-                Clear();
+                // Clear existing items (a virtual list's Items can't be cleared; its size is its content)
+                VirtualListSize = 0;
 
                 // Update item count
                 VirtualListSize = galleryItems.Count;
