@@ -129,7 +129,7 @@ namespace EldeVel.Model.Commands
             if (type == typeof(Line))
                 return new CreateLineCommand(page, factory, p.Style);
             if (type == typeof(EldeVel.Model.Drawn.Pen))
-                return new CreatePenCommand(page, factory);
+                return new CreatePenCommand(page, factory) { ShapeRecognition = p.ShapeRecognition };
             if (type == typeof(Highliter))
                 return new CreateHighliterCommand(page, factory);
             if (type == typeof(Video))

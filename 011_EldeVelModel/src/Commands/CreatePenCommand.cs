@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using EldeVel.Model.Abstractions;
+using EldeVel.Model.Autoshapes;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
 using EldeVel.Model.Interface;
+using EldeVel.Model.Recognition;
 using EldeVel.Utility;
 
 namespace EldeVel.Model.Commands
@@ -27,6 +29,12 @@ namespace EldeVel.Model.Commands
             if (!(CreatedObject is BaseMarker))
                 throw new ArgumentException("pFactory must create a marker", "pFactory");
         }
+
+        /// <summary>
+        /// With shape recognition on, a pen stroke that the ink analyzer recognises is put on the
+        /// page as that shape instead.
+        /// </summary>
+        public bool ShapeRecognition { get; set; }
 
         protected List<PointF> FinalPoints
         {
@@ -52,8 +60,53 @@ namespace EldeVel.Model.Commands
         protected virtual void AddObjectToPage(PointF pPoint1, PointF pPoint2)
         {
             ChangeMarker((BaseMarker)CreatedObject, m_FinalPoints);
+            if (ShapeRecognition && CreatedObject is EldeVel.Model.Drawn.Pen)
+                RecognizeShape((EldeVel.Model.Drawn.Pen)CreatedObject);
             Parent.Add(CreatedObject);
             m_CurPage.UndoRedoStack.CreateUndoPoint(this, true);
+        }
+
+        /// <summary>
+        /// Replaces the pen by the shape it is recognised as, in the box the shape was drawn in,
+        /// with the pen's properties. The analyzer's points are the pen's points less its bounds'
+        /// corner, times LateBindInkAnalizer.scale.
+        /// </summary>
+        private void RecognizeShape(EldeVel.Model.Drawn.Pen pPen)
+        {
+            RecognizedObject recognized = new LateBindInkAnalizer().RecognizePen(pPen);
+            FilledObject shape = null;
+            if (recognized is RecognizedEllipse)
+                shape = new Circle();
+            else if (recognized is RecognizedQuadrilateral)
+                shape = new Square();
+            else if (recognized is RecognizedRightTriangle)
+                shape = new RightTriangle();
+            else if (recognized is RecognizedTriangle)
+                shape = new IsoscelesTriangle();
+            else if (recognized is RecognizedTrapezoid)
+                shape = new Trapezium();
+            else if (recognized is RecognizedParallelogram)
+                shape = new Parallelogram();
+            else if (recognized is RecognizedHexagon)
+                shape = new Hexagon();
+            else if (recognized is RecognizedStar)
+                shape = new Star();
+            if (shape == null)
+                return;
+            Point[] outline = recognized.BoundingBox ?? recognized.HotPoints;
+            var corners = new PointF[outline.Length];
+            PointF origin = pPen.GetBounds().Point1;
+            for (int i = 0; i < outline.Length; i++)
+                corners[i] = new PointF(outline[i].X / LateBindInkAnalizer.scale + origin.X + pPen.Position.X,
+                                        outline[i].Y / LateBindInkAnalizer.scale + origin.Y + pPen.Position.Y);
+            AbstractRectangle box = AbstractRectangle.FindAABB(corners);
+            if (box.Width <= 0 || box.Height <= 0)
+                return;
+            shape.CreateObject();
+            shape.Position = new PointF(box.Point1.X + box.Width / 2, box.Point1.Y + box.Height / 2);
+            shape.Scale = new PointF(box.Width / shape.Frame.Point2.X, box.Height / shape.Frame.Point2.Y);
+            shape.Properties = pPen.Properties;
+            CreatedObjects[0] = shape;
         }
 
         protected override void ProcessNewObjectOutline(IView pView, IEngine pEngine, PointF pPoint1, PointF pPoint2)
