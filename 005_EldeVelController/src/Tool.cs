@@ -55,7 +55,12 @@ namespace EldeVel.Controller
         {
             get
             {
-                var isAbleToRecognizeShapes = m_toolType == GuiCommandType.Pen ||
+                // The main program's pens are the coloured pens; the others are the tool palette's.
+                var isAbleToRecognizeShapes = m_toolType == GuiCommandType.PenBlack ||
+                                              m_toolType == GuiCommandType.PenRed ||
+                                              m_toolType == GuiCommandType.PenBlue ||
+                                              m_toolType == GuiCommandType.PenGreen ||
+                                              m_toolType == GuiCommandType.Pen ||
                                               m_toolType == GuiCommandType.Pencil ||
                                               m_toolType == GuiCommandType.Brush ||
                                               m_toolType == GuiCommandType.Calligraphy;

@@ -78,7 +78,9 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
         public void UpdateState()
         {
             var lCurTool = Person.Profile.SelectedTool;
-            Enabled = lCurTool.IsShapeRecognitionAllowed && m_canCreateRecognizer;
+            // Offered whatever the tool: turning it on under a tool that doesn't allow it picks
+            // the black pen (OnCheckedChanged).
+            Enabled = m_canCreateRecognizer;
             if (Enabled)
             {
                 Checked = lCurTool.IsShapeRecognitionEnabled;
