@@ -217,14 +217,11 @@ namespace Microsoft.Ink
             else if (roundness < RoundLimit)
             {
                 m_Name = "Ellipse";
-                m_HotPoints = new[]
-                {
-                    Point.Round(new PointF((float)(centre.X + a * cos), (float)(centre.Y + a * sin))),
-                    Point.Round(new PointF((float)(centre.X - b * sin), (float)(centre.Y + b * cos))),
-                    Point.Round(new PointF((float)(centre.X - a * cos), (float)(centre.Y - a * sin))),
-                    Point.Round(new PointF((float)(centre.X + b * sin), (float)(centre.Y - b * cos)))
-                };
-                m_Box = BoxAlong(m_HotPoints, angle);
+                // The axes' ends are the middles of the box's sides: 0 and 2 on one axis, 1 and 3 on the other.
+                m_Box = BoxAlong(loop, angle);
+                m_HotPoints = new Point[4];
+                for (int i = 0; i < 4; i++)
+                    m_HotPoints[i] = new Point((m_Box[(i + 1) % 4].X + m_Box[(i + 2) % 4].X) / 2, (m_Box[(i + 1) % 4].Y + m_Box[(i + 2) % 4].Y) / 2);
             }
         }
 
