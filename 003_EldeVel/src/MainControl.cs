@@ -96,6 +96,8 @@ namespace EldeVel
         {
             navigator = pNavigator;
             ServiceManager.GetController().AddModelChangedListener(this);
+            graphicsViewLeft.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
+            graphicsViewRight.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
             InitializeMenuFigureProp();
             InitializeMenuWithoutSelection();
         }
@@ -414,14 +416,14 @@ namespace EldeVel
                     manager.EnableCommand(GuiCommandType.PublishMedia, true);
             }
 
-            manager.EnableCommand(GuiCommandType.Text, false);
+            manager.EnableCommand(GuiCommandType.EDIT_TEXT, false);
             // Text editing is offered only for a single unlocked item that is a FilledObject or a
             // Text.
             if (selection.Count == 1 && selection[0].LockMode == LockMode.NONE)
             { 
                 if(selection[0] is FilledObject || selection[0] is Text)
                 {
-                    manager.EnableCommand(GuiCommandType.Text, true);
+                    manager.EnableCommand(GuiCommandType.EDIT_TEXT, true);
                 }
             }
 

@@ -78,7 +78,6 @@ namespace EldeVel.Utility
 		TransparentColor,
 		Type,
 		UniformPolygonModifierKey,
-		Width,
 		all,
 		OnMaster,
 		BackColor = TypeBackgroundColor,
@@ -142,6 +141,7 @@ namespace EldeVel.Utility
 		StartLineEnd = TypeLineStart,
 		Transparency = TypeTransparency,
 		Weight = TypeLineWeight,
+		Width = TypeLineWeight,
 		eFillColor = TypeBackgroundColor,
 	}
 }

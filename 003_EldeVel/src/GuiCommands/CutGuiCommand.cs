@@ -37,11 +37,11 @@ namespace EldeVel.GuiCommands
         {
             IGuiCommandManager pGuiMgr = m_Person.GuiCommandManager;
             ClipboardProccesing.Instance.Cut(m_Controller, m_Controller.GetDocument());
-            // Once Cut returns, Cut, Delete and Paste are always disabled and CutFromFile is
-            // always enabled, regardless of the document's state.
+            // Once Cut returns, Cut and Delete are disabled, and Paste and CutFromFile enabled:
+            // the clipboard holds what was cut.
             pGuiMgr.EnableCommand(GuiCommandType.Cut, false);
             pGuiMgr.EnableCommand(GuiCommandType.Delete, false);
-            pGuiMgr.EnableCommand(GuiCommandType.Paste, false);
+            pGuiMgr.EnableCommand(GuiCommandType.Paste, true);
             pGuiMgr.EnableCommand(GuiCommandType.CutFromFile, true);
         }
 

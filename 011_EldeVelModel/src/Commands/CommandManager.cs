@@ -113,6 +113,19 @@ namespace EldeVel.Model.Commands
                 case CommandType.AutoShapeText:
                     return selection != null ? new CreateAutoShapeTextCommand(page, selection, p.View, p.Engine, p.Controller) : null;
             }
+            switch (p.Type)
+            {
+                // The cloner and a drag of an object with the clone key: the argument is the ID of
+                // the selection or of the one object cloned.
+                case CommandType.CloneSelection:
+                    return selection != null && p.Arg is Guid ? new CloneCommand(page, selection, p.View, p.Engine, (Guid)p.Arg) : null;
+                // A shape without text gets its text; one with text has it edited.
+                case CommandType.ImportText:
+                    return first is FilledObject ? new CreateAutoShapeTextCommand(page, selection, p.View, p.Engine, p.Controller) : null;
+                case CommandType.EditText:
+                case CommandType.EditAutoShapeText:
+                    return first != null ? new EditAutoShapeText(page, selection, first.Properties, p.View, p.Engine, p.Controller) : null;
+            }
             return null;
         }
 
@@ -128,10 +141,13 @@ namespace EldeVel.Model.Commands
                 return immediately ? (ICommand)new CreateTextImmediatelyCommand(page, factory) : new CreateTextCommand(page, factory, p.View, p.Engine, p.Controller);
             if (type == typeof(Line))
                 return new CreateLineCommand(page, factory, p.Style);
-            if (type == typeof(EldeVel.Model.Drawn.Pen))
-                return new CreatePenCommand(page, factory);
             if (type == typeof(Highliter))
                 return new CreateHighliterCommand(page, factory);
+            if (type == typeof(FaderPen))
+                return new CreateFaderPenCommand(p.Controller, page, factory);
+            // Pens and fancy pens draw strokes from the pointer's points.
+            if (typeof(BaseMarker).IsAssignableFrom(type))
+                return new CreatePenCommand(page, factory);
             if (type == typeof(Video))
                 return new CreateVideoCommand(page, factory, p.Style);
             if (type == typeof(Flash))
