@@ -1,6 +1,6 @@
 /*
- * Stand-in under Mono on Linux for the one rich-edit control message the code sends,
- * EM_FORMATRANGE: the rich-edit control is part of Windows, and Mono's RichTextBox does not
+ * Stand-in under Mono on Linux for the rich-edit control messages EM_FORMATRANGE and
+ * EM_GETCHARFORMAT (the selection's font, read back): the rich-edit control is part of Windows, and Mono's RichTextBox does not
  * answer it. The control is found from its window handle through Mono's embedding API
  * (Control.FromHandle), and its text is drawn with libgdiplus into the DC, wrapped in the given
  * rectangle, in the control's font and colour: no rich-text layout. (Mono's RichTextBox itself
@@ -8,6 +8,7 @@
  */
 #include <stddef.h>
 #include <stdint.h>
+#include <string.h>
 
 typedef struct { int left, top, right, bottom; } RECT;
 typedef struct { void *hdc, *target; RECT rc, page; int cpMin, cpMax; } FORMATRANGE;
@@ -79,4 +80,39 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
     }
     mono_threads_exit_gc_unsafe_region(cookie, &mark);
     return g ? start + fitted : 0;
+}
+
+static void *control_of(void *window)
+{
+    void *forms = mono_image_loaded("System.Windows.Forms"), *args[] = { &window }, *exc = NULL, *control = NULL;
+    if (forms) control = mono_runtime_invoke(mono_class_get_method_from_name(mono_class_from_name(forms, "System.Windows.Forms", "Control"), "FromHandle", 1), NULL, args, &exc);
+    return control && !exc && mono_object_isinst(control, mono_class_from_name(forms, "System.Windows.Forms", "RichTextBox")) ? control : NULL;
+}
+
+/* EM_GETCHARFORMAT: fills the CHARFORMAT2 at cf with the selection's font (the control's where the
+ * selection mixes fonts): face, size in twips, bold, italic, underline and strikeout (the same bits
+ * in FontStyle), colour and character set. The face name is UTF-16 where the caller's structure
+ * has room for it (cbSize 116), else UTF-8. */
+__attribute__((visibility("hidden"))) intptr_t char_format(void *window, uint8_t *cf)
+{
+    void *mark, *cookie = mono_threads_enter_gc_unsafe_region(&mark);
+    void *control = control_of(window), *font = NULL, *name = NULL, *size, *style, *color, *charset;
+    int ok = 0;
+    if (control && ((font = get(control, "SelectionFont")) || (font = get(control, "Font"))) && (name = get(font, "Name"))
+        && (size = get(font, "SizeInPoints")) && (style = get(font, "Style")) && (charset = get(font, "GdiCharSet"))
+        && (color = call(get(control, "SelectionColor"), "ToArgb", 1))) {
+        uint32_t argb = *(uint32_t *)mono_object_unbox(color), mask = 0xE800000Fu, effects = *(uint32_t *)mono_object_unbox(style) & 15;
+        int32_t twips = (int32_t)(*(float *)mono_object_unbox(size) * 20), colorref = ((argb >> 16) & 0xFF) | (argb & 0xFF00) | ((argb & 0xFF) << 16);
+        uint16_t *chars = mono_string_chars(name);
+        int n = mono_string_length(name), wide = *(int32_t *)cf >= 116, i;
+        memcpy(cf + 4, &mask, 4); memcpy(cf + 8, &effects, 4); memcpy(cf + 12, &twips, 4); memcpy(cf + 20, &colorref, 4);
+        cf[24] = *(uint8_t *)mono_object_unbox(charset);
+        for (i = 0; i < 32; i++) {
+            uint16_t c = i < n && i < 31 ? chars[i] : 0;
+            if (wide) memcpy(cf + 26 + 2 * i, &c, 2); else cf[26 + i] = c < 128 ? (uint8_t)c : '?';
+        }
+        ok = 1;
+    }
+    mono_threads_exit_gc_unsafe_region(cookie, &mark);
+    return ok;
 }

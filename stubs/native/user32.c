@@ -182,10 +182,14 @@ DWORD RegisterWindowMessage(const char *name)
 }
 
 /* Messages reach no window outside Mono's own queue: a post succeeds, a send answers 0, but for
- * the rich-edit control's EM_FORMATRANGE, which richedit.c answers. */
+ * the rich-edit control's EM_FORMATRANGE and EM_GETCHARFORMAT, which richedit.c answers. */
 INTERNAL intptr_t format_range(void *h, intptr_t render, void *range);
+INTERNAL intptr_t char_format(void *h, void *format);
 BOOL PostMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return 1; }
-intptr_t SendMessage(void *h, DWORD msg, intptr_t w, intptr_t l) { return msg == 0x439 ? format_range(h, w, (void *)l) : 0; }
+intptr_t SendMessage(void *h, DWORD msg, intptr_t w, intptr_t l)
+{
+    return msg == 0x439 ? format_range(h, w, (void *)l) : msg == 0x43A ? char_format(h, (void *)l) : 0;
+}
 long BroadcastSystemMessage(DWORD flags, DWORD recipients, DWORD msg, int w, intptr_t l) { return 1; }
 
 /* The top-level window under the point: the root window's child that holds it. */
