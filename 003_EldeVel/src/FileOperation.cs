@@ -69,10 +69,8 @@ namespace EldeVel
 
                 // The recovery name combines the document's base name with the time, for example
                 // "doc-14.05.09.pe~".
-                string filename = string.Format("{0}\\{1}-{2}.pe~"
-                    , EBConfigManager.Instance().GetProperties().TempDirectory
-                    , Path.GetFileNameWithoutExtension(m_Doc.Filename)
-                    , dataTime);                  
+                string filename = Path.Combine(EBConfigManager.Instance().GetProperties().TempDirectory
+                    , string.Format("{0}-{1}.pe~", Path.GetFileNameWithoutExtension(m_Doc.Filename), dataTime));                
 
                 DocumentLoadSave.DocumentSave.DocumentSaveArgs args = new DocumentLoadSave.DocumentSave.DocumentSaveArgs(m_Doc, filename, false);                
                 
