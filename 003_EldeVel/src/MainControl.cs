@@ -950,7 +950,7 @@ namespace EldeVel
         }
 
         /// <summary>
-        /// Inserts a picture file or opens a book file; with no file name the attachment becomes a
+        /// Inserts a picture, video or Flash file or opens a book file; with no file name the attachment becomes a
         /// text object. nX and nY are screen coordinates (negative for a random place in the
         /// visible part of the page) and i staggers several objects by 30 pixels.
         /// </summary>
@@ -967,6 +967,24 @@ namespace EldeVel
             if (ext == ".peb" || ext == ".ipb" || ext == EBConfigManager.Instance().GetProperties().PEBXextension)
             {
                 GetGuiManager().GetCommand(GuiCommandType.FileOpen).Execute(pFileName);
+                return;
+            }
+            bool video = Array.IndexOf(new[] { ".avi", ".mpeg", ".mpg", ".wmv" }, ext) >= 0;
+            if (video || ext == ".swf")
+            {
+                try
+                {
+                    BGPageSource media = BLOBSourceManager.GetBlobSource(pFileName, (string)null, (System.IO.MemoryStream)null, Locale.CopyMediaObject, true);
+                    if (video)
+                        controller.CreateVideo(GetPointToInsertObject(nX, nY, i), media, null);
+                    else
+                        controller.CreateFlash(GetPointToInsertObject(nX, nY, i), media);
+                }
+                catch (Exception e)
+                {
+                    ExceptionService.Instance.HandleException("Unable to create media object", e);
+                    EldeVel.Utility.MessageBox.ShowOKWarning(e is EldeVel.Model.Exceptions.FileAccessException ? e.Message : video ? Locale.Tpfwmperroropen : Locale.Tpfflasherroropen);
+                }
                 return;
             }
             if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff", ".png", ".wmf", ".emf" }, ext) < 0)

@@ -439,6 +439,9 @@ namespace EldeVel.Model.Property
                 case PropertyTypes.FaderPen:
                     value = new IsFaderPenPropertyValue();
                     break;
+                case PropertyTypes.FileId:
+                    value = new SimplePropertyValue<int>(0);
+                    break;
                 default:
                     // Any key not listed above, including a number cast to PropertyTypes that
                     // names no member, ends here; Enum.GetName returns null for such a number, so
