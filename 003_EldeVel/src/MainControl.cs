@@ -1018,11 +1018,11 @@ namespace EldeVel
                 if (p.X >= 0 && p.Y >= 0 && p.X < view.Width && p.Y < view.Height)
                     return view.ViewPointToWorldPoint(p);
             }
-            AbstractRectangle frame = ServiceManager.GetController().GetCurrentPage().Frame;
+            // The view rectangle is in page coordinates: a random point in its middle third.
             RectangleF r = view.GetViewRectangle();
             Random random = new Random();
-            return new PointF((r.X - 0.5f + r.Width * (float)random.NextDouble()) * frame.Width,
-                              (r.Y - 0.5f + r.Height * (float)random.NextDouble()) * frame.Height);
+            return new PointF(r.X + r.Width * (1 + (float)random.NextDouble()) / 3,
+                              r.Y + r.Height * (1 + (float)random.NextDouble()) / 3);
         }
 	}
 }

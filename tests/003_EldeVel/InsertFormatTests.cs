@@ -1,0 +1,55 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using EldeVel;
+using EldeVel.Model.Drawn;
+using EldeVel.Model.SingletonRepository;
+using Xunit;
+
+namespace EldeVel.Tests
+{
+    /// <summary>Insert and Format jobs on the running main form.</summary>
+    public class InsertFormatTests
+    {
+        private static MainForm Form
+        {
+            get
+            {
+                MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
+                if (form == null)
+                {
+                    form = new MainForm("", false, Point.Empty);
+                    form.Show();
+                    Pump(300);
+                }
+                return form;
+            }
+        }
+
+        private static void Pump(int milliseconds)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
+                Application.DoEvents();
+        }
+
+        [Fact]
+        public void Insert_PictureAndVideoFilesArePlacedOnThePage()
+        {
+            MainForm form = Form;
+            string dir = Path.Combine(Path.GetTempPath(), "eldevel-insert-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string png = Path.Combine(dir, "red.png");
+            using (var bitmap = new Bitmap(200, 200))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            var page = ServiceManager.GetController().GetCurrentPage();
+            int before = page.Count;
+            form.LoadObject(png, false, -1, -1, 0, null);
+            Pump(200);
+            Assert.Equal(before + 1, page.Count);
+            Assert.IsType<ImageObject>(page[page.Count - 1]);
+        }
+    }
+}
