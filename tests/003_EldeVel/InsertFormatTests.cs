@@ -36,7 +36,7 @@ namespace EldeVel.Tests
         }
 
         [Fact]
-        public void Insert_PictureAndVideoFilesArePlacedOnThePage()
+        public void Insert_PictureFileIsPlacedOnTheVisiblePage()
         {
             MainForm form = Form;
             string dir = Path.Combine(Path.GetTempPath(), "eldevel-insert-" + Path.GetRandomFileName());
@@ -50,6 +50,8 @@ namespace EldeVel.Tests
             Pump(200);
             Assert.Equal(before + 1, page.Count);
             Assert.IsType<ImageObject>(page[page.Count - 1]);
+            RectangleF view = ServiceManager.GetController().ActiveView.GetViewRectangle();
+            Assert.True(view.Contains(page[page.Count - 1].Position));
         }
     }
 }
