@@ -952,7 +952,7 @@ namespace EldeVel
         }
 
         /// <summary>
-        /// Inserts a picture file or opens a book file; with no file name the attachment becomes a
+        /// Inserts a picture, video or Flash file or opens a book file; with no file name the attachment becomes a
         /// text object. nX and nY are screen coordinates (negative for a random place in the
         /// visible part of the page) and i staggers several objects by 30 pixels.
         /// </summary>
@@ -969,6 +969,24 @@ namespace EldeVel
             if (ext == ".peb" || ext == ".ipb" || ext == EBConfigManager.Instance().GetProperties().PEBXextension)
             {
                 GetGuiManager().GetCommand(GuiCommandType.FileOpen).Execute(pFileName);
+                return;
+            }
+            bool video = Array.IndexOf(new[] { ".avi", ".mpeg", ".mpg", ".wmv" }, ext) >= 0;
+            if (video || ext == ".swf")
+            {
+                try
+                {
+                    BGPageSource media = BLOBSourceManager.GetBlobSource(pFileName, (string)null, (System.IO.MemoryStream)null, Locale.CopyMediaObject, true);
+                    if (video)
+                        controller.CreateVideo(GetPointToInsertObject(nX, nY, i), media, null);
+                    else
+                        controller.CreateFlash(GetPointToInsertObject(nX, nY, i), media);
+                }
+                catch (Exception e)
+                {
+                    ExceptionService.Instance.HandleException("Unable to create media object", e);
+                    EldeVel.Utility.MessageBox.ShowOKWarning(e is EldeVel.Model.Exceptions.FileAccessException ? e.Message : video ? Locale.Tpfwmperroropen : Locale.Tpfflasherroropen);
+                }
                 return;
             }
             if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff", ".png", ".wmf", ".emf" }, ext) < 0)
@@ -1002,11 +1020,11 @@ namespace EldeVel
                 if (p.X >= 0 && p.Y >= 0 && p.X < view.Width && p.Y < view.Height)
                     return view.ViewPointToWorldPoint(p);
             }
-            AbstractRectangle frame = ServiceManager.GetController().GetCurrentPage().Frame;
+            // The view rectangle is in page coordinates: a random point in its middle third.
             RectangleF r = view.GetViewRectangle();
             Random random = new Random();
-            return new PointF((r.X - 0.5f + r.Width * (float)random.NextDouble()) * frame.Width,
-                              (r.Y - 0.5f + r.Height * (float)random.NextDouble()) * frame.Height);
+            return new PointF(r.X + r.Width * (1 + (float)random.NextDouble()) / 3,
+                              r.Y + r.Height * (1 + (float)random.NextDouble()) / 3);
         }
 	}
 }
