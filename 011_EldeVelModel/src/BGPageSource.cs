@@ -79,7 +79,7 @@ namespace EldeVel.Model
                     Directory.CreateDirectory(szTempPath);
                 }
                 // For example, a TempDirectory of C:\Tmp yields C:\Tmp\objects\.
-                szTempPath += ("\\objects\\");
+                szTempPath = Path.Combine(szTempPath, "objects") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(szTempPath))
                 {
                     Directory.CreateDirectory(szTempPath);

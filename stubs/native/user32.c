@@ -9,6 +9,7 @@
  * icons, scroll bars and touch input do the plainest thing that lets the code run.
  */
 #include <X11/Xlib.h>
+#include <dlfcn.h>
 #include <X11/Xutil.h>
 #include <X11/Xatom.h>
 #include <X11/XKBlib.h>
@@ -401,8 +402,8 @@ intptr_t CallNextHookEx(void *hook, int code, intptr_t w, intptr_t l) { return 0
 /* Clipboard viewer chain. Its head (the last window that joined) is kept on the root window, in
  * the property _WINAPI_CLIPBOARD_VIEWER, so the chain is one across processes; each window keeps
  * the next one itself, as on Windows. A process that joined a window watches the owner of X's
- * CLIPBOARD selection (which Mono's clipboard takes) on a thread of its own, and when the owner
- * changes and the head is one of its windows, it sends WM_DRAWCLIPBOARD (0x308) to the head. */
+ * CLIPBOARD selection (which Mono's clipboard takes) on a thread of its own, and when it is
+ * taken and the head is one of its windows, it sends WM_DRAWCLIPBOARD (0x308) to the head. */
 #define MAX_VIEWERS 16
 static Window viewers[MAX_VIEWERS];
 static int clip_thread_runs;
@@ -430,11 +431,28 @@ static void *clip_loop(void *unused)
     Display *d = XOpenDisplay(NULL);
     Atom clipboard = d ? XInternAtom(d, "CLIPBOARD", False) : 0;
     Window owner = d ? XGetSelectionOwner(d, clipboard) : 0, now, head;
+    /* With the XFixes extension every new owner is an event, also when Mono's same window takes
+     * the clipboard again; without it the owner is polled, which sees only another owner. */
+    void *xfixes = dlopen("libXfixes.so.3", RTLD_NOW);
+    Bool (*query)(Display *, int *, int *) = xfixes ? dlsym(xfixes, "XFixesQueryExtension") : NULL;
+    void (*watch)(Display *, Window, Atom, unsigned long) = xfixes ? dlsym(xfixes, "XFixesSelectSelectionInput") : NULL;
+    int events = 0, errors, fixes = d && query && watch && query(d, &events, &errors);
+    if (fixes) watch(d, DefaultRootWindow(d), clipboard, 1); /* XFixesSetSelectionOwnerNotifyMask */
     while (d) {
-        struct timespec t = { 0, 100000000 };
-        nanosleep(&t, NULL);
-        if ((now = XGetSelectionOwner(d, clipboard)) == owner) continue;
-        owner = now;
+        if (fixes) {
+            XEvent e;
+            XNextEvent(d, &e);
+            if (e.type != events) continue; /* XFixesSelectionNotify */
+            /* Mono takes the clipboard once for each format it stores: one change is told once. */
+            struct timespec t = { 0, 50000000 };
+            nanosleep(&t, NULL);
+            while (XPending(d)) XNextEvent(d, &e);
+        } else {
+            struct timespec t = { 0, 100000000 };
+            nanosleep(&t, NULL);
+            if ((now = XGetSelectionOwner(d, clipboard)) == owner) continue;
+            owner = now;
+        }
         head = chain_head(d, (Window)-1);
         for (int i = 0; head && i < MAX_VIEWERS; i++)
             if (viewers[i] == head) { post_to_mono(d, head, 0x308, 0, 0); break; }
