@@ -1671,8 +1671,17 @@ namespace EldeVel.components
 			DirectoryInfo di = new DirectoryInfo(fileName);
 			if ((di.Attributes & FileAttributes.ReadOnly) != 0) return false;
 
-			AuthorizationRuleCollection rules = File.GetAccessControl(fileName)
+			AuthorizationRuleCollection rules;
+			try
+			{
+				rules = File.GetAccessControl(fileName)
 				  .GetAccessRules(true, true, typeof(SecurityIdentifier));
+			}
+			catch (PlatformNotSupportedException)
+			{
+				// Mono holds no access rules on this platform: the read-only attribute decides.
+				return true;
+			}
 
 			IdentityReferenceCollection principals =
 			  System.Security.Principal.WindowsIdentity.GetCurrent().Groups;
