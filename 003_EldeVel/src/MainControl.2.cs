@@ -227,9 +227,10 @@ namespace EldeVel
             IconMenuItem itemProperties = new IconMenuItem(Locale.RemoveAmps(Locale.SetItemProperties), 20, true, xcommandManger.GetCommand(GuiCommandType.SetItemProperties));
 
             // The media submenu sits at position 18, between the separators at 17 and 19. It is
-            // created disabled, and nothing in this method enables it.
+            // created disabled and follows Play, which CheckVideoMenu enables for a selection with media.
             objectContextMenuTPF.Index = 18;
             objectContextMenuTPF.Enabled = false;
+            objectContextMenuTPFPlay.Command.Changed += delegate { objectContextMenuTPF.Enabled = objectContextMenuTPFPlay.Command.Enabled; };
 
             // The five playback items go in first.
             objectContextMenuTPF.MenuItems.AddRange(new IconMenuItem[] { objectContextMenuTPFPlay,
