@@ -19,7 +19,11 @@ namespace EldeVel
         private Image m_Image;
         private Image m_ImageGrey;
 
-        public IconMenuItem() { OwnerDraw = true; }
+        public IconMenuItem()
+        {
+            OwnerDraw = true;
+            Popup += delegate { foreach (MenuItem mi in MenuItems) UpdateWithAllChildren(mi); };
+        }
 
         public IconMenuItem(string text) : this() { Text = text; }
 
