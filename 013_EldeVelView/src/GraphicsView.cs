@@ -379,8 +379,8 @@ namespace EldeVel.View
         {
             if (m_WatermarkForm != null)
             {
-                m_WatermarkForm.CanShow = false;
                 m_WatermarkForm.Hide();
+                m_WatermarkForm.CanShow = false;
             }
         }
 
