@@ -94,7 +94,7 @@ namespace EldeVel.Utility
 		MoveToBack = SelectionSendToBack,
 		MoveToFront = SelectionBringToFront,
 		MultiRotate = RotateAll,
-		ObjectAttribChange = ModChangeProperties,
+		ObjectAttribChange = SelectionChangeShadeType,
 		OrderLower = SelectionSendBackward,
 		OrderMoveToFront = SelectionBringToFront,
 		OrderToBack = SelectionSendToBack,

@@ -10,7 +10,6 @@ namespace EldeVel.Utility
 		AllowMove,
 		LockedInPlace,
 		OnlySelectable,
-        AllowResize,
         FullManipulationsGroup,
         HorizontalVerticalEditLocked,
         LockChildren,
@@ -29,6 +28,7 @@ namespace EldeVel.Utility
         hideGroupPicturesOnly,
         lockGroupPicturesOnly,
         AllLock = LockedInPlace,
+        AllowResize = AllowMove,
         EditableAll = UnLocked,
         EditableMove = AllowMove,
         EditablePositionAndAngle = AllowMoveRotate,
@@ -48,7 +48,7 @@ namespace EldeVel.Utility
         Regular = UnLocked,
         Static = LockedInPlace,
         UNLOCKED = UnLocked,
-        Unfixed = UnLocked,
+        Unfixed = AllowMoveRotate,
         Unlocked = UnLocked,
     }
 }

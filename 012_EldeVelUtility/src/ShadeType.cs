@@ -1,24 +1,19 @@
 namespace EldeVel.Utility
 {
 	/// <summary>
-	/// NOSHADE is zero, so a default value means no shade, as distinct from OFF.
+	/// NOSHADE is zero, so a default value means no shade (the Off item). IN covers the object
+	/// (drawn around its rectangle); OUT shows a shaded object again.
 	/// </summary>
 	public enum ShadeType
 	{
 		NOSHADE,
-		ON,
-		OFF,
 		AddWhite,
-		AroundRectangle,
 		Black,
 		Face,
 		FirstFrame,
-		Gray,
 		Group,
 		IN,
 		OUT,
-		On_Shaded,
-		On_Unshaded,
 		Overlay,
 		Pressed,
 		Regular,
@@ -31,7 +26,13 @@ namespace EldeVel.Utility
 		NONE = NOSHADE,
 		NoShade = NOSHADE,
 		None = NOSHADE,
+		OFF = NOSHADE,
 		Off = OFF,
-		On = ON, 
+		ON = IN,
+		On = ON,
+		On_Shaded = IN,
+		AroundRectangle = IN,
+		On_Unshaded = OUT,
+		Gray = OUT,
 	}
 }

@@ -106,6 +106,8 @@ namespace EldeVel.Model.Commands
                     return selection != null ? new FlipVerticalCommand(page, selection) : null;
                 case CommandType.SelectionChangeLockMode:
                 case CommandType.LockTo:
+                case CommandType.LockStatus:
+                case CommandType.ToggleFixedObject:
                     return selection != null && p.Arg is LockMode ? new ChangeSelectionLockModeCommand(selection, (LockMode)p.Arg, page) : null;
                 case CommandType.SelectionChangeShadeType:
                 case CommandType.SetShadeParameter:
