@@ -56,6 +56,12 @@ namespace EldeVel.Model.Commands
                 case CommandType.UngroupSelection:
                     return selection != null ? new UngroupSelectionCommand(page, selection) : null;
                 case CommandType.MoveSelection:
+                    // A drag of an object outside the selection moves that object alone: the argument is its ID.
+                    if (selection != null && p.Arg is Guid && (Guid)p.Arg != selection.ID && page.GetObjectById((Guid)p.Arg) != null)
+                    {
+                        selection = new Selection();
+                        selection.AddSilent(page.GetObjectById((Guid)p.Arg));
+                    }
                     return selection != null ? new MoveSelectionCommand(page, selection, p.View, p.Engine) : null;
                 case CommandType.ManipulateSelection:
                     return selection != null && p.Arg is Guid ? new ManipulationCommand(page, selection, p.View, p.Engine, (Guid)p.Arg) : null;
