@@ -280,8 +280,6 @@ namespace EldeVel.Utility
 		Link,
 		LockContents,
 		LockInPlace,
-		LockItemsTeacher,
-		LockItemsTyping,
 		LockMove,
 		LockMoveRotate,
 		LockPage,
@@ -605,5 +603,7 @@ namespace EldeVel.Utility
 		PenToolPalettePinkHighlighterButton = PinkHighlighter,
 		Pen = MouseSelectTool,
 		EraseAll = ClearAll,
+		LockItemsTeacher = FormatFixAllowMove,
+		LockItemsTyping = FormatFixAllowMoveAndRotate,
 	}
 }

@@ -21,8 +21,6 @@ namespace EldeVel.Utility
         PicturesLocked,
         Protected,
         ScaleRotateLocked,
-        TEACHER,
-        TYPING,
         TemporarilyFullyEditable,
         hideGroupPicturesOnly,
         lockGroupPicturesOnly,
@@ -49,6 +47,8 @@ namespace EldeVel.Utility
         Static = LockedInPlace,
         UNLOCKED = UnLocked,
         Unfixed = AllowMoveRotate,
+        TEACHER = AllowMove,
+        TYPING = AllowMoveRotate,
         Unlocked = UnLocked,
     }
 }
