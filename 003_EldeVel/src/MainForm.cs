@@ -128,6 +128,12 @@ namespace EldeVel
                 else
                     Win32Interop.User32.SendMessage(NextClipboardViewer, m.Msg, m.WParam, m.LParam);
             }
+            else if (m.Msg == 528) // WM_PARENTNOTIFY: a button press in a child runs the Clicker, as in the full screen form
+            {
+                if (((int)m.WParam == (int)Win32Interop.WindowMessages.WM_LBUTTONDOWN) || ((int)m.WParam == (int)Win32Interop.WindowMessages.WM_RBUTTONDOWN))
+                    m_Clicker.Do(this, Cursor.Position);
+                base.WndProc(ref m);
+            }
             else
                 base.WndProc(ref m);
         }
