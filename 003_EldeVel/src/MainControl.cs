@@ -284,18 +284,18 @@ namespace EldeVel
                 }
 
 
-                // Example: a page of 5 objects with selected indices 1 and 3 gives min 1 and max
-                // 3. That enables Back and Last, while First and Forward also need a single-item
-                // selection.
+                // Example: a page of 5 objects (the last drawn in front) with selected indices 1
+                // and 3 gives min 1 and max 3. That enables a step back and to the front, while to
+                // the back and a step forward also need a single-item selection.
                 if (min > 0)
                 {
                     manager.EnableCommand(GuiCommandType.FormatOrderStepToBack, true);
                     if (selection.Count == 1)
-                        manager.EnableCommand(GuiCommandType.FormatOrderToFront, true);
+                        manager.EnableCommand(GuiCommandType.FormatOrderToBack, true);
                 }
                 if (max < SingletonRepository.ServiceManager.GetController().GetCurrentPage().Count - 1)
                 {
-                    manager.EnableCommand(GuiCommandType.FormatOrderToBack, true);
+                    manager.EnableCommand(GuiCommandType.FormatOrderToFront, true);
                     if (selection.Count == 1)
                         manager.EnableCommand(GuiCommandType.OrderStepToFront, true);
                 }

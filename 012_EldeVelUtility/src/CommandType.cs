@@ -96,7 +96,7 @@ namespace EldeVel.Utility
 		MultiRotate = RotateAll,
 		ObjectAttribChange = SelectionChangeShadeType,
 		OrderLower = SelectionSendBackward,
-		OrderMoveToFront = SelectionBringToFront,
+		OrderMoveToFront = SelectionBringForward,
 		OrderToBack = SelectionSendToBack,
 		OrderToFront = SelectionBringToFront,
 		PageChange = ModifyPage,

@@ -53,9 +53,9 @@ namespace EldeVel.Model.Commands
 
             switch (m_OrderType)
             {
-                // Index 0 is treated as the front; selected objects go there in their original
-                // relative order.
-                case CommandType.MoveToFront:
+                // Index 0 is the back (the page is drawn in list order); selected objects go
+                // there in their original relative order.
+                case CommandType.MoveToBack:
                     foreach (var item in m_Objects)
                     {
                         m_NewObjects.Remove(item);
@@ -66,7 +66,7 @@ namespace EldeVel.Model.Commands
                     }
 
                     break;
-                case CommandType.MoveToBack:
+                case CommandType.MoveToFront:
                     foreach (var item in m_Objects)
                     {
                         m_NewObjects.Remove(item);
