@@ -686,8 +686,7 @@ namespace EldeVel.Graphics
                             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                             // The whole source image is squeezed into the square, so a non-square
                             // stamp image is distorted to fit.
-                            g.DrawImage(image, new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                                        new Rectangle(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);
+                            g.DrawImage(image, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
                         }
                         finally
                         {
