@@ -1,7 +1,10 @@
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using CommonConfiguration;
+using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
 using Xunit;
 
 namespace EldeVel.Tests
@@ -34,6 +37,50 @@ namespace EldeVel.Tests
             finally
             {
                 properties.CreateRecovery = createRecovery;
+            }
+        }
+
+        /// <summary>
+        /// After a crash the recovery file stays in the dead run's folder; File > Open of it brings the book back unsaved,
+        /// under its own name, and takes that folder as the temp directory, so the next recovery save replaces the file
+        /// and the exit removes it.
+        /// </summary>
+        [Fact]
+        public void OpeningARecoveryFileTakesItsFolderAndLeavesTheBookUnsaved()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(MainFormTests).TypeHandle);
+            var properties = EBConfigManager.Instance().GetProperties();
+            bool createRecovery = properties.CreateRecovery;
+            string temp = properties.TempDirectory;
+            string crashed = Path.Combine(Path.GetTempPath(), "eldevel-crashed-" + Path.GetRandomFileName());
+            IController controller = ServiceManager.GetController();
+            var commands = ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager;
+            try
+            {
+                properties.CreateRecovery = true;
+                FileOperation.CreateNewDocument(controller);
+                string name = controller.GetDocument().Filename;
+                commands.GetCommand(GuiCommandType.AddNewPage).Execute();
+                FileOperation.SaveRecovery(controller.GetDocument());
+                string saved = Directory.GetFiles(temp, "*.pe~").Single();
+                Directory.CreateDirectory(crashed);
+                string recovery = Path.Combine(crashed, Path.GetFileName(saved));
+                File.Copy(saved, recovery);
+
+                FileOperation.CreateNewDocument(controller);
+                commands.GetCommand(GuiCommandType.FileOpen).Execute(recovery);
+                Assert.Equal(2, controller.GetPagesCount());
+                Assert.False(controller.GetDocument().FileSaved);
+                Assert.Equal(name, controller.GetDocument().Filename);
+                Assert.Equal(crashed, properties.TempDirectory);
+            }
+            finally
+            {
+                properties.CreateRecovery = createRecovery;
+                properties.TempDirectory = temp;
+                Directory.CreateDirectory(temp);
+                if (Directory.Exists(crashed))
+                    Directory.Delete(crashed, true);
             }
         }
     }
