@@ -182,8 +182,9 @@ namespace EldeVel.components.SidePanel.Gallery
                 e.Bounds.Y + (e.Bounds.Height - PreviewImageSize.Height) / 2, PreviewImageSize.Width, PreviewImageSize.Height);
 
             // The background is drawn in the control's own colour, so the selection shows only as
-            // the frame drawn below.
-            e.Item.BackColor = this.BackColor;
+            // the frame drawn below. It is set only when it differs: under Mono each set redraws
+            // the item, which would draw it again without end and starve every other paint.
+            if (e.Item.BackColor != this.BackColor) e.Item.BackColor = this.BackColor;
 
             e.DrawBackground();
 
