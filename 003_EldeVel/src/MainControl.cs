@@ -90,7 +90,7 @@ namespace EldeVel
 
         /// <summary>
         /// Joins the control to the started services: it listens to the controller's model changes
-        /// and builds the two context menus from the mouse person's commands.
+        /// and to files dropped on the views, and builds the two context menus from the mouse person's commands.
         /// </summary>
         public void Initialize(NavigationPane pNavigator)
         {
@@ -98,6 +98,8 @@ namespace EldeVel
             ServiceManager.GetController().AddModelChangedListener(this);
             graphicsViewLeft.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
             graphicsViewRight.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
+            graphicsViewLeft.AddDragDropListener(this);
+            graphicsViewRight.AddDragDropListener(this);
             InitializeMenuFigureProp();
             InitializeMenuWithoutSelection();
         }
