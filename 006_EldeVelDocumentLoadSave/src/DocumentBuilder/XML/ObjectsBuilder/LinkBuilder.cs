@@ -30,6 +30,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
                     case LinkType.None:
                         break;
                     case LinkType.Attachment:
+                    case LinkType.Audio:
                         tmpAudioFileName = BuildAttachment(builderArgs, linkObjectNode, link);
                         break;
                     case LinkType.FirstPage: 
@@ -51,8 +52,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
                         link.LinkObject = GetNodeGuidValue(linkObjectNode);
                         break;
                     default: 
-                        // Any LinkType without a case here, Audio included, is rejected as a
-                        // malformed tag.
+                        // Any LinkType without a case here is rejected as a malformed tag.
                         throw new DocumentBuilderException(GetIncorrectTagFormatMsg(node.Name));
                 }
 
