@@ -8,7 +8,7 @@ using EldeVel.Utility;
 namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 {
     /// <summary>
-    /// Rebuilds an Attachment from XML; for file attachments it also moves the extracted temporary
+    /// Rebuilds an Attachment from XML; for stored (Embedded) attachments it also moves the extracted temporary
     /// file to its stored name and attaches it as the BLOB source.
     /// </summary>
     internal sealed class AttachmentBuilder : AbstractBLOBObjectBuilderTmpl<Attachment>
@@ -29,7 +29,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
                 xResult.Path = GetNodeStringValue(xPathNode);
 
             //создать фал прицреплении и присвоить его в качестве источника для xResult.BLOB
-            if (xResult.AttachmentType == AttachmentType.File)
+            if (xResult.AttachmentType == AttachmentType.Embedded)
             {
                 // When PathForXMLTemporary is empty the file keeps the temporary name under which
                 // it was extracted.
