@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using EldeVel.DocumentLoadSave;
+using EldeVel.DocumentLoadSave.DocumentLoad;
+using EldeVel.DocumentLoadSave.DocumentSave;
+using EldeVel.Model;
+using EldeVel.Model.Abstractions;
+using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
+using Xunit;
+using Pen = EldeVel.Model.Drawn.Pen;
+using Utility = EldeVel.DocumentLoadSave.Utility;
+
+// The model's service manager is one for the process: the test classes of this assembly take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EldeVelDocumentLoadSave.Tests
+{
+    public class AudioLinkTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public AudioLinkTests()
+        {
+            ServiceManager.Initialize(new TestServices());
+            Directory.CreateDirectory(m_Dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Dir, true);
+        }
+
+        /// <summary>
+        /// A sound attached in the attachments pane and linked to an object there (MediaObject) is saved,
+        /// opened again, and comes back as the audio link that the link plays (AudioFile), with its sound.
+        /// </summary>
+        [Fact]
+        public void AudioLinkToAnAttachmentSurvivesSaveAndOpen()
+        {
+            string sound = Path.Combine(m_Dir, "beep.wav");
+            File.WriteAllBytes(sound, new byte[] { 82, 73, 70, 70, 1, 2, 3, 4 });
+            var book = new Document();
+            var page = new Page();
+            var pen = new Pen();
+            pen.Points = new List<PointF> { new PointF(1, 2), new PointF(9, 3) };
+            pen.Link = new Link(LinkType.MediaObject, book.AddAttachment(sound));
+            page.Add(pen);
+            book.AddPage(page);
+            string file = Path.Combine(m_Dir, "book.peb");
+            Assert.Equal(0, Utility.SaveDocument(DocumentType.Document_4_0, new DocumentSaveArgs(book, file, false), null));
+
+            int result;
+            Document loaded = Utility.LoadDocument(DocumentType.Document_4_0, new DocumentLoadArgs(file, false, m_Dir + Path.DirectorySeparatorChar), out result, null);
+            Assert.Equal(0, result);
+            Link link = loaded.Pages[0][0].Link;
+            Assert.Equal(LinkType.AudioFile, link.LinkType);
+            Assert.Equal(File.ReadAllBytes(sound), File.ReadAllBytes(((Attachment)link.LinkObject).Source.GetBLOBName()));
+        }
+    }
+}
