@@ -72,10 +72,14 @@ namespace EldeVel.Graphics
             using (EldeVel.Model.Dialogs.RichTextBox50 rtb = new()
             {
                 DetectUrls = false,
-                Rtf = rtfString,
                 BackColor = transparentColor,
             })
             {
+                // The window is made before the text goes in, as the Rtf setter does on Windows:
+                // Mono's RichTextBox gives all its text the control's font and colour when its
+                // window is made.
+                rtb.CreateControl();
+                rtb.Rtf = rtfString;
                 using (Graphics g = Graphics.FromImage(bitmap))
                 {
                     // The zoom and the page size are both multiplied by the supersampling factor,

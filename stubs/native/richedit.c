@@ -3,11 +3,12 @@
  * EM_GETCHARFORMAT (the selection's font, read back): the rich-edit control is part of Windows, and Mono's RichTextBox does not
  * answer it. The control is found from its window handle through Mono's embedding API
  * (Control.FromHandle), and its text is drawn with libgdiplus into the DC, wrapped in the given
- * rectangle, in the control's font and colour: no rich-text layout. (Mono's RichTextBox itself
- * drops the runs' own fonts and colours when its window is made.)
+ * rectangle, each character in its own font and colour (read through the selection): lines and
+ * words only, no paragraph formats.
  */
 #include <stddef.h>
 #include <stdint.h>
+#include <stdlib.h>
 #include <string.h>
 
 typedef struct { int left, top, right, bottom; } RECT;
@@ -36,6 +37,8 @@ int GdipDrawString(void *graphics, const uint16_t *s, int length, void *font, co
 int GdipCreateSolidFill(uint32_t argb, void **brush);
 int GdipDeleteBrush(void *brush);
 int GdipDeleteGraphics(void *graphics);
+int GdipCreateStringFormat(int flags, int language, void **format);
+int GdipDeleteStringFormat(void *format);
 
 void *logical_graphics(void *dc); /* gdi32.c */
 
@@ -54,32 +57,78 @@ static void *call(void *obj, const char *name, int boxed)
     return exc ? NULL : v;
 }
 
+static void *control_of(void *window);
+
+/* The GDI+ font and the colour of character i, read through the control's selection. */
+static void char_at(void *control, void *select, int i, void **font, uint32_t *color)
+{
+    int one = 1;
+    void *args[] = { &i, &one }, *exc = NULL, *f, *c;
+    mono_runtime_invoke(select, control, args, &exc);
+    f = call(get(control, "SelectionFont"), "ToHfont", 0);
+    c = call(get(control, "SelectionColor"), "ToArgb", 1);
+    *font = f ? *(void **)mono_object_unbox(f) : NULL;
+    *color = c ? *(uint32_t *)mono_object_unbox(c) : 0xFF000000u;
+}
+
 /* Draws (render != 0) or only measures the characters cpMin to cpMax (-1: the end) in rc, which
  * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers), and returns
- * the index of the first character that does not fit. Managed objects are held only while the
- * thread stays GC-unsafe, so that the collector sees them here. */
+ * the index of the first character that does not fit. Each character keeps its own font and
+ * colour: a line holds the pieces (a word with its spaces, in one font and colour) that fit the
+ * width, set on the line's bottom. Managed objects are held only while the thread stays
+ * GC-unsafe, so that the collector sees them here. */
 __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr_t render, const FORMATRANGE *fr)
 {
     void *mark, *cookie = mono_threads_enter_gc_unsafe_region(&mark);
-    void *forms = mono_image_loaded("System.Windows.Forms"), *args[] = { &window }, *exc = NULL;
-    void *control = NULL, *text, *font, *color, *g = NULL, *brush = NULL;
-    RectF layout = { fr->rc.left / 15.f, fr->rc.top / 15.f, (fr->rc.right - fr->rc.left) / 15.f, (fr->rc.bottom - fr->rc.top) / 15.f }, box;
-    int start = fr->cpMin, end = 0, fitted = 0, lines;
-    if (forms) control = mono_runtime_invoke(mono_class_get_method_from_name(mono_class_from_name(forms, "System.Windows.Forms", "Control"), "FromHandle", 1), NULL, args, &exc);
-    if (control && !exc && mono_object_isinst(control, mono_class_from_name(forms, "System.Windows.Forms", "RichTextBox"))
-        && (text = get(control, "Text")) && (font = call(get(control, "Font"), "ToHfont", 0))
-        && (color = call(get(control, "ForeColor"), "ToArgb", 1)) && (g = logical_graphics(fr->hdc))) {
+    void *control = control_of(window), *text, *from, *length, *exc = NULL, *g = NULL, *format = NULL, *brush, **fonts;
+    void *select = control ? mono_class_get_method_from_name(mono_class_from_name(mono_image_loaded("System.Windows.Forms"), "System.Windows.Forms", "TextBoxBase"), "Select", 2) : NULL;
+    float left = fr->rc.left / 15.f, y = fr->rc.top / 15.f;
+    RectF far = { 0, 0, 100000, 100000 }, at, box;
+    int start = fr->cpMin, end, i, k, n, fitted, lines, selection[2];
+    uint32_t *colors;
+    const uint16_t space = ' ', *s;
+    if (select && (text = get(control, "Text")) && (from = get(control, "SelectionStart")) && (length = get(control, "SelectionLength"))
+        && (g = logical_graphics(fr->hdc)) && !GdipCreateStringFormat(0x1800 /* no wrap, trailing spaces measured */, 0, &format)) {
+        void *args[] = { &selection[0], &selection[1] };
+        selection[0] = *(int *)mono_object_unbox(from);
+        selection[1] = *(int *)mono_object_unbox(length);
+        s = mono_string_chars(text);
         end = fr->cpMax < 0 || fr->cpMax > mono_string_length(text) ? mono_string_length(text) : fr->cpMax;
         start = start < 0 ? 0 : start > end ? end : start;
-        GdipMeasureString(g, mono_string_chars(text) + start, end - start, *(void **)mono_object_unbox(font), &layout, NULL, &box, &fitted, &lines);
-        if (render && !GdipCreateSolidFill(*(uint32_t *)mono_object_unbox(color), &brush)) {
-            GdipDrawString(g, mono_string_chars(text) + start, end - start, *(void **)mono_object_unbox(font), &layout, NULL, brush);
-            GdipDeleteBrush(brush);
+        fonts = malloc((end + 1) * sizeof *fonts);
+        colors = malloc((end + 1) * sizeof *colors);
+        for (i = start; i < end; i++) char_at(control, select, i, &fonts[i], &colors[i]);
+        mono_runtime_invoke(select, control, args, &exc);
+        while (start < end) {
+            float x = left, line = 0;
+            for (k = start; k < end && s[k] != '\n'; k = n) {
+                for (n = k + 1; n < end && s[n] != '\n' && fonts[n] == fonts[k] && colors[n] == colors[k] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
+                GdipMeasureString(g, s + k, n - k, fonts[k], &far, format, &box, &fitted, &lines);
+                if (x > left && x + box.w > fr->rc.right / 15.f) break;
+                x += box.w;
+                line = box.h > line ? box.h : line;
+            }
+            if (line == 0 && !GdipMeasureString(g, &space, 1, fonts[start], &far, format, &box, &fitted, &lines)) line = box.h;
+            if (y + line > fr->rc.bottom / 15.f) break;
+            for (i = start, x = left; render && i < k; i = n, x += box.w) {
+                for (n = i + 1; n < k && fonts[n] == fonts[i] && colors[n] == colors[i] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
+                GdipMeasureString(g, s + i, n - i, fonts[i], &far, format, &box, &fitted, &lines);
+                at = (RectF){ x, y + line - box.h, far.w, far.h };
+                if (!GdipCreateSolidFill(colors[i], &brush)) {
+                    GdipDrawString(g, s + i, n - i, fonts[i], &at, format, brush);
+                    GdipDeleteBrush(brush);
+                }
+            }
+            y += line;
+            start = k < end && s[k] == '\n' ? k + 1 : k;
         }
-        GdipDeleteGraphics(g);
+        free(fonts);
+        free(colors);
     }
+    if (format) GdipDeleteStringFormat(format);
+    if (g) GdipDeleteGraphics(g);
     mono_threads_exit_gc_unsafe_region(cookie, &mark);
-    return g ? start + fitted : 0;
+    return g ? start : 0;
 }
 
 static void *control_of(void *window)
