@@ -4,7 +4,7 @@ using System.Xml;
 namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
 {
 	/// <summary>
-	/// Reads the M2 document: the pages, then the attachments and the optional texts under their
+	/// Reads the M2 document: the attachments, the pages, then the optional texts under their
 	/// M2 element names.
 	/// </summary>
 	internal sealed class DocumentBuilder : XML.ObjectsBuilder.DocumentBuilder
@@ -12,10 +12,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
 		protected override Model.Document BuildObjectInternal(DocumentBuilderArgs pBuilderArgs, XmlNode node)
 		{
 			var doc = base.BuildObjectInternal(pBuilderArgs, node);
-			var newArgs = pBuilderArgs.GetNewArgs(doc);
 			XmlNode tmpNode;
-			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Attachments, out tmpNode))
-				doc.Attachments.AddRange(GetNodeValue<List<Model.Attachment>>(newArgs, tmpNode));
 			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Author, out tmpNode))
 				doc.Author = GetNodeStringValue(tmpNode);
 			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Comments, out tmpNode))
@@ -23,6 +20,13 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
 			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Title, out tmpNode))
 				doc.Title = GetNodeStringValue(tmpNode);
 			return doc;
+		}
+
+		protected override void BuildAttachments(DocumentBuilderArgs pBuilderArgs, XmlNode node, Model.Document doc)
+		{
+			XmlNode tmpNode;
+			if (TryGetChildNode(node, DocumentLoadSave.M2.DocumentConsts.Attachments, out tmpNode))
+				doc.Attachments.AddRange(GetNodeValue<List<Model.Attachment>>(pBuilderArgs, tmpNode));
 		}
 	}
 }

@@ -4,8 +4,8 @@
  * The property-object layer sets flips, properties, link, shade, lock mode, position, scale, angle
  * and ids. Rectangle and textual builders add their corner points and flips. BLOB builders read an
  * optional hash, and media builders declare screenshot and control-size hooks. DocumentBuilder
- * reads the page list with arguments derived from the new document, then gives each page a
- * distinct IDClip.
+ * reads the attachment list, then the page list, with arguments derived from the new document,
+ * then gives each page a distinct IDClip.
  */
 using System;
 using System.Collections.Generic;
@@ -296,12 +296,19 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
             // The page list is built with arguments derived from the document being built, not
             // with the caller's arguments.
             DocumentBuilderArgs oInnerArgs = pBuilderArgs.GetNewArgs(oResult);
+            BuildAttachments(oInnerArgs, node, oResult);
             oResult.Pages = GetChildNodeValue<List<Page>>(oInnerArgs, node, "Pages");
             // Runs only after every page is built, so all IDClips are known before any duplicates
             // are resolved.
             CorrectIDClips_BUG_2498(oResult.Pages);
             return oResult;
         }
+
+        /// <summary>
+        /// Reads the book's attachment list before its pages, so that a link to an attachment finds
+        /// it there by name (LinkBuilder) instead of adding its own copy.
+        /// </summary>
+        protected abstract void BuildAttachments(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode node, Document doc);
 
         /// <summary>
         /// Keeps the first occurrence of each IDClip and gives later duplicates new Guids, retrying

@@ -13,7 +13,6 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
             var doc = base.BuildObjectInternal(pBuilderArgs, node);
             var newArgs = pBuilderArgs.GetNewArgs(doc);
             
-            doc.Attachments.AddRange(GetChildNodeValue<List<Model.Attachment>>(newArgs, node, "Attachments"));
             doc.Info = GetChildNodeValue<Model.Document.DocumentInfo>(newArgs, node, "m_pDocumentInfo");
             if(TryGetChildNode(node, "Author", out XmlNode tmpNode))
             {
@@ -28,6 +27,11 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
                 doc.Title = GetNodeStringValue(tmpNode);
             }
             return doc;
+        }
+
+        protected override void BuildAttachments(DocumentBuilderArgs pBuilderArgs, XmlNode node, Model.Document doc)
+        {
+            doc.Attachments.AddRange(GetChildNodeValue<List<Model.Attachment>>(pBuilderArgs, node, "Attachments"));
         }
         #endregion
     }
