@@ -140,6 +140,29 @@ namespace EldeVel.Tests
             Assert.Equal(1, Controller.GetCurrentPageIndex());
         }
 
+        /// <summary>OK on the link dialog opened again on a file link keeps the link's own attachment.</summary>
+        [Fact]
+        public void Format_LinkToAFileKeepsItsAttachmentWhenEditedAgain()
+        {
+            ObjectWithProperties stroke = NewBookWithStrokes(1)[0];
+            string file = System.IO.Path.GetTempFileName();
+            Select(stroke);
+            Run(GuiCommandType.Link);
+            LinkDialog dialog = Application.OpenForms.OfType<LinkDialog>().Single();
+            Controls(dialog).OfType<RadioButton>().First(r => r.Text == Locale.ComputerFile).Checked = true;
+            Controls(dialog).OfType<EldeVel.Model.ComputerFile>().Single().Path = file;
+            Controls(dialog).OfType<Button>().First(b => b.Text == Locale.Ok).PerformClick();
+            Pump(100);
+            object attachment = stroke.Link.LinkObject;
+            int count = Controller.GetDocument().Attachments.Count;
+            Select(stroke);
+            Run(GuiCommandType.Link);
+            Controls(Application.OpenForms.OfType<LinkDialog>().Single()).OfType<Button>().First(b => b.Text == Locale.Ok).PerformClick();
+            Pump(100);
+            Assert.Same(attachment, stroke.Link.LinkObject);
+            Assert.Equal(count, Controller.GetDocument().Attachments.Count);
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
         {
             foreach (Control child in parent.Controls)

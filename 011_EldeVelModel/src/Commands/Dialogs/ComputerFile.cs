@@ -214,14 +214,23 @@ namespace EldeVel.Model
         }
 
         /// <summary>
+        /// The attachment of the link being edited, kept while its path and kind stay as they were.
+        /// </summary>
+        private Attachment m_EditedAttachment;
+
+        /// <summary>
         /// Reading the link adds its attachment to the document: a copy of the file stored in the
-        /// book, or a shortcut to its path.
+        /// book, or a shortcut to its path. The edited link's own attachment is kept when its path
+        /// and kind are unchanged.
         /// </summary>
         public Link Link
         {
             get
             {
-                Attachment attachment;
+                Attachment attachment = m_EditedAttachment;
+                if (attachment != null && (attachment.AttachmentType == AttachmentType.BLOB) == IsFileCopy()
+                    && Path == (IsFileCopy() ? attachment.Source.GetBLOBName() : attachment.Path))
+                    return new Link(LinkType.Attachment, attachment);
                 if (IsFileCopy())
                 {
                     attachment = new Attachment(BLOBSourceManager.GetBlobSource(Path, true));
@@ -242,7 +251,7 @@ namespace EldeVel.Model
             {
                 if (!CanEditLink(value))
                     return;
-                var attachment = (Attachment)value.LinkObject;
+                var attachment = m_EditedAttachment = (Attachment)value.LinkObject;
                 bool copy = attachment.AttachmentType == AttachmentType.BLOB;
                 Path = copy ? attachment.Source.GetBLOBName() : attachment.Path;
                 rbtnFileCopy.Checked = copy;
