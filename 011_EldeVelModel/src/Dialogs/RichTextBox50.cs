@@ -101,9 +101,51 @@ namespace EldeVel.Model.Dialogs
             }
         }
 
+        /// <summary>
+        /// Mono's RichTextBox walks back over wrapped lines to the selection's paragraph start and, in a
+        /// first paragraph that wraps, steps past line 1 (NullReferenceException in Document.ParagraphStart)
+        /// once the selection starts on its second line. That paragraph starts at 0, so there the selection
+        /// is widened to 0 for the read or write, then put back.
+        /// </summary>
+        public new HorizontalAlignment SelectionAlignment
+        {
+            get
+            {
+                try
+                {
+                    return base.SelectionAlignment;
+                }
+                catch (NullReferenceException)
+                {
+                    HorizontalAlignment align = HorizontalAlignment.Left;
+                    FromFirstParagraph(delegate { align = base.SelectionAlignment; });
+                    return align;
+                }
+            }
+            set
+            {
+                try
+                {
+                    base.SelectionAlignment = value;
+                }
+                catch (NullReferenceException)
+                {
+                    FromFirstParagraph(delegate { base.SelectionAlignment = value; });
+                }
+            }
+        }
+
         #endregion
 
         #region "Private methods"
+
+        private void FromFirstParagraph(MethodInvoker access)
+        {
+            int start = SelectionStart, length = SelectionLength;
+            Select(0, start + length);
+            access();
+            Select(start, length);
+        }
 
         /// <summary>
         /// Converts pixels to twips at 1440 per inch, since pixels divided by dpi gives inches.
