@@ -135,6 +135,21 @@ namespace EldeVel.Model.Dialogs
             }
         }
 
+        /// <summary>
+        /// Mono's RichTextBox never raises ContentsResized (Windows raises it as the text grows), so a box
+        /// shown on the screen raises it here as its text changes, with the height from the first
+        /// character's top to the bottom of the last line.
+        /// </summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (IsHandleCreated)
+            {
+                int height = GetPositionFromCharIndex(TextLength).Y - GetPositionFromCharIndex(0).Y + (SelectionFont ?? Font).Height;
+                OnContentsResized(new ContentsResizedEventArgs(new Rectangle(0, 0, ClientSize.Width, height)));
+            }
+        }
+
         #endregion
 
         #region "Private methods"
