@@ -101,9 +101,66 @@ namespace EldeVel.Model.Dialogs
             }
         }
 
+        /// <summary>
+        /// Mono's RichTextBox walks back over wrapped lines to the selection's paragraph start and, in a
+        /// first paragraph that wraps, steps past line 1 (NullReferenceException in Document.ParagraphStart)
+        /// once the selection starts on its second line. That paragraph starts at 0, so there the selection
+        /// is widened to 0 for the read or write, then put back.
+        /// </summary>
+        public new HorizontalAlignment SelectionAlignment
+        {
+            get
+            {
+                try
+                {
+                    return base.SelectionAlignment;
+                }
+                catch (NullReferenceException)
+                {
+                    HorizontalAlignment align = HorizontalAlignment.Left;
+                    FromFirstParagraph(delegate { align = base.SelectionAlignment; });
+                    return align;
+                }
+            }
+            set
+            {
+                try
+                {
+                    base.SelectionAlignment = value;
+                }
+                catch (NullReferenceException)
+                {
+                    FromFirstParagraph(delegate { base.SelectionAlignment = value; });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Mono's RichTextBox never raises ContentsResized (Windows raises it as the text grows), so a box
+        /// shown on the screen raises it here as its text changes, with the height from the first
+        /// character's top to the bottom of the last line.
+        /// </summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (IsHandleCreated)
+            {
+                int height = GetPositionFromCharIndex(TextLength).Y - GetPositionFromCharIndex(0).Y + (SelectionFont ?? Font).Height;
+                OnContentsResized(new ContentsResizedEventArgs(new Rectangle(0, 0, ClientSize.Width, height)));
+            }
+        }
+
         #endregion
 
         #region "Private methods"
+
+        private void FromFirstParagraph(MethodInvoker access)
+        {
+            int start = SelectionStart, length = SelectionLength;
+            Select(0, start + length);
+            access();
+            Select(start, length);
+        }
 
         /// <summary>
         /// Converts pixels to twips at 1440 per inch, since pixels divided by dpi gives inches.
