@@ -18,14 +18,9 @@ namespace EldeVel.Tests
         {
             get
             {
-                MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
-                if (form == null)
-                {
-                    form = new MainForm("", false, Point.Empty);
-                    form.Show();
-                    Pump(300);
-                }
-                return form;
+                // The one main form of the run, made by MainFormTests (a second form would take the services over).
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(MainFormTests).TypeHandle);
+                return Application.OpenForms.OfType<MainForm>().First();
             }
         }
 

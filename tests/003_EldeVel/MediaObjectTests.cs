@@ -24,13 +24,9 @@ namespace EldeVel.Tests
         [Fact]
         public void Insert_VideoFileIsPlacedAndTheMediaSubmenuFollowsItsSelection()
         {
-            MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
-            if (form == null)
-            {
-                form = new MainForm("", false, Point.Empty);
-                form.Show();
-                Pump(300);
-            }
+            // The one main form of the run, made by MainFormTests (a second form would take the services over).
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(MainFormTests).TypeHandle);
+            MainForm form = Application.OpenForms.OfType<MainForm>().First();
             EBConfigManager.Instance().GetProperties().VideoControl = "1";
             string avi = Path.Combine(Path.GetTempPath(), "eldevel-media-" + Path.GetRandomFileName() + ".avi");
             File.WriteAllBytes(avi, new byte[] { 0x52, 0x49, 0x46, 0x46, 4, 0, 0, 0, 0x41, 0x56, 0x49, 0x20 });
