@@ -15,6 +15,9 @@ using Pen = EldeVel.Model.Drawn.Pen;
 using Text = EldeVel.Model.Drawn.Text;
 using Group = EldeVel.Model.Drawn.Group;
 
+// The tests draw text and share the model's services: fontconfig's font matching is not safe from two threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EldeVelGraphics.Tests
 {
     /// <summary>
