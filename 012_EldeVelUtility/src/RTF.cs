@@ -62,11 +62,13 @@ namespace EldeVel.Utility
 			Size proposed = new Size(int.MaxValue, int.MaxValue);
 			if (pWidthLimit > 0)
 			{
+				// TextRenderer wraps inside its padding, so the padding is added for the text to wrap
+				// at the limit itself, as the box does; the size stays within the limit.
 				flags |= TextFormatFlags.WordBreak;
-				proposed.Width = pWidthLimit;
+				proposed.Width = pWidthLimit + TextRenderer.MeasureText(" ", font).Width - TextRenderer.MeasureText(" ", font, proposed, TextFormatFlags.NoPadding).Width;
 			}
 			Size size = TextRenderer.MeasureText(text, font, proposed, flags);
-			if (pFixedWidth && pWidthLimit > 0)
+			if (pWidthLimit > 0 && (pFixedWidth || size.Width > pWidthLimit))
 				size.Width = pWidthLimit;
 			return size;
 		}

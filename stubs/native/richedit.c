@@ -75,8 +75,9 @@ static void char_at(void *control, void *select, int i, void **font, uint32_t *c
  * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers), and returns
  * the index of the first character that does not fit. Each character keeps its own font and
  * colour: a line holds the pieces (a word with its spaces, in one font and colour) that fit the
- * width, set on the line's bottom. Managed objects are held only while the thread stays
- * GC-unsafe, so that the collector sees them here. */
+ * width, the spaces that end it left out of the fit as the editor leaves them, set on the line's
+ * bottom. Managed objects are held only while the thread stays GC-unsafe, so that the collector
+ * sees them here. */
 __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr_t render, const FORMATRANGE *fr)
 {
     void *mark, *cookie = mono_threads_enter_gc_unsafe_region(&mark);
@@ -84,7 +85,7 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
     void *select = control ? mono_class_get_method_from_name(mono_class_from_name(mono_image_loaded("System.Windows.Forms"), "System.Windows.Forms", "TextBoxBase"), "Select", 2) : NULL;
     float left = fr->rc.left / 15.f, y = fr->rc.top / 15.f;
     RectF far = { 0, 0, 100000, 100000 }, at, box;
-    int start = fr->cpMin, end, i, k, n, fitted, lines, selection[2];
+    int start = fr->cpMin, end, i, k, n, t, fitted, lines, selection[2];
     uint32_t *colors;
     const uint16_t space = ' ', *s;
     if (select && (text = get(control, "Text")) && (from = get(control, "SelectionStart")) && (length = get(control, "SelectionLength"))
@@ -103,8 +104,10 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
             float x = left, line = 0;
             for (k = start; k < end && s[k] != '\n'; k = n) {
                 for (n = k + 1; n < end && s[n] != '\n' && fonts[n] == fonts[k] && colors[n] == colors[k] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
-                GdipMeasureString(g, s + k, n - k, fonts[k], &far, format, &box, &fitted, &lines);
+                for (t = n; t > k + 1 && s[t - 1] == ' '; t--) {}
+                GdipMeasureString(g, s + k, t - k, fonts[k], &far, format, &box, &fitted, &lines);
                 if (x > left && x + box.w > fr->rc.right / 15.f) break;
+                GdipMeasureString(g, s + k, n - k, fonts[k], &far, format, &box, &fitted, &lines);
                 x += box.w;
                 line = box.h > line ? box.h : line;
             }
