@@ -37,6 +37,7 @@ int GdipDrawString(void *graphics, const uint16_t *s, int length, void *font, co
 int GdipCreateSolidFill(uint32_t argb, void **brush);
 int GdipDeleteBrush(void *brush);
 int GdipDeleteGraphics(void *graphics);
+int GdipCreateFromHDC(void *dc, void **graphics);
 int GdipCreateStringFormat(int flags, int language, void **format);
 int GdipDeleteStringFormat(void *format);
 
@@ -72,7 +73,8 @@ static void char_at(void *control, void *select, int i, void **font, uint32_t *c
 }
 
 /* Draws (render != 0) or only measures the characters cpMin to cpMax (-1: the end) in rc, which
- * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers), and returns
+ * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers; the text is
+ * measured in those units unscaled, as the editor measures it, whatever the DC's scale), and returns
  * the index of the first character that does not fit. Each character keeps its own font and
  * colour: a line holds the pieces (a word with its spaces, in one font and colour) that fit the
  * width, the spaces that end it left out of the fit as the editor leaves them, set on the line's
@@ -81,7 +83,7 @@ static void char_at(void *control, void *select, int i, void **font, uint32_t *c
 __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr_t render, const FORMATRANGE *fr)
 {
     void *mark, *cookie = mono_threads_enter_gc_unsafe_region(&mark);
-    void *control = control_of(window), *text, *from, *length, *exc = NULL, *g = NULL, *format = NULL, *brush, **fonts;
+    void *control = control_of(window), *text, *from, *length, *exc = NULL, *g = NULL, *m = NULL, *format = NULL, *brush, **fonts;
     void *select = control ? mono_class_get_method_from_name(mono_class_from_name(mono_image_loaded("System.Windows.Forms"), "System.Windows.Forms", "TextBoxBase"), "Select", 2) : NULL;
     float left = fr->rc.left / 15.f, y = fr->rc.top / 15.f;
     RectF far = { 0, 0, 100000, 100000 }, at, box;
@@ -89,7 +91,8 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
     uint32_t *colors;
     const uint16_t space = ' ', *s;
     if (select && (text = get(control, "Text")) && (from = get(control, "SelectionStart")) && (length = get(control, "SelectionLength"))
-        && (g = logical_graphics(fr->hdc)) && !GdipCreateStringFormat(0x1800 /* no wrap, trailing spaces measured */, 0, &format)) {
+        && !GdipCreateFromHDC(fr->hdc, &m) && (g = logical_graphics(fr->hdc))
+        && !GdipCreateStringFormat(0x1800 /* no wrap, trailing spaces measured */, 0, &format)) {
         void *args[] = { &selection[0], &selection[1] };
         selection[0] = *(int *)mono_object_unbox(from);
         selection[1] = *(int *)mono_object_unbox(length);
@@ -105,17 +108,17 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
             for (k = start; k < end && s[k] != '\n'; k = n) {
                 for (n = k + 1; n < end && s[n] != '\n' && fonts[n] == fonts[k] && colors[n] == colors[k] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
                 for (t = n; t > k + 1 && s[t - 1] == ' '; t--) {}
-                GdipMeasureString(g, s + k, t - k, fonts[k], &far, format, &box, &fitted, &lines);
+                GdipMeasureString(m, s + k, t - k, fonts[k], &far, format, &box, &fitted, &lines);
                 if (x > left && x + box.w > fr->rc.right / 15.f) break;
-                GdipMeasureString(g, s + k, n - k, fonts[k], &far, format, &box, &fitted, &lines);
+                GdipMeasureString(m, s + k, n - k, fonts[k], &far, format, &box, &fitted, &lines);
                 x += box.w;
                 line = box.h > line ? box.h : line;
             }
-            if (line == 0 && !GdipMeasureString(g, &space, 1, fonts[start], &far, format, &box, &fitted, &lines)) line = box.h;
+            if (line == 0 && !GdipMeasureString(m, &space, 1, fonts[start], &far, format, &box, &fitted, &lines)) line = box.h;
             if (y + line > fr->rc.bottom / 15.f) break;
             for (i = start, x = left; render && i < k; i = n, x += box.w) {
                 for (n = i + 1; n < k && fonts[n] == fonts[i] && colors[n] == colors[i] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
-                GdipMeasureString(g, s + i, n - i, fonts[i], &far, format, &box, &fitted, &lines);
+                GdipMeasureString(m, s + i, n - i, fonts[i], &far, format, &box, &fitted, &lines);
                 at = (RectF){ x, y + line - box.h, far.w, far.h };
                 if (!GdipCreateSolidFill(colors[i], &brush)) {
                     GdipDrawString(g, s + i, n - i, fonts[i], &at, format, brush);
@@ -130,6 +133,7 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
     }
     if (format) GdipDeleteStringFormat(format);
     if (g) GdipDeleteGraphics(g);
+    if (m) GdipDeleteGraphics(m);
     mono_threads_exit_gc_unsafe_region(cookie, &mark);
     return g ? start : 0;
 }
