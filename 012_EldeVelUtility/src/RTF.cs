@@ -39,9 +39,13 @@ namespace EldeVel.Utility
 			}
 		}
 
+		/// <summary>
+		/// The box's text as the box wraps it: Mono's text box moves a word down once its right edge
+		/// passes 5 pixels short of the box's width (a word that ends there stays, hence 4).
+		/// </summary>
 		public static Size ActualSize(RichTextBox pBox)
 		{
-			return Measure(pBox, false, false, pBox.WordWrap ? pBox.ClientSize.Width : 0);
+			return Measure(pBox, false, false, pBox.WordWrap ? pBox.ClientSize.Width - 4 : 0);
 		}
 
 		private static Size Measure(RichTextBox pBox, bool pFixedWidth, bool pCountLastEmptyLine, int pWidthLimit)
