@@ -39,9 +39,13 @@ namespace EldeVel.Utility
 			}
 		}
 
+		/// <summary>
+		/// The box's text as the box wraps it: Mono's text box moves a word down once its right edge
+		/// passes 5 pixels short of the box's width (a word that ends there stays, hence 4).
+		/// </summary>
 		public static Size ActualSize(RichTextBox pBox)
 		{
-			return Measure(pBox, false, false, pBox.WordWrap ? pBox.ClientSize.Width : 0);
+			return Measure(pBox, false, false, pBox.WordWrap ? pBox.ClientSize.Width - 4 : 0);
 		}
 
 		private static Size Measure(RichTextBox pBox, bool pFixedWidth, bool pCountLastEmptyLine, int pWidthLimit)
@@ -62,11 +66,13 @@ namespace EldeVel.Utility
 			Size proposed = new Size(int.MaxValue, int.MaxValue);
 			if (pWidthLimit > 0)
 			{
+				// TextRenderer wraps inside its padding, so the padding is added for the text to wrap
+				// at the limit itself, as the box does; the size stays within the limit.
 				flags |= TextFormatFlags.WordBreak;
-				proposed.Width = pWidthLimit;
+				proposed.Width = pWidthLimit + TextRenderer.MeasureText(" ", font).Width - TextRenderer.MeasureText(" ", font, proposed, TextFormatFlags.NoPadding).Width;
 			}
 			Size size = TextRenderer.MeasureText(text, font, proposed, flags);
-			if (pFixedWidth && pWidthLimit > 0)
+			if (pWidthLimit > 0 && (pFixedWidth || size.Width > pWidthLimit))
 				size.Width = pWidthLimit;
 			return size;
 		}
