@@ -120,9 +120,6 @@ namespace EldeVel.Model.Commands
                     return selection != null && p.Arg is ShadeType ? new ChangeShadeCommand(selection, (ShadeType)p.Arg, page) : null;
                 case CommandType.AutoShapeText:
                     return selection != null ? new CreateAutoShapeTextCommand(page, selection, p.View, p.Engine, p.Controller) : null;
-            }
-            switch (p.Type)
-            {
                 // The cloner and a drag of an object with the clone key: the argument is the ID of
                 // the selection or of the one object cloned.
                 case CommandType.CloneSelection:
