@@ -13,13 +13,17 @@ using Xunit;
 using Pen = EldeVel.Model.Drawn.Pen;
 using Utility = EldeVel.DocumentLoadSave.Utility;
 
+// The model's service manager is one for the process: the test classes of this assembly take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EldeVelDocumentLoadSave.Tests
 {
-    public class AttachmentListTests : IDisposable
+    /// <summary>Links of a page object to an attachment of the book, saved and opened again.</summary>
+    public class LinkedAttachmentTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-        public AttachmentListTests()
+        public LinkedAttachmentTests()
         {
             ServiceManager.Initialize(new TestServices());
             Directory.CreateDirectory(m_Dir);
@@ -28,6 +32,19 @@ namespace EldeVelDocumentLoadSave.Tests
         public void Dispose()
         {
             Directory.Delete(m_Dir, true);
+        }
+
+        /// <summary>A book of one page whose pen links (as pLinkType) to the file, attached to the book.</summary>
+        private static Document BookWithLinkedPen(string pFile, LinkType pLinkType)
+        {
+            var book = new Document();
+            var page = new Page();
+            var pen = new Pen();
+            pen.Points = new List<PointF> { new PointF(1, 2), new PointF(9, 3) };
+            pen.Link = new Link(pLinkType, book.AddAttachment(pFile));
+            page.Add(pen);
+            book.AddPage(page);
+            return book;
         }
 
         private Document SaveAndOpen(Document book, string name)
@@ -41,6 +58,21 @@ namespace EldeVelDocumentLoadSave.Tests
         }
 
         /// <summary>
+        /// A sound attached in the attachments pane and linked to an object there (MediaObject) is saved,
+        /// opened again, and comes back as the audio link that the link plays (AudioFile), with its sound.
+        /// </summary>
+        [Fact]
+        public void AudioLinkToAnAttachmentSurvivesSaveAndOpen()
+        {
+            string sound = Path.Combine(m_Dir, "beep.wav");
+            File.WriteAllBytes(sound, new byte[] { 82, 73, 70, 70, 1, 2, 3, 4 });
+            Document loaded = SaveAndOpen(BookWithLinkedPen(sound, LinkType.MediaObject), "book.peb");
+            Link link = loaded.Pages[0][0].Link;
+            Assert.Equal(LinkType.AudioFile, link.LinkType);
+            Assert.Equal(File.ReadAllBytes(sound), File.ReadAllBytes(((Attachment)link.LinkObject).Source.GetBLOBName()));
+        }
+
+        /// <summary>
         /// A file in the attachments pane that an object links to (Format > Link > CurrentAttachments) is
         /// one attachment of the book, saved and opened twice, and the link points at that one.
         /// </summary>
@@ -49,15 +81,7 @@ namespace EldeVelDocumentLoadSave.Tests
         {
             string picture = Path.Combine(m_Dir, "red.png");
             File.WriteAllBytes(picture, new byte[] { 137, 80, 78, 71, 1, 2, 3 });
-            var book = new Document();
-            var page = new Page();
-            var pen = new Pen();
-            pen.Points = new List<PointF> { new PointF(1, 2), new PointF(9, 3) };
-            pen.Link = new Link(LinkType.Attachment, book.AddAttachment(picture));
-            page.Add(pen);
-            book.AddPage(page);
-
-            Document loaded = SaveAndOpen(SaveAndOpen(book, "first.peb"), "second.peb");
+            Document loaded = SaveAndOpen(SaveAndOpen(BookWithLinkedPen(picture, LinkType.Attachment), "first.peb"), "second.peb");
             Assert.Single(loaded.Attachments);
             Assert.Same(loaded.Attachments[0], loaded.Pages[0][0].Link.LinkObject);
         }
