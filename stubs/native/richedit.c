@@ -72,6 +72,15 @@ static void char_at(void *control, void *select, int i, void **font, uint32_t *c
     *color = c ? *(uint32_t *)mono_object_unbox(c) : 0xFF000000u;
 }
 
+/* The end of the piece that starts at i: a word with the spaces after it, in one font and colour,
+ * before end or a line break. */
+static int piece_end(const uint16_t *s, void *const *fonts, const uint32_t *colors, int i, int end)
+{
+    int n = i + 1;
+    while (n < end && s[n] != '\n' && fonts[n] == fonts[i] && colors[n] == colors[i] && (s[n - 1] != ' ' || s[n] == ' ')) n++;
+    return n;
+}
+
 /* Draws (render != 0) or only measures the characters cpMin to cpMax (-1: the end) in rc, which
  * is in twips of the DC's logical units at 96 per inch (as GetDeviceCaps answers; the text is
  * measured in those units unscaled, as the editor measures it, whatever the DC's scale), and returns
@@ -106,7 +115,7 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
         while (start < end) {
             float x = left, line = 0;
             for (k = start; k < end && s[k] != '\n'; k = n) {
-                for (n = k + 1; n < end && s[n] != '\n' && fonts[n] == fonts[k] && colors[n] == colors[k] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
+                n = piece_end(s, fonts, colors, k, end);
                 for (t = n; t > k + 1 && s[t - 1] == ' '; t--) {}
                 GdipMeasureString(m, s + k, t - k, fonts[k], &far, format, &box, &fitted, &lines);
                 if (x > left && x + box.w > fr->rc.right / 15.f) break;
@@ -117,7 +126,7 @@ __attribute__((visibility("hidden"))) intptr_t format_range(void *window, intptr
             if (line == 0 && !GdipMeasureString(m, &space, 1, fonts[start], &far, format, &box, &fitted, &lines)) line = box.h;
             if (y + line > fr->rc.bottom / 15.f) break;
             for (i = start, x = left; render && i < k; i = n, x += box.w) {
-                for (n = i + 1; n < k && fonts[n] == fonts[i] && colors[n] == colors[i] && (s[n - 1] != ' ' || s[n] == ' '); n++) {}
+                n = piece_end(s, fonts, colors, i, k);
                 GdipMeasureString(m, s + i, n - i, fonts[i], &far, format, &box, &fitted, &lines);
                 at = (RectF){ x, y + line - box.h, far.w, far.h };
                 if (!GdipCreateSolidFill(colors[i], &brush)) {
