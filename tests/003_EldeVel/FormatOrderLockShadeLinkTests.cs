@@ -11,6 +11,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
 using Xunit;
+using static EldeVel.Tests.MainFormTests;
 
 namespace EldeVel.Tests
 {
@@ -29,18 +30,6 @@ namespace EldeVel.Tests
         private static IGuiCommandManager Menu
         {
             get { return ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager; }
-        }
-
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
-                Application.DoEvents();
-        }
-
-        private static void Run(GuiCommandType type)
-        {
-            Menu.GetCommand(type).Execute();
-            Pump(100);
         }
 
         /// <summary>A new book with strokes drawn one under another by the black, red and blue pens (one pen's strokes
@@ -161,16 +150,6 @@ namespace EldeVel.Tests
             Pump(100);
             Assert.Same(attachment, stroke.Link.LinkObject);
             Assert.Equal(count, Controller.GetDocument().Attachments.Count);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Controls(child))
-                    yield return grandChild;
-            }
         }
     }
 }

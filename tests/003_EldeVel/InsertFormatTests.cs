@@ -8,6 +8,7 @@ using EldeVel;
 using EldeVel.Model.Drawn;
 using EldeVel.Model.SingletonRepository;
 using Xunit;
+using static EldeVel.Tests.MainFormTests;
 
 namespace EldeVel.Tests
 {
@@ -22,12 +23,6 @@ namespace EldeVel.Tests
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(MainFormTests).TypeHandle);
                 return Application.OpenForms.OfType<MainForm>().First();
             }
-        }
-
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
-                Application.DoEvents();
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace EldeVel.Tests
             return form;
         }
 
-        private static void Pump(int milliseconds)
+        internal static void Pump(int milliseconds)
         {
             for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
                 Application.DoEvents();
@@ -47,7 +47,7 @@ namespace EldeVel.Tests
         private static readonly System.Collections.Generic.List<IDisposable> Answers = new System.Collections.Generic.List<IDisposable>();
 
         /// <summary>Runs the command as its menu item does; the user's answers queued for it end with it.</summary>
-        private static void Run(GuiCommandType type, object argument = null)
+        internal static void Run(GuiCommandType type, object argument = null)
         {
             IGuiCommand command = ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(type);
             if (argument == null)
@@ -60,7 +60,7 @@ namespace EldeVel.Tests
         }
 
         /// <summary>Acts on the first control of type T that a dialog of the next command shows and that fits.</summary>
-        private static void OnDialog<T>(Func<T, bool> fits, Action<Form, T> act) where T : Control
+        internal static void OnDialog<T>(Func<T, bool> fits, Action<Form, T> act) where T : Control
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += delegate
@@ -96,7 +96,7 @@ namespace EldeVel.Tests
             });
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        internal static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
         {
             foreach (Control child in parent.Controls)
             {

@@ -9,18 +9,13 @@ using EldeVel.Model.Drawn;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.View;
 using Xunit;
+using static EldeVel.Tests.MainFormTests;
 
 namespace EldeVel.Tests
 {
     /// <summary>Insert > Tpfmedia and the media submenu of the object's context menu.</summary>
     public class MediaObjectTests
     {
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
-                Application.DoEvents();
-        }
-
         [Fact]
         public void Insert_VideoFileIsPlacedAndTheMediaSubmenuFollowsItsSelection()
         {

@@ -13,6 +13,7 @@ using EldeVel.Model.Interface;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
 using Xunit;
+using static EldeVel.Tests.MainFormTests;
 
 namespace EldeVel.Tests
 {
@@ -34,49 +35,6 @@ namespace EldeVel.Tests
         private static IController Controller
         {
             get { return Form == null ? null : ServiceManager.GetController(); }
-        }
-
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(10))
-                Application.DoEvents();
-        }
-
-        private static void Run(GuiCommandType type)
-        {
-            ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(type).Execute();
-            Pump(100);
-        }
-
-        /// <summary>Answers the next modal dialog that holds a control of type T that fits.</summary>
-        private static System.Windows.Forms.Timer OnDialog<T>(Func<T, bool> fits, Action<Form, T> act) where T : Control
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
-                {
-                    T control = Controls(dialog).OfType<T>().FirstOrDefault(fits);
-                    if (control != null)
-                    {
-                        timer.Stop();
-                        act(dialog, control);
-                        return;
-                    }
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Controls(child))
-                    yield return grandChild;
-            }
         }
 
         private static MenuItem PageMenuItem(string text)
@@ -103,8 +61,8 @@ namespace EldeVel.Tests
             FileOperation.CreateNewDocument(Controller);
             Directory.CreateDirectory(m_Dir);
             string book = Path.Combine(m_Dir, "book1" + EBConfigManager.Instance().GetProperties().PEBXextension);
-            using (OnDialog<ComboBox>(c => c.DropDownStyle == ComboBoxStyle.DropDown, (d, c) => { c.Text = book; d.AcceptButton.PerformClick(); }))
-                Run(GuiCommandType.FileSaveAs);
+            OnDialog<ComboBox>(c => c.DropDownStyle == ComboBoxStyle.DropDown, (d, c) => { c.Text = book; d.AcceptButton.PerformClick(); });
+            Run(GuiCommandType.FileSaveAs);
             byte[] savedAs = File.ReadAllBytes(book);
             Run(GuiCommandType.AddNewPage);
             Run(GuiCommandType.FileSave);
@@ -120,8 +78,8 @@ namespace EldeVel.Tests
             Assert.False(Form.GetMainControl().IsDualMode);
             MenuItem delete = PageMenuItem(Locale.DeleteCurrentPage);
             Assert.True(delete.Enabled);
-            using (OnDialog<Button>(b => b.Text.Replace("&", "") == "Yes", (d, b) => b.PerformClick()))
-                delete.PerformClick();
+            OnDialog<Button>(b => b.Text.Replace("&", "") == "Yes", (d, b) => b.PerformClick());
+            delete.PerformClick();
             Pump(100);
             Assert.Equal(1, Controller.GetPagesCount());
         }
