@@ -56,7 +56,7 @@ namespace EldeVel.Tests
         }
 
         [Fact]
-        public void File_SaveAfterSaveAsWritesTheSavedAsBook()
+        public void File_SaveAfterSaveAsWritesTheSavedAsBookAndMarksItSaved()
         {
             FileOperation.CreateNewDocument(Controller);
             Directory.CreateDirectory(m_Dir);
@@ -67,6 +67,7 @@ namespace EldeVel.Tests
             Run(GuiCommandType.AddNewPage);
             Run(GuiCommandType.FileSave);
             Assert.NotEqual(savedAs, File.ReadAllBytes(book));
+            Assert.True(Controller.GetDocument().FileSaved);
             Directory.Delete(m_Dir, true);
         }
 

@@ -65,6 +65,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
             }
             if (result == 0)
             {
+                document.FileSaved = true;
                 FileOperation.CloseNewIndex();
                 m_MainForm.MainFormMenu.AddFilenameToRecentFilesMenu(fileName);
             }
