@@ -96,6 +96,8 @@ namespace EldeVel
         {
             navigator = pNavigator;
             ServiceManager.GetController().AddModelChangedListener(this);
+            // The zoom menu marks the preset of each new zoom.
+            m_ZoomMenuListener.Add(MenuController.GetInstance());
             graphicsViewLeft.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
             graphicsViewRight.GetSelection().SelectionChanged += GraphicsView_SelectionChanged;
             graphicsViewLeft.AddDragDropListener(this);

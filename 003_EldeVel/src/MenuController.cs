@@ -20,7 +20,7 @@ namespace EldeVel
     /// Single shared builder of the app's pop-up menus. The menu objects are created once and then
     /// cleared and refilled on each redraw.
     /// </summary>
-    public sealed class MenuController : IDisposable
+    public sealed class MenuController : IDisposable, IMenuListener
     {
         private IController m_Presenter;
         private readonly ContextMenu m_LineMenu;
@@ -201,6 +201,30 @@ namespace EldeVel
 
 
 
+
+        #region IMenuListener Members
+
+        /// <summary>The program shows no status bar: the pointer's position is shown nowhere.</summary>
+        public void UpdateStatusBarPanel(int x, int y)
+        {
+        }
+
+        /// <summary>
+        /// Marks the zoom preset that matches the new zoom, none when none does; int.MaxValue
+        /// stands for page width and int.MinValue for the entire page. A preset checked at its own
+        /// zoom does not zoom again.
+        /// </summary>
+        public void ZoomChanged(int newZoom)
+        {
+            GuiCommandType preset = newZoom == int.MaxValue ? GuiCommandType.FitToWidth : GuiCommandType.FitToPage;
+            if (newZoom != int.MaxValue && newZoom != int.MinValue && !Enum.TryParse("Zoom" + newZoom, out preset))
+                preset = GuiCommandType.None;
+            // The presets form one radio group, the one Zoom100 belongs to.
+            foreach (AbstractGuiRadioCommand command in ((AbstractGuiRadioCommand)this.GetGuiManager().GetCommand(GuiCommandType.Zoom100)).GroupParent.CommandList)
+                command.Checked = command.Type == preset;
+        }
+
+        #endregion
 
         public ContextMenu FullscreenToolbarsMenu
         {
