@@ -82,6 +82,34 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 		protected abstract byte[] GetBitmapScreenShotStream(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode);
 		protected abstract System.Drawing.Size GetMediaControlSize(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode);
 
+		/// <summary>
+		/// Gives the object its file from the book and then, as for a newly inserted one, its
+		/// control at the saved size. Where no control can be had, the object fails as a media
+		/// object, which the page list replaces with a link to its file.
+		/// </summary>
+		protected override T BuildObjectInternal(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode, string pBlobObjectHash)
+		{
+			T oResult = base.BuildObjectInternal(pBuilderArgs, pNode, pBlobObjectHash);
+			oResult.FileName = pBuilderArgs.CorrectedFiles[GetChildNodeStringValue(pNode, "m_pFileNameXML")];
+			oResult.Source = BLOBSourceManager.GetBlobSource(oResult.FileName, pBlobObjectHash, GetDXScreenShotStream(oResult.FileName + ".tmb"), false);
+			byte[] oScreenShot = GetBitmapScreenShotStream(pBuilderArgs, pNode);
+			Flash oFlash = oResult as Flash;
+			if (oFlash != null && oScreenShot != null && oScreenShot.Length > 0)
+				oFlash.BitmapScreenShot = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(oScreenShot));
+			oResult.MediaControlSize = GetMediaControlSize(pBuilderArgs, pNode);
+			try
+			{
+				CanCreateMediaObject();
+				oResult.CreateControl();
+			}
+			catch (Exception ex)
+			{
+				throw new Exceptions.MediaObjectBuildFailedException("Failed to build media object", ex, oResult.Source, oResult.Position);
+			}
+			oResult.Loop = GetChildNodeBooleanValue(pNode, "m_bLoop");
+			return oResult;
+		}
+
 		protected override T CreateInstance()
 		{
 			return new T();
