@@ -3,9 +3,10 @@
  * BuildObjectInternal, then reads its own child elements into the instance that the base returned.
  * The property-object layer sets flips, properties, link, shade, lock mode, position, scale, angle
  * and ids. Rectangle and textual builders add their corner points and flips. BLOB builders read an
- * optional hash, and media builders declare screenshot and control-size hooks. DocumentBuilder
- * reads the attachment list, then the page list, with arguments derived from the new document,
- * then gives each page a distinct IDClip.
+ * optional hash, and media builders give the object its file, saved control size, loop and
+ * control, through screenshot and control-size hooks. DocumentBuilder reads the attachment list,
+ * then the page list, with arguments derived from the new document, then gives each page a
+ * distinct IDClip.
  */
 using System;
 using System.Collections.Generic;
