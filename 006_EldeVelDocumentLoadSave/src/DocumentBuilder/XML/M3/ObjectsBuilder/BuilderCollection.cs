@@ -3,9 +3,10 @@
  * BuildObjectInternal, then reads its own child elements into the instance that the base returned.
  * The property-object layer sets flips, properties, link, shade, lock mode, position, scale, angle
  * and ids. Rectangle and textual builders add their corner points and flips. BLOB builders read an
- * optional hash, and media builders declare screenshot and control-size hooks. DocumentBuilder
- * reads the attachment list, then the page list, with arguments derived from the new document,
- * then gives each page a distinct IDClip.
+ * optional hash, and media builders give the object its file, saved control size, loop and
+ * control, through screenshot and control-size hooks. DocumentBuilder reads the attachment list,
+ * then the page list, with arguments derived from the new document, then gives each page a
+ * distinct IDClip.
  */
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,34 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 		protected abstract void CanCreateMediaObject();
 		protected abstract byte[] GetBitmapScreenShotStream(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode);
 		protected abstract System.Drawing.Size GetMediaControlSize(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode);
+
+		/// <summary>
+		/// Gives the object its file from the book and then, as for a newly inserted one, its
+		/// control at the saved size. Where no control can be had, the object fails as a media
+		/// object, which the page list replaces with a link to its file.
+		/// </summary>
+		protected override T BuildObjectInternal(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode, string pBlobObjectHash)
+		{
+			T oResult = base.BuildObjectInternal(pBuilderArgs, pNode, pBlobObjectHash);
+			oResult.FileName = pBuilderArgs.CorrectedFiles[GetChildNodeStringValue(pNode, "m_pFileNameXML")];
+			oResult.Source = BLOBSourceManager.GetBlobSource(oResult.FileName, pBlobObjectHash, GetDXScreenShotStream(oResult.FileName + ".tmb"), false);
+			byte[] oScreenShot = GetBitmapScreenShotStream(pBuilderArgs, pNode);
+			Flash oFlash = oResult as Flash;
+			if (oFlash != null && oScreenShot != null && oScreenShot.Length > 0)
+				oFlash.BitmapScreenShot = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(oScreenShot));
+			oResult.MediaControlSize = GetMediaControlSize(pBuilderArgs, pNode);
+			try
+			{
+				CanCreateMediaObject();
+				oResult.CreateControl();
+			}
+			catch (Exception ex)
+			{
+				throw new Exceptions.MediaObjectBuildFailedException("Failed to build media object", ex, oResult.Source, oResult.Position);
+			}
+			oResult.Loop = GetChildNodeBooleanValue(pNode, "m_bLoop");
+			return oResult;
+		}
 
 		protected override T CreateInstance()
 		{
