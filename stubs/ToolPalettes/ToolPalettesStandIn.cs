@@ -1,7 +1,9 @@
 // Stand-in for the tool palettes window (005's ToolPalettesForm), which is WPF and cannot run under
 // Mono. The programs' service factories hand it in there, so that the WinForms jobs run without
-// the palettes: it shows no palette, consumes no pen or mouse event and holds no window.
+// the palettes: it shows no palette, consumes no pen or mouse event and holds no window. Each
+// person gets a plain palette stand-in (ToolPaletteStandIn) for the commands that ask for theirs.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,6 +16,8 @@ namespace EldeVel.Stubs
 {
     public class ToolPalettesStandIn : IToolPalettesForm
     {
+        private readonly Dictionary<uint, IToolPalette> m_Palettes = new Dictionary<uint, IToolPalette>();
+
         /// <summary>True where WPF cannot run (Mono), the one place the stand-in is used.</summary>
         public static bool IsNeeded
         {
@@ -37,7 +41,14 @@ namespace EldeVel.Stubs
         public void HideAllToolPalettes() { }
         public void SendToFront() { }
         public void UpdateToolVariantImages(IPerson person, AbstractProfiler profile, GuiCommandType guiCommandType) { }
-        public IToolPalette GetPersonToolPalette(uint personId) { return null; }
-        public IToolPalette GetPersonToolPalette(uint personId, bool needCreate) { return null; }
+        public IToolPalette GetPersonToolPalette(uint personId) { return GetPersonToolPalette(personId, true); }
+
+        public IToolPalette GetPersonToolPalette(uint personId, bool needCreate)
+        {
+            IToolPalette palette;
+            if (!m_Palettes.TryGetValue(personId, out palette))
+                m_Palettes[personId] = palette = new ToolPaletteStandIn();
+            return palette;
+        }
     }
 }

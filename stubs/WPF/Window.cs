@@ -1,4 +1,4 @@
-// Stand-in for WPF's PresentationFramework, which Mono does not have (Window, Control and MessageBox only). The WinForms programs load
+// Stand-in for WPF's PresentationFramework, which Mono does not have (Window, ResourceDictionary, Control and MessageBox only). The WinForms programs load
 // classes whose fields or bases are WPF windows (the settings and palette windows of the tool
 // palettes) on their start; this assembly lets those classes load under Mono. It holds no WPF:
 // opening one of those windows still fails here, which is where the WPF jobs are followed through
@@ -11,6 +11,10 @@ using System.Reflection;
 namespace System.Windows
 {
     public class Window
+    {
+    }
+
+    public class ResourceDictionary
     {
     }
 
