@@ -263,9 +263,11 @@ namespace EldeVel.Controller
 						case GuiCommandType.Text:
 							SelectTextTool();
 							break;
-						// RunTools applies no mode or factory, yet the tool is still stored and
-						// SelectedToolChanged is still raised below.
+						// RunTools and ClearAll (a palette tool command that clears the page) apply
+						// no mode or factory, yet the tool is still stored and SelectedToolChanged is
+						// still raised below.
 						case GuiCommandType.RunTools:
+						case GuiCommandType.ClearAll:
 							break;
 						case GuiCommandType.Lasso:
 							SimpleToolSelect(PresenterMode.TextRecognition);
