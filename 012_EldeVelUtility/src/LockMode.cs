@@ -13,9 +13,6 @@ namespace EldeVel.Utility
         FullManipulationsGroup,
         HorizontalVerticalEditLocked,
         LockChildren,
-        NoLockMenu,
-        NoMoveResize,
-        NoResizeMove,
         OnlyHorizontalMovement,
         OnlyVerticalMovement,
         PicturesLocked,
@@ -50,5 +47,9 @@ namespace EldeVel.Utility
         TEACHER = AllowMove,
         TYPING = AllowMoveRotate,
         Unlocked = UnLocked,
+        // The engine's names: the lock icon with the rotate handle, the lock icon alone.
+        NoLockMenu = AllowMoveRotate,
+        NoResizeMove = AllowMove,
+        NoMoveResize = LockedInPlace,
     }
 }

@@ -61,7 +61,7 @@ namespace EldeVelController.Tests
         }
     }
 
-    public class ControllerTests : IDisposable
+    public partial class ControllerTests : IDisposable
     {
         /// <summary>The main program's form, which the program's own commands are handed.</summary>
         private static readonly EldeVel.MainForm s_MainForm = new EldeVel.MainForm(string.Empty, false, Point.Empty);
