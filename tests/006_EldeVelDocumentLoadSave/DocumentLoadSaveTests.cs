@@ -62,6 +62,7 @@ namespace EldeVelDocumentLoadSave.Tests
             first.Add(new Text(new AbstractTextualObject(RTFFormater.GetRTFFromString("hello"))));
             var second = new Page();
             var square = new Square();
+            square.CreateObject();
             square.Position = new PointF(30, 40);
             second.Add(square);
             doc.AddPage(first);
@@ -87,6 +88,8 @@ namespace EldeVelDocumentLoadSave.Tests
                     Assert.Equal(((Pen)pExpected[i]).Points, ((Pen)pActual[i]).Points);
                 if (pExpected[i] is Line)
                     Assert.Equal(((Line)pExpected[i]).AbstractLine.Point2, ((Line)pActual[i]).AbstractLine.Point2);
+                if (pExpected[i] is FilledObject)
+                    Assert.Equal(((FilledObject)pExpected[i]).Path.PathPoints, ((FilledObject)pActual[i]).Path.PathPoints);
                 if (pExpected[i] is Text)
                     Assert.Equal(((Text)pExpected[i]).AbstractTextualObject.RTFText, ((Text)pActual[i]).AbstractTextualObject.RTFText);
             }

@@ -7,6 +7,8 @@ using EldeVel.DocumentLoadSave.DocumentLoad;
 using EldeVel.DocumentLoadSave.DocumentSave;
 using EldeVel.Model;
 using EldeVel.Model.Abstractions;
+using EldeVel.Model.Drawn;
+using EldeVel.Model.Settings;
 using EldeVel.Model.SingletonRepository;
 using EldeVel.Utility;
 using Xunit;
@@ -18,7 +20,7 @@ using Utility = EldeVel.DocumentLoadSave.Utility;
 
 namespace EldeVelDocumentLoadSave.Tests
 {
-    /// <summary>Links of a page object to an attachment of the book, saved and opened again.</summary>
+    /// <summary>Files a book carries (attachments that objects link to, media objects' files), saved and opened again.</summary>
     public class LinkedAttachmentTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -84,6 +86,42 @@ namespace EldeVelDocumentLoadSave.Tests
             Document loaded = SaveAndOpen(SaveAndOpen(BookWithLinkedPen(picture, LinkType.Attachment), "first.peb"), "second.peb");
             Assert.Single(loaded.Attachments);
             Assert.Same(loaded.Attachments[0], loaded.Pages[0][0].Link.LinkObject);
+        }
+
+        /// <summary>
+        /// Video and Flash objects (Insert > Tpfmedia) each come back with their player, loaded with its file
+        /// from the book, at the saved size and loop.
+        /// </summary>
+        [Fact]
+        public void VideoAndFlashComeBackWithTheirPlayers()
+        {
+            IEBProperties properties = ServiceManager.GetEBConfigManager().GetProperties();
+            properties.VideoControl = "1";
+            properties.FlashControl = "1";
+            var page = new Page();
+            foreach (string name in new[] { "clip.avi", "clip.swf" })
+            {
+                string file = Path.Combine(m_Dir, name);
+                File.WriteAllBytes(file, new byte[] { 70, 87, 83, (byte)name.Length });
+                BaseMediaObject media = name.EndsWith(".avi") ? (BaseMediaObject)new Video(file) : new Flash(file);
+                media.Source = BLOBSourceManager.GetBlobSource(file, false);
+                media.MediaControlSize = new Size(200, 150);
+                media.Loop = media is Video;
+                page.Add(media);
+            }
+            var book = new Document();
+            book.AddPage(page);
+            Document loaded = SaveAndOpen(book, "book.peb");
+            for (int i = 0; i < 2; i++)
+            {
+                var saved = (BaseMediaObject)page[i];
+                var opened = (BaseMediaObject)loaded.Pages[0][i];
+                Assert.Equal(saved.GetType(), opened.GetType());
+                Assert.NotNull(opened.MediaControl);
+                Assert.Equal(saved.MediaControlSize, opened.MediaControlSize);
+                Assert.Equal(saved.Loop, opened.Loop);
+                Assert.Equal(File.ReadAllBytes(saved.FileName), File.ReadAllBytes(opened.FileName));
+            }
         }
     }
 }
