@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using EldeVel.DrawingTool.ContextMenus;
 using EldeVel.Model;
@@ -20,7 +19,7 @@ namespace EldeVelDrawingTool.Tests
         [Fact]
         public void AllClearEmptiesThePage()
         {
-            typeof(DrawingToolTests).GetProperty("Commands", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.NotNull(DrawingToolTests.Commands);
             IController controller = ServiceManager.GetController();
             Page page = controller.ActiveView.Page;
             page.Add(new EldeVel.Model.Drawn.Pen { Points = new List<PointF> { new PointF(10, 10), new PointF(200, 120) } });

@@ -23,7 +23,7 @@ namespace EldeVelDrawingTool.Tests
         private static readonly object m_Lock = new object();
         private static DrawingToolManager m_Manager;
 
-        private static IGuiCommandManager Commands
+        internal static IGuiCommandManager Commands
         {
             get
             {

@@ -26,13 +26,7 @@ namespace EldeVelDrawingTool.Tests
     /// </summary>
     public class DrawingToolViewTests
     {
-        private static IGuiCommandManager Commands
-        {
-            get
-            {
-                return (IGuiCommandManager)typeof(DrawingToolTests).GetProperty("Commands", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            }
-        }
+        private static IGuiCommandManager Commands { get { return DrawingToolTests.Commands; } }
 
         private static IController Controller { get { return ServiceManager.GetController(); } }
 

@@ -91,7 +91,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 		protected override T BuildObjectInternal(DocumentBuilderArgs pBuilderArgs, System.Xml.XmlNode pNode, string pBlobObjectHash)
 		{
 			T oResult = base.BuildObjectInternal(pBuilderArgs, pNode, pBlobObjectHash);
-			oResult.FileName = pBuilderArgs.CorrectedFiles[GetChildNodeStringValue(pNode, "m_pFileNameXML")];
+			oResult.FileName = pBuilderArgs.CorrectedFiles[GetChildNodeStringValue(pNode, BaseMediaObjectConsts.FileNameXML)];
 			oResult.Source = BLOBSourceManager.GetBlobSource(oResult.FileName, pBlobObjectHash, GetDXScreenShotStream(oResult.FileName + ".tmb"), false);
 			byte[] oScreenShot = GetBitmapScreenShotStream(pBuilderArgs, pNode);
 			Flash oFlash = oResult as Flash;
@@ -107,7 +107,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M3.ObjectsBuilder
 			{
 				throw new Exceptions.MediaObjectBuildFailedException("Failed to build media object", ex, oResult.Source, oResult.Position);
 			}
-			oResult.Loop = GetChildNodeBooleanValue(pNode, "m_bLoop");
+			oResult.Loop = GetChildNodeBooleanValue(pNode, BaseMediaObjectConsts.Loop);
 			return oResult;
 		}
 
