@@ -43,7 +43,9 @@ namespace Capture
 
 			RECT r = new RECT(0, 0, width, height);
 			// Gaps between monitors would otherwise show as undefined pixels.
-			User32.FillRect(hMemoryDC, ref r, Gdi32.CreateSolidBrush((long)0x00ffffff));
+			IntPtr hBrush = Gdi32.CreateSolidBrush((long)0x00ffffff);
+			User32.FillRect(hMemoryDC, ref r, hBrush);
+			Gdi32.DeleteObject(hBrush);
 
 			int nMonitorCount = Screen.AllScreens.GetLength(0);
 			for (int i = 0; i < nMonitorCount; i++)
