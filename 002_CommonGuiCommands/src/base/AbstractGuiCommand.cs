@@ -133,8 +133,9 @@ namespace CommonGuiCommands.@base
         {
             // The null check keeps a command with no subscribers from throwing when its state
             // changes.
-            if (ChangedEvent != null)
-                ChangedEvent(this, EventArgs.Empty);
+            EventHandler handler = ChangedEvent;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
         }
 
         /// <summary>
