@@ -89,6 +89,7 @@ namespace CommonGuiCommands.commands
 
                     printDocument.Print();
                 }
+                dialogToPrint.Dispose();
                 // The clone is disposed whether or not the dialog was confirmed. This is safe
                 // because Print() has already run all page events synchronously.
                 if (m_DocumentClone != null)
