@@ -35,6 +35,7 @@ namespace CommonGuiCommands.commands.RunToolsCommands
 					ExceptionHandler.Instance.HandleException("Unable to start CaptureScreen.", ex);
                     MessageBox.ShowOKError(Locale.Cserror);
                 }
+                finally { p.Dispose(); }
             
         }
     }
