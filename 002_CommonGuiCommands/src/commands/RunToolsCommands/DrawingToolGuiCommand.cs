@@ -61,7 +61,7 @@ namespace CommonGuiCommands.commands.RunToolsCommands
 
         static bool IsMainWindow(nint handle)
         {
-            return User32.GetWindow(handle, 0u) != IntPtr.Zero && User32.IsWindowVisible(handle);
+            return User32.GetWindow(handle, 4u) == IntPtr.Zero && User32.IsWindowVisible(handle);
         }
         /// <summary>
         /// Returning false stops enumerating the current thread at the first window IsMainWindow
@@ -79,6 +79,7 @@ namespace CommonGuiCommands.commands.RunToolsCommands
 
         public static nint GetMainWindow()
         {
+            bestHandle = IntPtr.Zero;
             if (m_drawingToolProcess != null && !m_drawingToolProcess.HasExited)
             {
                 // Each thread is enumerated, so a match in a later thread overwrites one from an
