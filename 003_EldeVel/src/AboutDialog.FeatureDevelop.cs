@@ -299,7 +299,7 @@ namespace EldeVel
                         {
                             //file doesn't exists
                             //GetVersionInfo(Version)
-                            string Fileversion = System.Reflection.Assembly.LoadFile(file.FullName).GetName().Version.ToString();
+                            string Fileversion = System.Reflection.AssemblyName.GetAssemblyName(file.FullName).Version.ToString();
 
                             System.Windows.Forms.ListViewItem item1 = new System.Windows.Forms.ListViewItem(file.Name.ToString());
                             item1.SubItems.Add(Fileversion);
@@ -337,6 +337,7 @@ namespace EldeVel
 
                         if (dwVerInfo == 0)
                         {
+                            Marshal.FreeCoTaskMem(lpBuffer);
                             throw new System.ArgumentNullException();
                         }
 
@@ -344,12 +345,12 @@ namespace EldeVel
                         int puLenFile = 0;
 
                         // void *
-                        int valHandle = 0;
+                        IntPtr valHandle = IntPtr.Zero;
+                        IntPtr iptrVal;
                         unsafe
                         {
-                            valHandle = unchecked((int)(&valHandle));
+                            iptrVal = new IntPtr(&valHandle);
                         }
-                        IntPtr iptrVal = new IntPtr(valHandle);
 
                         int realValHandle = Win32Functions.VerQueryValue(lpBuffer,
                                                                          "\\",
@@ -358,6 +359,7 @@ namespace EldeVel
 
                         if (realValHandle == 0)
                         {
+                            Marshal.FreeCoTaskMem(lpBuffer);
                             throw new System.ArgumentNullException();
                         }
 
