@@ -22,7 +22,7 @@ namespace EldeVel
                 case (AttachmentType.OleObject) when AttachmentType.OleObject != AttachmentType.Hyperlink:
                     // Cuts from the last backslash to the end, so "C:\docs\a.doc" becomes
                     // "C:\docs".
-                    atttributes = att.Path.Remove(att.Path.LastIndexOf('\\'), att.Path.Length - att.Path.LastIndexOf('\\'));
+                    atttributes = att.Path.LastIndexOf('\\') < 0 ? "" : att.Path.Remove(att.Path.LastIndexOf('\\'), att.Path.Length - att.Path.LastIndexOf('\\'));
                                                                                                                             break;
                 case (AttachmentType.Hyperlink) :
                     // With a display name set, the row text shows the display name and this column
