@@ -327,7 +327,7 @@ namespace EldeVel
                 size = g.MeasureString(Locale.RemoveAmps(Locale.Insert), InsertAttButton.Font);
 	        }
 
-	        if (size.Width > Width - InsertAttButton.Image.Width - 20)
+	        if (size.Width > InsertAttButton.Width - InsertAttButton.Image.Width - 20)
 	        {
 	            ShowInsertButtonText(false);
 	        }
@@ -372,6 +372,8 @@ namespace EldeVel
 		    // Media is paused while the modal dialog is open and resumed afterwards, even on
 		    // Cancel.
 		    m_Controller.StopCurPageMedia();
+		    try
+		    {
 		    if (dlg.ShowDialog() == DialogResult.OK)
 			{
                 // The chosen folder is remembered as the starting folder for the next file dialog.
@@ -382,8 +384,11 @@ namespace EldeVel
 				UpdateAttachments();
 				m_Controller.FireModelChanged(null);
 			}
-
+		    }
+		    finally
+		    {
 		    m_Controller.ResumeCurPageMedia();
+		    }
         }
 
 		private void menuItemInsertHyperlink_Click(object sender, System.EventArgs e)
@@ -524,7 +529,7 @@ namespace EldeVel
                     {
                         if (!DeleteLinksToAttachment(anItem.Attachment))
                         {
-                            return;
+                            break;
                         }
 
                         document.RemoveAttachment(anItem.Attachment);
@@ -580,11 +585,11 @@ namespace EldeVel
 				{
 					if (anItem != null)
 					{
-                        // Declining the link-removal prompt returns at once. Selected items not
+                        // Declining the link-removal prompt stops the loop at once. Selected items not
                         // yet handled stay in the document.
                         if (!DeleteLinksToAttachment(anItem.Attachment))
                         {
-                            return;
+                            break;
                         }
 
 						document.RemoveAttachment(anItem.Attachment);
@@ -685,6 +690,7 @@ namespace EldeVel
                                     attach.DisplayName = attach.Source.GetBLOBName().Remove(0, attach.Source.GetBLOBName().LastIndexOf('\\') + 1);
 									attach.AttachmentType = AttachmentType.BLOB;
 									document.AddAttachment(attach);
+									UpdateAttachments();
 									m_Controller.FireModelChanged(null);
 								}
 								break;
