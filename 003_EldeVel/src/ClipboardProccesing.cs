@@ -186,9 +186,10 @@ namespace EldeVel
 			catch ( Exception _Exception )
 			{
 				ExceptionService.Instance.HandleException( "TODO: change message here", _Exception );
+				return;
 			}
-			// The selection is deleted even when copying failed and the exception was only
-			// reported. The clipboard may then not hold what was cut.
+			// The selection is deleted only when copying succeeded, so the clipboard holds what
+			// was cut.
 			CommandManager.Instance.DeleteSelection( presenter );
 		}
 
@@ -299,7 +300,7 @@ namespace EldeVel
 			pStr = rtf.SelectedRtf;
 			pStr = RTFFormater.SetFontName(FontFamily.GenericSansSerif.Name, pStr);
 			rtf.SelectedRtf = pStr;
-			rtf.Text = rtf.Text + "\nS";
+			rtf.AppendText("\nS");
 			rtf.SelectAll();
 			if (Locale.IsRightToLeft)
 			{
