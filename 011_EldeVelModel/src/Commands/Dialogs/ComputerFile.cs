@@ -271,12 +271,14 @@ namespace EldeVel.Model
 
         private void btnBrowse_Click(object sender, System.EventArgs e)
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
+            using (OpenFileDialog openFileDialog = new OpenFileDialog())
+            {
             
             // On cancel the existing path is kept.
             if(openFileDialog.ShowDialog() == DialogResult.OK)
             {
 		        txtDirectory.Text = openFileDialog.FileName;  
+            }
             }
 
         }
