@@ -32,8 +32,8 @@ namespace EldeVel.EldeVelGuiCommands.ExportCommands
                 {
                     // The form gets the page count, the document and the controller before it is
                     // shown.
-                    var newForm = new ExportPDF() { m_nTotalPages = m_Controller.GetPagesCount(), Doc = m_Controller.GetDocument(), m_pPresenter = m_Controller };
-                    newForm.ShowDialog();
+                    using (var newForm = new ExportPDF() { m_nTotalPages = m_Controller.GetPagesCount(), Doc = m_Controller.GetDocument(), m_pPresenter = m_Controller })
+                        newForm.ShowDialog();
                 }
                 catch (System.Exception e)
                 {
