@@ -75,17 +75,20 @@ namespace EldeVel
                 DocumentLoadSave.DocumentSave.DocumentSaveArgs args = new DocumentLoadSave.DocumentSave.DocumentSaveArgs(m_Doc, filename, false);                
                 
                 int result = DocumentLoadSave.Utility.SaveDocument(DocumentType.EldeVelXML, args, null);
-                // Only after a successful save are the other files in the temp directory deleted,
-                // which leaves the newest recovery copy. A failed save leaves the older copies in
-                // place.
+                // Only after a successful save are this document's other recovery copies in the temp
+                // directory deleted, which leaves the newest recovery copy. A failed save leaves the
+                // older copies in place.
                 if (result == 0)
                 {
-                    // This deletes every other file in that directory, not only ".pe~" files.
+                    // This deletes only other ".pe~" recovery copies of this document in that directory.
                     var dirInfo = new DirectoryInfo(Path.GetDirectoryName(filename));
                     var files = dirInfo.GetFiles();
+                    string recoveryPrefix = Path.GetFileNameWithoutExtension(m_Doc.Filename) + "-";
                     foreach (FileInfo info in files)
                     {
-                        if (info.FullName != filename)
+                        if (info.FullName != filename
+                            && info.Name.StartsWith(recoveryPrefix, StringComparison.OrdinalIgnoreCase)
+                            && info.Name.EndsWith(".pe~", StringComparison.OrdinalIgnoreCase))
                         {
                             try
                             {
