@@ -192,6 +192,10 @@ namespace EldeVel
 				}
 			}
 
+            //leave the clipboard viewer chain
+            if (IsHandleCreated)
+                User32.ChangeClipboardChain(this.Handle, m_NextClipboardViewer);
+
             //dispose icon resource
 			if (Icon != null)
 				Icon.Dispose();
@@ -904,7 +908,7 @@ namespace EldeVel
                 // Clipboard-change notification from the viewer chain this form joins in
                 // OnActivated. It reacts only when another part of the application marked the
                 // clipboard with "PNSClipboardIsActual" set to true; any other clipboard content
-                // is ignored and the message is not passed on.
+                // is ignored. The message is always passed on.
                 case 776: //0x308
 
                     try
@@ -1006,16 +1010,16 @@ namespace EldeVel
                             DataObject data = new DataObject();
                             data.SetData("PNSClipboardIsActual", false);
                             System.Windows.Forms.Clipboard.SetDataObject(data);
-
-                            // Passes the notification on to the next window in the clipboard
-                            // viewer chain. This happens only on the shared-image path.
-                            User32.SendMessage(m_NextClipboardViewer, message.Msg, message.WParam, message.LParam);
                         }
                     }
                     catch (Exception exception_1)
                     {
                         ExceptionService.Instance.HandleException("Message", exception_1);
                     }
+
+                    // Passes the notification on to the next window in the clipboard
+                    // viewer chain.
+                    User32.SendMessage(m_NextClipboardViewer, message.Msg, message.WParam, message.LParam);
 
                     break;
 
@@ -1149,10 +1153,15 @@ namespace EldeVel
 			pPresenter.SetCurrentPage(pPresenter.GetPagesCount() - 1);
 		}		
         
-        /// <summary>The main form hands its clipboard-change message (0x308) here, where a capture is placed.</summary>
+        /// <summary>The main form hands its clipboard-change message (0x308) here, where a capture is placed. The main
+        /// form passes it on itself: were this form to pass it on as well, it would go back to the main form when this
+        /// form has joined the chain before it.</summary>
         internal void ClipboardChanged(ref Message message)
         {
+            System.IntPtr next = m_NextClipboardViewer;
+            m_NextClipboardViewer = System.IntPtr.Zero;
             WndProc(ref message);
+            m_NextClipboardViewer = next;
         }
 
         /// <summary>
