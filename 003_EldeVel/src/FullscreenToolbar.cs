@@ -84,9 +84,6 @@ namespace EldeVel
 		// ------------------------------------------------------------------------- 
 		protected override void Dispose( bool disposing )
 		{
-			// Icon is disposed before base so the window's own icon is released together with the
-			// form.
-			Icon.Dispose();
 			base.Dispose( disposing );
 		}
 
@@ -283,7 +280,7 @@ namespace EldeVel
 				// high words.
 				case 0x7B:
 				{
-					int xPos = unchecked( (int)((long)m.LParam & 0xFFFF) ); 
+					int xPos = unchecked( (short)((long)m.LParam & 0xFFFF) ); 
 					int yPos = unchecked( (int)((long)m.LParam >> 16) );
 					Point client = PointToClient(new Point(xPos, yPos));
 
@@ -303,9 +300,9 @@ namespace EldeVel
 					m.Result = (IntPtr)1;
 					return;
 				default:
-					base.WndProc( ref m );
 					break;
 			}
+			base.WndProc( ref m );
 		}
 
 		private void FullscreenToolbar_FormClosing(object sender, FormClosingEventArgs e)
