@@ -364,8 +364,8 @@ namespace EldeVel
 		}
 
 		/// <summary>
-		/// Rewrites Tag for the node and all its descendants as newPath plus each child's Text, so
-		/// it assumes every child's Text equals its directory name.
+		/// Rewrites Tag for the node and all its descendants as newPath plus each child's folder
+		/// name, taken from the last part of that child's current Tag.
 		/// </summary>
 		private static void RebuildMyContent(TreeNode node, string newPath)
 		{
@@ -373,7 +373,7 @@ namespace EldeVel
 			string tempPath;
 			foreach (TreeNode child in node.Nodes)
 			{
-				tempPath = newPath + "\\" + child.Text;
+				tempPath = newPath + "\\" + Path.GetFileName((string)child.Tag);
 				RebuildMyContent(child, tempPath);
 			}
 		}
@@ -589,14 +589,14 @@ namespace EldeVel
 		}
 
 		/// <summary>
-		/// Rebuilds every descendant Tag from the parent's Tag and the child's Text, used after a
+		/// Rebuilds every descendant Tag from the parent's Tag and the child's folder name, used after a
 		/// moved node receives its new path.
 		/// </summary>
 		private static void UpdateChildNodeTags(TreeNode parent)
 		{
 			foreach (TreeNode child in parent.Nodes)
 			{
-				child.Tag = parent.Tag + "\\" + child.Text;
+				child.Tag = parent.Tag + "\\" + Path.GetFileName((string)child.Tag);
 				UpdateChildNodeTags(child);
 			}
 		}
@@ -872,6 +872,7 @@ namespace EldeVel
 						graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 						graphics.DrawImage(image, (64f - image.Width) / 2f, (64f - image.Height) / 2f, (float)image.Width, (float)image.Height);
 						graphics.Dispose();
+						image.Dispose();
 					}
 					else
 					{
@@ -1305,7 +1306,11 @@ namespace EldeVel
 							newDir = selNode.Parent.Tag + "\\" + e.Label;
 
 							//rename
-							this.gal.Dispose();
+							if (this.gal != null)
+							{
+								this.gal.Dispose();
+							}
+							this.gal = null;
 							try
 							{
 								System.IO.Directory.Move(selNode.Tag.ToString(), newDir);
@@ -1313,6 +1318,7 @@ namespace EldeVel
 							catch(Exception ex)
 							{
 								EldeVel.Utility.ExceptionHandler.Instance.HandleException("TODO: change message here", ex);
+								this.AddFilesToList(oldDir);
 								this.creating = false;
 								this.nameEditing = false;
 								e.CancelEdit = true;
@@ -1321,7 +1327,7 @@ namespace EldeVel
 
 							selNode.Tag =  newDir;
 							// Sets Tags for the renamed node and every descendant from the new
-							// path and each child's Text.
+							// path and each child's folder name.
 							RebuildMyContent(selNode, newDir);
 						}
 
@@ -1339,13 +1345,13 @@ namespace EldeVel
 						string[] files = new string[v.Length];
 						for (int i = 0; i < v.Length; i++)
 						{
-							// Rebases each clipboard path whose folder contains oldDir: with
+							// Rebases each clipboard path whose folder is oldDir or lies below it: with
 							// oldDir C:\My\A and newDir C:\My\B, C:\My\A\x.png becomes
 							// C:\My\B\x.png, and C:\My\A\sub\x.png keeps its \sub part and becomes
 							// C:\My\B\sub\x.png.
-							if(Path.GetDirectoryName(v[i]).ToLower().Contains(oldDir.ToLower()))
+							if(Path.GetDirectoryName(v[i]).ToLower() == oldDir.ToLower() || Path.GetDirectoryName(v[i]).ToLower().StartsWith(oldDir.ToLower() + "\\"))
 							{
-								files[i] = newDir + (newDir.Length < Path.GetDirectoryName(v[i]).Length ? Path.GetDirectoryName(v[i].Remove(0, oldDir.Length)) : string.Empty) + "\\" + Path.GetFileName(v[i]);
+								files[i] = newDir + (oldDir.Length < Path.GetDirectoryName(v[i]).Length ? Path.GetDirectoryName(v[i].Remove(0, oldDir.Length)) : string.Empty) + "\\" + Path.GetFileName(v[i]);
 							}
 							else
 							{
@@ -1489,7 +1495,7 @@ namespace EldeVel
 		/// </summary>
 		private void menuThumbnail_Popup(object sender, System.EventArgs e)
 		{
-			if (GetRootNode(treeViewFolders.SelectedNode).Tag.ToString() == galleryDirectory)
+			if (treeViewFolders.SelectedNode == null || GetRootNode(treeViewFolders.SelectedNode).Tag.ToString() == galleryDirectory)
 			{
 				if (lbxImages.Items.Count == 0)
 				{
@@ -1931,6 +1937,17 @@ namespace EldeVel
 												}
 												drp.Nodes.Clear();
 												AddNodes(drp);
+												if (!Directory.Exists((string)node.Tag))
+												{
+													node.Remove();
+													foreach (TreeNode child in drp.Nodes)
+													{
+														if ((string)child.Tag == newPath)
+														{
+															node = child;
+														}
+													}
+												}
 												AddFilesToList(newPath);
 												AddFilesToList((string)node.Tag);
 												m_Droping = false;
@@ -2427,6 +2444,12 @@ namespace EldeVel
 			}
 			}
 			catch(IOException ex)
+			{
+				EldeVel.Utility.ExceptionHandler.Instance.HandleException("TODO: change message here", ex);
+				this.AddFilesToList(treeViewFolders.SelectedNode.Tag.ToString());
+				return;
+			}
+			catch(UnauthorizedAccessException ex)
 			{
 				EldeVel.Utility.ExceptionHandler.Instance.HandleException("TODO: change message here", ex);
 				this.AddFilesToList(treeViewFolders.SelectedNode.Tag.ToString());
