@@ -461,7 +461,7 @@ namespace EldeVel.GuiCommands.EldeVelCommandManager
             // used by GetSelectedZoomCommand and SelectFirstAvailableZoomCommand.
             CommandNames[] zoomCommands = new CommandNames[]
                 {
-                    CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
+                    CommandNames.Zoom300, CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
                     CommandNames.Zoom75, CommandNames.Zoom50, CommandNames.Zoom25, CommandNames.ZoomEntirePage,
                     CommandNames.ZoomNone
                 };
@@ -492,7 +492,7 @@ namespace EldeVel.GuiCommands.EldeVelCommandManager
         {
             CommandNames[] zoomCommands = new CommandNames[]
                 {
-                    CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
+                    CommandNames.Zoom300, CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
                     CommandNames.Zoom75, CommandNames.Zoom50, CommandNames.Zoom25, CommandNames.ZoomEntirePage,
                     CommandNames.ZoomNone
                 };
@@ -529,7 +529,7 @@ namespace EldeVel.GuiCommands.EldeVelCommandManager
 
             CommandNames[] zoomCommands = new CommandNames[]
                 {
-                    CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
+                    CommandNames.Zoom300, CommandNames.Zoom200, CommandNames.Zoom150, CommandNames.Zoom125, CommandNames.Zoom100,
                     CommandNames.Zoom75, CommandNames.Zoom50, CommandNames.Zoom25, CommandNames.ZoomEntirePage,
                     CommandNames.ZoomNone
                 };
