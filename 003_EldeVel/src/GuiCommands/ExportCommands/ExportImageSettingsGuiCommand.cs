@@ -33,30 +33,32 @@ namespace EldeVel.GuiCommands.ExportCommands
                 {
                     // The dialog is filled from the global settings, so Cancel leaves the stored
                     // values unchanged.
-                    ExportImageSetup dlg = new ExportImageSetup();
-                    dlg.Height = 312;
-                    dlg.Width = 705;
-                    dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-                    dlg.m_nPACK = GlobalSettings.ExImgPACK;
-                    dlg.m_nProp = GlobalSettings.ExImgCP;
-                    dlg.m_nQuality = GlobalSettings.ExImgQual;
-                    dlg.m_nSizeMode = GlobalSettings.ExImgSizeMode;
-                    dlg.m_nScale = GlobalSettings.ExImgScale;
-                    dlg.m_nSize = new System.Drawing.Size(GlobalSettings.ExImgW, GlobalSettings.ExImgH);
-                    if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    using (ExportImageSetup dlg = new ExportImageSetup())
                     {
-                        GlobalSettings.ExImgQual = dlg.m_nQuality;
-                        GlobalSettings.ExImgScale = dlg.m_nScale;
-                        GlobalSettings.ExImgSizeMode = dlg.m_nSizeMode;
-                        System.Drawing.Size temp = dlg.m_nSize;
-                        GlobalSettings.ExImgW = temp.Width;
-                        GlobalSettings.ExImgH = temp.Height;
-                        GlobalSettings.ExImgPACK = dlg.m_nPACK;
-                        GlobalSettings.ExImgCP = dlg.m_nProp;
+                        dlg.Height = 312;
+                        dlg.Width = 705;
+                        dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+                        dlg.m_nPACK = GlobalSettings.ExImgPACK;
+                        dlg.m_nProp = GlobalSettings.ExImgCP;
+                        dlg.m_nQuality = GlobalSettings.ExImgQual;
+                        dlg.m_nSizeMode = GlobalSettings.ExImgSizeMode;
+                        dlg.m_nScale = GlobalSettings.ExImgScale;
+                        dlg.m_nSize = new System.Drawing.Size(GlobalSettings.ExImgW, GlobalSettings.ExImgH);
+                        if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                        {
+                            GlobalSettings.ExImgQual = dlg.m_nQuality;
+                            GlobalSettings.ExImgScale = dlg.m_nScale;
+                            GlobalSettings.ExImgSizeMode = dlg.m_nSizeMode;
+                            System.Drawing.Size temp = dlg.m_nSize;
+                            GlobalSettings.ExImgW = temp.Width;
+                            GlobalSettings.ExImgH = temp.Height;
+                            GlobalSettings.ExImgPACK = dlg.m_nPACK;
+                            GlobalSettings.ExImgCP = dlg.m_nProp;
 
-                        // The settings are written to the file at once, so they persist even if
-                        // the application later exits abnormally.
-                        GlobalSettings.SaveConfigurationToFile("Config.xml");
+                            // The settings are written to the file at once, so they persist even if
+                            // the application later exits abnormally.
+                            GlobalSettings.SaveConfigurationToFile("Config.xml");
+                        }
                     }
                 }
                 catch (System.Exception ex)
