@@ -35,9 +35,10 @@ namespace EldeVel.GuiCommands.ExportCommands
                 m_Controller.StopCurPageMedia();
 
 
+                ExportHTML exportHTMLDlg = null;
                 try
                 {
-                    ExportHTML exportHTMLDlg = new ExportHTML();
+                    exportHTMLDlg = new ExportHTML();
                     exportHTMLDlg.Height = 528;
                     exportHTMLDlg.Width = 584;
                     exportHTMLDlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -137,6 +138,13 @@ namespace EldeVel.GuiCommands.ExportCommands
                 {
                     // Errors are reported, and media is resumed below in every case.
                     ExceptionHandler.Instance.HandleException("Message", ex);
+                }
+                finally
+                {
+                    if (exportHTMLDlg != null)
+                    {
+                        exportHTMLDlg.Dispose();
+                    }
                 }
                 m_Controller.ResumeCurPageMedia();
             }
