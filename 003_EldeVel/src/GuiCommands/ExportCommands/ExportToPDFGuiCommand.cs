@@ -31,12 +31,14 @@ namespace EldeVel.GuiCommands.ExportCommands
                 m_Controller.StopCurPageMedia();
                 try
                 {
-                    ExportPDF dlgExport = new ExportPDF();
-                    dlgExport.m_nTotalPages = m_Controller.GetPagesCount();
-                    dlgExport.Doc = m_Controller.GetDocument();
-                    dlgExport.m_pEngine = mainForm.m_Engine2;
-                    dlgExport.m_pPresenter = m_Controller;
-                    dlgExport.ShowDialog();
+                    using (ExportPDF dlgExport = new ExportPDF())
+                    {
+                        dlgExport.m_nTotalPages = m_Controller.GetPagesCount();
+                        dlgExport.Doc = m_Controller.GetDocument();
+                        dlgExport.m_pEngine = mainForm.m_Engine2;
+                        dlgExport.m_pPresenter = m_Controller;
+                        dlgExport.ShowDialog();
+                    }
                 }
                 catch (Exception e)
                 {
