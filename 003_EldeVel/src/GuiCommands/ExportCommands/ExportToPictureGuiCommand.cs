@@ -42,7 +42,8 @@ namespace EldeVel.GuiCommands.ExportCommands
                 {
                     //create a export image object
                   
-                    EldeVel.GUI.ExportImage ei = new EldeVel.GUI.ExportImage();
+                    using (EldeVel.GUI.ExportImage ei = new EldeVel.GUI.ExportImage())
+                    {
                     ei.Height = 240;
                     ei.Width = 365;
                     ei.StartPosition = FormStartPosition.CenterScreen;
@@ -79,6 +80,7 @@ namespace EldeVel.GuiCommands.ExportCommands
                         GlobalSettings.ExImgCodec = ei.m_nCodec;
                         GlobalSettings.ExImgDirName = ei.m_pDirName;
                         GlobalSettings.SaveConfigurationToFile("Config.xml");
+                    }
                     }
                 }
                 catch (Exception generalException)
