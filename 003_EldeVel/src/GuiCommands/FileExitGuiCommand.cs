@@ -184,6 +184,7 @@ namespace EldeVel.GuiCommands
 							form.SetWmShowHideDelegate(m_Controller.GetwmHideShowDelegate());
 	                        form.Text = Locale.SaveProgressTitle;
 							form.ShowDialog();
+							form.Dispose();
 
 							// The save result is read back from the second slot of the argument
 							// array the progress callback fills in: 0 is success, -1 bad format,
@@ -285,6 +286,7 @@ namespace EldeVel.GuiCommands
 					form.SetWmShowHideDelegate(m_Controller.GetwmHideShowDelegate());
                     form.Text = Locale.SaveProgressTitle;
 					form.ShowDialog();
+					form.Dispose();
 
 					returnValue = (int)args[1];
                 }
