@@ -165,6 +165,7 @@ namespace EldeVel.GuiCommands.FileOperationsCommands
           progressForm.StartPosition = FormStartPosition.Manual;
           progressForm.Location = new System.Drawing.Point(curForm.Location.X + curForm.Width / 2 - progressForm.Width / 2, curForm.Location.Y + curForm.Height / 2 - progressForm.Height / 2);
           progressForm.ShowDialog();
+          progressForm.Dispose();
         }
       }
     }
