@@ -87,21 +87,30 @@ namespace EldeVel.GuiCommands.FormatCommands
 
         /// <summary>
         /// m_selection holds the most recent Execute's selection, not always the one this dialog
-        /// was opened for, so the link change and the dictionary removal both use that latest
-        /// selection.
+        /// was opened for, so the link change and the dictionary removal both use the selection
+        /// stored with this dialog.
         /// </summary>
         private void linkDialog_Closing(object sender, CancelEventArgs e)
         {
             var dialog = (LinkDialog) sender;
+            EldeVel.Model.Selection selection = m_selection;
+            foreach (KeyValuePair<EldeVel.Model.Selection, Form> pair in m_OpenForms)
+            {
+                if (pair.Value == dialog)
+                {
+                    selection = pair.Key;
+                    break;
+                }
+            }
             if (dialog.DialogResult == DialogResult.OK)
             {
-                var cmnd = new ModifyLinkCommand(m_selection, m_Controller);
+                var cmnd = new ModifyLinkCommand(selection, m_Controller);
                 var p = PointF.Empty;
                 CommandManager.Instance.ModifySelection(cmnd, p, p, true, m_Controller);
             }
-            if (m_OpenForms.ContainsKey(m_selection))
+            if (m_OpenForms.ContainsKey(selection))
             {
-                m_OpenForms.Remove(m_selection);
+                m_OpenForms.Remove(selection);
             }
 
             // Focus goes back to whichever window is active, full-screen or main.
