@@ -55,6 +55,7 @@ namespace EldeVel.GuiCommands
                     SaveConfigXML();
                 }
             }
+            dlg.Dispose();
         }
 
         private void SaveConfigXML()
