@@ -35,9 +35,12 @@ namespace EldeVel.GuiCommands
 
             // The dialog receives its own engine, which is disposed once the modal dialog returns.
             GDIEngine2 engine = new GDIEngine2();
+            ObjectPropertiesDialog dialog = null;
+            try
+            {
             
             int index = EBGuiCommandManager.Instance.GetCommand(EBGuiCommandManager.CommandNames.LineCustomize).SelectedIndex;
-            ObjectPropertiesDialog dialog = new ObjectPropertiesDialog("line", engine, index);
+            dialog = new ObjectPropertiesDialog("line", engine, index);
             
             // In full screen the dialog is owned by the full screen form so it stays above it;
             // otherwise it is centred on the main form.
@@ -56,7 +59,16 @@ namespace EldeVel.GuiCommands
             }
 
             dialog.ShowDialog();
-            engine.Dispose();
+            }
+            finally
+            {
+                if (dialog != null)
+                {
+                    dialog.Owner = null;
+                    dialog.Dispose();
+                }
+                engine.Dispose();
+            }
 
             if (m_Controller != null)
             {
