@@ -72,6 +72,8 @@ namespace EldeVel.GuiCommands.PageOperationCommads
                 m_mainForm.Navigator.FullUpdateNavigator(true);
             else
                 m_mainForm.Navigator.UpdateNavigator(m_controller.GetCurrentPageIndex(), true, false);
+
+            pageSetting.Dispose();
         }
 
         private void ApplyChanges(PageSetting pageSettings)
