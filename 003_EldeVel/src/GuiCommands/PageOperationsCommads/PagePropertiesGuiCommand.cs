@@ -55,6 +55,7 @@ namespace EldeVel.GuiCommands.PageOperationsCommads
                         EBGuiCommandManager.Instance.SelectZoomCommand(presenter.GetZoom(), false);
                     }
                 }
+                setDia.Dispose();
                 // Resumed before the view update so the redraw includes the media.
                 presenter.ResumeCurPageMedia();
                 presenter.ActiveView.UpdateView();
