@@ -78,6 +78,8 @@ namespace EldeVel.GuiCommands
                 
             }
             propDialog.ShowDialog();
+            propDialog.Owner = null;
+            propDialog.Dispose();
 
             // Runs after ShowDialog returns, so the dialog no longer uses the engine when it is
             // disposed.
