@@ -80,6 +80,8 @@ namespace EldeVel.GuiCommands
             ***************************************************************************************/
             
             penCustomizationDialog.ShowDialog();
+            penCustomizationDialog.Owner = null;
+            penCustomizationDialog.Dispose();
 
             // ShowDialog blocks until the dialog closes, so the engine is no longer used here.
             tempEngine.Dispose();                   
