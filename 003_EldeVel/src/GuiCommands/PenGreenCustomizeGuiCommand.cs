@@ -40,30 +40,46 @@ namespace EldeVel.GuiCommands
                 m_Controller.StopCurPageMedia();
             }
 
-            GDIEngine2 displayEngine = new GDIEngine2();
+            GDIEngine2 displayEngine = null;
+            ObjectPropertiesDialog dialog = null;
+            try
+            {
+                displayEngine = new GDIEngine2();
 
-            ObjectPropertiesDialog dialog = new ObjectPropertiesDialog("greenpen", displayEngine,
-                EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.PenGreenColor).SelectedIndex);
+                dialog = new ObjectPropertiesDialog("greenpen", displayEngine,
+                    EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.PenGreenColor).SelectedIndex);
 
-            // In full screen the dialog is centred on screen and owned by the full screen form;
-            // otherwise it is centred over the main form.
-            if (FullScreenGuiCommand.isfullScreen)
-            {
-                dialog.StartPosition = FormStartPosition.CenterScreen;
-                m_fullScreenForm.AddOwnedForm(dialog);
+                // In full screen the dialog is centred on screen and owned by the full screen form;
+                // otherwise it is centred over the main form.
+                if (FullScreenGuiCommand.isfullScreen)
+                {
+                    dialog.StartPosition = FormStartPosition.CenterScreen;
+                    m_fullScreenForm.AddOwnedForm(dialog);
+                }
+                else
+                {
+                    dialog.StartPosition = FormStartPosition.Manual;
+                    m_mainForm.AddOwnedForm(dialog);
+                    dialog.Location = new Point(m_mainForm.Left + m_mainForm.Width / 2 - dialog.Width / 2, m_mainForm.Top + m_mainForm.Height / 2 - dialog.Height / 2);
+                }
+                dialog.ShowDialog();
             }
-            else
+            finally
             {
-                dialog.StartPosition = FormStartPosition.Manual;
-                m_mainForm.AddOwnedForm(dialog);
-                dialog.Location = new Point(m_mainForm.Left + m_mainForm.Width / 2 - dialog.Width / 2, m_mainForm.Top + m_mainForm.Height / 2 - dialog.Height / 2);
-            }
-            dialog.ShowDialog();
-            // The engine is used by the dialog, so it is disposed only after ShowDialog returns.
-            displayEngine.Dispose();
-            if (m_Controller != null)
-            {
-                m_Controller.ResumeCurPageMedia();
+                if (dialog != null)
+                {
+                    dialog.Owner = null;
+                    dialog.Dispose();
+                }
+                // The engine is used by the dialog, so it is disposed only after ShowDialog returns.
+                if (displayEngine != null)
+                {
+                    displayEngine.Dispose();
+                }
+                if (m_Controller != null)
+                {
+                    m_Controller.ResumeCurPageMedia();
+                }
             }
         }
     }
