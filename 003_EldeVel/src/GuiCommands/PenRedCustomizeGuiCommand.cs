@@ -60,10 +60,13 @@ namespace EldeVel.GuiCommands
             }
 
             GDIEngine2 gDIEngine = new GDIEngine2 ();
+            ObjectPropertiesDialog propDialog = null;
+            try
+            {
 
             // The dialog's initial selection comes from the Color command's SelectedIndex, not
             // from this command's own index.
-            ObjectPropertiesDialog propDialog = new ObjectPropertiesDialog ("redpen", gDIEngine, EBGuiCommandManager.EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Color).SelectedIndex);
+            propDialog = new ObjectPropertiesDialog ("redpen", gDIEngine, EBGuiCommandManager.EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Color).SelectedIndex);
 
             
             // In full screen the dialog is owned by the full-screen form so it stays above it;
@@ -84,10 +87,19 @@ namespace EldeVel.GuiCommands
             }
 
             propDialog.ShowDialog();
+            }
+            finally
+            {
+                if (propDialog != null)
+                {
+                    propDialog.Owner = null;
+                    propDialog.Dispose();
+                }
 
-            // ShowDialog blocks until the dialog closes, so the engine is disposed only after the
-            // dialog is done with it.
-            gDIEngine.Dispose ();
+                // ShowDialog blocks until the dialog closes, so the engine is disposed only after the
+                // dialog is done with it.
+                gDIEngine.Dispose ();
+            }
 
             if (m_Controller != null)
             {
