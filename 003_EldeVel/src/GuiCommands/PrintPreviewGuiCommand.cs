@@ -78,6 +78,8 @@ namespace EldeVel.GuiCommands
                 // ShowDialog blocks until the preview closes, so the clone is no longer used after
                 // this line and can be disposed.
                 printPreviewDialog.ShowDialog();
+                printPreviewDialog.Dispose();
+                lPrintDocument.Dispose();
                 
                 if (m_Document != null)
                 {
@@ -128,9 +130,8 @@ namespace EldeVel.GuiCommands
                 // Get image of the page
                 Bitmap lImageBackground = (Bitmap)m_Controller.GetThumbnailImage((int)m_CurrentPrintPage, lWidthPage, lHeightPage, true, true);
 
-                // Each page is disposed once it has been rendered, so the clone cannot be
-                // reprinted after this.
-                lPage.Dispose();
+                // Pages stay alive until the clone is disposed after the preview closes, so the
+                // clone can be rendered again.
 
                 // Scale image to the size of printing area. 
                 if (lWidthPage > pEventArgs.MarginBounds.Width)
