@@ -67,6 +67,8 @@ namespace EldeVel.GuiCommands
             }
 
             dialog.ShowDialog();
+            dialog.Owner = null;
+            dialog.Dispose();
             // The engine is disposed only after the modal dialog has closed, because the dialog
             // draws with it while it is open.
             displayEngine.Dispose();
