@@ -43,31 +43,46 @@ namespace EldeVel.GuiCommands
                 m_Controller.StopCurPageMedia();
             }
 
-            GDIEngine2 displayEngine = new GDIEngine2();
+            GDIEngine2 displayEngine = null;
+            ObjectPropertiesDialog dialog = null;
+            try
+            {
+                displayEngine = new GDIEngine2();
 
-            ObjectPropertiesDialog dialog = new ObjectPropertiesDialog("text", displayEngine,
-                EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Text).SelectedIndex);
+                dialog = new ObjectPropertiesDialog("text", displayEngine,
+                    EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Text).SelectedIndex);
 
-            // Ownership keeps the dialog above whichever form is visible; the manual position
-            // centres it over the main form.
-            if (FullScreenGuiCommand.isfullScreen)
-            {
-                dialog.StartPosition = FormStartPosition.CenterScreen;
-                m_FullScreenForm.AddOwnedForm(dialog);
+                // Ownership keeps the dialog above whichever form is visible; the manual position
+                // centres it over the main form.
+                if (FullScreenGuiCommand.isfullScreen)
+                {
+                    dialog.StartPosition = FormStartPosition.CenterScreen;
+                    m_FullScreenForm.AddOwnedForm(dialog);
+                }
+                else
+                {
+                    dialog.StartPosition = FormStartPosition.Manual;
+                    m_MainForm.AddOwnedForm(dialog);
+                    dialog.Location = new Point(m_MainForm.Left + m_MainForm.Width / 2 - dialog.Width / 2, m_MainForm.Top + m_MainForm.Height / 2 - dialog.Height / 2);
+                }
+                dialog.ShowDialog();
             }
-            else
+            finally
             {
-                dialog.StartPosition = FormStartPosition.Manual;
-                m_MainForm.AddOwnedForm(dialog);
-                dialog.Location = new Point(m_MainForm.Left + m_MainForm.Width / 2 - dialog.Width / 2, m_MainForm.Top + m_MainForm.Height / 2 - dialog.Height / 2);
-            }
-            dialog.ShowDialog();
-            // Dispose runs only after the modal dialog has closed, since the dialog renders its
-            // preview with this engine.
-            displayEngine.Dispose();
-            if (m_Controller != null)
-            {
-                m_Controller.ResumeCurPageMedia();
+                if (dialog != null)
+                {
+                    dialog.Dispose();
+                }
+                // Dispose runs only after the modal dialog has closed, since the dialog renders its
+                // preview with this engine.
+                if (displayEngine != null)
+                {
+                    displayEngine.Dispose();
+                }
+                if (m_Controller != null)
+                {
+                    m_Controller.ResumeCurPageMedia();
+                }
             }
         }
         #endregion
