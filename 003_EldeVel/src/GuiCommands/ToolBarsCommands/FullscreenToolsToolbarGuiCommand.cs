@@ -17,7 +17,7 @@ namespace EldeVel.GuiCommands.ToolBarsCommands
         #region Public Constructors
 
         public FullscreenToolsToolbarGuiCommand(IPerson pPerson, FullScreenForm pFScreenForm)
-            : base(pPerson, GuiCommandType.ViewFullscreenText, Locale.FileEditToolbar)
+            : base(pPerson, GuiCommandType.ViewFullscreenText, Locale.ToolToolbar)
         {
             m_FScreenForm = pFScreenForm;
         }
