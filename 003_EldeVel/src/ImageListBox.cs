@@ -487,8 +487,8 @@ namespace EldeVel
 						rcSelected.Height -= GlobalSettings.PageOffsetY;
 					}
 					// This branch uses a fixed 16 by 16 marker box at the top of the selected
-					// item, ignoring the offset for x.
-					if (x > (Width/2) + (m_ImageWidth/2) && x < (Width/2) + (m_ImageWidth/2) + 16)
+					// item.
+					if (x > rcSelected.X + (Width/2) + (m_ImageWidth/2) && x < rcSelected.X + (Width/2) + (m_ImageWidth/2) + 16)
 					{
 						if (y > rcSelected.Y && y < rcSelected.Y + 16)
 						{
@@ -679,14 +679,17 @@ namespace EldeVel
 			g.SmoothingMode = SmoothingMode.AntiAlias;
 
 			//delete old line
-			Rectangle rcClear = GetItemRectangle( nClearIndex );
-			using (Pen pen = new Pen( this.BackColor, 10 ))
+			if ( nClearIndex >= 0 )
 			{
-				if ( bClearTop )
-					nPos = rcClear.Y ;
-				else
-					nPos = rcClear.Y + rcClear.Height;
-				g.DrawLine( pen, rcClear.X , nPos, rcClear.X + rcClear.Width, nPos ); 
+				Rectangle rcClear = GetItemRectangle( nClearIndex );
+				using (Pen pen = new Pen( this.BackColor, 10 ))
+				{
+					if ( bClearTop )
+						nPos = rcClear.Y ;
+					else
+						nPos = rcClear.Y + rcClear.Height;
+					g.DrawLine( pen, rcClear.X , nPos, rcClear.X + rcClear.Width, nPos ); 
+				}
 			}
 
 			//draw new line
@@ -764,9 +767,8 @@ namespace EldeVel
 				var pointInClient = new Rectangle(drgevent.X, drgevent.Y, 10, 10);
 				pointInClient = this.RectangleToClient(pointInClient);
 				var dropIdx = this.IndexFromPoint(pointInClient.X, pointInClient.Y);
-				// A drop outside any item gives -1, and Insert then throws; dropping on the source
-				// item changes nothing.
-				if (dropIdx != m_DragBeginIntex)
+				// A drop outside any item is ignored; dropping on the source item changes nothing.
+				if (dropIdx >= 0 && dropIdx != m_DragBeginIntex)
 				{
 					this.Items.Remove(item);
 					this.Items.Insert(dropIdx, item);
@@ -785,7 +787,7 @@ namespace EldeVel
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
 			base.OnKeyPress (e);
-			if( e.KeyChar == ' ' )
+			if( e.KeyChar == ' ' && this.Items.Count > 0 )
 			{
 				// Space steps to the next page and wraps from the last to the first.
 				if( this.SelectedIndex == this.Items.Count - 1 ) 
@@ -813,15 +815,17 @@ namespace EldeVel
 			Rectangle rcItem = this.GetItemRectangle(this.SelectedIndex);
 			if(!this.ClientRectangle.Contains(rcItem))
 			{
-				// Scrolls one line at a time until the scroll position equals the selected index,
-				// so the selected item becomes the top one.
+				// Scrolls one line at a time until the scroll position equals the selected index
+				// or stops moving, so the selected item becomes the top one where possible.
 				while(this.SelectedIndex!=si.nPos)
 				{
+					var nPrevPos = si.nPos;
 					if(this.SelectedIndex>si.nPos)
 						Win32Interop.User32.SendMessage(this.Handle, Win32Constants.Messages.WM_VSCROLL, (int)Win32Constants.ScrollBarCommands.SB_LINEDOWN, IntPtr.Zero);
 					else
 						Win32Interop.User32.SendMessage(this.Handle, Win32Constants.Messages.WM_VSCROLL, (int)Win32Constants.ScrollBarCommands.SB_LINEUP, IntPtr.Zero);
 					Win32Interop.User32.GetScrollInfo(this.Handle,(int)Win32Constants.ScrollBarDirection.SB_VERT,ref si);
+					if (si.nPos == nPrevPos) break;
 				}
 				this.Invalidate();
 			}
