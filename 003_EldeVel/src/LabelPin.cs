@@ -126,7 +126,7 @@ namespace EldeVel
 							CImageWidth + 2 * CRectBorder - CRectBorderPadding, 
 							CImageHeight + 2 * CRectBorder - CRectBorderPadding));
 
-						e.Graphics.FillRectangle(new SolidBrush(Color.LightSkyBlue), 
+						e.Graphics.FillRectangle(Brushes.LightSkyBlue, 
 							new Rectangle(mImgPos.X - CRectBorder + CRectBorderPadding, 
 							mImgPos.Y - CRectBorder + CRectBorderPadding, 
 							CImageWidth + 2 * (CRectBorder - CRectBorderPadding), 
