@@ -121,7 +121,7 @@ namespace EldeVel
             IconMenuItem bringToForward = new IconMenuItem(Locale.RemoveAmps(Locale.BringToForward), 2, true,
                                             xcommandManger.GetCommand(GuiCommandType.OrderStepToFront));
             
-            IconMenuItem sendBackward = new IconMenuItem(Locale.RemoveAmps(Locale.SendBackward), 2, true,
+            IconMenuItem sendBackward = new IconMenuItem(Locale.RemoveAmps(Locale.SendBackward), 3, true,
                                             xcommandManger.GetCommand(GuiCommandType.FormatOrderStepToBack));
 
             // The four ordering commands become the Order submenu in the order front, back,
@@ -782,12 +782,12 @@ namespace EldeVel
                     else
                     {
                         // This branch runs when the starting view has no entry yet. It adds
-                        // entries with Add instead of assigning through the indexer.
+                        // that entry with Add and sets the other view's through the indexer.
                         DSModeZoomHash.Add(ServiceManager.GetController().ActiveView,newZoom);
                         ChangeActiveView();
 
                         // Set zoom of other view as well in single mode.
-                        DSModeZoomHash.Add(ServiceManager.GetController().ActiveView,newZoom);
+                        DSModeZoomHash[ServiceManager.GetController().ActiveView] = newZoom;
                         ChangeActiveView();
                     }
                 }
