@@ -481,7 +481,7 @@ namespace EldeVel
                 {
                     // Single mode: the active view alone shows the new page, with its selection
                     // cleared and zoom rechecked.
-                    ServiceManager.GetController().ActiveView.Page = controller.GetDocument().Pages[newPageIndex];
+                    ServiceManager.GetController().ActiveView.Page = ServiceManager.GetController().GetDocument().Pages[newPageIndex];
                     ServiceManager.GetController().ActiveView.GetSelection().Clear();
                     ServiceManager.GetController().CheckZoom();
 
@@ -825,8 +825,10 @@ namespace EldeVel
 	        // In full screen, leaving a drag clears the temporary objects on both views' pages.
 	        if (FullScreenGuiCommand.IsfullScreen)
 	        {
-		        graphicsViewLeft.Page.ClearTemporaryObjects();
-		        graphicsViewRight.Page.ClearTemporaryObjects();
+		        if (graphicsViewLeft.Page != null)
+			        graphicsViewLeft.Page.ClearTemporaryObjects();
+		        if (graphicsViewRight.Page != null)
+			        graphicsViewRight.Page.ClearTemporaryObjects();
 	        }
 	        else
 	        {
