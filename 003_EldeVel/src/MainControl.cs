@@ -741,13 +741,13 @@ namespace EldeVel
                     SingletonRepository.ServiceManager.GetController().UpdateViewFocusOnActiveViewChange = false;
                     if (!isDualMode)
                     {
-                        SingletonRepository.ServiceManager.GetController().ResumeCurPageMedia();
+                        SingletonRepository.ServiceManager.GetController().StopCurPageMedia();
                     }
                     else
                     {
-                        SingletonRepository.ServiceManager.GetController().ResumeCurPageMedia();
+                        SingletonRepository.ServiceManager.GetController().StopCurPageMedia();
                         ChangeActiveView();
-                        SingletonRepository.ServiceManager.GetController().ResumeCurPageMedia();
+                        SingletonRepository.ServiceManager.GetController().StopCurPageMedia();
                         ChangeActiveView();
                     }
                 }
