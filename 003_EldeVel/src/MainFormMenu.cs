@@ -627,7 +627,8 @@ namespace EldeVel
                         // length of 4. The cut starts at 40 - 3 - 4 = 33. It removes 50 - 33 - 4 =
                         // 13 characters, leaving 37, and "..." brings it back to exactly 40 with
                         // the extension kept.
-                        int extensionLengthIncludingDot = fileName.Length - fileName.LastIndexOf(".");
+                        int dotIndex = fileName.LastIndexOf(".");
+                        int extensionLengthIncludingDot = (dotIndex < 0 || fileName.Length - dotIndex > maxFileNameLength - triple_dot_size) ? 0 : fileName.Length - dotIndex;
                         int triple_dot_start_offset = maxFileNameLength - triple_dot_size - extensionLengthIncludingDot;
                         fileName = fileName.Remove(triple_dot_start_offset, fileName.Length - triple_dot_start_offset - extensionLengthIncludingDot);
                         fileName = fileName.Insert(triple_dot_start_offset, "...");
