@@ -14,6 +14,7 @@ namespace EldeVel
         #region Data
         public PageListView PageList;
         bool m_needToInterruptDrag = false;
+        bool m_dragFromList = false;
         #endregion
 
 
@@ -61,7 +62,8 @@ namespace EldeVel
         {
             // Only sets a flag here. The cancel happens in QueryContinueDrag, the point where the
             // drag's action can be changed.
-            m_needToInterruptDrag = true;
+            if (m_dragFromList)
+                m_needToInterruptDrag = true;
         }
 
         private void PageList_QueryContinueDrag(object sender, System.Windows.Forms.QueryContinueDragEventArgs e)
@@ -73,6 +75,7 @@ namespace EldeVel
                 // cancelled at once.
                 m_needToInterruptDrag = false;
             }
+            m_dragFromList = e.Action == DragAction.Continue;
         }
     }
 }
