@@ -88,16 +88,28 @@ namespace EldeVel
 				// restarts afterwards only if the setting is still on.
 				StopTimer();
 				m_SavingRecovery = true;
-				// The clone is what gets saved, so the live document is not held during the save;
-				// the clone is disposed right after.
-				Model.Document doc = Instance.m_Controller.GetDocument().Clone();
-				if (doc != null)
+				try
 				{
-					FileOperation.SaveRecovery(doc);
-					doc.Dispose();
+					// The clone is what gets saved, so the live document is not held during the save;
+					// the clone is disposed right after.
+					Model.Document doc = Instance.m_Controller.GetDocument().Clone();
+					if (doc != null)
+					{
+						try
+						{
+							FileOperation.SaveRecovery(doc);
+						}
+						finally
+						{
+							doc.Dispose();
+						}
+					}
 				}
-				m_SavingRecovery = false;
-				StartTimer();
+				finally
+				{
+					m_SavingRecovery = false;
+					StartTimer();
+				}
 			}
 		}		
 	}
