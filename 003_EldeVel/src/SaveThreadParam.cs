@@ -44,8 +44,9 @@ namespace EldeVel
 
                 // Listeners are told the save ended before the document is disposed, so a handler
                 // may still read it.
-                if (w != null)
-                    w();
+                EndSaveDelegate handler = w;
+                if (handler != null)
+                    handler();
                 doc.Dispose();
                 doc = null;
 
