@@ -531,11 +531,13 @@ namespace EldeVel
                     TextProfile.Instance.CurrentColor);
             }
 
-            // Unlike the other overrides, transparency is written back unconditionally, so when
-            // only the colour override is set, the current transparency value, -1 included, still
-            // replaces the profile's transparency in the clone.
-            TextProfile.Instance.ReplaceTransparencyProperty(currentPropertySet,
-                TextProfile.Instance.CurrentTransparency);
+            // Like the other overrides, transparency is written only when it differs from its
+            // "not set" marker, so the profile's transparency stays in the clone otherwise.
+            if (TextProfile.Instance.CurrentTransparency != -1)
+            {
+                TextProfile.Instance.ReplaceTransparencyProperty(currentPropertySet,
+                    TextProfile.Instance.CurrentTransparency);
+            }
 
             return (currentPropertySet);
         }
