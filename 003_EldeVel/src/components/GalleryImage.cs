@@ -54,7 +54,12 @@ namespace EldeVel.components
 
 				if (m_pThumb != null)
 				{
-					m_pThumb = ResizeImage(m_pThumb, new Size(width, height));
+					Image loaded = m_pThumb;
+					m_pThumb = ResizeImage(loaded, new Size(width, height));
+					if (!ReferenceEquals(loaded, m_pThumb))
+					{
+						loaded.Dispose();
+					}
 				}
 			}
 
@@ -67,6 +72,10 @@ namespace EldeVel.components
 				}
 
 				m_pThumb = ImagesHelper.CreateThumbnailImage(full, width, height);
+				if (!ReferenceEquals(full, m_pThumb))
+				{
+					full.Dispose();
+				}
 				// A failed write of the cache file is only logged, so the thumbnail is still
 				// returned and simply rebuilt next time.
 				try
@@ -143,13 +152,13 @@ namespace EldeVel.components
             {
 				destWidth = (int)(sourceWidth * nPercentH);
 				destHeight = (int)(sourceHeight * nPercentH);
-				destY = (destHeight - destWidth)/2;
+				destX = (size.Width - destWidth)/2;
             }
             else
             {
 				destWidth = (int)(sourceWidth * nPercentW);
 				destHeight = (int)(sourceHeight * nPercentW);
-				destX = (destWidth - destHeight)/2;
+				destY = (size.Height - destHeight)/2;
             }
      
             Bitmap bmPhoto = new Bitmap(size.Width, size.Height);
@@ -157,7 +166,7 @@ namespace EldeVel.components
             Graphics grPhoto = Graphics.FromImage(bmPhoto);
             grPhoto.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             grPhoto.Clear(Color.White);
-            grPhoto.DrawImage(imgToResize, destY, destX, destWidth, destHeight);
+            grPhoto.DrawImage(imgToResize, destX, destY, destWidth, destHeight);
             grPhoto.Dispose();
      
             return bmPhoto;
