@@ -1042,6 +1042,7 @@ namespace EldeVel.components
 
 						image.Save(imagePath, ImageFormat.Png);
 						image.Dispose();
+						newImageFile.Dispose();
 
 						// sync thumbnail and image datetime
 						File.SetLastWriteTime(imagePath, File.GetLastWriteTime(fileName));
@@ -1362,7 +1363,7 @@ namespace EldeVel.components
 					// File paths on the clipboard that lie inside the old folder are rewritten to
 					// the new path. With old tag "C:\MC\Old" and new path "C:\MC\New",
 					// "C:\MC\Old\cat.png" becomes "C:\MC\New\cat.png", and
-					// "C:\MC\Old\Sub\cat.png", whose folder is longer than the new path, becomes
+					// "C:\MC\Old\Sub\cat.png", whose folder is longer than the old tag, becomes
 					// "C:\MC\New\Sub\cat.png".
 					System.Windows.Forms.IDataObject iData = Clipboard.GetDataObject();
 					if (iData != null)
@@ -1377,7 +1378,7 @@ namespace EldeVel.components
 								if (ss != null && ss.ToLower().Contains(tag.ToLower()))
 								{
 									tempPath[i] = newPath
-												  + ((newPath.Length < ss.Length)
+												  + ((tag.Length < ss.Length)
 														 ? Path.GetDirectoryName(strPaths[i].Remove(0, tag.Length)) : string.Empty) + "\\" + Path.GetFileName(strPaths[i]);
 
 								}
@@ -2941,6 +2942,8 @@ namespace EldeVel.components
 		/// </summary>
 		private void Delete()
 		{
+			if (treeViewFolders.SelectedNode == null)
+				return;
 			string strPath = (string)treeViewFolders.SelectedNode.Tag;
 			try
 			{
