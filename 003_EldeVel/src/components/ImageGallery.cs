@@ -188,7 +188,14 @@ namespace EldeVel.components
                             pForm.Location = new System.Drawing.Point((int)(currX + currWidth / 2 - pForm.Width / 2), (int)(currY + currHeight / 2 - pForm.Height / 2));
                             // The dialog is modal, so each media file is copied before the next
                             // path is handled. Copied media files are not added to Images.
-                            pForm.ShowDialog();
+                            try
+                            {
+                                pForm.ShowDialog();
+                            }
+                            finally
+                            {
+                                pForm.Dispose();
+                            }
                         }
                     }
                 }
@@ -308,13 +315,13 @@ namespace EldeVel.components
                     {
                         // Overwrites any thumbnail already at the target.
                         File.Copy(sourceTmbFileName, destTmbFileName, true);
+                        // Gives the thumbnail the same last-write time as the copied file.
+                        File.SetLastWriteTime(destTmbFileName, File.GetLastWriteTime(m_destFileName));
                     }
                     catch (Exception ex)
                     {
                         ExceptionService.Instance.HandleException("TODO: change message here", ex);
                     }
-                    // Gives the thumbnail the same last-write time as the copied file.
-                    File.SetLastWriteTime(destTmbFileName, File.GetLastWriteTime(m_destFileName));
                 }
             }
             catch (Exception ex)
