@@ -384,7 +384,7 @@ namespace EldeVel.components
                 {
                     var item = (Model.Dialogs.ImageItem)Items[e.Index];
                     var g = e.Graphics;
-                    SizeF stringMeasure = e.Graphics.MeasureString(item.Caption, Font, 1000, new StringFormat());
+                    SizeF stringMeasure = e.Graphics.MeasureString(item.Caption, Font, 1000, StringFormat.GenericDefault);
 
                     var format = new StringFormat();
                     format.LineAlignment = StringAlignment.Near;
@@ -506,6 +506,7 @@ namespace EldeVel.components
                         g.DrawString((e.Index + 1).ToString(), Font, SystemBrushes.ActiveCaptionText, drawingRect.X + Width / 2 - indexSize.Width - ImageWidth / 2F, drawingRect.Y);
                         }
                     }
+                    format.Dispose();
                 }
             }
             else
@@ -590,9 +591,9 @@ namespace EldeVel.components
                     // A 16-pixel band right of the thumbnail holds the marker. A press in its top
                     // 16 pixels returns without arming a drag. Lower in the band it arms a move
                     // drag, and anywhere else it starts a copy drag at once.
-                    if (currX > Width / 2 + m_imageWidth / 2 && currX < Width / 2 + m_imageWidth / 2 + 16)
+                    if (currX > bounds.X + Width / 2 + m_imageWidth / 2 + Configuration.GlobalSettings.MenuIconOffsetX && currX < bounds.X + Width / 2 + m_imageWidth / 2 + Configuration.GlobalSettings.MenuIconOffsetX + 16)
                     {
-                        if (currY > bounds.Y && currY < bounds.Y + 16)
+                        if (currY > bounds.Y + Configuration.GlobalSettings.MenuIconOffsetY && currY < bounds.Y + Configuration.GlobalSettings.MenuIconOffsetY + 16)
                             return;
                         m_dragBeginIntex = SelectedIndex;
                     }
@@ -775,6 +776,7 @@ namespace EldeVel.components
             Graphics g = CreateGraphics();
             g.SmoothingMode = SmoothingMode.AntiAlias;
 
+            if (nClearIndex >= 0)
             using (Pen p = new Pen(BackColor, 10F))
             {
                 Rectangle itemBounds = GetItemRectangle(nClearIndex);
@@ -983,6 +985,9 @@ namespace EldeVel.components
                 {
                     m_components.Dispose();
                 }
+                m_dbclickTimer.Dispose();
+                if (m_menuMarker != null)
+                    m_menuMarker.Dispose();
             }
             base.Dispose(disposing);
         }
