@@ -192,6 +192,7 @@ namespace EldeVel.components
 				}
 				Image image = CreateDocumentImage(Document);
 				m_pThumb = ImagesHelper.CreateThumbnailImage(image, width, height);
+				if (!ReferenceEquals(image, m_pThumb)) image.Dispose();
 				string tmbPath = GetTmbFileFullName(m_pFileName);
 				try
 				{
