@@ -344,6 +344,7 @@ namespace EldeVel.components.SidePanel.PagesList
                     Rectangle r = rect;
                     r.Inflate(1, 1);
                     g.FillRectangle(bgBrush, r);
+                    Invalidate(r);
                 }
             }
         }
@@ -1025,6 +1026,7 @@ namespace EldeVel.components.SidePanel.PagesList
                         else
                         {
                             DoDragDrop(m_capturedItem, DragDropEffects.Move);
+                            AbortDrag();
                         }
                         return;
                     }
@@ -1036,6 +1038,7 @@ namespace EldeVel.components.SidePanel.PagesList
                         if (!GetItemVisibleRect(m_capturedItem).Contains(point))
                         {
                             DoDragDrop(m_capturedItem, DragDropEffects.Move);
+                            AbortDrag();
                             return;
                         }
                     }
