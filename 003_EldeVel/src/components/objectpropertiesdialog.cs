@@ -1176,7 +1176,10 @@ namespace EldeVel.components
 				// the selection and scroll position stay put. Invalidate then repaints only that
 				// row.
 				ImageItem item = (ImageItem)lbxProfiles.Items[selection];
+				System.Drawing.Image oldImage = item.Image;
 				item.Image = tempImage;
+				if (oldImage != null)
+					oldImage.Dispose();
 			}
 			else if (temporaryProfile is HighlighterProfile || temporaryProfile is LineProfile)
 			{
@@ -1232,7 +1235,10 @@ namespace EldeVel.components
 		private void ShowCurrentText(int selection)
 		{
 			ImageItem item = (ImageItem)lbxProfiles.Items[selection];
+			System.Drawing.Image oldImage = item.Image;
 			item.Image = GetTextImg(temporaryProfile[selection]);
+			if (oldImage != null)
+				oldImage.Dispose();
 			lbxProfiles.Invalidate(lbxProfiles.GetItemRectangle(selection), true);
 		}
 
@@ -1316,7 +1322,10 @@ namespace EldeVel.components
             
 
 			// Display the image
+			System.Drawing.Image oldImage = pictureBox.Image;
 			pictureBox.Image = tempImage;
+			if (oldImage != null)
+				oldImage.Dispose();
 		}
 
 		/// <summary>
@@ -1951,7 +1960,7 @@ namespace EldeVel.components
 			// preview can render it. Italic is tried first, then bold, then underline.
 			if (m_currFont.Length != 0)
 			{
-				FontFamily font = new FontFamily(m_currFont);
+				using (FontFamily font = new FontFamily(m_currFont))
 				if (!font.IsStyleAvailable(FontStyle.Regular))
 				{
 					if (font.IsStyleAvailable(FontStyle.Italic))
