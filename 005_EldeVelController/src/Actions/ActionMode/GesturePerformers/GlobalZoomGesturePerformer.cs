@@ -96,6 +96,13 @@ namespace EldeVel.Controller.Actions.ActionMode.GesturePerformers
             // of 1.5, which is sent as SetZoom(150). The int cast drops any fraction of a percent.
             controller.SetZoom((int)(m_screenShotHolder.Zoom * 100F));
 
+            var snapshotImage = m_screenShotHolder.Image;
+            m_screenShotHolder.Dispose();
+            if (snapshotImage != null)
+            {
+                snapshotImage.Dispose();
+            }
+
             controller.ResumeCurPageMedia();
 
             User32.LockWindowUpdate(IntPtr.Zero);
