@@ -89,7 +89,7 @@ namespace EldeVel.Controller.Actions.ActionMode.GesturePerformers
             float lScaleMatrixFactor = oldGestureParams.CumulativeScale;
             float lRotateFactor = oldGestureParams.CumulativeRotation;
             // The goto fall-through stacks the resets: FullLocked forces scale 1 and rotation 0,
-            // ScaleRotateLocked forces scale 1 only, and both end in the Unlocked case, which
+            // ScaleRotateLocked forces scale 1 and rotation 0, and both end in the Unlocked case, which
             // builds the result. Translation and location are copied in every case, any other lock
             // mode throws, and a new args object is always returned.
             switch (m_targetObjectLockMode)
@@ -104,6 +104,7 @@ namespace EldeVel.Controller.Actions.ActionMode.GesturePerformers
                 case LockMode.ScaleRotateLocked:
                     {
                         lScaleMatrixFactor = 1f;
+                        lRotateFactor = 0f;
                     }
                     goto case LockMode.Unlocked;
 
