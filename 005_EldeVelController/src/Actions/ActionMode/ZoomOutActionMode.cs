@@ -84,8 +84,8 @@ namespace EldeVel.Controller.Actions.ActionMode
                     }
                     // The half size is taken from the truncated side length, so a side of 300.7
                     // gives an offset of 150.
-                    top = top = downY + (int)(rectHeight) / 2f;//矩形的中点，绘制坐标
-                    PointF middlePoint = new PointF(left + (int)rectWidth / 2f, top);
+                    top = top = downY + (int)(upY - downY) / 2f;//矩形的中点，绘制坐标
+                    PointF middlePoint = new PointF(left + (int)(right - left) / 2f, top);
                     
                     //换算为相对视口宽高的比例
                     middlePoint.X = middlePoint.X / viewWidth;                
