@@ -758,6 +758,9 @@ namespace EldeVel.Controller
 				// Closes the active page's audio device before disposing the document. An
 				// exception from either step goes to the exception service instead of escaping
 				// Dispose.
+				this.m_TimerCheckAudioPlaying.Stop();
+				this.m_TimerCheckAudioPlaying.Tick -= this.OnTimerCheckAudioPlayingTick;
+				this.m_TimerCheckAudioPlaying.Dispose();
 				this.ActiveView.Page.CloseAudioDevice(true);
 				this.m_Doc.Dispose();
 			}
@@ -1072,6 +1075,7 @@ namespace EldeVel.Controller
 			{
 				// Any page of the document is rendered through the active view, even a page that
 				// view is not showing.
+				image.Dispose();
 				image = this.ActiveView.GetThumbnailImage(pageForThumbnail, pWidth, pHeight, pRedraw, true, pForPrint);
 			}
 			else
@@ -1347,7 +1351,7 @@ namespace EldeVel.Controller
 				// and throws ArgumentNullException, with m_Doc already set to the new document.
 				if (this.m_Doc.Pages.Count > 0 && pPageIndex < this.m_Doc.Pages.Count)
 				{
-					page = this.m_Doc.Pages[pPageIndex];
+					page = this.m_Doc.Pages[pPageIndex < 0 ? 0 : pPageIndex];
 					if (page != null) {
 						this.CurrentUndoRedoStack = page.UndoRedoStack;
 						
@@ -1439,15 +1443,19 @@ namespace EldeVel.Controller
 		/// Stops all presentation objects that are currently playing
 		/// </summary>
 		public void StopCurPageMedia(object reason) {
-			// Each non-null reason is recorded once. Stopping always runs for every visible view,
-			// even if media were already paused by another reason.
+			// Each non-null reason is recorded once. Page media and animation are stopped for every
+			// visible view even if media were already paused by another reason; the paused audio
+			// is recorded only while no other reason holds the pause.
+			bool alreadyPaused = this.m_PauseCounter.Count > 0;
 			if(reason!=null && !this.m_PauseCounter.Contains(reason))
 				this.m_PauseCounter.Add(reason);
 			if (this.m_AvailableViews != null) {
 				foreach (IView view in this.m_AvailableViews) {
 					if (view.Visible) {
 						view.Page.PlayPageMedia(false);
-						this.PauseAudioPlayback(view);
+						if (!alreadyPaused) {
+							this.PauseAudioPlayback(view);
+						}
 						view.AnimationTimer.PauseAnimation();
 					}
 				}
@@ -1594,6 +1602,7 @@ namespace EldeVel.Controller
 					repaintRegion.Union(repaintRect);
 				}
 				this.ActiveView.UpdateView(repaintRegion);
+				repaintRegion.Dispose();
 			} else {
 				// A command that reports no regions triggers a full repaint.
 				this.ActiveView.UpdateView();
