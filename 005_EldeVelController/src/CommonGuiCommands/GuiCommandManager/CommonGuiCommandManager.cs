@@ -73,9 +73,10 @@ namespace EldeVel.Controller.CommonGuiCommands.GuiCommandManager
                 }
                 else
                 {
-                    // With no match, None is passed with needToCheck false, which unchecks all
-                    // nine presets and checks nothing.
-                    SelectZoomCommand(GuiCommandType.None, false);
+                    // With no match, when the caller asked for it, None is passed with needToCheck
+                    // false, which unchecks all nine presets and checks nothing.
+                    if (isCheckNoneIfNoMatch)
+                        SelectZoomCommand(GuiCommandType.None, false);
                 }
             }
             catch (ArgumentException)
