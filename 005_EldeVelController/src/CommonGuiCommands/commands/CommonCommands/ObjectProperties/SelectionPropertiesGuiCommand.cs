@@ -140,7 +140,10 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands.ObjectPro
 		/// </summary>
 		private void OnWindowClosed(object sender, EventArgs e)
 		{
-			m_toolPalette.RegisterPopupWindow(null);
+			if (ReferenceEquals(sender, m_window))
+			{
+				m_toolPalette.RegisterPopupWindow(null);
+			}
 			if (GlobalSettings.AppType == GlobalSettings.ApplicationType.Interactive)
 			{
 				TopMostFormManager.Instance.OnViewModeChanging -= CloseWindow;
