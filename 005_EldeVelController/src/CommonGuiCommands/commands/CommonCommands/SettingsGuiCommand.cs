@@ -35,6 +35,9 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
             // The base behaviour runs first, and then every call creates a new window.
             base.Execute();
 
+            if (m_window != null)
+                m_window.Close();
+
             m_window = new SettingsWindow();
             m_window.Closed += window_Closed;
 
