@@ -33,6 +33,11 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
             : base ( pPerson, GuiCommandType.ShapeRecognition, Locale.ShapeRecognition )
         {
             pPerson.Profile.SelectedToolChanged += Profile_SelectedToolChanged;
+            m_currentTool = pPerson.Profile.SelectedTool;
+            if (m_currentTool.Profile != null)
+            {
+                m_currentTool.Profile.CurrentIndexChanged += Profile_CurrentIndexChanged;
+            }
             // Recognizer availability is read once here and caps Enabled for the life of the
             // command.
             m_canCreateRecognizer = new LateBindInkAnalizer().Enabled;
@@ -95,8 +100,8 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.CommonCommands
         private void Profile_SelectedToolChanged(object sender, EventArgs e)
         {
             // The handler is unhooked from the previous tool's profile first, so only the current
-            // tool's profile refreshes the state. Until the first tool change, no profile is
-            // watched.
+            // tool's profile refreshes the state. The initially selected tool's profile is
+            // watched from construction.
             if (m_currentTool != null && m_currentTool.Profile != null)
             {
                 m_currentTool.Profile.CurrentIndexChanged -= Profile_CurrentIndexChanged;
