@@ -316,13 +316,16 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands {
                 return null;
             }
             Bitmap bmpRet = icon.ToBitmap();
+            icon.Dispose();
             // The bitmap is kept as is only when both sides are under the target, e.g. 16x16 at
             // target 24; a 32x32 or 24x24 icon is scaled to 24x24.
             if (bmpRet.Width < iconSize && bmpRet.Height < iconSize) {
                 return bmpRet;
             }
             else {
-                return new Bitmap(bmpRet, iconSize, iconSize);
+                Bitmap scaled = new Bitmap(bmpRet, iconSize, iconSize);
+                bmpRet.Dispose();
+                return scaled;
             }
         }
 
@@ -345,10 +348,13 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands {
                 return null;
             }
             Bitmap bmpRet = icon.ToBitmap();
+            icon.Dispose();
             if (bmpRet.Width < iconSize && bmpRet.Height < iconSize) {
                 return bmpRet;
             } else {
-                return new Bitmap(bmpRet, iconSize, iconSize);
+                Bitmap scaled = new Bitmap(bmpRet, iconSize, iconSize);
+                bmpRet.Dispose();
+                return scaled;
             }
 
         }
