@@ -126,7 +126,8 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands
                                       Arguments = startParams
                                     }
                                 };
-          p.Start();
+          using (p)
+            p.Start();
         }
         else
         {
@@ -138,7 +139,8 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands
                                       UseShellExecute = false
                                     }
                                 };
-          p.Start();
+          using (p)
+            p.Start();
         }
       }
       catch (Exception ex)
