@@ -21,8 +21,8 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.comman
     public sealed class DrawingToolGuiCommand : AbstractGuiCommand
     {
         /// <summary>
-        /// Written only by EnumThreadWndProc and never reset. When no window matches, GetMainWindow
-        /// returns the handle found by an earlier call, or IntPtr.Zero.
+        /// Written by EnumThreadWndProc and reset by GetMainWindow before each search. When no
+        /// window matches, GetMainWindow returns IntPtr.Zero.
         /// </summary>
         private static IntPtr m_BestHandle = IntPtr.Zero;
         private static Process m_DrawingToolProcess;
@@ -118,9 +118,9 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.comman
 
         private static bool IsMainWindow(IntPtr handle)
         {
-            // A window counts when GetWindow with command 0 returns a non-zero handle and the
-            // window is visible.
-            return !(User32.GetWindow(handle, 0) == IntPtr.Zero || !User32.IsWindowVisible(handle));
+            // A window counts when GetWindow with the owner command (4) returns a zero handle and
+            // the window is visible.
+            return User32.GetWindow(handle, 4) == IntPtr.Zero && User32.IsWindowVisible(handle);
         }
 
         private static bool EnumThreadWndProc(IntPtr hWnd, IntPtr lParam)
@@ -139,6 +139,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.comman
         /// </summary>
         public static IntPtr GetMainWindow()
         {
+            m_BestHandle = IntPtr.Zero;
             if (m_DrawingToolProcess != null && !m_DrawingToolProcess.HasExited)
             {
                 for (int i = 0; i < m_DrawingToolProcess.Threads.Count; i++)
