@@ -68,6 +68,7 @@ namespace EldeVel.Controller
             bitmap.SetResolution(96, 96);
             var ms = new MemoryStream();
             bitmap.Save(ms, ImageFormat.Png);
+            bitmap.Dispose();
 
             var bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
@@ -131,7 +132,9 @@ namespace EldeVel.Controller
             // x pHeight, and its aspect ratio is not kept.
             if (bitmap.Width >= pWidth || bitmap.Height >= pHeight)
             {
-                return new Bitmap(bitmap, pWidth, pHeight);
+                var stretched = new Bitmap(bitmap, pWidth, pHeight);
+                bitmap.Dispose();
+                return stretched;
             }
 
             // Smaller pictures are centred, and an odd margin rounds up. For example, a width of
@@ -146,6 +149,7 @@ namespace EldeVel.Controller
                 grfx.Clear(Color.Transparent);
                 grfx.DrawImage(bitmap, xDestination, yDestination);
             }
+            bitmap.Dispose();
             return bmpNew;
         }
 
@@ -168,6 +172,7 @@ namespace EldeVel.Controller
                     {
                         memoryStream = new MemoryStream();
                         metafile.Save(memoryStream, ImageFormat.Png);
+                        memoryStream.Position = 0;
                     }
                 }
                 else
@@ -263,6 +268,7 @@ namespace EldeVel.Controller
                 }
 
                 bool succeed;
+                List<object> iconsIds;
                 // The lock keeps concurrent LoadIcon calls from resetting or filling the shared
                 // list during another call's enumeration. The resource type is passed as an
                 // integer ID.
@@ -270,21 +276,21 @@ namespace EldeVel.Controller
                 {
                     m_iconsIDs = new List<object>();
                     succeed = Kernel32.EnumResourceNames(hLibrary, new IntPtr(14), EnumResNameProc, IntPtr.Zero);
-                    var iconsIds = new List<object>(m_iconsIDs);
+                    iconsIds = new List<object>(m_iconsIDs);
                 }
 
-                if (m_iconsIDs.Count == 0)
+                if (iconsIds.Count == 0)
                 {
                     return null;
                 }
 
                 // An index past the end falls back to the first icon, not an error.
-                if (index >= m_iconsIDs.Count)
+                if (index >= iconsIds.Count)
                 {
                     index = 0;
                 }
 
-                iconRes = LoadIconFromLib(hLibrary, m_iconsIDs[index], size);
+                iconRes = LoadIconFromLib(hLibrary, iconsIds[index], size);
             }
             catch (Exception ex)
             {
@@ -431,7 +437,11 @@ namespace EldeVel.Controller
                     Win32Functions.SHGetImageList(iconSize, ref iidImageList, out hImageList);
                     IntPtr hIcon = Win32Functions.ImageList_GetIcon(hImageList, shFileInfo.iIcon, 0);
 
-                    icon = Icon.FromHandle(hIcon);
+                    using (var tempIcon = Icon.FromHandle(hIcon))
+                    {
+                        icon = (Icon)tempIcon.Clone();
+                    }
+                    User32.DestroyIcon(hIcon);
                 }
             }
             catch (Exception)
