@@ -188,9 +188,10 @@ namespace EldeVel.Controller.ToolPalette
         /// </summary>
         private ButtonBase GetFocusedButton()
         {
-            foreach (ButtonBase button in toolGrid.Children)
+            foreach (var child in toolGrid.Children)
             {
-                if (button.IsFocused) { return button; }
+                var button = child as ButtonBase;
+                if (button != null && button.IsFocused) { return button; }
             }
 
             return null;
@@ -237,8 +238,10 @@ namespace EldeVel.Controller.ToolPalette
         /// </summary>
         private ButtonBase GetButtonByCommand(GuiCommandType pCommandType)
         {
-            foreach (ButtonBase button in toolGrid.Children)
+            foreach (var child in toolGrid.Children)
             {
+                var button = child as ButtonBase;
+                if (button == null) { continue; }
                 GuiCommandType commandType = (GuiCommandType)button.Tag;
 
                 if (pCommandType == commandType) { return button; }
