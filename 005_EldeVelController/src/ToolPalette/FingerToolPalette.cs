@@ -221,7 +221,7 @@ namespace EldeVel.Controller.ToolPalette
             GridLength gridHeight;
             if (visible)
             {
-                m_changeSizeButton.Content = gridHeight = new GridLength(1, GridUnitType.Star);
+                gridHeight = new GridLength(1, GridUnitType.Star);
             }
             else
             {
