@@ -204,6 +204,7 @@ namespace EldeVel.Controller.ToolPalette.Settings
 			// Height keeps the bitmap's aspect ratio. For example, a 380 by 300 bitmap at width 95
 			// gives a ratio of 0.25 and a height of 75.
 			layoutImage.Height = image.Height * ratio;
+			image.Dispose();
 		}
 
         /// <summary>
