@@ -154,6 +154,11 @@ namespace EldeVel.Controller.ToolPalette.Settings
 
             // If this changes the selection, the SelectionChanged handler loads that variant.
             m_variantsListBox.SelectedIndex = m_profile.CurrentIndex;
+            if (m_variantsListBox.SelectedIndex > -1)
+            {
+                TempProfileVariant = TempProfile[m_variantsListBox.SelectedIndex];
+                ReadToolVariantSettings();
+            }
         }
 
         public void ResetSettings()
