@@ -112,7 +112,7 @@ namespace EldeVel.Controller.ToolPalette
 
             // Unlike the other overload, this grid is built from rowsNumber instead of
             // columnsNumber.
-            m_toolVariantsList = new ToolListUniformGrid(rowsNumber, rowsNumber);
+            m_toolVariantsList = new ToolListUniformGrid(0, rowsNumber);
             m_toolVariantsList.ToolProfile = toolProfile;
 
             toolProfile.InitToolVariantImages(new GDIEngine2());
