@@ -49,6 +49,9 @@ namespace EldeVel.Controller.ToolPalette
                     Source = ToolPaletteHelper.ConvertBitmapToBitmapSource(bmp)
                 };
                 Content = img;
+                IsEnabled = true;
+                Opacity = 1;
+                Visibility = Visibility.Visible;
             }
         }
 
