@@ -333,12 +333,12 @@ namespace EldeVel.Controller.ToolPalette
 		public void RegisterPopupWindow(Window window)
 		{
 			// The palettes form window becomes the owner, so the popup stays above it. Each
-			// non-null call adds another IsVisibleChanged subscription on that owner, and each one
-			// sets the same visibility.
+			// non-null call keeps a single IsVisibleChanged subscription on that owner.
 			if (window != null)
 			{
 				// (re)set owner and always subscribe to IsVisibleChanged event
 				window.Owner = SingletonRepository.ServiceManager.GetToolPalettesForm().Window;
+				window.Owner.IsVisibleChanged -= OnToolPalettesVisibleChanged;
 				window.Owner.IsVisibleChanged += OnToolPalettesVisibleChanged;
 			}
 
