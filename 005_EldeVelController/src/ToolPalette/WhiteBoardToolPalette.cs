@@ -35,6 +35,7 @@ namespace EldeVel.Controller.ToolPalette
             presenter.PageIndexChanged += presenter_PageIndexChanged;
 
             this.Closing += Window_Closing;
+            this.Closed += (s, args) => presenter.PageIndexChanged -= presenter_PageIndexChanged;
         }
 
 
