@@ -1,7 +1,7 @@
 /*
  * Keeps tool windows owned by whichever main window is current, the normal main form or the
  * full-screen form, so they stay above it and move with it. RegisterForm adds a form once,
- * attaches it to the current owner, and unregisters it when the form is closing. ChangeViewMode
+ * attaches it to the current owner, and unregisters it when the form has closed. ChangeViewMode
  * moves every registered form to the new owner and activates the one used last. MainForm and
  * FullScreanForm must be assigned before forms are registered or the mode changes, since both
  * methods call the owner without a null check.
@@ -92,7 +92,7 @@ namespace EldeVel.Controller
                     // back to the front.
                     m_LastActivatedForm = (Form)sender;
                 };
-            form.Closing += delegate(object sender, CancelEventArgs e)
+            form.FormClosed += delegate(object sender, FormClosedEventArgs e)
                 {
                     UnregisterForm(form);
                 };
