@@ -17,9 +17,9 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.Clipboard.ObjectsBuilder
             
             try
             {
-                // A one-byte placeholder is used when there is no stream element, so the
+                // An empty placeholder is used when there is no stream element, so the
                 // empty-stream check below still applies.
-                byte[] imageStreamBytes = new byte[1];
+                byte[] imageStreamBytes = new byte[0];
                 XmlNode imageStreamNode;
                 if (TryGetChildNode(node, "m_ImageStream", out imageStreamNode))
                 {
