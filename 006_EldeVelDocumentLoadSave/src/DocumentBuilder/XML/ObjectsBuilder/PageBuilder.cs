@@ -71,7 +71,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
             else
             {
                 string previewFullName = string.Format("{0}data\\{1}", pBuilderArgs.TempDir, previewPath);
-                if(File.Exists(previewFullName))
+                if(IsInsideDirectory(previewFullName, string.Format("{0}data\\", pBuilderArgs.TempDir)) && File.Exists(previewFullName))
                 {
                     try
                     {
@@ -132,6 +132,19 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
                     }
 
                 }
+            }
+        }
+
+        private static bool IsInsideDirectory(string pFileName, string pDirectory)
+        {
+            try
+            {
+                var dir = Path.GetFullPath(pDirectory);
+                return Path.GetFullPath(pFileName).StartsWith(dir, StringComparison.OrdinalIgnoreCase);
+            }
+            catch(Exception)
+            {
+                return false;
             }
         }
 
