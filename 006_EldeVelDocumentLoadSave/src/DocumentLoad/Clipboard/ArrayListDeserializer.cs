@@ -80,9 +80,15 @@ namespace EldeVel.DocumentLoadSave.DocumentLoad.Clipboard
         // The check runs on a clone in simulate mode, so the caller's document is never changed by
         // a trial paste.
         Document clone = pDocument.Clone();
-        List<ObjectWithProperties> result = Deserialize(pTempDir, pXMLFileStream, clone, true);
-        clone.Dispose();
-        return result;
+        try
+        {
+          List<ObjectWithProperties> result = Deserialize(pTempDir, pXMLFileStream, clone, true);
+          return result;
+        } // try
+        finally
+        {
+          clone.Dispose();
+        } // finally
       } // try
       catch (Exception ex)
       {
