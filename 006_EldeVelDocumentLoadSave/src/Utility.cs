@@ -290,7 +290,7 @@ namespace EldeVel.DocumentLoadSave
 
         /// <summary>
         /// The shared buffer holds two int window handles: the main window at offset 0 and the
-        /// full-screen window at offset 4. Returns true when either one is not a visible, positive
+        /// full-screen window at offset 4. Returns true when neither one is a visible, positive
         /// handle.
         /// </summary>
         private static bool needUpdateMapfile(FileMappingHandles handles)
@@ -313,7 +313,7 @@ namespace EldeVel.DocumentLoadSave
                 handlesFalse = handlers[1];
             }
 
-            return handlesTrue == 0 || handlesFalse == 0;
+            return handlesTrue == 0 && handlesFalse == 0;
         }
 
         /// <summary>
