@@ -24,9 +24,11 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.Clipboard.ObjectsBuilder
                 if(fs == null)
                 {
                     Stream stream = pObject.Source.GetBLOBStream();
-                    var image = Image.FromStream(stream);
                     var ms = new MemoryStream();
-                    image.Save(ms, image.RawFormat);
+                    using(var image = Image.FromStream(stream))
+                    {
+                        image.Save(ms, image.RawFormat);
+                    }
 
                     ms.Seek(0, SeekOrigin.Begin);
                     limitedBuilderArgs = pBuilderArgs.GetLimitedBuilderArgs(74);
