@@ -552,7 +552,7 @@ namespace EldeVel.Graphics
                 }
             }
 
-            var lWin32Points = new Win32Types.POINT[pHighliter.Points.Count];
+            var lWin32Points = new Win32Types.POINT[pHighliter.Points == null ? 0 : pHighliter.Points.Count];
             int lIndex = 0;
             if (pHighliter.Points != null && pHighliter.Points.Count > 0)
             {
@@ -714,6 +714,7 @@ namespace EldeVel.Graphics
                                 pGraphics.DrawImage(bitmap, x, y);
                             }
                         }
+                        bitmap.Dispose();
 
                         break;
                     case LineStylePropertyValues.FalseRainbow0:
@@ -1083,11 +1084,13 @@ namespace EldeVel.Graphics
                                             new[] {0, 0, 0, 1f - pTransparency/255f, 0},
                                             new[] {0, 0, 0, 0f, 1f}
                                         };
-            var lImageAttributes = new ImageAttributes();
-            lImageAttributes.SetColorMatrix(new ColorMatrix(colorMatrixElements), ColorMatrixFlag.Default,
-                                            ColorAdjustType.Bitmap);
-            pGraphics.DrawImage(pImage, pDestRect, 0, 0, pImage.Width,
-                                pImage.Height, GraphicsUnit.Pixel, lImageAttributes);
+            using (var lImageAttributes = new ImageAttributes())
+            {
+                lImageAttributes.SetColorMatrix(new ColorMatrix(colorMatrixElements), ColorMatrixFlag.Default,
+                                                ColorAdjustType.Bitmap);
+                pGraphics.DrawImage(pImage, pDestRect, 0, 0, pImage.Width,
+                                    pImage.Height, GraphicsUnit.Pixel, lImageAttributes);
+            }
         }
 
         /// <summary>
@@ -1370,7 +1373,9 @@ namespace EldeVel.Graphics
             }
             finally
             {
-                WorldTransform = lOldWorldTransform;
+                WorldTransform.Reset();
+                WorldTransform.Multiply(lOldWorldTransform);
+                lOldWorldTransform.Dispose();
             }
         }
 
@@ -1425,6 +1430,7 @@ namespace EldeVel.Graphics
             lUnhideableArea.AddLine(pageBordersPoints[3], pageBordersPoints[0]);
 
             RectangleF lVisibleMask = lUnhideableArea.GetBounds();
+            lUnhideableArea.Dispose();
             Rectangle lTextBoxRect = GetRectangleToRenderTextTo(pObjectWithText);
             // Intersect leaves an empty rectangle when the text box lies entirely off the page.
             lVisibleMask.Intersect(lTextBoxRect);
@@ -1710,6 +1716,10 @@ namespace EldeVel.Graphics
                 graphics.Clear(Color.Transparent);
                 graphics.InterpolationMode = imageObject.QualityAlways ? InterpolationMode.HighQualityBilinear : InterpolationMode.Bilinear;
                 graphics.DrawImage(imageToDrawFrom, 0, 0, newSize.Width, newSize.Height);
+            }
+            if (metafile != null)
+            {
+                imageToDrawFrom.Dispose();
             }
             return resizedBitmap;
         }
