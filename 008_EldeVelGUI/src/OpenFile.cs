@@ -21,7 +21,8 @@ namespace EldeVel.GUI
         public static string ShowOpenDialog(string pTitle, string pFilter, 
             string pInitialDirectory)
         {
-            OpenFileDialog d = new OpenFileDialog();
+            using (OpenFileDialog d = new OpenFileDialog())
+            {
             d.Title = pTitle;
             d.InitialDirectory = pInitialDirectory;
             d.Filter = pFilter;
@@ -70,6 +71,7 @@ namespace EldeVel.GUI
             }
             // Cancelling at any prompt ends here.
             return string.Empty;
+            }
         }
     }
 }
