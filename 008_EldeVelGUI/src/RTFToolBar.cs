@@ -78,6 +78,7 @@ namespace EldeVel.GUI
 		public RTFToolBar()
 		{
 			InitializeComponent();
+			lastButton=tbnALeft;
             RTLUtility.SetRightToLeft(this);
 			// The supported font list is enumerated once and cached globally, so later toolbars
 			// reuse it.
@@ -311,6 +312,7 @@ namespace EldeVel.GUI
 			this.Size = new System.Drawing.Size(456, 26);
 			this.Load += new System.EventHandler(this.RTFToolBar_Load);
 			this.panel1.ResumeLayout(false);
+			this.ResumeLayout(false);
 			this.PerformLayout();
 
 		}
@@ -452,6 +454,7 @@ namespace EldeVel.GUI
 			FontFamily fontFam;
 
 			fontFam = new FontFamily(cmbFonts.Text);
+			fontFam.Dispose();
 
 
 
@@ -552,6 +555,7 @@ namespace EldeVel.GUI
 				SolidBrush brush = new SolidBrush(color);
 				// Width-1 and Height-1 keep the one-pixel black border inside the bitmap.
 				graphics.FillRectangle(brush,0,0,bitmap.Width-1,bitmap.Height-1);
+				brush.Dispose();
 				graphics.DrawRectangle(Pens.Black,0,0,bitmap.Width-1,bitmap.Height-1);			
 			}
 			// Only an image past the resource count is a swatch; it is removed and disposed so the
@@ -605,6 +609,7 @@ namespace EldeVel.GUI
                     try
                     {
                         
+					    if (m_fontFam != null) m_fontFam.Dispose();
 					    m_fontFam=new FontFamily(style.FontName);
                     }
                     catch(Exception ex)
@@ -631,9 +636,9 @@ namespace EldeVel.GUI
 				tbnBold.Enabled=RTF.IsStyleAvaliable(style.FontName,FontStyle.Bold);
 				tbnItalic.Enabled=RTF.IsStyleAvaliable(style.FontName,FontStyle.Italic);
 				tbnUnder.Enabled=RTF.IsStyleAvaliable(style.FontName,FontStyle.Underline);
-				// When the regular check passes, the first style in AvaliableStyles is pushed as
+				// When the font has no regular face, the first style in AvaliableStyles is pushed as
 				// well, on top of the flags set above.
-				if (RTF.IsStyleAvaliable(style.FontName,FontStyle.Regular))
+				if (!RTF.IsStyleAvaliable(style.FontName,FontStyle.Regular))
 				{
 					FontStyle[] styles=RTF.AvaliableStyles(style.FontName);
 					if (styles.Length > 0)
