@@ -94,7 +94,7 @@ namespace EldeVel.InteractionControls
 
       m_control = control;
       m_controlInteraction = control as IInteraction;
-      m_allowMouse = true;
+      m_allowMouse = allowMouse;
 
       // Preview (tunnelling) handlers run before child controls see the event, so marking it
       // handled here keeps the mouse from reaching them.
@@ -242,7 +242,7 @@ namespace EldeVel.InteractionControls
             // and X in the low: for (100, 50) this gives 50 << 16 | 100 = 3276900.
             int ptl = (int)point.Y;
             ptl <<= 16;
-            ptl |= (int)point.X;
+            ptl |= (int)point.X & 0xFFFF;
 
             int result = User32.SendMessage(hWnd, Win32Constants.Messages.WM_NCHITTEST, 0, (IntPtr)ptl);
             // A result of 20 arms the flag on Down and, on the following Up, posts WM_CLOSE if the
