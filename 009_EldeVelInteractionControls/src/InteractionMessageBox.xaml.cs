@@ -115,6 +115,8 @@ namespace EldeVel.InteractionControls
             // default values
             m_noButton.Content = Locale.No;
             m_cancelButton.Content = Locale.Cancel;
+            m_noButton.Visibility = Visibility.Visible;
+            m_cancelButton.Visibility = Visibility.Visible;
             switch (messageBoxButton)
             {
                 case MessageBoxButton.OK:
@@ -182,6 +184,7 @@ namespace EldeVel.InteractionControls
         {
             MemoryStream stream = new MemoryStream();
             icon.ToBitmap().Save(stream, ImageFormat.Png);
+            stream.Position = 0;
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
             bitmapImage.StreamSource = stream;
