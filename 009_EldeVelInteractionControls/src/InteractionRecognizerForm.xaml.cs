@@ -2,6 +2,7 @@
  * A dialog, usable modal or modeless, that lists strings and returns the chosen one through
  * SelectedString, with DialogResult true on OK and null on Cancel.
  */
+using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
@@ -14,7 +15,7 @@ namespace EldeVel.InteractionControls
     private bool? m_dialogResult;
 
     /// <summary>
-    /// When the thread is in a modal loop, the value goes to Window.DialogResult; otherwise it is
+    /// When this window is shown as a modal dialog, the value goes to Window.DialogResult; otherwise it is
     /// stored here and the window is closed.
     /// </summary>
     public new bool? DialogResult
@@ -23,8 +24,14 @@ namespace EldeVel.InteractionControls
       {
         if (ComponentDispatcher.IsThreadModal)
         {
-          base.DialogResult = value;
-          return;
+          try
+          {
+            base.DialogResult = value;
+            return;
+          }
+          catch (InvalidOperationException)
+          {
+          }
         }
 
         m_dialogResult = value;
@@ -34,7 +41,7 @@ namespace EldeVel.InteractionControls
       {
         if (ComponentDispatcher.IsThreadModal)
         {
-          return base.DialogResult;
+          return base.DialogResult ?? m_dialogResult;
         }
         return m_dialogResult;
       }
