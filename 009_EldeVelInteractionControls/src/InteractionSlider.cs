@@ -8,6 +8,7 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows;
+using System.Windows.Media;
 using EldeVel.Localization;
 
 namespace EldeVel.InteractionControls
@@ -61,9 +62,11 @@ namespace EldeVel.InteractionControls
 
             // Moving right increases the value, or moving left in right-to-left locales. Moving up
             // increases it unless IsDirectionReversed.
+            Matrix fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+            Vector moved = fromDevice.Transform(point - m_startDragPoint.Value);
             double diff = Orientation == System.Windows.Controls.Orientation.Horizontal ?
-                (Locale.IsRightToLeft ? m_startDragPoint.Value.X - point.X : point.X - m_startDragPoint.Value.X) : 
-                (point.Y - m_startDragPoint.Value.Y) * (IsDirectionReversed ? 1 : -1);
+                (Locale.IsRightToLeft ? -moved.X : moved.X) : 
+                moved.Y * (IsDirectionReversed ? 1 : -1);
             double maximumPlace = Orientation == System.Windows.Controls.Orientation.Horizontal ? 
                 m_track.ActualWidth - m_track.Thumb.ActualWidth : 
                 m_track.ActualHeight - m_track.Thumb.ActualHeight;
