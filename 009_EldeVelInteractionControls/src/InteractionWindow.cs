@@ -43,6 +43,13 @@ namespace EldeVel.InteractionControls
       InteractionWindowRegistration();
     }
 
+    protected override void OnClosed(EventArgs e)
+    {
+      if (m_InteractionWindowRegistrator != null)
+        m_InteractionWindowRegistrator.CancelAsync();
+      base.OnClosed(e);
+    }
+
     // message sent to MessagesManager to window registration
     private const string InteractionMessage = @"WM_REGTOOLFORM";
     // MM window class
@@ -78,7 +85,7 @@ namespace EldeVel.InteractionControls
     }
 
     /// <summary>
-    /// Polls once per second, with no limit, until the window class is found, then posts msgId with
+    /// Polls once per second until the window class is found or the window closes, then posts msgId with
     /// the main form handle as wParam and this window's handle as lParam.
     /// </summary>
     private void RegisterInMessagesManager(object sender, DoWorkEventArgs e)
@@ -90,6 +97,11 @@ namespace EldeVel.InteractionControls
       while (messagesManager == IntPtr.Zero)
       {
         System.Threading.Thread.Sleep(1000);
+        if (((BackgroundWorker)sender).CancellationPending)
+        {
+          e.Cancel = true;
+          return;
+        }
         messagesManager = User32.FindWindow(InteractionWindowClassName, null);
       }
 
