@@ -8,6 +8,7 @@
  */
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows;
 
 namespace EldeVel.InteractionControls
@@ -23,18 +24,17 @@ namespace EldeVel.InteractionControls
                        
             // A decrease press steps only while Value is above Minimum, and an increase press only
             // while it is below Maximum.
+            // The button's own line command runs, as a click on it would, so the ScrollViewer
+            // scrolls by its line step.
             if (m_decreaseRepeatButton != null)
             {
-                RepeatButton button = scrollBar.Track.DecreaseRepeatButton;
                 if (scrollBar.Value > scrollBar.Minimum)
-                    SetScrollPos(
-                        scrollBar, scrollBar.Value - button.Interval);
+                    ((RoutedCommand)m_decreaseRepeatButton.Command).Execute(null, m_decreaseRepeatButton);
             }
             else if (m_increaseRepeatButton != null)
             {
-                RepeatButton button = scrollBar.Track.IncreaseRepeatButton;
                 if (scrollBar.Value < scrollBar.Maximum)
-                    SetScrollPos(scrollBar, scrollBar.Value + button.Interval);
+                    ((RoutedCommand)m_increaseRepeatButton.Command).Execute(null, m_increaseRepeatButton);
             }
             else
             {
