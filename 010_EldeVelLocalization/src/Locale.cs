@@ -166,6 +166,7 @@ namespace EldeVel.Localization
 			// This must run before the switch, because the switch reads curCulture after
 			// LoadStrings has possibly changed it.
 			LoadStrings("EldeVel.Localization.English", typeof(Locale), ref curCulture);
+			m_bIsAsianLocale=false;
 			//Look for Asian locales (CJK)
 			switch (PRIMARYLANGID(curCulture.LCID))
 			{	// from winnt.h
@@ -174,7 +175,7 @@ namespace EldeVel.Localization
 					break;
 				case (Locale.LANG_CHINESE):
 					// Singapore and Macau sub-languages are not listed here, so they fall through
-					// and the flag is left unchanged.
+					// and the flag stays false.
 					switch (SUBLANGID(curCulture.LCID))
 					{
 						// These cases stack so that any one of the three sub-languages marks the
