@@ -209,11 +209,12 @@ namespace EldeVel.Model.Abstractions
         {
             base.CopyTo(pAbstractImage);
 
-            // The copy receives the same bitmap and picture objects, not duplicates. The BigBitmap
-            // setter gives it its own GDI handle. Source is not copied here.
-            pAbstractImage.SmallBitmap = m_SmallBitmap;
-            pAbstractImage.BigBitmap = m_BigBitmap;
-            pAbstractImage.Image = m_Image;
+            // The copy receives duplicates of the bitmaps and picture, and the same Source. The
+            // BigBitmap setter gives it its own GDI handle.
+            pAbstractImage.Source = m_Source;
+            pAbstractImage.SmallBitmap = (Bitmap) m_SmallBitmap?.Clone();
+            pAbstractImage.BigBitmap = (Bitmap) m_BigBitmap?.Clone();
+            pAbstractImage.Image = (Image) m_Image?.Clone();
         }
 
 
