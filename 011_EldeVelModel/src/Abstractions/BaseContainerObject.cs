@@ -77,19 +77,19 @@ namespace EldeVel.Model.Abstractions
 						AnimatedObjectsCount -= ((BaseContainerObject)this.m_Childs[index]).AnimatedObjectsCount;
 					}
 
+					this.m_Childs[index].Parent = null;
 					m_Childs[index] = value;
 					m_Childs[index].Parent = this;
-				}
 
-				// The new child's share is added outside the lock, so the count can briefly lag
-				// the list.
-				if (value is IAnimated && ((IAnimated)value).IsAnimated)
-				{
-					AnimatedObjectsCount++;
-				}
-				if (value is BaseContainerObject)
-				{
-					AnimatedObjectsCount += ((BaseContainerObject)value).AnimatedObjectsCount;
+					// The new child's share is added under the same lock.
+					if (value is IAnimated && ((IAnimated)value).IsAnimated)
+					{
+						AnimatedObjectsCount++;
+					}
+					if (value is BaseContainerObject)
+					{
+						AnimatedObjectsCount += ((BaseContainerObject)value).AnimatedObjectsCount;
+					}
 				}
 			}
 		}
@@ -148,9 +148,9 @@ namespace EldeVel.Model.Abstractions
 							int sign = storedScale == 0 ? 1 : Math.Sign(storedScale);
 							float newStoredScale = sign * 0.00001f;
 							// For example, Scale (0.000001, 2) becomes (0.00001, 20), keeping the
-							// ratio of 1:2000000. When X is exactly 0 this divides by zero and Y
-							// turns infinite or NaN.
-							float newScale = ( base.Scale.X * scale ) / storedScale;
+							// ratio of 1:2000000. When X is exactly 0 there is no ratio to keep,
+							// so Y is left as it is.
+							float newScale = storedScale == 0 ? scale : ( newStoredScale * scale ) / storedScale;
 
 							base.Scale = new System.Drawing.PointF(  newStoredScale, newScale );
 						}
@@ -163,7 +163,7 @@ namespace EldeVel.Model.Abstractions
 							float newScale = sign * 0.00001f;
 							// Mirror case with Y as the small axis: (4, 0.000002) becomes (20,
 							// 0.00001).
-							float newStoredScale = Scale.Y * storedScale / scale;
+							float newStoredScale = scale == 0 ? storedScale : newScale * storedScale / scale;
 
 							base.Scale = new System.Drawing.PointF(  newStoredScale, newScale );
 						}
@@ -286,9 +286,8 @@ namespace EldeVel.Model.Abstractions
 		{
 			lock (ObjectsCollectionLock)
 			{
-				// Every item is checked before any is added, but the animated count is raised
-				// while checking. If a later item throws on a duplicate ID, the count already
-				// includes the earlier items even though none were added. Duplicates inside the
+				// Every item is checked before any is added, and the animated count is raised
+				// only after all items pass the check. Duplicates inside the
 				// collection itself are not detected.
 				foreach (var objectWithProperties in collection)
 				{
@@ -299,6 +298,13 @@ namespace EldeVel.Model.Abstractions
 							throw new ArgumentException("Object with the same ID already in collection.");
 						}
 					}
+				}
+
+				// The collection is enumerated three times, so it must give the same items on each
+				// pass.
+				foreach (var objectWithProperties in collection)
+				{
+					objectWithProperties.Parent = this;
 					if (objectWithProperties is IAnimated && ((IAnimated) objectWithProperties).IsAnimated)
 					{
 						AnimatedObjectsCount++;
@@ -307,13 +313,6 @@ namespace EldeVel.Model.Abstractions
 					{
 						AnimatedObjectsCount += ((BaseContainerObject) objectWithProperties).AnimatedObjectsCount;
 					}
-				}
-
-				// The collection is enumerated three times, so it must give the same items on each
-				// pass.
-				foreach (var objectWithProperties in collection)
-				{
-					objectWithProperties.Parent = this;
 				}
 				
 				m_Childs.AddRange(collection);
