@@ -41,7 +41,7 @@ namespace EldeVel.Model.Abstractions
 		protected FilledObject()
 			: base(null)
 		{
-			Path = new GraphicsPath();
+			Path.Reset();
 			// New shapes take their line and fill defaults from the current configuration when
 			// they are built.
 			IEBConfigManager configManager = SingletonRepository.ServiceManager.GetEBConfigManager();
@@ -193,7 +193,10 @@ namespace EldeVel.Model.Abstractions
 					pathPart.AddLine(figureApproximationByLines[(index * 2)], figureApproximationByLines[(index * 2) + 1]);
 
 					// Each segment is widened on its own and the results are merged.
-					pathPart.Widen(new Pen(Brushes.Blue, lineWidth / 2));
+					using (Pen widenPen = new Pen(Brushes.Blue, lineWidth / 2))
+					{
+						pathPart.Widen(widenPen);
+					}
 					pathTemp.AddPath(pathPart, true);
 				}
 			}
@@ -249,7 +252,11 @@ namespace EldeVel.Model.Abstractions
 				pFilledObject.Parts.Add(p.Clone());
 			}
 
-			pFilledObject.TextRectangle = TextRectangle.Clone();
+			pFilledObject.TextRectangle = TextRectangle != null ? TextRectangle.Clone() : null;
+			if (pFilledObject.m_Path != null)
+			{
+				pFilledObject.m_Path.Dispose();
+			}
 			pFilledObject.Path = Path.Clone() as GraphicsPath;
 		}
 
@@ -310,11 +317,11 @@ namespace EldeVel.Model.Abstractions
 		{
 			int result = base.GetHashCode();
 			// Each field is folded in by multiplying by 397 and XOR-ing.
-			result = (result * 397) ^ (m_Path != null ? m_Path.GetHashCode() : 0);
+			result = (result * 397) ^ (m_Path != null ? m_Path.PointCount : 0);
 			// ReSharper disable RedundantCast 
 			result = (result * 397) ^ (m_TextRectangle != null ? m_TextRectangle.GetHashCode() : (int)0);
 			// ReSharper restore RedundantCast 
-			result = (result * 397) ^ (m_Parts != null ? m_Parts.GetHashCode() : 0);
+			result = (result * 397) ^ (m_Parts != null ? m_Parts.Count : 0);
 			return result;
 		}
 		#endregion
