@@ -97,7 +97,7 @@ namespace EldeVel.Model.Abstractions
         {
             var hashCode = base.GetHashCode();
             hashCode = (hashCode * 397) ^ (m_linkObject != null ? m_linkObject.GetHashCode() : 0);
-            hashCode = (hashCode * 397) ^ m_linkType.GetHashCode();
+            hashCode = (hashCode * 397) ^ (m_linkType == LinkType.PlayPauseAudio ? LinkType.AudioFile : m_linkType).GetHashCode();
             hashCode = (hashCode * 397) ^ m_isDoubleClickAllowed.GetHashCode();
 
             return hashCode;
