@@ -1029,13 +1029,15 @@ namespace EldeVel.Model.Abstractions
                     // Start the child process.
                     try
                     {
-                        Process p = new Process();
+                        using (Process p = new Process())
+                        {
                         ProcessStartInfo startinfo = new ProcessStartInfo();
                         startinfo.ErrorDialog = true;
                         startinfo.FileName = pStrPath;
                         startinfo.UseShellExecute = true;
                         p.StartInfo = startinfo;
                         p.Start();
+                        }
                         
 
                         // A short pause after launching the external program before returning to
@@ -1240,8 +1242,8 @@ namespace EldeVel.Model.Abstractions
                 return true;
             }
             // The parent is compared by ID only, to avoid a deep recursive comparison of the
-            // parent. IDClip is not compared, although GetHashCode includes it.
-            return base.Equals(other) && other.m_Angle == m_Angle && other.m_FlippedH.Equals(m_FlippedH) && other.m_FlippedV.Equals(m_FlippedV) && Equals(other.m_Frame, m_Frame) && other.m_ID.Equals(m_ID) && Equals(other.m_Link, m_Link) && Equals(other.m_LockMode, m_LockMode) && (other.m_Parent == null && m_Parent == null || other.m_Parent != null && m_Parent != null && Equals(other.m_Parent.ID, m_Parent.ID)) && other.m_Position.Equals(m_Position) && Equals(other.m_Properties, m_Properties) && other.m_Scale.Equals(m_Scale) && Equals(other.m_Shade, m_Shade);
+            // parent. IDClip is compared as well, matching GetHashCode.
+            return base.Equals(other) && other.m_Angle == m_Angle && other.m_FlippedH.Equals(m_FlippedH) && other.m_FlippedV.Equals(m_FlippedV) && Equals(other.m_Frame, m_Frame) && other.m_ID.Equals(m_ID) && other.m_IDClip.Equals(m_IDClip) && Equals(other.m_Link, m_Link) && Equals(other.m_LockMode, m_LockMode) && (other.m_Parent == null && m_Parent == null || other.m_Parent != null && m_Parent != null && Equals(other.m_Parent.ID, m_Parent.ID)) && other.m_Position.Equals(m_Position) && Equals(other.m_Properties, m_Properties) && other.m_Scale.Equals(m_Scale) && Equals(other.m_Shade, m_Shade);
         }
 
         public override bool Equals(object obj)
