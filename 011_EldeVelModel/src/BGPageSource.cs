@@ -127,6 +127,8 @@ namespace EldeVel.Model
                 if (!ReferenceEquals(m_ScreenshotFromDX, value))
                 {
                     m_ScreenshotFromDX = value;
+                    if (m_ScreenshotFromDXBMP != null)
+                    {   m_ScreenshotFromDXBMP.Dispose();    }
                     m_ScreenshotFromDXBMP = null;
                 }
             }
@@ -140,6 +142,7 @@ namespace EldeVel.Model
                 {
                     // Decoded once; Image.FromStream needs the stream to stay open for the
                     // bitmap's lifetime, which is why the capture stream is kept.
+                    m_ScreenshotFromDX.Position = 0;
                     m_ScreenshotFromDXBMP = (Bitmap)Image.FromStream(m_ScreenshotFromDX);
                 }
                 // A clone is returned so callers may dispose their copy without breaking the
@@ -166,6 +169,11 @@ namespace EldeVel.Model
         {
             if (pDisposing)
             {
+                if (m_ScreenshotFromDXBMP != null)
+                {
+                    m_ScreenshotFromDXBMP.Dispose();
+                    m_ScreenshotFromDXBMP = null;
+                }
                 if (m_ScreenshotFromDX != null)
                 {
                     m_ScreenshotFromDX.Close();
