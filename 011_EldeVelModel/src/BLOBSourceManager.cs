@@ -219,9 +219,9 @@ namespace EldeVel.Model
             // cannot be changed during the foreach.
             foreach (WeakReference wr in m_sourcesList)
             {
-                if (wr.IsAlive)
+                BGPageSource matchBlobSource = ((BGPageSource)wr.Target);
+                if (matchBlobSource != null)
                 {
-                    BGPageSource matchBlobSource = ((BGPageSource)wr.Target);
                     // A zero result means the same content. The hash is passed by ref, so it may
                     // be filled in while comparing.
                     int diff = FileUtilities.CompareFiles(
