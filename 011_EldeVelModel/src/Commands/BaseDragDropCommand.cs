@@ -384,6 +384,7 @@ namespace EldeVel.Model.commands
             trMatr.Translate(offset.X, offset.Y, MatrixOrder.Append);
 
             trMatr.TransformPoints(points);
+            trMatr.Dispose();
             // Each end is pushed outward by half the extra length, so the midpoint stays fixed.
             // For example, a 100 px span with scale 1.2 gives dx = 10, and the span becomes 120.
             // Truncation to int drops fractions below one pixel.
