@@ -141,9 +141,11 @@ namespace EldeVel.Model.Commands
 			}
 
 			PointF[] points = new[] { newPoint };
-			var matr = new Matrix();
-			matr.RotateAt(angle, staticPoint, MatrixOrder.Append);
-			matr.TransformPoints(points);
+			using (var matr = new Matrix())
+			{
+				matr.RotateAt(angle, staticPoint, MatrixOrder.Append);
+				matr.TransformPoints(points);
+			}
 			return points[0];
 		}
 
