@@ -125,7 +125,7 @@ namespace EldeVel.Model.Commands
 
         protected void ExcludeFromSelection( IList<ObjectWithProperties> realObjects )
         {
-            CurrentSelection.BeginUpdate();
+            if ( CurrentSelection!=null ) CurrentSelection.BeginUpdate();
             if ( CurrentSelection!=null && CurrentSelection.Count > 0 )
             {
                 CurrentSelection.BeginUpdate();
@@ -137,7 +137,7 @@ namespace EldeVel.Model.Commands
                 CurrentSelection.EndUpdate();
                 m_isSelectionCleared = true;
             }
-            CurrentSelection.EndUpdate();
+            if ( CurrentSelection!=null ) CurrentSelection.EndUpdate();
         }
 
     }
