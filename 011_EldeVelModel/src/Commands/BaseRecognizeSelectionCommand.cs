@@ -222,23 +222,27 @@ namespace EldeVel.Model.Commands
 
             SizeF Size = RTF.ActualSize(richTextBox.Rtf, false, false, (int)MaxPenWidth);
             // Rescales until the measured width lies between 80% and 100% of the box. For example,
-            // text 200 wide in a 100-wide box has its size scaled by 0.5/0.75. The division by
-            // 0.75 overshoots, so this loop may run several times.
+            // text 200 wide in a 100-wide box has its size scaled by 0.9*0.5, aiming at 90% of the
+            // box. Wrapping can change the measured width, so this loop may run several times.
             while (Size.Width > MaxPenWidth || Size.Width < MaxPenWidth * 0.8f)
             {
                 Font f = new System.Drawing.Font(fontFamily, richTextBox.Font.Size *
-                                (MaxPenWidth / Size.Width) / .75f, FontStyle.Regular,
+                                (MaxPenWidth * 0.9f / Size.Width), FontStyle.Regular,
                                 GraphicsUnit.Pixel);
+                Font previousWidthFont = richTextBox.Font;
                 richTextBox.Font = f;
+                previousWidthFont.Dispose();
                 Size = RTF.ActualSize(richTextBox.Rtf, false, false, (int)MaxPenWidth);
             }
             // Then shrinks until the height fits. Measuring still wraps at the box width.
             while (Size.Height > MaxPenHeight)
             {
                 Font f = new System.Drawing.Font(fontFamily, richTextBox.Font.Size *
-                                (MaxPenHeight / Size.Height) / .75f, FontStyle.Regular,
+                                (MaxPenHeight * 0.9f / Size.Height), FontStyle.Regular,
                                 GraphicsUnit.Pixel);
+                Font previousHeightFont = richTextBox.Font;
                 richTextBox.Font = f;
+                previousHeightFont.Dispose();
                 Size = RTF.ActualSize(richTextBox.Rtf, false, false, (int)MaxPenWidth);
             }
             
@@ -262,6 +266,9 @@ namespace EldeVel.Model.Commands
             text.Shade = pPen.Shade;
             text.Parent = pPen.Parent;
 
+            Font lastFont = richTextBox.Font;
+            richTextBox.Dispose();
+            lastFont.Dispose();
             return text;
         }
 
