@@ -91,8 +91,9 @@ namespace EldeVel.Model.Commands
                     }
                     break;
                 case CommandType.MoveForward:
-                    foreach (var item in m_Objects)
+                    for (var k = m_Objects.Count - 1; k >= 0; --k)
                     {
+                        var item = m_Objects[k];
                         int index = m_NewObjects.IndexOf(item);
                         if (index < m_NewObjects.Count - 1 && index >= 0)
                         {
