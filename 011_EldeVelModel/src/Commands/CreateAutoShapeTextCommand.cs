@@ -165,6 +165,10 @@ namespace EldeVel.Model.Commands
             {
                 m_Rtb.rtbText.KeyDown -= OnRtbKeyDown;
                 m_Rtb.PopUpTool.Closed -= OnPopUpToolClosed;
+                Control _Control = m_View.GetControl();
+                Form _Form = _Control != null ? _Control.FindForm() : null;
+                if (_Form != null && _Form.Tag != null)
+                    ((Clicker)_Form.Tag).FormClick -= CreateAutoShapeTextCommand_FormClick;
                 m_Rtb.PopUpTool.Hide();
                 // Empty text cancels the command and keeps the shape's current text. Any other
                 // text replaces it with the typed RTF, using the unscaled text rectangle.
