@@ -75,6 +75,7 @@ namespace EldeVel.Model.Commands
 
             ChangeMarker((BaseMarker)CreatedObject, m_FinalPoints);
             Parent.Add(CreatedObject);
+            m_SmoothingPath.Dispose();
             m_CurPage.UndoRedoStack.CreateUndoPoint(this, true);
         }
 
