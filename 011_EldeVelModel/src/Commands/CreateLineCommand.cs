@@ -90,7 +90,7 @@ namespace EldeVel.Model.Commands
 
 						// These fix-ups turn the Atan result, which only covers -90..90°, into
 						// 0..360° by quadrant.
-						if ((rpoint2X - point1X) < 0 && (point1Y - rpoint2Y) > 0)
+						if ((rpoint2X - point1X) < 0 && (point1Y - rpoint2Y) >= 0)
 						{
 							ang = 180 - Math.Abs(ang);
 						}
@@ -129,6 +129,7 @@ namespace EldeVel.Model.Commands
 						var matrix = new Matrix();
 						matrix.RotateAt(-ang, new PointF(point1X, point1Y), MatrixOrder.Append);
 						matrix.TransformPoints(pts);
+						matrix.Dispose();
 						((Line)CreatedObject).AbstractLine.Point2 = new PointF(pts[0].X, pts[0].Y);
 					}
 					else
@@ -172,7 +173,7 @@ namespace EldeVel.Model.Commands
 					var ang = (float)Math.Atan((pPoint1.Y - rpoint2Y) / (rpoint2X - pPoint1.X));
 					ang = MathHelper.RadiansToDegrees(ang);
 
-					if ((rpoint2X - pPoint1.X) < 0 && (pPoint1.Y - rpoint2Y) > 0)
+					if ((rpoint2X - pPoint1.X) < 0 && (pPoint1.Y - rpoint2Y) >= 0)
 					{
 						ang = 180 - Math.Abs(ang);
 					}
@@ -204,6 +205,7 @@ namespace EldeVel.Model.Commands
 					var matrix = new Matrix();
 					matrix.RotateAt(-ang, new PointF(pPoint1.X, pPoint1.Y), MatrixOrder.Append);
 					matrix.TransformPoints(pts);
+					matrix.Dispose();
 					((Line)CreatedObject).AbstractLine.Point2 = new PointF(pts[0].X, pts[0].Y);
 				}
 				else
