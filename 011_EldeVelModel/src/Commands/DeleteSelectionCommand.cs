@@ -32,12 +32,12 @@ namespace EldeVel.Model.Commands
 			return base.CanExecute(pPoint1,pPoint2) && m_Objects.Count > 0 && m_CurPage != null;
 		}
 		/// <summary>
-		/// Disposes every object the page held at creation, including children of groups, and video
+		/// Disposes the deleted objects, including children of groups, and video
 		/// controls before their objects.
 		/// </summary>
 		public override void Dispose()
 		{
-			foreach( ObjectWithProperties obj in m_OldObjects )
+			foreach( ObjectWithProperties obj in m_Objects )
 			{
 				var topLevelObjects = new List<ObjectWithProperties>();
 				var lowLevelObjects = new List<ObjectWithProperties>();
