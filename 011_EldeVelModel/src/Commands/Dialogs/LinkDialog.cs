@@ -47,7 +47,7 @@ namespace EldeVel.Model.Commands.Dialogs
 
         /// <summary>
         /// Called from the OK button after DialogResult is already OK, so an early return for an
-        /// invalid entry keeps the dialog open with that result pending.
+        /// invalid entry resets it to None to keep the dialog open.
         /// </summary>
         protected override void OK()
         {
@@ -68,6 +68,7 @@ namespace EldeVel.Model.Commands.Dialogs
                     if (Locale.IsRightToLeft)
                         message = EldeVel.Localization.RTLUtility.StringReplaceLRM(message);
                     EldeVel.Utility.MessageBox.ShowOKWarning(message);
+                    DialogResult = DialogResult.None;
                     return;
                 }
             }
@@ -96,6 +97,7 @@ namespace EldeVel.Model.Commands.Dialogs
                 else
                 {
                     EldeVel.Utility.MessageBox.ShowOKError(Locale.FileIsNoExist);
+                    DialogResult = DialogResult.None;
                     return;
                 }
             }
@@ -265,6 +267,7 @@ namespace EldeVel.Model.Commands.Dialogs
         private void RbLinkToPage_CheckedChanged(Object sender, EventArgs e)
         {
             ShowLinkToPageSettings();
+            btnOk.Enabled = !rbLinkToPage.Checked || ctlLinkToPage.IsPageSelected();
         }
 
         private void RbLinkToUrl_CheckedChanged(Object sender, EventArgs e)
