@@ -249,11 +249,16 @@ namespace EldeVel.Model.Commands.Dialogs {
           // Sizes that fall between ticks are truncated to the lower tick. For example, width 1000
           // gives (1000 - 300) / 250 = 2.8, so tick 2. If this changes the value, the ValueChanged
           // handler still runs and writes the snapped size into the frame.
-          this.tbWidth.Value = (int)((this.PageSize.Width - MinWidth) / WidthTick);
+          this.tbWidth.Value = Math.Max(this.tbWidth.Minimum,
+              Math.Min(this.tbWidth.Maximum, (int)((this.PageSize.Width - MinWidth) / WidthTick)));
           this.btnColor.BackColor = this.PageColor;
           this.txtPageName.Text = this.PageName;
+          Image previousImage = this.pbxImage.Image;
           this.pbxImage.Image = this.m_view.GetThumbnailImage(this.m_clonedPage, this.pbxImage.Size.Width,
               this.pbxImage.Size.Height, true, false, true);
+          if (previousImage != null && !ReferenceEquals(previousImage, this.pbxImage.Image)) {
+            previousImage.Dispose();
+          }
         }
         finally {
           this.m_updatingInterface = false;
