@@ -248,10 +248,14 @@ namespace EldeVel.Model.Commands.Dialogs
                 {
                     try
                     {
-                        this.backGroundImageSource = (ImageBlobSource)BLOBSourceManager.GetBlobSource(fName, true);
+                        ImageBlobSource loadedSource = (ImageBlobSource)BLOBSourceManager.GetBlobSource(fName, true);
                         // The load only counts as a success if the source yields an image. A
-                        // failure keeps whatever source was assigned.
-                        isLoadSuccess = (this.backGroundImageSource.Image != null);
+                        // failure keeps the previous source.
+                        isLoadSuccess = (loadedSource.Image != null);
+                        if (isLoadSuccess)
+                        {
+                            this.backGroundImageSource = loadedSource;
+                        }
                     }
                     catch (Exception ex)
                     {
