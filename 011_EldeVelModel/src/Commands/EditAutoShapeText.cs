@@ -230,6 +230,15 @@ namespace EldeVel.Model.Commands
             {
                 m_Rtb.rtbText.KeyDown -= OnRtbKeyDown;
                 m_Rtb.PopUpTool.Closed -= OnPopUpToolClosed;
+                Control control = m_View.GetControl();
+                if (control != null)
+                {
+                    Form form = control.FindForm();
+                    if (form != null && form.Tag != null)
+                    {
+                        ((Clicker)form.Tag).FormClick -= OnCreateAutoShapeTextCommandFormClick;
+                    }
+                }
                 m_Rtb.PopUpTool.Hide();
                 // Empty text removes the shape's text object instead of storing an empty one.
                 if (m_Rtb.rtbText.TextLength > 0)
