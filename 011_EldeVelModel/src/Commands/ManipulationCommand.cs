@@ -84,6 +84,7 @@ namespace EldeVel.Model.commands
             base.m_angleChangeCumulative = 0;
             base.m_offsetChangeCumulative = new PointF(0, 0);
             m_isSelectionCleared = false;
+            if (m_pageTemporaryObject == null) return;
             // The temporary object takes the target's ID, so lookups by that ID reach it.
             m_pageTemporaryObject.ID = m_ManipulationTargetId;
 
