@@ -81,6 +81,7 @@ namespace EldeVel.Model.Commands
                     {
                         ExceptionService.Instance.HandleException("TODO: change message here", ex);
                         MessageBox.ShowOKError(ex + ex.StackTrace);
+                        m_VisibleObject.Add(aObj.Clone());
                         continue;
                     }
                 }
