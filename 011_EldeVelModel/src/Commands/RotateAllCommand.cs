@@ -241,6 +241,7 @@ namespace EldeVel.Model.Commands
 					points[1].Y = m_OldPoints2[i].Y - yCenter;
 
 					transform.TransformPoints(points);
+					transform.Dispose();
 
 					m_NewPoints1[i] = new PointF(points[0].X + xCenter, points[0].Y + yCenter);
 					m_NewPoints2[i] = new PointF(points[1].X + xCenter, points[1].Y + yCenter);
@@ -382,6 +383,7 @@ namespace EldeVel.Model.Commands
 						points[1].Y = m_OldPoints2[i].Y - yCenter;
 
 						transform.TransformPoints(points);
+						transform.Dispose();
 
 						line.AbstractLine.Point1 = new PointF(points[0].X + xCenter, points[0].Y + yCenter);
 						line.AbstractLine.Point2 = new PointF(points[1].X + xCenter, points[1].Y + yCenter);
