@@ -186,6 +186,7 @@ namespace EldeVel.Model.Commands
                     this.m_PosYnew[i] = this.m_PosYold[i] + ppp[0].Y / 2;
                 }
             }
+            m.Dispose();
             // Originals are updated before base.Execute so that the base class and the undo point
             // see the resized state.
             this.FinalizeExecute(null);
@@ -274,6 +275,7 @@ namespace EldeVel.Model.Commands
                 }
             }
 
+            m.Dispose();
             pEngine.InvalidateRegion(pView, m_CurPage,
                 ObjectWithProperties.GetSelectionBoundFor(m_VisibleObjects));
         }
