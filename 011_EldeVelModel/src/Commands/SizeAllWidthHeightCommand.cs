@@ -319,6 +319,8 @@ namespace EldeVel.Model.Commands
                 }
             }
 
+            m.Dispose();
+
             // This must run before base.Execute and before the clones are disposed, because
             // FinalizeExecute also restores the real objects to the selection.
             this.FinalizeExecute( null );
@@ -506,6 +508,8 @@ namespace EldeVel.Model.Commands
                     #endregion
                 }
             }
+
+            m.Dispose();
 
             // The invalidate has to come while the clones still hold the scaled text; the loop
             // below restores the unscaled text objects after it.
