@@ -139,6 +139,7 @@ namespace EldeVel.Model.Commands
             mx.Reset();
             mx.RotateAt(m_VisibleObject.Angle, new PointF(0.0f, 0.0f));
             mx.TransformPoints(points);
+            mx.Dispose();
             m_PosXnew = m_PosXold + (points[0].X / 2);
             m_PosYnew = m_PosYold + (points[0].Y / 2);
 
@@ -230,6 +231,7 @@ namespace EldeVel.Model.Commands
             mx.Reset();
             mx.RotateAt(m_VisibleObject.Angle, new PointF(0.0f, 0.0f));
             mx.TransformPoints(points);
+            mx.Dispose();
 
             m_VisibleObject.Position = new PointF(m_PosXold + (points[0].X / 2), m_PosYold + (points[0].Y / 2));
 
