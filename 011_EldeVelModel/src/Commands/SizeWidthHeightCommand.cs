@@ -264,6 +264,7 @@ namespace EldeVel.Model.Commands
             tm.Reset();
             tm.RotateAt(m_VisibleObject.Angle, new PointF(0, 0));
             tm.TransformPoints(points);
+            tm.Dispose();
 
             // Only half the delta is added, because position is the centre: when one edge moves by
             // d, the centre moves by d/2.
@@ -456,6 +457,7 @@ namespace EldeVel.Model.Commands
             tm.Reset();
             tm.RotateAt(m_VisibleObject.Angle, new PointF(0, 0));
             tm.TransformPoints(points);
+            tm.Dispose();
 
             m_VisibleObject.Position = new PointF(m_PosXold + points[0].X / 2, m_PosYold + points[0].Y / 2);
 
