@@ -1050,6 +1050,7 @@ namespace EldeVel.Model.Dialogs
                     break;
                 }
             }
+            tmp.Dispose();
             chbBold.Enabled = RTF.IsStyleAvaliable(mFont, FontStyle.Bold);
             chbItalic.Enabled = RTF.IsStyleAvaliable(mFont, FontStyle.Italic);
             chbUnder.Enabled = RTF.IsStyleAvaliable(mFont, FontStyle.Underline);
@@ -1244,12 +1245,12 @@ namespace EldeVel.Model.Dialogs
                     if (lastAlign != null && lastAlign != e.Button)
                         lastAlign.Pushed = false;
 
-                    // In right-to-left mode the other alignment buttons on PopUpTool are also
-                    // released. This assumes PopUpTool is not null, as it is only in pop-up mode.
+                    // In right-to-left mode the other alignment buttons on the active toolbar are
+                    // also released.
                     if (EldeVel.Localization.Locale.IsRightToLeft)
                     {
-                        this.PopUpTool.popUpMenu1.tbnACenter.Pushed = false;
-                        this.PopUpTool.popUpMenu1.tbnARight.Pushed = false;
+                        this.chbACenter.Pushed = false;
+                        this.chbARight.Pushed = false;
                     }
 
                     lastAlign = e.Button;
@@ -1268,8 +1269,8 @@ namespace EldeVel.Model.Dialogs
 
                     if (EldeVel.Localization.Locale.IsRightToLeft)
                     {
-                        this.PopUpTool.popUpMenu1.tbnALeft.Pushed = false;
-                        this.PopUpTool.popUpMenu1.tbnACenter.Pushed = false;
+                        this.chbALeft.Pushed = false;
+                        this.chbACenter.Pushed = false;
                     }
 
                     lastAlign = e.Button;
@@ -1288,8 +1289,8 @@ namespace EldeVel.Model.Dialogs
 
                     if (EldeVel.Localization.Locale.IsRightToLeft)
                     {
-                        this.PopUpTool.popUpMenu1.tbnALeft.Pushed = false;
-                        this.PopUpTool.popUpMenu1.tbnARight.Pushed = false;
+                        this.chbALeft.Pushed = false;
+                        this.chbARight.Pushed = false;
                     }
 
                     lastAlign = e.Button;
@@ -1388,6 +1389,7 @@ namespace EldeVel.Model.Dialogs
                 SolidBrush br = new SolidBrush(color);
                 g.DrawRectangle(Pens.Black, 0, 0, bBitmap.Width, bBitmap.Height);
                 g.FillRectangle(br, 0, 0, bBitmap.Width, bBitmap.Height);
+                br.Dispose();
             }
             
             // Images added after the count recorded in Renovate are earlier swatches. The last one
