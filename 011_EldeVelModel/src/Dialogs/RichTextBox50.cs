@@ -197,7 +197,7 @@ namespace EldeVel.Model.Dialogs
 
             // trick the control to operate under WYSIWYG mode
             // via the print/preview interface
-            User32.SendMessage(this.Handle, User32.EM_SETTARGETDEVICE, (int)m_hdc, (IntPtr)0);
+            User32.SendMessage(this.Handle, User32.EM_SETTARGETDEVICE, (int)m_hdc, (IntPtr)PixelsToTwips(this.Width, m_DPI));
         }
 
         #endregion
