@@ -415,12 +415,12 @@ namespace EldeVel.Model
 				// -1, so nothing is removed.
 				attachment.DisplayName = pStrFileName.Remove(0, (pStrFileName.LastIndexOf('\\') + 1));
 				attachment.AttachmentType = AttachmentType.EA_DETAIL;
-				// The attachment is added to the list before its BLOB stream is read.
-				m_Attachments.Add(attachment);
+				// The attachment is added to the list after its BLOB stream is read.
 				if (blobSource != null)
 				{
 					blobSource.GetBLOBStream();
 				}
+				m_Attachments.Add(attachment);
                 return attachment; 
 			}
             catch (FileAccessException e)
@@ -549,14 +549,13 @@ namespace EldeVel.Model
 			unchecked
 			{
 				int result = base.GetHashCode();
-				// Lists add their reference hash, not their contents, so two documents that are
-				// Equal can still hash differently.
-				result = (result*397) ^ (m_Attachments != null ? m_Attachments.GetHashCode() : 0);
+				// Lists add only their element count, so two documents that are Equal hash alike.
+				result = (result*397) ^ (m_Attachments != null ? m_Attachments.Count : 0);
 				result = (result*397) ^ (m_Author != null ? m_Author.GetHashCode() : 0);
 				result = (result*397) ^ (m_Comments != null ? m_Comments.GetHashCode() : 0);
 				result = (result*397) ^ m_Info.GetHashCode();
 				result = (result*397) ^ (m_Filename != null ? m_Filename.GetHashCode() : 0);
-				result = (result*397) ^ (m_Pages != null ? m_Pages.GetHashCode() : 0);
+				result = (result*397) ^ (m_Pages != null ? m_Pages.Count : 0);
 				result = (result*397) ^ (m_Title != null ? m_Title.GetHashCode() : 0);
 				result = (result*397) ^ m_IsDocumentSaved.GetHashCode();
 				return result;
