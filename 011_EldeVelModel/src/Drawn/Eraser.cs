@@ -99,6 +99,9 @@ namespace EldeVel.Model.Drawn
         {
             Type = ShapeType.Rectangle;
             RectangleBound =new PairF(ulc,rbc);
+            rectangleEraser = RectangleF.FromLTRB(
+                (float)Math.Min(ulc.X, rbc.X), (float)Math.Min(ulc.Y, rbc.Y),
+                (float)Math.Max(ulc.X, rbc.X), (float)Math.Max(ulc.Y, rbc.Y));
             PairF[] edges = new PairF[4];
             edges[0] = new PairF(ulc, new PntF(rbc.X, ulc.Y));
             edges[1] = new PairF(ulc, new PntF(ulc.X, rbc.Y));
@@ -386,9 +389,8 @@ namespace EldeVel.Model.Drawn
   
             SizeF size=SizeF.Empty;
 
-            // The region spans twice the width from the top-left corner, larger than the eraser,
-            // and its size is not scaled by zoom.
-            size = new SizeF(eraserWidth * 2, eraserWidth * 2);
+            // The region spans the eraser width from the top-left corner, scaled by zoom.
+            size = new SizeF(eraserWidth * view.Zoom, eraserWidth * view.Zoom);
 
             RectangleF rEraser = new RectangleF(viewP, size);
 
@@ -425,9 +427,11 @@ namespace EldeVel.Model.Drawn
                 }
                 else if (Type == ShapeType.Rectangle)
                 {
-                    // This path is not converted to view coordinates, unlike the round and square
+                    // This path is converted to view coordinates, like the round and square
                     // cases.
-                    graphPath.AddRectangle(rectangleEraser);
+                    PointF r1 = view.WorldPointToViewPoint(rectangleEraser.Location);
+                    PointF r2 = view.WorldPointToViewPoint(new PointF(rectangleEraser.Right, rectangleEraser.Bottom));
+                    graphPath.AddRectangle(RectangleF.FromLTRB(Math.Min(r1.X, r2.X), Math.Min(r1.Y, r2.Y), Math.Max(r1.X, r2.X), Math.Max(r1.Y, r2.Y)));
                 }
                 else if (Type == ShapeType.Polygon)
                 {
@@ -446,13 +450,13 @@ namespace EldeVel.Model.Drawn
             // Clones get a fresh ID, so a clone is a new object rather than a second reference to
             // the same eraser.
             Eraser cloneEraser = new Eraser(Type);
+            CopyTo(cloneEraser);
             if (cloneEraser.Type == ShapeType.Round || cloneEraser.Type == ShapeType.Square)
             {
-                // The autoshape is built before CopyTo sets the width, so it is scaled from the
-                // clone's NaN width.
+                // The autoshape is built after CopyTo sets the width, so it is scaled from the
+                // copied width.
                 cloneEraser.SetEraserAutoShape();
             }
-            CopyTo(cloneEraser);
             return cloneEraser;
         }
 
@@ -497,7 +501,7 @@ namespace EldeVel.Model.Drawn
             unchecked
             {
                 var result = base.GetHashCode();
-                result = (result*397) ^ (m_Lines != null ? m_Lines.GetHashCode() : 0);
+                result = (result*397) ^ (m_Lines != null ? m_Lines.Count : 0);
                 result = (result*397) ^ Type.GetHashCode();
                 result = (result*397) ^ center.GetHashCode();
                 result = (result*397) ^ (updateRegion != null ? updateRegion.GetHashCode() : 0);
