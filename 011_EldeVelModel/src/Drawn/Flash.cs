@@ -78,6 +78,7 @@ namespace EldeVel.Model.Drawn
 			{
 				throw new NotSupportedException();
 			}
+			rk.Close();
 			
 			rk = Registry.ClassesRoot.OpenSubKey("CLSID\\{D27CDB6E-AE6D-11cf-96B8-444553540000}\\ProgID");
 			if (rk == null) 
@@ -86,6 +87,7 @@ namespace EldeVel.Model.Drawn
 			}
 
 			String progString = (String)rk.GetValue(null);
+			rk.Close();
 			// A registered player whose ProgID is this exact value is reported as unsupported.
 			if (progString == "ShockwaveFlash.ShockwaveFlash.1")
 			{
@@ -201,8 +203,8 @@ namespace EldeVel.Model.Drawn
 		/// </summary>
 		public override bool ContainsFlashMedia()
 		{
-			// Assumes MediaControl is non-null, unlike DrawMediaObject.
-			return MediaControl.HasError != true;
+			// A missing MediaControl counts as no error, as in DrawMediaObject.
+			return MediaControl == null || MediaControl.HasError != true;
 		}
 
 		/// <summary>
