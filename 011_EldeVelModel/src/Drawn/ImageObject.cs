@@ -130,7 +130,15 @@ namespace EldeVel.Model.Drawn
             // closed quadrilateral after the transform.
             byte[] pointTypes = new byte[] {0, 1, 1, 1, 1};
 
-            ImageRegionOnView = new Region(new GraphicsPath(points, pointTypes));
+            Region oldRegion = ImageRegionOnView;
+            using (GraphicsPath path = new GraphicsPath(points, pointTypes))
+            {
+                ImageRegionOnView = new Region(path);
+            }
+            if (oldRegion != null)
+            {
+                oldRegion.Dispose();
+            }
         }
 
         public override void VisitObject(IVisitor visitor)
