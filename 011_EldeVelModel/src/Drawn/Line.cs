@@ -214,7 +214,7 @@ namespace EldeVel.Model.Drawn
         {
             PointF baseNormalVector = new PointF(point2.Y-point1.Y, -(point2.X-point1.X));
             float coefficient = (float) Math.Sqrt(baseNormalVector.X*baseNormalVector.X + baseNormalVector.Y*baseNormalVector.Y);
-            float normilizedCoefficient = length/coefficient;
+            float normilizedCoefficient = coefficient == 0 ? 0 : length/coefficient;
             baseNormalVector.X *= normilizedCoefficient;
             baseNormalVector.Y *= normilizedCoefficient;
             return baseNormalVector;
@@ -236,6 +236,12 @@ namespace EldeVel.Model.Drawn
             // either way.
             PointF vector = new PointF(point2.Y - point1.Y, point2.X - point1.X);
             float length = (float)Math.Sqrt(vector.X*vector.X + vector.Y*vector.Y);
+            if (length == 0)
+            {
+                point1 = new PointF(point1.X - inflateCoef, point1.Y);
+                point2 = new PointF(point2.X + inflateCoef, point2.Y);
+                return;
+            }
             
             // Moves each end outward along the line by inflateCoef; for (0,0)-(3,4) with
             // coefficient 5, p1 becomes (-3,-4) and p2 becomes (6,8).
