@@ -106,6 +106,7 @@ namespace EldeVel.Model.Drawn
                 throw new NotSupportedException();
             }
             string versionInfo = (string) retkey.GetValue("PlayerVersion");
+            retkey.Close();
             // PlayerVersion is comma-separated, e.g. "12,0,7601" gives 12. A missing value or
             // comma makes this throw.
             int version = int.Parse(versionInfo.Substring(0, versionInfo.IndexOf(',')));
@@ -153,6 +154,7 @@ namespace EldeVel.Model.Drawn
                 Win32Functions.ReleaseArray(data);
                 ret = new MemoryStream();
                 p.Save(ret, ImageFormat.Jpeg);
+                p.Dispose();
             }
             return ret;
         }
