@@ -146,6 +146,17 @@ namespace EldeVel.Model.EraserController.ErasableObjects
 
                     cell = Grid.GetUpperLeftOfCell(new PntF(x, y), cellWidth, cellHeight);
                     retVal.Add(Grid.ToUlc(cell));
+
+					// Between two samples y may pass into another row, so both cells the line can
+					// cross there are recorded.
+					int xNext = Math.Min( x + cellWidth, maxX );
+					int yNext = (int)LineSegment2.Y( xNext, line);
+					int crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(x, yNext), cellWidth, cellHeight));
+					if( !retVal.Contains( crossed ) )
+						retVal.Add( crossed );
+					crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(xNext, y), cellWidth, cellHeight));
+					if( !retVal.Contains( crossed ) )
+						retVal.Add( crossed );
 				}
 
 				// The loop stops before maxX, so the end point is added separately to cover the
