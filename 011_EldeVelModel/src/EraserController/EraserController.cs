@@ -99,7 +99,7 @@ namespace EldeVel.Model.EraserController
             // changed or removed meanwhile are reflected in the grid.
             UpdatePageToEraserController();
 
-            if (m_erasers.Count == 0)
+            if (m_erasers.Count == 0 && m_grid != null)
                 Clear();
         }
 
@@ -127,9 +127,9 @@ namespace EldeVel.Model.EraserController
                 }
             }
 
-            // Controller state exists only while an eraser is registered; without one there is no
-            // grid or tree to clean up.
-            if (m_erasers != null && m_erasers.Count > 0)
+            // Controller state exists only while an eraser is registered and a page is loaded;
+            // without them there is no grid or tree to clean up.
+            if (m_erasers != null && m_erasers.Count > 0 && m_page != null)
             {
                 // Objects removed above are purged first, so the loop below only sees erasable
                 // objects still on the page. ToList takes a copy because removal changes the
