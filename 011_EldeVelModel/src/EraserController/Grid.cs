@@ -237,8 +237,13 @@ namespace EldeVel.Model.EraserController
         {
             // The previous singleton is replaced; code still holding the old grid shares its
             // dictionary but not its view.
+            Grid previous = m_gridInstance;
             m_gridInstance = new Grid(view);
             grid = m_gridInstance;
+            if (previous != null && previous.Graphics != null)
+            {
+                previous.Graphics.Dispose();
+            }
         }
 
         /// <summary>
@@ -459,13 +464,24 @@ namespace EldeVel.Model.EraserController
             {
                 // Only cells crossed by the circle's edge are kept; cells fully inside are found
                 // later as inner cells from these boundary cells.
-                b = !IsCellEntirelyOutSideRoundEraser(cell, cellWidth, cellHeight, center, radius) && !IsCellEntirelyInsideRoundEraser(cell, cellWidth, cellHeight, center, radius);
+                b = IsCellTouchedByRoundEraser(cell, cellWidth, cellHeight, center, radius) && !IsCellEntirelyInsideRoundEraser(cell, cellWidth, cellHeight, center, radius);
                 if (b)
                 {
                     cells.Add(ToUlc(cell));
                 }
             }
             return cells;
+        }
+
+        /// <summary>
+        /// Checks whether any part of the cell lies inside the round eraser.
+        /// </summary>
+        private static bool IsCellTouchedByRoundEraser(Point ulc,
+            int cellWidth, int cellHeight, PointF center, float radius)
+        {
+            float nearestX = Math.Max(ulc.X, Math.Min(center.X, ulc.X + cellWidth));
+            float nearestY = Math.Max(ulc.Y, Math.Min(center.Y, ulc.Y + cellHeight));
+            return D(nearestX, nearestY, center.X, center.Y) < radius;
         }
 
         /// <summary>
