@@ -131,8 +131,8 @@ namespace EldeVel.Model.EraserController
         }
 
         /// <summary>
-        /// Counts the edges that pass the tests below for a ray from pointToTest. Y() throws if a
-        /// tested edge is Vertical.
+        /// Counts the edges that pass the tests below for a ray from pointToTest. Each tested edge's
+        /// X is interpolated at pointToTest.Y.
         /// </summary>
         public static int RayCrossingNumber(PntF pointToTest, LineSegment2[] lines)
         {
@@ -146,11 +146,11 @@ namespace EldeVel.Model.EraserController
                 float p2Y = line.EndPoint.Y;
 
                 // Needs StartPoint.Y <= EndPoint.Y, which the constructor guarantees.
-                if (p1Y <= pointToTest.Y && pointToTest.Y <= p2Y) // check if pointToTest.Y belogs to the Y-segment of the given line
+                if (p1Y <= pointToTest.Y && pointToTest.Y < p2Y) // check if pointToTest.Y belogs to the Y-segment of the given line
                 {
                     if (p2X <= pointToTest.X || p1X <= pointToTest.X) // an end of the edge is on the left of the point or at the same X
                     {
-                        float p = Y(pointToTest.X, line);
+                        float p = p1X + (pointToTest.Y - p1Y) * (p2X - p1X) / (p2Y - p1Y);
                         if (p <= pointToTest.X) // if the edge intersects with the ray
                             NumberOfCrossing++;
                     }
