@@ -38,7 +38,7 @@ namespace EldeVel.Model.Factory
 
         public override Type GetInstanceType()
         {
-            return m_source.GetType();
+            return typeof(Drawn.ImageObject);
         }
 
         public override List<ObjectWithProperties> GetNewInstance()
