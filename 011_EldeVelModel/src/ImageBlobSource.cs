@@ -90,26 +90,45 @@ namespace EldeVel.Model
             // changes the shared source image.
             if (ImageAnimator.CanAnimate(image))
             {
-                int cnt = image.GetFrameCount(FrameDimension.Time);
-                m_frames = new Image[cnt];
-                m_frameDelays = new int[cnt];
-                // Delays are stored as 4-byte integers, one per frame, in units of 10 ms.
-                var propery = image.GetPropertyItem((int) 0x5100);
-                for (int i = 0; i < cnt; ++i)
+                try
                 {
-                    image.SelectActiveFrame(FrameDimension.Time, i);
-                    m_frames[i] = new Bitmap(image, image.Width, image.Height);
-                    m_frameDelays[i] = DefaultFrameDelay;
-                    if (propery != null)
+                    int cnt = image.GetFrameCount(FrameDimension.Time);
+                    m_frames = new Image[cnt];
+                    m_frameDelays = new int[cnt];
+                    // Delays are stored as 4-byte integers, one per frame, in units of 10 ms.
+                    var propery = image.GetPropertyItem((int) 0x5100);
+                    for (int i = 0; i < cnt; ++i)
                     {
-                        Int32 delay = BitConverter.ToInt32(propery.Value, i * 4);
-                        // Zero or negative delays keep the 100 ms default; a stored 5 becomes 50
-                        // ms.
-                        if (delay > 0)
+                        image.SelectActiveFrame(FrameDimension.Time, i);
+                        m_frames[i] = new Bitmap(image, image.Width, image.Height);
+                        m_frameDelays[i] = DefaultFrameDelay;
+                        if (propery != null)
                         {
-                            m_frameDelays[i] = delay * 10;
+                            Int32 delay = BitConverter.ToInt32(propery.Value, i * 4);
+                            // Zero or negative delays keep the 100 ms default; a stored 5 becomes 50
+                            // ms.
+                            if (delay > 0)
+                            {
+                                m_frameDelays[i] = delay * 10;
+                            }
                         }
                     }
+                }
+                catch
+                {
+                    if (m_frames != null)
+                    {
+                        foreach (Image frame in m_frames)
+                        {
+                            if (frame != null)
+                                frame.Dispose();
+                        }
+                    }
+                    throw;
+                }
+                finally
+                {
+                    image.Dispose();
                 }
             }
             else
