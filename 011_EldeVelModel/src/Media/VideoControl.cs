@@ -236,6 +236,7 @@ namespace EldeVel.Model.Media
             }
             else if (msg == Win32Constants.Messages.WM_MOUSEMOVE)
             {
+                base.WndProc(ref m);
                 return;
             }
             base.WndProc(ref m);
