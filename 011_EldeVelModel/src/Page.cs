@@ -60,14 +60,18 @@ namespace EldeVel.Model
 			get
 			{
 				var color = Properties[PropertyTypes.Color_FillColor];
-				// A missing fill property reads as white. The setter below indexes the property
-				// directly, so it depends on the property being present.
+				// A missing fill property reads as white. The setter below adds the property
+				// when it is missing.
 				return color != null ? ((ColorPropertyValue)color).Color : Color.White;
 			}
 
 			set
 			{
-				Properties[PropertyTypes.Color_FillColor].Value = value;
+				var color = Properties[PropertyTypes.Color_FillColor];
+				if (color != null)
+					color.Value = value;
+				else
+					Properties.Add(PropertyTypes.Color_FillColor, new ColorPropertyValue(value));
 			}
 		}
 
@@ -254,8 +258,6 @@ namespace EldeVel.Model
 			result = (result * 397) ^ (Caption != null ? Caption.GetHashCode() : 0);
 			result = (result * 397) ^ ShowSavedPreview.GetHashCode();
 			result = (result * 397) ^ PasteCounter;
-			result = (result * 397) ^ (Preview != null ? Preview.GetHashCode() : 0);
-			result = (result * 397) ^ (this.Document != null ? this.Document.GetHashCode() : 0);
 			result = (result * 397) ^ (BackgroundImageSource != null ? BackgroundImageSource.GetHashCode() : 0);
 			return result;
 		}
