@@ -217,10 +217,9 @@ namespace EldeVel.Model.Profiler
             {
                 return true;
             }
-            // Matches only the exact type AbstractProfiler, which is abstract; derived instances
-            // compared through object therefore return false here unless they are the same
-            // reference.
-            if (pObj.GetType() != typeof(AbstractProfiler))
+            // Accepts any AbstractProfiler, including derived instances, and compares them by
+            // contents through the typed Equals.
+            if (!(pObj is AbstractProfiler))
             {
                 return false;
             }
@@ -236,9 +235,9 @@ namespace EldeVel.Model.Profiler
         {
             unchecked
             {
-                // The hash uses the list reference rather than its contents, so two profilers that
-                // Equals reports as equal can still hash differently.
-                return ((m_CurrentIndex * 397) ^ (m_PropertySetList != null ? m_PropertySetList.GetHashCode() : 0));
+                // The hash uses the index and the entry count only, so two profilers that Equals
+                // reports as equal always hash alike.
+                return ((m_CurrentIndex * 397) ^ (m_PropertySetList != null ? m_PropertySetList.Count : 0));
             }
         }
 
