@@ -72,6 +72,7 @@ namespace EldeVel.Model.Profiler
 			// GlobalSettings, a backslash, then the given file name.
 			string folderName = GlobalSettings.CheckEldeVelConfigFolderExist() + "\\" + fileName;
 			bool bValidExistingFile = false;
+			profileList.Clear();
 
 			if ( System.IO.File.Exists(folderName) )
 			{
@@ -92,11 +93,21 @@ namespace EldeVel.Model.Profiler
 				}
 			}
 
-			// A file can still be valid if it lacks some tool tables. AssignProfiles would then
-			// fail on the missing key, because only a failed or absent file triggers the defaults.
+			// A file can still be valid if it lacks some tool tables. Those missing tables are
+			// filled with defaults, while a failed or absent file gets defaults for every tool.
 			if ( bValidExistingFile == false )
 			{
 				SetDefaultProfiles(profileList);
+			}
+			else
+			{
+				var defaults = new Dictionary<string, List<AbstractPropertySet>>();
+				SetDefaultProfiles(defaults);
+				foreach ( KeyValuePair<string, List<AbstractPropertySet>> aDefault in defaults )
+				{
+					if ( !profileList.ContainsKey(aDefault.Key) )
+						profileList.Add(aDefault.Key, aDefault.Value);
+				}
 			}
 
 			// Each tool receives the lists held in profileList. The table is cleared next, but
