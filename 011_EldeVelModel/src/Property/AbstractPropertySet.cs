@@ -535,7 +535,9 @@ namespace EldeVel.Model.Property
                 // Entries are compared through their Value contents, so two sets whose value
                 // objects are different instances still compare equal; for example, {Width: 2,
                 // PrimaryColor: Red} equals {PrimaryColor: Red, Width: 2}.
-                if (!m_Properties.TryGetValue(keyValuePair.Key, out value) || !value.Value.Equals(keyValuePair.Value.Value))
+                if (!m_Properties.TryGetValue(keyValuePair.Key, out value) ||
+                    (ReferenceEquals(value, null) ? !ReferenceEquals(keyValuePair.Value, null)
+                        : ReferenceEquals(keyValuePair.Value, null) || !Object.Equals(value.Value, keyValuePair.Value.Value)))
                     return false;
             }
             return true;
