@@ -37,9 +37,10 @@ namespace EldeVel.Model.Property
             }
             set
             {
-                // Convert.ChangeType cannot convert to an enum type and throws
-                // InvalidCastException unless the value already is this enum.
-                this.EraserType = (EraserTypePropertyValues)Convert.ChangeType(value, typeof(EraserTypePropertyValues));
+                // Strings are parsed by name or number; integral and enum values are converted directly.
+                this.EraserType = value is string
+                    ? (EraserTypePropertyValues)Enum.Parse(typeof(EraserTypePropertyValues), (string)value)
+                    : (EraserTypePropertyValues)Enum.ToObject(typeof(EraserTypePropertyValues), value);
             }
         }
         protected override object CloneInternal()
