@@ -35,9 +35,9 @@ namespace EldeVel.Model.Property
         public SimplePropertyValue(T propertyValue)
         {
                 {
-                    if (typeof(T).IsSubclassOf(typeof(System.ICloneable)))
+                    if (typeof(System.ICloneable).IsAssignableFrom(typeof(T)) && propertyValue != null)
                     {
-                        PropertyValue = (T)((ICloneable)PropertyValue).Clone();
+                        PropertyValue = (T)((ICloneable)propertyValue).Clone();
                     }
                     else
                     {
