@@ -98,6 +98,10 @@ namespace EldeVel.Model.Recognition
 				ExceptionService.Instance.HandleException("TODO: change message here", e);
 				return null;
 			}
+			finally
+			{
+				DisposeContext(recoContext);
+			}
 			return s;
 		}
 
@@ -122,7 +126,14 @@ namespace EldeVel.Model.Recognition
 			{
 				// The exact version is tried first; if no assembly is returned, any version is
 				// accepted, but a version below the required one is rejected.
-				assembly = Assembly.Load("Microsoft.Ink, Version=1.7.2600.2180, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
+				try
+				{
+					assembly = Assembly.Load("Microsoft.Ink, Version=1.7.2600.2180, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
+				}
+				catch (Exception)
+				{
+					assembly = null;
+				}
 				if (assembly == null)
 				{
 					assembly = Assembly.Load("Microsoft.Ink, PublicKeyToken=31bf3856ad364e35");
@@ -181,8 +192,8 @@ namespace EldeVel.Model.Recognition
 								nextRecognizer = enumerator.Current;
 								// Recognizers that cannot create a context are skipped here,
 								// before any culture is built for them.
-								_RecognizerType.InvokeMember("CreateRecognizerContext",
-									BindingFlags.InvokeMethod, Type.DefaultBinder, nextRecognizer, null);
+								((IDisposable)_RecognizerType.InvokeMember("CreateRecognizerContext",
+									BindingFlags.InvokeMethod, Type.DefaultBinder, nextRecognizer, null)).Dispose();
 								strName = (string)_RecognizerType.InvokeMember("Name",
 									BindingFlags.GetProperty, Type.DefaultBinder, nextRecognizer, null);
 							}
@@ -337,6 +348,16 @@ namespace EldeVel.Model.Recognition
 			System.Reflection.ConstructorInfo matchingConstructor = t.GetConstructor(new Type[0]);
 			object obj = matchingConstructor.Invoke(new object[0]);
 			return obj;
+		}
+
+		private static void DisposeContext(object recoContext)
+		{
+			object strokes = _RecognizerContextType.InvokeMember("Strokes",
+				BindingFlags.GetProperty, Type.DefaultBinder, recoContext, null);
+			IDisposable ink = (strokes == null) ? null : _StrokesType.InvokeMember("Ink",
+				BindingFlags.GetProperty, Type.DefaultBinder, strokes, null) as IDisposable;
+			((IDisposable)recoContext).Dispose();
+			if (ink != null) ink.Dispose();
 		}
 	}
 }
