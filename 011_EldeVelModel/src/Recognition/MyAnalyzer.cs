@@ -196,7 +196,7 @@ namespace EldeVel.Model.Recognition
                     return false;
                 }
 
-                lineLen[i] = CoordinateMath.PointDistance(_thePoints[pCusps[i]], _thePoints[pCusps[(i + 1) % 5]]);
+                lineLen[i] = CoordinateMath.PointDistance(_thePoints[pCusps[i]], _thePoints[pCusps[i + 1]]);
 
                 if (maxLen < lineLen[i])
                 {
