@@ -132,13 +132,13 @@ namespace EldeVel.Model.Recognition
 			Single dx_ = (Single)(temp[1].X - temp[0].X);
 			Single dy_ = (Single)(temp[1].Y - temp[0].Y);
 			Single angle = 0;
-			// A vertical long side gives 0 degrees and a horizontal one gives 90. Otherwise the
+			// A vertical long side gives 90 or -90 degrees by the sign of dy, and a horizontal one gives 0. Otherwise the
 			// asin of dy over the length is used, which gives degrees between -90 and 90. For
 			// example, dx=3 and dy=4 gives sin 0.8, which is about 53.13 degrees.
 			if ( dx_ == 0 )
-				angle = 0;
+				angle = Math.Sign( dy_ ) * 90;
 			else if( dy_ == 0 )
-				angle = 90;
+				angle = 0;
 			else
 			{
 				Single sinX_ = dy_ / (Single)Math.Sqrt( dx_ * dx_ + dy_ * dy_ );
