@@ -196,7 +196,7 @@ namespace EldeVel.Model.Recognition
             for (int i = 0; i < 11; i++)
             {
                 lengthRatios[i] = new PointF(
-                    (float)CoordinateMath.PointDistance(lengthPoints[10], lengthPoints[i]),
+                    (float)CoordinateMath.PointDistance(lengthPoints[0], lengthPoints[i]),
                     (float)System.Math.Abs(pointsRaw[0].Y - pointsRaw[i].Y));
             }
 
