@@ -100,9 +100,9 @@ namespace EldeVel.Model.Recognition
 		/// </summary>
 		public override bool IsLikeEquilateralTriangle()
 		{
-			// Returns true as soon as any one pair of vertex angles differs by less than 0.3
+			// Returns true only when every pair of vertex angles differs by less than 0.3
 			// radians.
-			if((m_diff0 < 0.3) || (m_diff1 < 0.3) || (m_diff2 < 0.3))
+			if((m_diff0 < 0.3) && (m_diff1 < 0.3) && (m_diff2 < 0.3))
 			{
 				return true;
 			}
