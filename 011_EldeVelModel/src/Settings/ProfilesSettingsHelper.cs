@@ -70,12 +70,16 @@ namespace EldeVel.Model.Settings
             // rather than unchanged.
             oldProfiles.Clear();
 
-            // isMousePerson is used only when no instance has been constructed yet; otherwise the
-            // eraser defaults from the earlier build stay in force.
+            // All defaults are built when no instance has been constructed yet; otherwise only the
+            // eraser defaults are rebuilt for the given isMousePerson.
             if (defaultProfileList == null)
             {
                 defaultProfileList = new Dictionary<string, List<AbstractPropertySet>>();
                 SetDefaultProfiles(defaultProfileList, isMousePerson);
+            }
+            else
+            {
+                SetDefaultProfilesForEraser(defaultProfileList, isMousePerson);
             }
 
             //Repopulate old profiles with new ones
@@ -430,7 +434,7 @@ namespace EldeVel.Model.Settings
                         propertyValue = new ConstProportionPropertyValue(Convert.ToBoolean(value));
                         break;
                     }
-                    catch (ArgumentException)
+                    catch (FormatException)
                     {
                         throw new Exception("Unknown constrain proportion property value '" + value + "'");
                     }
@@ -441,7 +445,7 @@ namespace EldeVel.Model.Settings
                         propertyValue = new FixedAnglePropertyValue(Convert.ToBoolean(value));
                         break;
                     }
-                    catch (ArgumentException)
+                    catch (FormatException)
                     {
                         throw new Exception("Unknown fixed angle property value '" + value + "'");
                     }
