@@ -93,13 +93,13 @@ namespace EldeVel.Model.UndoRedo
         // IMPORTANT! Add here new diff objects too!
         public void Revert(Page pPage)
         {
+            // Merged points are reverted in reverse of the order they were merged, before this point's own diffs.
+            for (int i = m_MergedUndoPoints.Count - 1; i >= 0; i--)
+            {
+                m_MergedUndoPoints[i].Revert(pPage);
+            }
             m_PagePropertiesDiff.Revert(pPage);
             m_PageChildsDiff.Revert(pPage);
-            // Merged points are reverted in the same order they were merged, not in reverse.
-            foreach (IUndoPoint m_MergedUndoPoint in m_MergedUndoPoints)
-            {
-                m_MergedUndoPoint.Revert(pPage);
-            }
         }
 
         object ICloneable.Clone()
