@@ -81,9 +81,8 @@ namespace EldeVel.Model.UndoRedo
                 page.BackgroundColor = m_secondPageBackColor;
                 page.BackgroundImageSource = m_secondPageBackgroundImageSource;
                 page.Caption = m_secondPageCaption;
-                // The stored frame instance itself is assigned, so the page and this diff share it
-                // until the next change.
-                page.Frame = m_secondPageFrame;
+                // A copy of the stored frame is assigned, so the page and this diff never share it.
+                page.Frame = m_secondPageFrame.Clone();
 
                 IController con = ServiceManager.GetController();
                 IView view = con.GetViewForPage(page);
@@ -109,7 +108,7 @@ namespace EldeVel.Model.UndoRedo
                 page.BackgroundColor = m_firstPageBackColor;
                 page.BackgroundImageSource = m_firstPageBackgroundImageSource;
                 page.Caption = m_firstPageCaption;
-                page.Frame = m_firstPageFrame;
+                page.Frame = m_firstPageFrame.Clone();
 
                 IController con = ServiceManager.GetController();
                 IView view = con.GetViewForPage(page);
