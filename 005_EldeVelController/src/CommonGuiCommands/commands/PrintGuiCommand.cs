@@ -134,6 +134,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands
                         }
 
                     }
+                    lPrintDialog.Dispose();
                     // PrintDocument.Print raises all PrintPage events before it returns, so the
                     // clone can be disposed here.
                     if (m_DocumentClone != null)
