@@ -41,6 +41,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FingerGuiCommands.comman
                 ExceptionService.Instance.HandleException("Unable to start CaptureScreen.", e);
                 MessageBox.ShowOKError(Locale.Cserror);
             }
+            finally { p.Dispose(); }
         }
     }
 }
