@@ -260,14 +260,14 @@ namespace ToolLocalizationCS
 
         /// <summary>
         /// Loads the strings first, because curCulture is passed by ref and afterwards holds the
-        /// culture actually loaded. The Asian flag is then derived from that culture. It is only
-        /// ever set to true here, never reset.
+        /// culture actually loaded. The Asian flag is then derived anew from that culture.
         /// </summary>
         public void SetLocalization(System.Globalization.CultureInfo curCulture)
         {
             m_Culture = curCulture;
 
             LoadStrings("ToolLocalizationCS.English", typeof(Locale), ref curCulture);
+            m_bIsAsianLocale = false;
 
             #region setting asian locale
             // Japanese, Simplified, Traditional and Hong Kong Chinese count as Asian; Singapore
