@@ -11,7 +11,8 @@ namespace EldeVel.Tests
 {
     /// <summary>
     /// The recovery timer's save (003 FileOperation.SaveRecovery) writes the running book as a .pe~
-    /// file in the temp directory and deletes the older files there, keeping the one just written.
+    /// file in the temp directory and deletes the book's older recovery files there (not another book's), keeping the
+    /// one just written.
     /// </summary>
     public class RecoveryTests
     {
@@ -23,13 +24,17 @@ namespace EldeVel.Tests
             bool createRecovery = properties.CreateRecovery;
             string temp = properties.TempDirectory;
             Directory.CreateDirectory(temp);
-            string older = Path.Combine(temp, "older.pe~");
+            string book = Path.GetFileNameWithoutExtension(ServiceManager.GetController().GetDocument().Filename);
+            string older = Path.Combine(temp, book + "-00.00.00.pe~");
             File.WriteAllText(older, "");
+            string other = Path.Combine(temp, "other-00.00.00.pe~");
+            File.WriteAllText(other, "");
             try
             {
                 properties.CreateRecovery = true;
                 FileOperation.SaveRecovery(ServiceManager.GetController().GetDocument());
-                string[] files = Directory.GetFiles(temp);
+                Assert.True(File.Exists(other), "another book's recovery file was deleted");
+                string[] files = Directory.GetFiles(temp, book + "-*");
                 Assert.Single(files);
                 Assert.EndsWith(".pe~", files[0]);
                 Assert.True(new FileInfo(files[0]).Length > 0, "the recovery file is empty");
@@ -37,6 +42,7 @@ namespace EldeVel.Tests
             finally
             {
                 properties.CreateRecovery = createRecovery;
+                File.Delete(other);
             }
         }
 
