@@ -132,6 +132,7 @@ namespace EldeVel.EldeVelGuiCommands.ExportCommands
                         CommonConfiguration.EBConfigManager.Instance().SetProperties(pProp);
                         CommonConfiguration.EBConfigManager.Instance().SaveConfig();
                     }
+                    pExpForm.Dispose();
                 }
                 catch (Exception pEx)
                 {
