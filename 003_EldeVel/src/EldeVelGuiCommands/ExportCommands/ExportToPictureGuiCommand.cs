@@ -78,6 +78,7 @@ namespace EldeVel.EldeVelGuiCommands.ExportCommands
                         EBConfigManager.Instance().SetProperties(Ini);
                         ((PensConfigManager)EBConfigManager.Instance()).SaveConfig();
                     }
+                    expImg.Dispose();
                 }
                 catch (Exception ex)
                 {
