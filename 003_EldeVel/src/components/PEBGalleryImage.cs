@@ -181,7 +181,9 @@ namespace EldeVel.components
 				if (m_pThumb != null)
 				{
 					//If image is not fit to requested sizes re-scale it
-					m_pThumb = ResizeImage(m_pThumb, new Size(width, height));
+					Image loaded = m_pThumb;
+					m_pThumb = ResizeImage(loaded, new Size(width, height));
+					if (!ReferenceEquals(loaded, m_pThumb)) loaded.Dispose();
 				}
 			}
 			if (m_pThumb == null)
