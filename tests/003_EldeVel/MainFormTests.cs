@@ -158,6 +158,20 @@ namespace EldeVel.Tests
             Directory.Delete(m_Dir, true);
         }
 
+        /// <summary>A book saved under a long name with a dot near its start is listed in File's recent files, cut to 40 characters.</summary>
+        [Fact]
+        public void File_SaveAsListsALongNameShortenedInTheRecentFiles()
+        {
+            NewBook();
+            string book = Path.Combine(m_Dir, "1.Lecture notes for the spring term class of 2026");
+            Directory.CreateDirectory(m_Dir);
+            TypeFileName(book);
+            Run(GuiCommandType.FileSaveAs);
+            MenuItem recent = Form.Menu.MenuItems[0].MenuItems.Cast<MenuItem>().Single(m => book.Equals(m.Tag));
+            Assert.Equal("1.Lecture notes for the spring term c...", recent.Text);
+            Directory.Delete(m_Dir, true);
+        }
+
         [Fact]
         public void Page_AddCopyAndDelete()
         {
