@@ -80,6 +80,11 @@ namespace EldeVel.Tests
             Select(back);
             Run(GuiCommandType.FormatOrderToBack);
             Assert.Equal(0, Controller.GetCurrentPage().IndexOf(back));
+            // Two strokes side by side in the stack step forward together.
+            Select(strokes[1]);
+            Controller.ActiveView.GetSelection().Add(back);
+            Run(GuiCommandType.OrderStepToFront);
+            Assert.Equal(new[] { strokes[2], back, strokes[1] }, Controller.GetCurrentPage().ToArray());
         }
 
         [Fact]
