@@ -176,6 +176,17 @@ namespace EldeVel.Model.EraserController.ErasableObjects
 
                     cell = Grid.GetUpperLeftOfCell(new PntF(x, y), cellWidth, cellHeight);
                     retVal.Add(Grid.ToUlc(cell));
+
+					// Between two samples x may pass into another column, so both cells the line can
+					// cross there are recorded.
+					int yNext = Math.Min( y + cellHeight, maxY );
+					int xNext = (int)LineSegment2.X( yNext, line);
+					int crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(xNext, y), cellWidth, cellHeight));
+					if( !retVal.Contains( crossed ) )
+						retVal.Add( crossed );
+					crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(x, yNext), cellWidth, cellHeight));
+					if( !retVal.Contains( crossed ) )
+						retVal.Add( crossed );
 				}
 
 				x = (int)LineSegment2.X( maxY, line );
