@@ -119,6 +119,18 @@ namespace EldeVelController.Tests
             Assert.Empty(Page.ToList());
         }
 
+        /// <summary>A sideways eraser drag erases a short stroke that lies wholly inside its path, between two of its points.</summary>
+        [Fact]
+        public void EraserDragSideways_RemovesTheStrokeBetweenItsPoints()
+        {
+            m_Commands.GetCommand(GuiCommandType.PenBlack).Execute();
+            m_View.Drag(MouseButtons.Left, new Point(290, 143), new Point(300, 143), new Point(310, 143));
+            var stroke = Assert.Single(Page.ToList());
+            m_Commands.GetCommand(GuiCommandType.TP_Eraser).Execute();
+            m_View.Drag(MouseButtons.Left, new Point(200, 150), new Point(250, 150), new Point(400, 150));
+            Assert.DoesNotContain(stroke, Page.ToList());
+        }
+
         [Fact]
         public void SelectionDrag_SelectsWhatItCovers()
         {
