@@ -620,16 +620,15 @@ namespace EldeVel.components
 		}
 
 		/// <summary>
-		/// Rewrites Tag for node and all descendants as newPath plus each child's Text, so the
-		/// result is right only when the display text of every descendant equals its folder name on
-		/// disk.
+		/// Rewrites Tag for node and all descendants as newPath plus each child's folder name, taken
+		/// from the last part of that child's current Tag.
 		/// </summary>
 		private static void RebuildMyContent(TreeNode node, string newPath)
 		{
 			node.Tag = newPath;
 			foreach (TreeNode child in node.Nodes)
 			{
-				string strCore = newPath + "\\" + child.Text;
+				string strCore = newPath + "\\" + Path.GetFileName((string)child.Tag);
 				RebuildMyContent(child, strCore);
 			}
 		}
@@ -869,14 +868,13 @@ namespace EldeVel.components
 		}
 
 		/// <summary>
-		/// Same tag rebuild as RebuildMyContent but starting from the parent's current Tag; it also
-		/// depends on node Text matching folder names on disk.
+		/// Same tag rebuild as RebuildMyContent but starting from the parent's current Tag.
 		/// </summary>
 		private static void UpdateChildNodeTags(TreeNode parent)
 		{
 			foreach (TreeNode node in parent.Nodes)
 			{
-				node.Tag = parent.Tag + "\\" + node.Text;
+				node.Tag = parent.Tag + "\\" + Path.GetFileName((string)node.Tag);
 				UpdateChildNodeTags(node);
 			}
 		}
@@ -1337,7 +1335,11 @@ namespace EldeVel.components
 						// The loaded gallery is disposed before the folder is moved, and the tags
 						// of the folder and everything below it are rewritten once the move
 						// succeeds.
-						gal.Dispose();
+						if (gal != null)
+						{
+							gal.Dispose();
+							gal = null;
+						}
 						try
 						{
 							System.IO.Directory.Move((string)parent.Tag, newPath);
@@ -1345,6 +1347,7 @@ namespace EldeVel.components
 						catch (Exception ex)
 						{
 							ExceptionService.Instance.HandleException(ex.Message, ex);
+							this.AddFilesToList((string)parent.Tag);
 							this.creating = false;
 							this.nameEditing = false;
 							e.CancelEdit = true;
@@ -1375,7 +1378,7 @@ namespace EldeVel.components
 							for (int i = 0; i < strPaths.Length; i++)
 							{
 								string ss = System.IO.Path.GetDirectoryName(strPaths[i]);
-								if (ss != null && ss.ToLower().Contains(tag.ToLower()))
+								if (ss != null && (ss.ToLower() == tag.ToLower() || ss.ToLower().StartsWith(tag.ToLower() + "\\")))
 								{
 									tempPath[i] = newPath
 												  + ((tag.Length < ss.Length)
@@ -2074,6 +2077,17 @@ namespace EldeVel.components
 							// behind.
 							node.Nodes.Clear();
 							AddNodes(node);
+							if (!Directory.Exists((string)treeItem.Tag))
+							{
+								treeItem.Remove();
+								foreach (TreeNode child in node.Nodes)
+								{
+									if ((string)child.Tag == newPath)
+									{
+										treeItem = child;
+									}
+								}
+							}
 							this.AddFilesToList(newPath);
 							this.AddFilesToList((string)treeItem.Tag);
 							this.m_Droping = false;
