@@ -421,16 +421,16 @@ namespace EldeVel.GuiCommands.EldeVelCommandManager
                 }
                 else
                 {
-                    // With needToCheck false, every listed zoom command except EBNoZoom is
-                    // unchecked, and nothing is checked. So a zoom that has no matching command
-                    // leaves the list with no selection.
-                    SelectZoomCommand(CommandNames.EBNoZoom, false);
+                    // When the caller asked for it, needToCheck false unchecks every listed zoom
+                    // command except EBNoZoom, and nothing is checked. So a zoom that has no
+                    // matching command leaves the list with no selection.
+                    if (isCheckNoneIfNoMatch)
+                        SelectZoomCommand(CommandNames.EBNoZoom, false);
                 }
             }
             catch (ArgumentException)
             {
-                // isCheckNoneIfNoMatch only matters on this exception path. The one-argument
-                // overload passes true.
+                // The one-argument overload passes true.
                 if (isCheckNoneIfNoMatch)
                 {
                     this.SelectZoomCommand(CommandNames.ZoomEntirePage, false);
