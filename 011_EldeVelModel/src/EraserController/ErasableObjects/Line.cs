@@ -150,13 +150,7 @@ namespace EldeVel.Model.EraserController.ErasableObjects
 					// Between two samples y may pass into another row, so both cells the line can
 					// cross there are recorded.
 					int xNext = Math.Min( x + cellWidth, maxX );
-					int yNext = (int)LineSegment2.Y( xNext, line);
-					int crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(x, yNext), cellWidth, cellHeight));
-					if( !retVal.Contains( crossed ) )
-						retVal.Add( crossed );
-					crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(xNext, y), cellWidth, cellHeight));
-					if( !retVal.Contains( crossed ) )
-						retVal.Add( crossed );
+					AddCrossedCells( retVal, x, y, xNext, (int)LineSegment2.Y( xNext, line), cellWidth, cellHeight );
 				}
 
 				// The loop stops before maxX, so the end point is added separately to cover the
@@ -180,13 +174,7 @@ namespace EldeVel.Model.EraserController.ErasableObjects
 					// Between two samples x may pass into another column, so both cells the line can
 					// cross there are recorded.
 					int yNext = Math.Min( y + cellHeight, maxY );
-					int xNext = (int)LineSegment2.X( yNext, line);
-					int crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(xNext, y), cellWidth, cellHeight));
-					if( !retVal.Contains( crossed ) )
-						retVal.Add( crossed );
-					crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(new PntF(x, yNext), cellWidth, cellHeight));
-					if( !retVal.Contains( crossed ) )
-						retVal.Add( crossed );
+					AddCrossedCells( retVal, x, y, (int)LineSegment2.X( yNext, line), yNext, cellWidth, cellHeight );
 				}
 
 				x = (int)LineSegment2.X( maxY, line );
@@ -195,7 +183,21 @@ namespace EldeVel.Model.EraserController.ErasableObjects
 			}
 
 			return retVal;
-		}	
+		}
+
+		/// <summary>
+		/// Adds, once each, the two cells a segment can pass through between the samples (x, y) and
+		/// (xNext, yNext): the cells of (x, yNext) and of (xNext, y).
+		/// </summary>
+		private static void AddCrossedCells( List<int> cells, int x, int y, int xNext, int yNext, int cellWidth, int cellHeight )
+		{
+			foreach( PntF corner in new[] { new PntF(x, yNext), new PntF(xNext, y) } )
+			{
+				int crossed = Grid.ToUlc(Grid.GetUpperLeftOfCell(corner, cellWidth, cellHeight));
+				if( !cells.Contains( crossed ) )
+					cells.Add( crossed );
+			}
+		}
 		#endregion
 
 
