@@ -180,9 +180,10 @@ namespace EldeVel.Model.UndoRedo
 
         public void CreateUndoPoint(ICommand command)
         {
-            // The pointer advances and the new point is appended at the end; entries above the
-            // pointer are never dropped here, so later redo entries stay in place.
+            // The pointer advances, entries above the pointer are dropped, and the new point is
+            // appended at the end.
             pointer++;
+            if (pointer < stack.Count) stack.RemoveRange(pointer, stack.Count - pointer);
             stack.Add(new UndoData(command, true));
 
             string msg = string.Format(" *** UndoRedoMock.CreateUndoPoint({0}): new \'temporary\' undo point was created.  Stack Length {1},  pointer {2},  #Temporary {3},  #Permanent {4},  time={5}", 
@@ -200,6 +201,7 @@ namespace EldeVel.Model.UndoRedo
             else
             {
                 pointer++;
+                if (pointer < stack.Count) stack.RemoveRange(pointer, stack.Count - pointer);
                 stack.Add(new UndoData(command, false));
 
                 string msg = string.Format(" *** UndoRedoMock.CreateUndoPoint({0}): new \'PERMANENT\' undo point was created.  Stack Length {1},  pointer {2},  #Temporary {3},  #Permanent {4},  time={5}",
@@ -348,7 +350,7 @@ namespace EldeVel.Model.UndoRedo
             bool isAllFound = false;
 
             // The scan restarts after each removal because RemoveAt shifts the later indexes; the
-            // pointer is not adjusted for removed entries.
+            // pointer moves down for each removed entry at or below it.
             while (!isAllFound)
             {
                 isAllFound = true;
@@ -358,6 +360,7 @@ namespace EldeVel.Model.UndoRedo
                     if (stack[i].Command == command && stack[i].IsTemporary == true)
                     {
                         stack.RemoveAt(i);
+                        if (i <= pointer) pointer--;
                         isAllFound = false;
                         break;
                     }
