@@ -73,8 +73,8 @@ namespace EldeVel.Model.utility
             result = 0;
             for (c = 0; c < len; c++)
             {
-                // A signed cross product, in proportion to the distance; only the maximum on the
-                // positive side is picked, not the largest absolute value.
+                // A signed cross product, in proportion to the distance; the largest absolute
+                // value is picked, so points on either side of the line count.
                 distance[c] =
                     ((_Points[c].X -
                         _LinePoints[0].X) * (_LinePoints[1].Y - _LinePoints[0].Y) -
@@ -83,7 +83,7 @@ namespace EldeVel.Model.utility
                 // dividation by (a^2 + b^2) then taking root
                 // used only for finding maximum
 
-                if (distance[result] < distance[c])
+                if (Math.Abs(distance[result]) < Math.Abs(distance[c]))
                 {
                     result = c;
                 }
