@@ -39,6 +39,11 @@ namespace EldeVel.Model.utility
                     if (m_handle == null)
                     {
                         m_handle = new ManualResetEvent(m_completed == 1);
+                        Thread.MemoryBarrier();
+                        if (m_completed == 1)
+                        {
+                            m_handle.Set();
+                        }
                     }
                     return m_handle;
                 }
