@@ -38,21 +38,22 @@ namespace EldeVel.Utility
 					using (Graphics layeredGraphics = Graphics.FromImage(newImage))
 					{
 						// The ImageAttributes class allows you to apply options to the bitmap you are about to visualize
-						ImageAttributes imageAttributes = new ImageAttributes();
+						using (ImageAttributes imageAttributes = new ImageAttributes())
+						{
+							// There are several options such as Gamma and Threshold, but this is all we will need.
+							ColorMatrix colorMatrix = GetTranslationColorMatrix(Color.Blue, pColor);
+							// ColorAdjustType.Bitmap limits the matrix to bitmap drawing, which is how
+							// both DrawImage calls below render.
+							imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
-						// There are several options such as Gamma and Threshold, but this is all we will need.
-						ColorMatrix colorMatrix = GetTranslationColorMatrix(Color.Blue, pColor);
-						// ColorAdjustType.Bitmap limits the matrix to bitmap drawing, which is how
-						// both DrawImage calls below render.
-						imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+							// The source is drawn without attributes, so only the mask drawn after it
+							// is recoloured.
+							layeredGraphics.DrawImage(overlayBitmap, 0, 0);
 
-						// The source is drawn without attributes, so only the mask drawn after it
-						// is recoloured.
-						layeredGraphics.DrawImage(overlayBitmap, 0, 0);
-
-						// The mask is stretched to the canvas rectangle, so a mask of another size
-						// still covers the whole image.
-						layeredGraphics.DrawImage(maskBitmap, new Rectangle(0, 0, newImage.Width, newImage.Height), 0, 0, newImage.Width, newImage.Height, GraphicsUnit.Pixel, imageAttributes);
+							// The mask is stretched to the canvas rectangle, so a mask of another size
+							// still covers the whole image.
+							layeredGraphics.DrawImage(maskBitmap, new Rectangle(0, 0, newImage.Width, newImage.Height), 0, 0, maskBitmap.Width, maskBitmap.Height, GraphicsUnit.Pixel, imageAttributes);
+						}
 					}
 				}
 			}
