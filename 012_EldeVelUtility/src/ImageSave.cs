@@ -223,7 +223,8 @@ namespace EldeVel.Utility
                     }
                     catch (Exception ex)
                     {
-                        ProcessSaveException(ex, pFileName, "Can't append TIFF frame.");
+                        ExceptionService.Instance.HandleException("Can't append TIFF frame.", ex);
+                        MessageBox.ShowOKError(Locale.Ffailfulldisk);
                     }
                 }
             }
