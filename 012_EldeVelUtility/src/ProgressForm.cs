@@ -244,6 +244,7 @@ namespace EldeVel.Utility
 
                 m_jobName.Text = fileName + "..." + fileExtention;
             }
+            g.Dispose();
         }
 
         private void m_ShowTimer_Tick(object sender, EventArgs e)
