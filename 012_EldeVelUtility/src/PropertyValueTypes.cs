@@ -1,15 +1,15 @@
 namespace EldeVel.Utility
 {
 	/// <summary>
-	/// Explicit values overlap: TypeLinePointsDistance is 13, yet TypeLineStyle resets to 3, so
-	/// TypeConstProp also becomes 13.
+	/// Explicit values: TypeLinePointsDistance is 21, past Italic, and TypeLineStyle resets to 3,
+	/// so TypeConstProp is 13.
 	/// </summary>
 	public enum PropertyValueTypes
 	{
 		TypeColor,
 		TypeLineWeight,
 		TypeLineEnd,
-        TypeLinePointsDistance = 13,
+        TypeLinePointsDistance = 21,
 		TypeLineStyle = 3,
 		TypeUnknown,
 		TypeTransparency,
