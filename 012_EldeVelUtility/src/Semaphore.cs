@@ -45,7 +45,8 @@ namespace EldeVel.Utility
         {
             int iPreviousCount;
 
-            Win32Interop.Kernel32.ReleaseSemaphore(this.SafeWaitHandle.DangerousGetHandle(), countRelease, out iPreviousCount);
+            if (!Win32Interop.Kernel32.ReleaseSemaphore(this.SafeWaitHandle.DangerousGetHandle(), countRelease, out iPreviousCount))
+                throw new System.Threading.SemaphoreFullException();
 
             // Count before the release: a count of 2 released by 1 returns 2 and leaves 3.
             return iPreviousCount;
