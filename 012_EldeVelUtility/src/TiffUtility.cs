@@ -87,11 +87,14 @@ namespace EldeVel.Utility
         /// </summary>
         public static void SaveToExistingFile(string pFileName, Image[] pImages, string pTempDirectory, bool pIsTIFFCompression)
         {
+            Image origionalTiffImage = null;
+            FileStream st = null;
             try
             {
                 // GetTempFileName creates an empty file in the system temp folder; only its name
-                // is reused inside pTempDirectory.
+                // is reused inside pTempDirectory, so that file is deleted at once.
                 string tempFilePath = Path.GetTempFileName();
+                File.Delete(tempFilePath);
 
                 if(! Directory.Exists(pTempDirectory))
                 {
@@ -100,10 +103,9 @@ namespace EldeVel.Utility
 
                 string tempFile = Path.Combine(pTempDirectory, Path.GetFileName(tempFilePath));
                 long compressionLevel = pIsTIFFCompression ? (long)EncoderValue.CompressionLZW : (long)EncoderValue.CompressionNone;
-                Image origionalTiffImage = null;
                 // The stream stays open while the image is in use, because an image read with
                 // Image.FromStream depends on its stream.
-                FileStream st = File.Open(pFileName, FileMode.Open, FileAccess.ReadWrite);
+                st = File.Open(pFileName, FileMode.Open, FileAccess.ReadWrite);
                 
                 origionalTiffImage = Image.FromStream(st); 
 
@@ -131,6 +133,7 @@ namespace EldeVel.Utility
 
                 // The original is closed before the swap, since File.Replace needs the target file
                 // free.
+                origionalTiffImage.Dispose();
                 st.Flush();
                 st.Close();
 
@@ -141,6 +144,13 @@ namespace EldeVel.Utility
             catch(Exception pExp)
             {
                 throw new ApplicationException(pExp.Message + "  Error in saving as multipage " );
+            }
+            finally
+            {
+                if(origionalTiffImage != null)
+                    origionalTiffImage.Dispose();
+                if(st != null)
+                    st.Close();
             }
         }
 
@@ -211,6 +221,7 @@ namespace EldeVel.Utility
                     pOrigionalImage.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page , index);
                     Bitmap tempBitMap = new Bitmap(pOrigionalImage); 
                     bitMap.SaveAdd(tempBitMap, encoderParams);
+                    tempBitMap.Dispose();
                 }
 
                 // New pages follow all original pages in array order.
@@ -224,6 +235,7 @@ namespace EldeVel.Utility
                 encoderParams = new EncoderParameters(1);
                 encoderParams.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
                 bitMap.SaveAdd( encoderParams);
+                bitMap.Dispose();
             }
             catch(Exception pExp)
             {
