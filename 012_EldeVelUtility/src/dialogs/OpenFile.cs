@@ -59,7 +59,7 @@ namespace EldeVel.Utility.dialogs
                         }
                     }
 
-                    string message = Locale.DoesNotExist.Replace("*FILE NAME*", strFile);
+                    string message = Locale.DoesNotExist.Replace("*FILE NAME*", open.FileName);
                     MessageBox.ShowOKWarning(message);
                     dlgResult = open.ShowDialog();
                 }
