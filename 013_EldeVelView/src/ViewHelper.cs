@@ -457,8 +457,8 @@ namespace EldeVel.View
 
             PointF wdPoint = WorldPointToViewPoint(pPoint);
 
-            // Only the width and height are compared against the mapped point.
-            return (wdPoint.X <= m_View.Width && wdPoint.Y <= m_View.Height);
+            // The mapped point is compared against both edges of the view on each axis.
+            return (wdPoint.X >= 0 && wdPoint.Y >= 0 && wdPoint.X <= m_View.Width && wdPoint.Y <= m_View.Height);
         }
 
 
