@@ -24,6 +24,11 @@ namespace EldeVel.View
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                m_WhiteBrush.Dispose();
+                m_BlackBrush.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -121,6 +126,7 @@ namespace EldeVel.View
                 while (textSize.Width > availableWidth && size >= 0.4)
                 {
                     size -= 0.2f;
+                    font.Dispose();
                     font = new Font(baseFont.FontFamily, size, m_FontStyle);
                     textSize = e.Graphics.MeasureString(Locale.EBProtectionString, font);
                 }
@@ -144,7 +150,9 @@ namespace EldeVel.View
                     // text shows an edge against both light and dark content.
                     rect.Offset(1, 1);
                     e.Graphics.DrawString(Locale.EBProtectionString, font, m_BlackBrush, rect, sf);
+                    sf.Dispose();
                 }
+                font.Dispose();
             }
         }
 
