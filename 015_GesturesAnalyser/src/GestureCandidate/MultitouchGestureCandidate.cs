@@ -25,6 +25,11 @@ namespace GesturesAnalyser.GestureCandidate
     /// </summary>
     private readonly List<int> m_manipulationTouchIds = new List<int>();
 
+    /// <summary>
+    /// Last known positions of the touches which are involved into the manipulation
+    /// </summary>
+    private readonly Dictionary<int, PointF> m_lastTouchPositions = new Dictionary<int, PointF>();
+
     #endregion declarations
 
     #region properties
@@ -118,6 +123,7 @@ namespace GesturesAnalyser.GestureCandidate
 
       ManipulationsProcessor.ProcessDown((UInt32)touch.dwID, new PointF(touch.x, touch.y));
       m_manipulationTouchIds.Add(touch.dwID);
+      m_lastTouchPositions[touch.dwID] = new PointF(touch.x, touch.y);
     }
 
     /// <summary>
@@ -134,6 +140,7 @@ namespace GesturesAnalyser.GestureCandidate
         ManipulationsProcessor.ProcessUp((UInt32)touch.dwID, new PointF(touch.x, touch.y));
       
       m_manipulationTouchIds.Remove(touch.dwID);
+      m_lastTouchPositions.Remove(touch.dwID);
     }
 
     /// <summary>
@@ -142,10 +149,13 @@ namespace GesturesAnalyser.GestureCandidate
     /// <param name="touch"></param>
     public override void MoveTouch(TOUCHINPUT touch)
     {
-      // The base snapshot's touch positions are not updated here; only the processor is told about
-      // the move.
+      // The base snapshot's touch positions are not updated here; the processor is told about
+      // the move and the last known position is kept locally.
       if (m_manipulationTouchIds.Contains(touch.dwID))
+      {
+        m_lastTouchPositions[touch.dwID] = new PointF(touch.x, touch.y);
         ManipulationsProcessor.ProcessMove((UInt32)touch.dwID, new PointF(touch.x, touch.y));
+      }
     }
 
     /// <summary>
@@ -159,12 +169,13 @@ namespace GesturesAnalyser.GestureCandidate
       {
         if (m_manipulationTouchIds.Contains(touch.dwID))
         {
-          ManipulationsProcessor.ProcessUp((UInt32)touch.dwID, new PointF(touch.x, touch.y));
+          ManipulationsProcessor.ProcessUp((UInt32)touch.dwID, m_lastTouchPositions[touch.dwID]);
         }
       }
 
       // After clearing, later up and move events for these touches no longer reach the processor.
       m_manipulationTouchIds.Clear();
+      m_lastTouchPositions.Clear();
     }
   }
 }
