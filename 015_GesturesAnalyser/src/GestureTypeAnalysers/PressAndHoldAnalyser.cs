@@ -64,7 +64,7 @@ namespace GesturesAnalyser.GestureTypeAnalysers
           else
           {
             // Check max hold time. If touch is hold for too long, stop analysing that gesture candidate
-            if (timeElapsed > AnalysersParams.MaxHoldTime)
+            if (timeElapsed >= AnalysersParams.MaxHoldTime + PressAndHoldGetstureAnimationTime)
             {
               m_deactivatedGestureCandidates.Add(gestureCandidateBase);
             }
