@@ -396,8 +396,9 @@ namespace GesturesAnalyser
     protected virtual void Reset()
     {
       ResetAnalysers();
-      // Candidates in m_gestureCandidates are not cleared here, only the analysers and the touch
+      // Candidates in m_gestureCandidates are cleared here, along with the analysers and the touch
       // map.
+      m_gestureCandidates.Clear();
       m_touches.Clear();
     }
 

@@ -85,11 +85,10 @@ namespace GesturesAnalyser
 
         protected override void Reset()
         {
-            base.Reset();
-            // Manipulations are ended while the candidates are still in the map. Clearing the map
-            // first would leave nothing to end.
+            // Manipulations are ended while the candidates are still in the map. The base Reset
+            // clears the map, so running it first would leave nothing to end.
             ForceLocalManipulationsEnd();
-            m_gestureCandidates.Clear();
+            base.Reset();
         }
     }
 }
