@@ -56,7 +56,11 @@ namespace GesturesAnalyser
         private void HandleGesturesFromAnalyser(object sender, GesturesEventArgs e)
         {
             // The sender passed on is the inner analyser, not the facade.
-            m_gesturesEventHandler(sender, e);
+            EventHandler<GesturesEventArgs> handler = m_gesturesEventHandler;
+            if (handler != null)
+            {
+                handler(sender, e);
+            }
         }
 
         public void ForceReset()
