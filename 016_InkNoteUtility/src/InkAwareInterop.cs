@@ -344,9 +344,8 @@ namespace InkNote.Utility
                             Process current = Process.GetCurrentProcess();
                             string loaderPath = Path.Combine(Path.GetDirectoryName(current.MainModule.FileName), "InkNote.Loader.exe");
 
-                            // Started by bare file name through the shell. The computed loaderPath
-                            // is not used.
-                            ProcessStartInfo info = new ProcessStartInfo("InkNote.Loader.exe");
+                            // Started through the shell from the computed loaderPath.
+                            ProcessStartInfo info = new ProcessStartInfo(loaderPath);
                             info.UseShellExecute = true;
                             try
                             {
@@ -362,6 +361,10 @@ namespace InkNote.Utility
                             {
                                 loadByAdmin = false;
                             }
+                        }
+                        if (target != null)
+                        {
+                            target.Close();
                         }
                     }
                 }
