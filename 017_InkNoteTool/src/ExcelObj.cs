@@ -99,28 +99,32 @@ namespace InkNoteTool
             try
             {
                 // The culture is forced to en-US around these COM reads. The previous culture is
-                // restored only on the success path, so an exception leaves en-US set on the
+                // restored in a finally block, so an exception does not leave en-US set on the
                 // thread.
                 System.Globalization.CultureInfo ci = System.Threading.Thread.CurrentThread.CurrentCulture;
                 System.Globalization.CultureInfo ciTemp = new System.Globalization.CultureInfo("en-US");
                 //Change the current culture to en-US
                 System.Threading.Thread.CurrentThread.CurrentCulture = ciTemp;
+                try
+                {
+                    // Zoom arrives as a boxed double and needs a double unbox before narrowing to
+                    // float. m_Zoom stays 100 if the read fails.
+                    m_Zoom = (float)(double)ExcelObject.ActiveWindow.Zoom;
 
-                // Zoom arrives as a boxed double and needs a double unbox before narrowing to
-                // float. m_Zoom stays 100 if the read fails.
-                m_Zoom = (float)(double)ExcelObject.ActiveWindow.Zoom;
-
-                Microsoft.Office.Interop.Excel.Worksheet activeSheet = (Microsoft.Office.Interop.Excel.Worksheet)ExcelObject.ActiveSheet;
-                // DisplayRightToLeft is read late-bound with the en-US culture passed explicitly.
-                m_DisplayRightToLeft = (bool)activeSheet.GetType().InvokeMember(
+                    Microsoft.Office.Interop.Excel.Worksheet activeSheet = (Microsoft.Office.Interop.Excel.Worksheet)ExcelObject.ActiveSheet;
+                    // DisplayRightToLeft is read late-bound with the en-US culture passed explicitly.
+                    m_DisplayRightToLeft = (bool)activeSheet.GetType().InvokeMember(
     "DisplayRightToLeft",
     BindingFlags.GetProperty,
     null,
     activeSheet,
     null,
     ciTemp);
-
-                System.Threading.Thread.CurrentThread.CurrentCulture = ci;
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = ci;
+                }
             }
             catch (Exception)
             {
@@ -182,10 +186,15 @@ namespace InkNoteTool
                 //Change the current culture to en-US
                 System.Threading.Thread.CurrentThread.CurrentCulture = ciTemp;
 
-                ExcelObject.ActiveCell.Font.Color = clrColor.R + clrColor.G * 256 + clrColor.B * 65536;
-
-                // Return the culture to the original
-                System.Threading.Thread.CurrentThread.CurrentCulture = ci;
+                try
+                {
+                    ExcelObject.ActiveCell.Font.Color = clrColor.R + clrColor.G * 256 + clrColor.B * 65536;
+                }
+                finally
+                {
+                    // Return the culture to the original
+                    System.Threading.Thread.CurrentThread.CurrentCulture = ci;
+                }
 
             }
             catch (Exception)
