@@ -36,9 +36,10 @@ namespace EldeVel.DrawingTool.ContextMenus
                     ToolStrip p = this.GetCurrentParent();
                     if (p != null && p.Items != null)
                     {
-                        foreach (ToolStripMenuItem item in this.GetCurrentParent().Items)
+                        foreach (ToolStripItem entry in this.GetCurrentParent().Items)
                         {
-                            if (item != this)
+                            ToolStripMenuItem item = entry as ToolStripMenuItem;
+                            if (item != null && item != this)
                             {
                                 item.Checked = false;
                             }
