@@ -46,7 +46,7 @@ namespace EldeVel.DrawingTool.ContextMenus
 			UpdateMenuEnabledState(this);
 
 			// layout to the right side from the position if the window is big enough
-			if (control.Right > position.X + Width)
+			if (control.Width > position.X + Width)
 			{
 				// Opens to the right only when the control's right edge leaves room for the whole
 				// menu width; otherwise it opens to the left.
