@@ -47,7 +47,17 @@ namespace EldeVel.DrawingTool.GuiCommands
             // The save is passed through Invoke on the view's form, so it runs on the UI thread
             // and its error message boxes are shown from there.
             saveImageDelegate = SaveImage;
-            var thread = new Thread(() => m_Controller.ActiveView.GetControl().FindForm().Invoke(saveImageDelegate, pImage, pFullFileName, pOverwriteMode ));
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    m_Controller.ActiveView.GetControl().FindForm().Invoke(saveImageDelegate, pImage, pFullFileName, pOverwriteMode);
+                }
+                finally
+                {
+                    pImage.Dispose();
+                }
+            });
             
             thread.Start();
         }
@@ -114,8 +124,11 @@ namespace EldeVel.DrawingTool.GuiCommands
                     // filter.
                     m_lastFilterIndex = Utility.GetFilterIndexByFileExt(fullFileName);
                     SaveImageAsync(bitmap, fullFileName, overrideMode);
+                    bitmap = null;
                 }
             }
+            if (bitmap != null)
+                bitmap.Dispose();
             // Pending messages are processed before the capture flag is cleared.
             System.Windows.Forms.Application.DoEvents();
             IsCapturing = false;
