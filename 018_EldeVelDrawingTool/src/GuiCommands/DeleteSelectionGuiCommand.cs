@@ -18,7 +18,7 @@ namespace EldeVel.DrawingTool.GuiCommands
 		/// </summary>
 		/// <param name="pPerson">The IPerson instance that will execute the GuiCommand.</param>
         /// <param name="pController">The object controller.</param>
-		public DeleteSelectionGuiCommand( IPerson pPerson, IController pController ) : base( pPerson, GuiCommandType.Delete, Locale.Ungroup )  
+		public DeleteSelectionGuiCommand( IPerson pPerson, IController pController ) : base( pPerson, GuiCommandType.Delete, Locale.Delete )  
 		{
 			this.Shortcut = Shortcut.Del;
             m_Controller = pController;
