@@ -100,9 +100,11 @@ namespace EldeVel.DrawingTool.GuiCommands
                 if (Locale.IsRightToLeft)
                 {
                     // use this ugly code in order to open the print dialog in RTL mode
-                    var f = new Form
-                        { RightToLeft = RightToLeft.Yes, RightToLeftLayout = true, TopMost = true };
-                    res = dlg.ShowDialog(f);
+                    using (var f = new Form
+                        { RightToLeft = RightToLeft.Yes, RightToLeftLayout = true, TopMost = true })
+                    {
+                        res = dlg.ShowDialog(f);
+                    }
                 }
                 else
                 {
