@@ -26,10 +26,21 @@ namespace EldeVel.DrawingTool.GuiCommands
 
 			// Settings are written to storage only when the user confirms with OK. Cancel leaves
 			// the stored values as they were.
-			if (DialogResult.OK == form.ShowDialog())
-            {
-                CommonSettings.SaveDrawingToolSettings();
-            }
+			try
+			{
+				if (DialogResult.OK == form.ShowDialog())
+				{
+					CommonSettings.SaveDrawingToolSettings();
+				}
+			}
+			finally
+			{
+				if (m_parentForm != null)
+				{
+					m_parentForm.RemoveOwnedForm(form);
+				}
+				form.Dispose();
+			}
         } 
     }
 }
