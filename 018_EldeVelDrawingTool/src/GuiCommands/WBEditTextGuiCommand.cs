@@ -272,7 +272,10 @@ namespace EldeVel.DrawingTool.GuiCommands
             // The text is taken off the page and only put back at its old index if it still has
             // visible characters, so an emptied text ends up removed.
             Int32 tmpIndex = m_Parent.IndexOf(m_Text);
-            m_Parent.Remove(m_Text);
+            if (!m_Disposed)
+            {
+                m_Parent.Remove(m_Text);
+            }
             m_Text.Visible = true;
 
             PointF temp;
@@ -288,7 +291,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                 // at the editor height.
                 var tmp = (SizeF)m_Rtb.ActualTextSize;
 
-                for (int i = 0; i < m_Rtb.rtbText.SelectedText.Length; i++)
+                for (int i = 0; i < temp1; i++)
                 {
                     Point tmpPos = m_Rtb.rtbText.GetPositionFromCharIndex(i);
                     if (tmpPos.X > tmp.Width)
