@@ -165,6 +165,7 @@ namespace EldeVel.DrawingTool
 					}
 					else
 						scalefactor = image.Height > image.Width ? 10 / (float)image.Width : 10 / (float)image.Height;
+					image.Dispose();
 
 					PointF pos = GetPointToInsertObject(nX,nY,i);
 
