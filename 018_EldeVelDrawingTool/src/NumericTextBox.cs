@@ -34,7 +34,7 @@ namespace EldeVel.DrawingTool
                 bool isBackspace = keys == Keys.Back;
                 bool isTab = keys == Keys.Tab;
 
-                bool isControl = keys == Keys.Control;
+                bool isControl = keys == Keys.ControlKey;
 
                 bool isCtrlz = keys == Keys.Z && ModifierKeys == Keys.Control;
                 bool isCtrlx = keys == Keys.X && ModifierKeys == Keys.Control;
