@@ -93,6 +93,7 @@ namespace EldeVel.DrawingTool
                 f.RightToLeft = RightToLeft.Yes;
                 f.TopMost = true;
                 retVal = SingletonRepository.ServiceManager.GetDialogManager().ShowDialog(pDialog, f);
+                f.Dispose();
 			}
             else
             {
@@ -178,6 +179,7 @@ namespace EldeVel.DrawingTool
                  f.RightToLeft = RightToLeft.Yes;
                  f.TopMost = true;
                  result = SingletonRepository.ServiceManager.GetDialogManager().ShowDialog(dlg, f);
+                 f.Dispose();
              }
              else
              {
@@ -195,6 +197,7 @@ namespace EldeVel.DrawingTool
                  BaseConfigManager.ReloadAllConfigs();
              }
 
+             dlg.Dispose();
              return result;
          }
          /// <summary>
