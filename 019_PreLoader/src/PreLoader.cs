@@ -93,7 +93,7 @@ namespace PreLoader
     }
        
     /// <summary>
-    /// GetTypes can throw when a type cannot be loaded; that exception is not caught here.
+    /// When some types cannot be loaded, the types that did load are still compiled.
     /// </summary>
     private void CompileAssembly(Assembly assembly)
     {        
@@ -101,14 +101,34 @@ namespace PreLoader
         throw new ArgumentNullException("assembly");
 
       ITypeCompiler compiler;
-      // A new compiler per type, so no state carries over between types.
-      foreach (Type type in assembly.GetTypes())
+      Type[] types;
+      try
       {
+        types = assembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException ex)
+      {
+        EldeVelLogManager.Logger.LogInfo(string.Format("Some types of \"{0}\" could not be loaded: {1}", assembly.FullName, ex.Message));
+        types = ex.Types;
+      }
+      // A new compiler per type, so no state carries over between types.
+      foreach (Type type in types)
+      {
+        if (type == null)
+          continue;
         EldeVelLogManager.Logger.LogInfo(string.Format("Compiling type \"{0}\"", type.FullName));
         
         //use type compiler to compile type
         compiler = new DefaultTypeCompiler();
-        compiler.Compile(type);
+        try
+        {
+          compiler.Compile(type);
+        }
+        catch (Exception ex)
+        {
+          // A type whose members name a type that cannot be loaded is logged and skipped.
+          PreloaderTrace.TraceError(ex);
+        }
       }
     }
         
