@@ -80,6 +80,7 @@ namespace CaptureRecord
             catch (Exception e)
             {
                 ExceptionService.Instance.HandleException("TODO: change message here", e);
+                constsTable.Clear();
                 SetDefaultConfiguration();
 
             }
