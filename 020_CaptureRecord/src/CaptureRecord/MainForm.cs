@@ -50,7 +50,7 @@ namespace CaptureRecord
            );
 
 		[DllImport("winmm.dll")]
-		static extern long timeGetTime();
+		static extern uint timeGetTime();
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern int PostMessage(IntPtr hwnd, int wMsg, uint wParam, uint lParam);
@@ -678,6 +678,7 @@ namespace CaptureRecord
 								retry=true;
 								MessageBox.ShowOKWarning(ToolLocalizationCS.Locale.RecordInitError, ToolLocalizationCS.Locale.RecorderTitle);
 								aviManager.Close();
+								aviManager=new AviFile.AviManager( szTmpAviFilePath, false );
 							}
 						}
 						while( retry == true );
@@ -822,7 +823,7 @@ namespace CaptureRecord
 			wmvConv = new FileStream(szSessionDir + "video0.wmv", FileMode.Open, FileAccess.Read, FileShare.Read);
 			
 			//openning the o/p file
-			FileStream outwmv = new FileStream(szOutFile, FileMode.OpenOrCreate);
+			FileStream outwmv = new FileStream(szOutFile, FileMode.Create);
 
 
 			wmvConvertionPer = 0;
@@ -1132,7 +1133,7 @@ namespace CaptureRecord
 					}
 
 					long lFreeSpace = GetFreeSpace( szDiskLetter );
-					if(fileTmpAVI.Length + lTmpWavLen > lFreeSpace) 
+					if(lTotalLength + lTmpWavLen > lFreeSpace) 
 					{
 						if (EldeVel.Localization.Locale.IsRightToLeft)
 						{
@@ -2696,6 +2697,8 @@ namespace CaptureRecord
 				FileStream fs;
 				fs = new FileStream(fileName,FileMode.Open,FileAccess.Read);
 				StreamReader sR = new StreamReader(fs);
+				try
+				{
 				string line = sR.ReadLine();
 				while(line!=null)
 				{
@@ -2713,6 +2716,11 @@ namespace CaptureRecord
 						break;
 					}
 					line = sR.ReadLine();
+				}
+				}
+				finally
+				{
+					sR.Close();
 				}
 			}
 
