@@ -26,6 +26,6 @@ namespace Win32Interop
 			[In, Optional] String subKey,
 			Int32 options,
 			[In] RegistryAccessRights samDesired,
-			out Int32 phkResult);
+			out IntPtr phkResult);
 	}
 }
