@@ -34,7 +34,7 @@ namespace Win32Interop
 		/// <devdoc>
 		/// http://msdn.microsoft.com/en-us/library/windows/desktop/aa969512.aspx
 		/// </devdoc>
-		[DllImport("dwmapi.dll", PreserveSig = false)]
+		[DllImport("dwmapi.dll")]
 		public static extern Int32 DwmSetWindowAttribute(
 			IntPtr hWnd, 
 			DWMWINDOWATTRIBUTE dwAttribute, 
