@@ -43,7 +43,7 @@ namespace Capture
 
 			RECT r = new RECT(0, 0, width, height);
 			// Gaps between monitors would otherwise show as undefined pixels.
-			IntPtr hBrush = Gdi32.CreateSolidBrush((long)0x00ffffff);
+			IntPtr hBrush = Gdi32.CreateSolidBrush(0x00ffffff);
 			User32.FillRect(hMemoryDC, ref r, hBrush);
 			Gdi32.DeleteObject(hBrush);
 

@@ -73,7 +73,7 @@ namespace Win32Interop
 		/// /// <devdoc>
 		/// http://msdn.microsoft.com/en-us/library/aa932313.aspx
 		/// </devdoc
-		[DllImport("Gdi32.dll", SetLastError = true)]
+		[DllImport("Gdi32.dll", SetLastError = true, EntryPoint = "StretchBlt")]
 		public static extern Boolean BitBlt(
 			IntPtr hObject,
 			Int32 nXDest,
@@ -122,7 +122,7 @@ namespace Win32Interop
 		public static extern IntPtr CreatePen(
 			Int32 fnPenStyle,
 			Int32 nWidth,
-			Int64 crColor);
+			Int32 crColor);
 
 		/// <devdoc>
 		/// http://msdn.microsoft.com/en-us/library/dd183513.aspx
@@ -149,7 +149,7 @@ namespace Win32Interop
 		/// </devdoc>
 		[DllImport("Gdi32.dll", SetLastError = true)]
 		public static extern IntPtr CreateSolidBrush(
-			Int64 crColor);
+			Int32 crColor);
 
 		/// <devdoc>
 		/// http://msdn.microsoft.com/en-us/library/dd183533.aspx
@@ -316,7 +316,7 @@ namespace Win32Interop
 		[DllImport("Gdi32.dll", SetLastError = true)]
 		public static extern Int32 SetBkColor(
 			IntPtr hdc,
-			Int64 color);
+			Int32 color);
 
 		/// <devdoc>
 		/// http://msdn.microsoft.com/en-us/library/dd145064.aspx
@@ -418,7 +418,7 @@ namespace Win32Interop
 			Int32 WSrc,
 			Int32 nHSrc,
 			IntPtr lpBits,
-			Win32Types.BITMAPINFO lpBitsInfo,
+			ref Win32Types.BITMAPINFO lpBitsInfo,
 			UInt32 iUsage,
 			Int32 dwRop);
 

@@ -174,9 +174,9 @@ void *CreateCompatibleBitmap(void *dc, int w, int h)
 }
 
 /* COLORREF is 0x00BBGGRR */
-static uint32_t argb(int64_t color) { return 0xFF000000 | (color & 0xFF) << 16 | (color & 0xFF00) | (color >> 16 & 0xFF); }
-void *CreateSolidBrush(int64_t color) { Obj *b = add('b', NULL); b->argb = argb(color); return b; }
-void *CreatePen(int style, int width, int64_t color) { Obj *p = add('p', NULL); p->argb = argb(color); p->width = width; return p; }
+static uint32_t argb(DWORD color) { return 0xFF000000 | (color & 0xFF) << 16 | (color & 0xFF00) | (color >> 16 & 0xFF); }
+void *CreateSolidBrush(DWORD color) { Obj *b = add('b', NULL); b->argb = argb(color); return b; }
+void *CreatePen(int style, int width, DWORD color) { Obj *p = add('p', NULL); p->argb = argb(color); p->width = width; return p; }
 
 /* A pen goes to the DC's record, a bitmap into a memory DC; a handle not made here that is
  * selected into a memory DC is a bitmap from Bitmap.GetHbitmap, which DeleteObject then frees. */

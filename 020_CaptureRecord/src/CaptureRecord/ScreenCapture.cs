@@ -120,7 +120,7 @@ namespace CaptureRecord
             Win32Types.RECT rc = new Win32Types.RECT(0,0,width,height); 
             // Fills the bitmap first, so parts of the rectangle outside every monitor keep a solid
             // fill instead of undefined content.
-            IntPtr hBrush = Gdi32.CreateSolidBrush((long)0x00FFFFFF);
+            IntPtr hBrush = Gdi32.CreateSolidBrush(0x00FFFFFF);
             User32.FillRect(hDest, ref rc, hBrush);
             Gdi32.DeleteObject(hBrush);
 			
