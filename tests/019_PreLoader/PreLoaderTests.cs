@@ -32,6 +32,9 @@ namespace PreLoader.Tests
                 string text = File.ReadAllText(log);
                 Assert.Contains("Compiling type \"EldeVel.Program\"", text);
                 Assert.Contains("Compiling type \"EldeVel.Utility.", text);
+                // The model comes after an assembly whose WPF types cannot be loaded here; the run
+                // goes on past it.
+                Assert.Contains("Compiling type \"EldeVel.Model.Page\"", text);
                 File.Delete(log);
             }
             finally
