@@ -154,6 +154,29 @@ namespace EldeVelDrawingTool.Tests
         }
 
         [Fact]
+        public void CaptureAddedToAnExistingTiffKeepsTheFileWhenTheAppendFails()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "dt-tests-" + Guid.NewGuid());
+            string file = Path.Combine(folder, "PBCap01.tif");
+            Directory.CreateDirectory(folder);
+            using (var page = new Bitmap(40, 30))
+            using (var capture = new Bitmap(40, 30))
+            using (var timer = new Timer { Interval = 200 })
+            {
+                ImageSave.SaveImage(file, page, System.Drawing.Imaging.ImageFormat.Tiff, FileMode.Create, folder, 90, false);
+                // The answer Yes to "add a page": libgdiplus adds no TIFF page, so the append fails and
+                // its error box is answered.
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.OK);
+                timer.Start();
+                ImageSave.SaveImage(file, capture, System.Drawing.Imaging.ImageFormat.Tiff, FileMode.Append, Path.Combine(folder, "temp"), 90, false);
+            }
+            Assert.True(File.Exists(file));
+            using (Image kept = Image.FromFile(file))
+                Assert.Equal(40, kept.Width);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void CaptureWithAutosaveWritesIntoTheFolderTheSettingsName()
         {
             TTConfigManager config = TTConfigManager.Instance();
