@@ -54,12 +54,16 @@ namespace GesturesAnalyser.Tests
             Assert.True(m_gestures[1].IsCompleted);
         }
 
-        [Fact]
-        public void FingerHeldStillIsPressAndHoldOnLift()
+        // The second row holds past the maximum hold time, though within it plus the animation
+        // time, and jitters just before the lift.
+        [Theory]
+        [InlineData(1500, 2200)]
+        [InlineData(6200, 6300)]
+        public void FingerHeldStillIsPressAndHoldOnLift(int moveTime, int upTime)
         {
             Send(TouchEventFlags.Down, 200, 300, 1000, Guid.Empty);
-            Send(TouchEventFlags.Move, 203, 301, 1500, Guid.Empty);
-            Send(TouchEventFlags.Up, 203, 301, 2200, Guid.Empty);
+            Send(TouchEventFlags.Move, 203, 301, moveTime, Guid.Empty);
+            Send(TouchEventFlags.Up, 203, 301, upTime, Guid.Empty);
 
             GestureInfoBase info = Assert.Single(m_gestures);
             Assert.Equal(GestureTypeId.G_PRESS_AND_HOLD, info.TypeId);
