@@ -303,10 +303,13 @@ namespace EldeVel.Model.utility
 			// The text is taken off the page and is put back at the same z index only if it still
 			// has visible characters.
 			int index = m_page.IndexOf(m_text);
-			m_page.Remove(m_text);
+			if (!m_isEditorDisposed)
+			{
+				m_page.Remove(m_text);
+			}
 			m_text.Visible = true;
 
-			// When the editor handle is already gone, the text stays removed from the page and
+			// When the editor handle is already gone, the text stays on the page as it was and
 			// nothing is saved.
 			if (m_isEditorDisposed)
 			{
@@ -324,7 +327,7 @@ namespace EldeVel.Model.utility
 			var tsize = (SizeF)m_editor.ActualTextSize;
 
 			//index of last char (strip)
-			int max = m_editor.rtbText.SelectedText.Length;
+			int max = m_editor.rtbText.TextLength;
 			for (int i = 0; i < max; i++)
 			{
 				if (m_editor.rtbText.GetPositionFromCharIndex(i).X > tsize.Width)
