@@ -36,7 +36,7 @@ namespace CaptureRecord
         readonly IntPtr hdcDest;
         /// <summary>
         /// hBitmap and pBits exist only between Init and DeInit; hOld keeps the bitmap that Init
-        /// displaced, so the finalizer can reselect it before deleting the DC.
+        /// displaced, so DeInit and the finalizer can reselect it before deleting.
         /// </summary>
         private IntPtr hBitmap, hOld, pBits;
 
@@ -88,11 +88,11 @@ namespace CaptureRecord
             bih.bmiHeader.biWidth = width;
             bih.bmiHeader.biHeight = height;
             bih.bmiHeader.biBitCount = (short)Gdi32.GetDeviceCaps(hdcSrc, 12); // 12: Number of bits per pixel.
-            // For example, 1920 x 1080 at 32 bits gives 1920*32/8*1080 = 8,294,400 bytes, the same
-            // size later allocated for pBits.
-            bih.bmiHeader.biSizeImage = bih.bmiHeader.biWidth*bih.bmiHeader.biBitCount/8*bih.bmiHeader.biHeight;
+            // Each row is padded to a multiple of four bytes: 1920 x 1080 at 32 bits gives
+            // 1920*4*1080 = 8,294,400 bytes, 1366 at 24 bits rows of 4100 bytes. pBits gets that size.
+            bih.bmiHeader.biSizeImage = (bih.bmiHeader.biWidth*bih.bmiHeader.biBitCount+31)/32*4*bih.bmiHeader.biHeight;
 			
-            pBits = Marshal.AllocCoTaskMem(width * bih.bmiHeader.biBitCount / 8 * height);
+            pBits = Marshal.AllocCoTaskMem(bih.bmiHeader.biSizeImage);
         }
 
         /// <summary>
@@ -100,6 +100,7 @@ namespace CaptureRecord
         /// called anew.
         /// </summary>
         public void DeInit() {
+            Gdi32.SelectObject(hdcDest, hOld);
             Gdi32.DeleteObject(hBitmap);
             Marshal.FreeCoTaskMem(pBits);
         }
