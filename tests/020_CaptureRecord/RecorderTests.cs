@@ -147,5 +147,16 @@ namespace CaptureRecord.Tests
                 Assert.Equal(10, Consts.GetInstance().GetIntValue("nFps"));
             }
         }
+
+        [Fact]
+        public void SettingsFileWithARepeatedEntryFallsBackToTheDefaults()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Consts><config><nFps Value=\"9\"/><nVideoQuality Value=\"1\"/><nVideoQuality Value=\"2\"/></config></Consts>");
+            Consts.GetInstance().LoadConfigurationFromFile(file);
+            File.Delete(file);
+            Assert.Equal(5, Consts.GetInstance().GetIntValue("nFps"));
+            Assert.Equal(4, Consts.GetInstance().GetIntValue("nVideoQuality"));
+        }
     }
 }
