@@ -86,6 +86,22 @@ namespace CaptureRecord.Tests
         }
 
         [Fact]
+        public void WmvCopiedOverALargerFileLeavesNoOldBytesBehind()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(dir + "video0.wmv", new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(dir + "take.wmv", new byte[100]);
+            using (MainForm form = new MainForm())
+            {
+                form.GetType().GetField("szSessionDir", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, dir);
+                Assert.Equal(1, form.StartConvertionForWMV(dir + "take.wmv"));
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(dir + "take.wmv"));
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void CaptureRectanglePartlyOffEveryScreenIsWhiteOutsideThem()
         {
             Rectangle desk = SystemInformation.VirtualScreen;
