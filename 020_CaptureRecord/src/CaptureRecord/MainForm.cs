@@ -2699,24 +2699,24 @@ namespace CaptureRecord
 				StreamReader sR = new StreamReader(fs);
 				try
 				{
-				string line = sR.ReadLine();
-				while(line!=null)
-				{
-					int nFind = line.IndexOf("avgtimeperframe");
-					if(nFind != -1)
+					string line = sR.ReadLine();
+					while(line!=null)
 					{
-						int nStart = line.IndexOf("\"");
-						int nEnd = line.LastIndexOf("\"");
-						if(nStart == -1 || nEnd == -1) break;
-						if(nStart == nEnd) break;
-						string szTmp = line.Substring(nStart+1,nEnd - nStart - 1);
-						// avgtimeperframe is in 100 ns units. Example: 2000000 gives 10000000 /
-						// 2000000 = 5 fps.
-						nFPS = 10000000 / Convert.ToInt32(szTmp);
-						break;
+						int nFind = line.IndexOf("avgtimeperframe");
+						if(nFind != -1)
+						{
+							int nStart = line.IndexOf("\"");
+							int nEnd = line.LastIndexOf("\"");
+							if(nStart == -1 || nEnd == -1) break;
+							if(nStart == nEnd) break;
+							string szTmp = line.Substring(nStart+1,nEnd - nStart - 1);
+							// avgtimeperframe is in 100 ns units. Example: 2000000 gives 10000000 /
+							// 2000000 = 5 fps.
+							nFPS = 10000000 / Convert.ToInt32(szTmp);
+							break;
+						}
+						line = sR.ReadLine();
 					}
-					line = sR.ReadLine();
-				}
 				}
 				finally
 				{
