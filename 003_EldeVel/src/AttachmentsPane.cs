@@ -374,20 +374,20 @@ namespace EldeVel
 		    m_Controller.StopCurPageMedia();
 		    try
 		    {
-		    if (dlg.ShowDialog() == DialogResult.OK)
-			{
-                // The chosen folder is remembered as the starting folder for the next file dialog.
-                properties.AttachDirectory = Path.GetDirectoryName(dlg.FileName);
-				EBConfigManager.Instance().SetProperties(properties);
+			    if (dlg.ShowDialog() == DialogResult.OK)
+				{
+	                // The chosen folder is remembered as the starting folder for the next file dialog.
+	                properties.AttachDirectory = Path.GetDirectoryName(dlg.FileName);
+					EBConfigManager.Instance().SetProperties(properties);
 
-				m_Controller.GetDocument().AddAttachment(dlg.FileName);
-				UpdateAttachments();
-				m_Controller.FireModelChanged(null);
-			}
+					m_Controller.GetDocument().AddAttachment(dlg.FileName);
+					UpdateAttachments();
+					m_Controller.FireModelChanged(null);
+				}
 		    }
 		    finally
 		    {
-		    m_Controller.ResumeCurPageMedia();
+			    m_Controller.ResumeCurPageMedia();
 		    }
         }
 

@@ -39,26 +39,26 @@ namespace EldeVel.GuiCommands
             try
             {
             
-            int index = EBGuiCommandManager.Instance.GetCommand(EBGuiCommandManager.CommandNames.LineCustomize).SelectedIndex;
-            dialog = new ObjectPropertiesDialog("line", engine, index);
+                int index = EBGuiCommandManager.Instance.GetCommand(EBGuiCommandManager.CommandNames.LineCustomize).SelectedIndex;
+                dialog = new ObjectPropertiesDialog("line", engine, index);
             
-            // In full screen the dialog is owned by the full screen form so it stays above it;
-            // otherwise it is centred on the main form.
-            if (FullScreenGuiCommand.isfullScreen)
-            {
-                dialog.StartPosition = FormStartPosition.CenterScreen;
-                m_FullScreenForm.AddOwnedForm(dialog);
-            }
-            else
-            {
-                dialog.StartPosition = FormStartPosition.Manual;
-                m_MainForm.AddOwnedForm(dialog);
-                // The location is set after StartPosition is Manual; in any other mode Windows
-                // Forms would ignore it.
-                dialog.Location = new System.Drawing.Point(m_MainForm.Left + m_MainForm.Width / 2 - dialog.Width / 2, m_MainForm.Top + m_MainForm.Height / 2 - dialog.Height / 2);
-            }
+                // In full screen the dialog is owned by the full screen form so it stays above it;
+                // otherwise it is centred on the main form.
+                if (FullScreenGuiCommand.isfullScreen)
+                {
+                    dialog.StartPosition = FormStartPosition.CenterScreen;
+                    m_FullScreenForm.AddOwnedForm(dialog);
+                }
+                else
+                {
+                    dialog.StartPosition = FormStartPosition.Manual;
+                    m_MainForm.AddOwnedForm(dialog);
+                    // The location is set after StartPosition is Manual; in any other mode Windows
+                    // Forms would ignore it.
+                    dialog.Location = new System.Drawing.Point(m_MainForm.Left + m_MainForm.Width / 2 - dialog.Width / 2, m_MainForm.Top + m_MainForm.Height / 2 - dialog.Height / 2);
+                }
 
-            dialog.ShowDialog();
+                dialog.ShowDialog();
             }
             finally
             {

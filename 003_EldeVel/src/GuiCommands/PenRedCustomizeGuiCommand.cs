@@ -64,29 +64,29 @@ namespace EldeVel.GuiCommands
             try
             {
 
-            // The dialog's initial selection comes from the Color command's SelectedIndex, not
-            // from this command's own index.
-            propDialog = new ObjectPropertiesDialog ("redpen", gDIEngine, EBGuiCommandManager.EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Color).SelectedIndex);
+                // The dialog's initial selection comes from the Color command's SelectedIndex, not
+                // from this command's own index.
+                propDialog = new ObjectPropertiesDialog ("redpen", gDIEngine, EBGuiCommandManager.EBGuiCommandManager.Instance.GetCommand(GuiCommandManager.CommandNames.Color).SelectedIndex);
 
             
-            // In full screen the dialog is owned by the full-screen form so it stays above it;
-            // otherwise it is owned by the main form.
-            if (FullScreenGuiCommand.isfullScreen )
-            {
-                propDialog.StartPosition = FormStartPosition.CenterScreen;
-                m_fullScreenForm.AddOwnedForm(propDialog);
-            }
-            else
-            {
-                propDialog.StartPosition = FormStartPosition.Manual;
-                m_mainForm.AddOwnedForm(propDialog);
-                // Centres the dialog over the main form, e.g. a form at Left 100 and Width 800
-                // with a 400-wide dialog gives X = 100 + 400 - 200 = 300.
-                propDialog.Location = new Point(m_mainForm.Left + m_mainForm.Width / 2 - propDialog.Width / 2, m_mainForm.Top + m_mainForm.Height / 2 - propDialog.Height / 2);
+                // In full screen the dialog is owned by the full-screen form so it stays above it;
+                // otherwise it is owned by the main form.
+                if (FullScreenGuiCommand.isfullScreen )
+                {
+                    propDialog.StartPosition = FormStartPosition.CenterScreen;
+                    m_fullScreenForm.AddOwnedForm(propDialog);
+                }
+                else
+                {
+                    propDialog.StartPosition = FormStartPosition.Manual;
+                    m_mainForm.AddOwnedForm(propDialog);
+                    // Centres the dialog over the main form, e.g. a form at Left 100 and Width 800
+                    // with a 400-wide dialog gives X = 100 + 400 - 200 = 300.
+                    propDialog.Location = new Point(m_mainForm.Left + m_mainForm.Width / 2 - propDialog.Width / 2, m_mainForm.Top + m_mainForm.Height / 2 - propDialog.Height / 2);
                 
-            }
+                }
 
-            propDialog.ShowDialog();
+                propDialog.ShowDialog();
             }
             finally
             {
