@@ -1,5 +1,5 @@
 // Stand-in for WPF's PresentationCore, which Mono does not have (Visibility and UIElement only): the
-// tool palette interface (011 IToolPalette) names them, so that the plain palette stand-in
+// tool palette interface (EldeVel.Model IToolPalette) names them, so that the plain palette stand-in
 // (stubs/ToolPalettes) that implements it loads under Mono. It holds no WPF. On Windows the real
 // assembly is used.
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Stand-in for one person's tool palette (005's ToolPaletteBase), which is WPF and cannot run under
+// Stand-in for one person's tool palette (EldeVel.Controller's ToolPaletteBase), which is WPF and cannot run under
 // Mono. ToolPalettesStandIn hands one to each person, so that the WinForms commands that ask for
 // their person's palette run: it defines no hide setting, has no buttons and shows nothing.
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Stand-in for the tool palettes window (005's ToolPalettesForm), which is WPF and cannot run under
+// Stand-in for the tool palettes window (EldeVel.Controller's ToolPalettesForm), which is WPF and cannot run under
 // Mono. The programs' service factories hand it in there, so that the WinForms jobs run without
 // the palettes: it shows no palette, consumes no pen or mouse event and holds no window. Each
 // person gets a plain palette stand-in (ToolPaletteStandIn) for the commands that ask for theirs.
