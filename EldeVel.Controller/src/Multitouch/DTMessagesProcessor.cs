@@ -87,7 +87,7 @@ namespace EldeVel.Controller.Multitouch
       dtInput.x = transwPoint.X;
       dtInput.y = transwPoint.Y;
 
-      //PS-3746, ASTRO 2.3, - Multi touch doesn't working on secondary window (Floating window)
+      //Multi touch doesn't working on secondary window (Floating window)
 
       var ungroupedTouchDowns = new List<Win32Interop.Win32Types.TOUCHINPUT>();
       // Only one of these collections receives the input on each call; the others are passed

@@ -60,7 +60,7 @@ namespace EldeVel.Controller.ToolPalette.Settings
 
             m_engine = new GDIEngine2();
 
-            Focusable = false; //#4146
+            Focusable = false;
         }
 
         /// <summary>

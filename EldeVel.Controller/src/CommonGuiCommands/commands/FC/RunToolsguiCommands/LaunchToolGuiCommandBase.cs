@@ -195,7 +195,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands
       var fileName = appDataPath + "\\" + AppPathListFile;
       var appPathList = LoadDefaultAppPaths(fileName);
 
-      // PS-3699, ASTRO 2.2 : Document Camera Button isn't working for RTP-W
+      // Document Camera Button isn't working for RTP-W
       if ( m_pType == GuiCommandType.DocCamera )      
       {
         // For DocCamera, a missing file is replaced by the defaults and written back. An existing
