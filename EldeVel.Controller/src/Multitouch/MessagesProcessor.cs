@@ -720,8 +720,7 @@ namespace EldeVel.Controller.Multitouch
             Point result = new Point(x / 100, y / 100);
             IView view = ServiceManager.GetController().ActiveView;
             result = view.PointToClient(result);
-            var preResult = result;
-            var WorldResult = view.ViewPointToWorldPoint(preResult);
+            var WorldResult = view.ViewPointToWorldPoint(result);
             result = new Point((int)WorldResult.X, (int)WorldResult.Y);
             return result;
         }
