@@ -737,9 +737,9 @@ namespace EldeVel.Controller.Multitouch
             Point preResult = new Point(x, y);
             IView view = ServiceManager.GetController().ActiveView;
 
-            var abc = view.WorldPointToViewPoint(preResult);
+            var viewPoint = view.WorldPointToViewPoint(preResult);
 
-            Point result = view.PointToScreen(new Point((int)abc.X, (int)abc.Y));
+            Point result = view.PointToScreen(new Point((int)viewPoint.X, (int)viewPoint.Y));
             return result;
         }
 
