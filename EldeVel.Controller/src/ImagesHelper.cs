@@ -222,7 +222,7 @@ namespace EldeVel.Controller
             {
                 var fShrinkRatio = (float)nHeight / (float)image.Height;
                 var fResizedWidth = image.Width * fShrinkRatio;
-                rect = new Rectangle(((int)nWidth - (int)fResizedWidth) / 2, 0, (int)fResizedWidth, nHeight);
+                rect = new Rectangle((nWidth - (int)fResizedWidth) / 2, 0, (int)fResizedWidth, nHeight);
             }
             else
             {
@@ -230,7 +230,7 @@ namespace EldeVel.Controller
                 // (0,16,64,32).
                 var fShrinkRatio = (float)nWidth / (float)image.Width;
                 var fResizedHeight = image.Height * fShrinkRatio;
-                rect = new Rectangle(0, (nHeight - (int)fResizedHeight) / 2, (int)nWidth, (int)fResizedHeight);
+                rect = new Rectangle(0, (nHeight - (int)fResizedHeight) / 2, nWidth, (int)fResizedHeight);
             }
 
             // A premultiplied-ARGB canvas cleared to transparent leaves the letterbox bands

@@ -110,7 +110,7 @@ namespace EldeVel.Controller.Actions.ActionMode.GesturePerformers
 
         public void ProcessGesture(GestureActionState actionState)
         {
-            var manipulationInfo = ((GestureInfoClasses.ManipulationGestureInfo)(object)actionState.GestureInfo).ManipulationInfo;
+            var manipulationInfo = ((GestureInfoClasses.ManipulationGestureInfo)actionState.GestureInfo).ManipulationInfo;
             
             // The scale is cumulative from the start of the gesture, so it multiplies the zoom
             // saved in BeginGesture rather than the previous step's value.
