@@ -168,11 +168,10 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands {
 
             // Walks m_AppIndex so image positions match GetApplicationByIndex.
             foreach (Applications e in m_AppIndex) {
-                object tag = (object)e;
                 // A new state is built for the tag, so the bitmap carries only Enable and ToolTip,
                 // not the Open or Icon paths.
                 ApplicationLauncherToolState tool = new ApplicationLauncherToolState();
-                Applications app = (Applications)tag;
+                Applications app = e;
 
                 switch (app) {
                     case Applications.DocumentCamera:
@@ -220,7 +219,7 @@ namespace EldeVel.Controller.CommonGuiCommands.commands.FC.RunToolsguiCommands {
                 // A null bitmap gets no tag but is still added below, keeping list positions
                 // aligned with m_AppIndex.
                 if (bitmap != null)
-                    bitmap.Tag = (object)tool;
+                    bitmap.Tag = tool;
 
                 m_toolVariantImages.Add(bitmap);
             }
