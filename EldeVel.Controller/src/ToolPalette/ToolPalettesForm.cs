@@ -892,7 +892,7 @@ namespace EldeVel.Controller.ToolPalette
 		/// </summary>
 		private IntPtr WndProcTab(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
 		{
-			if (msg == 0x0201) // WM_LBUTTONDOWN
+			if (msg == (int)Win32MouseMessages.WM_LBUTTONDOWN)
 			{
 				Win32Types.CURSORINFO cursor = new Win32Types.CURSORINFO();
 				cursor.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(cursor);
@@ -900,7 +900,7 @@ namespace EldeVel.Controller.ToolPalette
 				m_mouseScreenPoint.X = cursor.ptScreenPos.x;
 				m_mouseScreenPoint.Y = cursor.ptScreenPos.y;
 			}
-			else if (msg == 0x0202) // WM_LBUTTONUP
+			else if (msg == (int)Win32MouseMessages.WM_LBUTTONUP)
 			{
 				bool bBtnFlg = false;
 				bool bHandled = false;
