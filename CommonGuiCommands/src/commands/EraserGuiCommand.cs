@@ -40,8 +40,8 @@ namespace CommonGuiCommands.commands
             }
 
             var propertySet = ServiceManager.GetPersonManager().GetMousePerson().Profile.EraserProfile[SelectedIndex];
-            var controller = new SimpleObjectCreationFactory(typeof(Eraser), null, propertySet);
-            m_Controller.SetFactory(controller);
+            var factory = new SimpleObjectCreationFactory(typeof(Eraser), null, propertySet);
+            m_Controller.SetFactory(factory);
             m_Controller.Mode = PresenterMode.Creator;
             // The view cursor is copied from CreationMouseCursor after the switch, so it shows the
             // size that was just chosen.
