@@ -1412,7 +1412,7 @@ namespace EldeVel.Controller
 				// Get the current center of the view
 				RectangleF rect = this.ActiveView.GetViewRectangle();
 				PointF point1 = rect.Location;
-				PointF midViewFactor = new PointF(point1.X + rect.Width/2F, rect.Location.Y + rect.Height/2F);
+				PointF viewCenter = new PointF(point1.X + rect.Width/2F, rect.Location.Y + rect.Height/2F);
 
 				// Set the new zoom (without scrolling as it is set the way we want)
 				this.ActiveView.DisableScroll();
@@ -1423,7 +1423,7 @@ namespace EldeVel.Controller
 				this.ActiveView.EnableScroll();
 				
 				// Center again (has to be done after rebuilding of variables)
-				this.ActiveView.ScrollViewToPoint(midViewFactor);
+				this.ActiveView.ScrollViewToPoint(viewCenter);
 
 				fireEvent = true;
 			}
