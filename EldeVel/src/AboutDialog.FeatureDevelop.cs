@@ -378,10 +378,10 @@ namespace EldeVel
                             long buildV = (vsfinfo.dwProductVersionLS & 0xFFFF0000) >> 16;
                             long lastV = vsfinfo.dwProductVersionLS & 0x0000FFFF;
 
-                            string ppura = majorV + "." + minorV + "." + buildV + "." + lastV;
+                            string productVersion = majorV + "." + minorV + "." + buildV + "." + lastV;
 
                             System.Windows.Forms.ListViewItem item1 = new System.Windows.Forms.ListViewItem(file.Name.ToString());
-                            item1.SubItems.Add(ppura);
+                            item1.SubItems.Add(productVersion);
 
                             listViewFileVersions.Items.Add(item1);
 
