@@ -365,7 +365,7 @@ namespace EldeVel
 
                         unsafe
                         {
-                            VS_FIXEDFILEINFO vsfinfo = (VS_FIXEDFILEINFO)Marshal.PtrToStructure((IntPtr)Marshal.ReadIntPtr(iptrVal),
+                            VS_FIXEDFILEINFO vsfinfo = (VS_FIXEDFILEINFO)Marshal.PtrToStructure(Marshal.ReadIntPtr(iptrVal),
                                                                                                 typeof(VS_FIXEDFILEINFO));
 
                             //Clean up 
