@@ -669,11 +669,11 @@ namespace EldeVel
         {
             // When the sender is an IController, both the controller's current page and the page
             // the drop came from get their thumbnails refreshed; any other sender changes nothing.
-            var dstc = sender as IController;
-            if (dstc != null)
+            var controller = sender as IController;
+            if (controller != null)
             {
-                navigator.UpdateNavigator(dstc.GetCurrentPageIndex(), true, false);
-                navigator.UpdateNavigator(dstc.GetDocument().GetPageIndex(fromPage), true, false);
+                navigator.UpdateNavigator(controller.GetCurrentPageIndex(), true, false);
+                navigator.UpdateNavigator(controller.GetDocument().GetPageIndex(fromPage), true, false);
             }
         }
 
