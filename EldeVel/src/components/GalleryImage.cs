@@ -109,8 +109,8 @@ namespace EldeVel.components
                 diff = imageLastWrite - tmbLastWrite;
             }
             
-            TimeSpan tenMin = TimeSpan.FromMinutes(1.0);
-            if (diff > tenMin)
+            TimeSpan oneMinute = TimeSpan.FromMinutes(1.0);
+            if (diff > oneMinute)
             {
                 return null;
             }
