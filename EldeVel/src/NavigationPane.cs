@@ -765,8 +765,8 @@ namespace EldeVel
 		{
 			// The flag is true when the pointer lies outside panelAll. The timer then stops and an
 			// unpinned pane collapses; otherwise the timer keeps ticking every 1000 ms.
-			bool bIsMouseInside = !panelAll.ClientRectangle.Contains(panelAll.PointToClient(Control.MousePosition));
-			if(bIsMouseInside)
+			bool bIsMouseOutside = !panelAll.ClientRectangle.Contains(panelAll.PointToClient(Control.MousePosition));
+			if(bIsMouseOutside)
 			{
 				timer.Enabled = false;
 				{
@@ -1366,8 +1366,8 @@ namespace EldeVel
 		{
 			if (!Pinned)
 			{
-				bool bIsMouseInside = !panelAll.ClientRectangle.Contains(panelAll.PointToClient(Control.MousePosition));
-				if (bIsMouseInside)
+				bool bIsMouseOutside = !panelAll.ClientRectangle.Contains(panelAll.PointToClient(Control.MousePosition));
+				if (bIsMouseOutside)
 				{
 					if (!timer.Enabled)
 					{
