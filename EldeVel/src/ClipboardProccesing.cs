@@ -420,8 +420,7 @@ namespace EldeVel
 		
 		private static void CreateTextObject(String pStr, SizeF pTextSize, IController pPresenter)
 		{
-			PointF randomCenteredPoint = GetRandomCenteredPoint();
-			PointF centerPoint = randomCenteredPoint;
+			PointF centerPoint = GetRandomCenteredPoint();
 			AbstractPropertySet set = new AbstractPropertySet();
 			set.Add(PropertyTypes.InnerColor, new TransparencyPropertyValue());
 			EldeVel.Model.Drawn.Text text = new EldeVel.Model.Drawn.Text(set);
