@@ -604,8 +604,8 @@ namespace EldeVel.View
             // In text-recognition mode, only objects that contain pens are kept. The live
             // selection is replaced only when its content differs, which avoids redundant change
             // notifications during a drag.
-            bool firstEq = m_Selection.IsSelectionForTxtRecognition;
-            Selection filtered = (firstEq) ? FilterSelectionForTxtRecognition(pNewSelection) : pNewSelection;
+            bool isForTxtRecognition = m_Selection.IsSelectionForTxtRecognition;
+            Selection filtered = (isForTxtRecognition) ? FilterSelectionForTxtRecognition(pNewSelection) : pNewSelection;
 
             if (!m_Selection.IsContentEqualsTo(filtered))
             {
