@@ -349,9 +349,8 @@ namespace EldeVel
 
 				xd.Save(TName);
 			}
-			catch (Exception exception1)
+			catch (Exception exc)
 			{
-				Exception exc = exception1;
 				ExceptionService.Instance.HandleException("TODO: change message here", exc);
 			}
 		}
@@ -679,9 +678,8 @@ namespace EldeVel
                 return true;
             
             }
-            catch (Exception exception1)
+            catch (Exception exc)
             {
-                Exception exc = exception1;
                 ExceptionService.Instance.HandleException("TODO: change message here", exc);
                 return false;
             }
@@ -693,9 +691,8 @@ namespace EldeVel
 			{
 				OnMenuCut();
 			}
-			catch (Exception exception1) 
+			catch (Exception exc) 
 			{
-				Exception exc = exception1;
 				ExceptionService.Instance.HandleException("TODO: change message here", exc);
 				return false;
 			}
@@ -709,9 +706,8 @@ namespace EldeVel
 				OnMenuCopy();
 				return true;
 			}
-			catch (Exception exception1) 
+			catch (Exception exc) 
 			{
-				Exception exc = exception1;
 				ExceptionService.Instance.HandleException("TODO: change message here", exc);
 				return false;
 			}
@@ -724,9 +720,8 @@ namespace EldeVel
 				OnMenuPaste();
 				return true;
 			}
-			catch (Exception exception1) 
+			catch (Exception exc) 
 			{
-				Exception exc = exception1;
 				ExceptionService.Instance.HandleException("TODO: change message here", exc);
 				return false;
 			}        
@@ -741,9 +736,8 @@ namespace EldeVel
                 return true;
 
             }
-            catch (Exception exception1)
+            catch (Exception exc)
             {
-                Exception exc = exception1;
                 ExceptionService.Instance.HandleException("TODO: change message here", exc);
                 return false;
             }
@@ -756,9 +750,8 @@ namespace EldeVel
                 IGuiCommandManager GuiCommandManager = GetGuiCommandManager();
                 GuiCommandManager.GetCommand(GuiCommandType.FullScreen).Execute();
             }
-            catch (Exception exception1)
+            catch (Exception exc)
             {
-                Exception exc = exception1;
                 ExceptionService.Instance.HandleException("TODO: change message here", exc);
                 return false;
             }
@@ -774,9 +767,8 @@ namespace EldeVel
                 return true;
 
             }
-            catch (Exception exception1)
+            catch (Exception exc)
             {
-                Exception exc = exception1;
                 ExceptionService.Instance.HandleException("TODO: change message here", exc);
                 return false;
             }
@@ -793,9 +785,8 @@ namespace EldeVel
                 GuiCommandManager.GetCommand(GuiCommandType.Ungroup).Execute();
 
             }
-            catch (Exception exception1)
+            catch (Exception exc)
             {
-                Exception exc = exception1;
                 ExceptionService.Instance.HandleException("TODO: change message here", exc);
                 return false;
             }
