@@ -555,8 +555,8 @@ namespace EldeVel
         private static IGuiCommandManager GetGuiCommandManager()
         {
             IPersonManager PersonManager = SingletonRepository.ServiceManager.GetPersonManager();
-            IPerson Instance = PersonManager.GetMousePerson();
-            return Instance.GuiCommandManager;
+            IPerson mousePerson = PersonManager.GetMousePerson();
+            return mousePerson.GuiCommandManager;
         }
 
         /// <summary>
