@@ -120,7 +120,7 @@ namespace EldeVel.View
                 SizeF textSize = e.Graphics.MeasureString(Locale.EBProtectionString, font);
                 // For the default 415-pixel width this gives 415 - 10 - 10 - 1 = 394 pixels, which
                 // leaves a 10-pixel margin on each side plus one pixel for the shadow offset.
-                int availableWidth = Width - 10 - 10 - 1;
+                int availableWidth = Width - LEFT_OFFSET - RIGHT_OFFSET - 1;
                 // The font shrinks from 24 points in 0.2-point steps until the text fits or the
                 // size falls below 0.4, so one pass tries at most about 120 sizes.
                 while (textSize.Width > availableWidth && size >= 0.4)
@@ -144,7 +144,7 @@ namespace EldeVel.View
                     {
                         sf.FormatFlags = StringFormatFlags.DirectionRightToLeft;
                     }
-                    RectangleF rect = new RectangleF(10, 10, Width - 10 - 10 - 1, Height - 10 - 10 - 1);
+                    RectangleF rect = new RectangleF(LEFT_OFFSET, TOP_OFFSET, Width - LEFT_OFFSET - RIGHT_OFFSET - 1, Height - TOP_OFFSET - BOTTOM_OFFSET - 1);
                     e.Graphics.DrawString(Locale.EBProtectionString, font, m_WhiteBrush, rect, sf);
                     // The black copy is shifted one pixel down and right of the white one, so the
                     // text shows an edge against both light and dark content.
