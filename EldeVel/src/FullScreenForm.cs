@@ -1053,7 +1053,7 @@ namespace EldeVel
                 // reports whether the user resumed. If resumed, Result is 0 to refuse the shutdown
                 // and the driver process is restarted. Otherwise the config is saved and Result is
                 // 1 to allow it.
-                case 17: //In case of Windows Exit
+                case (int)Win32Constants.Messages.WM_QUERYENDSESSION: //In case of Windows Exit
 
                     bool bResumed = false;
                     Action<bool> onCancelResult = (result) =>
@@ -1077,7 +1077,7 @@ namespace EldeVel
                     break;
 
                 // End-session message: it is answered with 0 and not passed to the base WndProc.
-                case 22: //WM_ENDSESSION
+                case (int)Win32Constants.Messages.WM_ENDSESSION:
                     message.Result = System.IntPtr.Zero;
                     break;
 
