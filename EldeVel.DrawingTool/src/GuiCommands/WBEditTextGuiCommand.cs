@@ -102,10 +102,10 @@ namespace EldeVel.DrawingTool.GuiCommands
 
             // Top-left corner of the unscaled frame around the centre; for position (100, 50) and
             // frame size (40, 20) this is (80, 40).
-            var poratmp = new PointF(m_Text.Position.X - m_Text.Frame.Point2.X / 2,
+            var topLeft = new PointF(m_Text.Position.X - m_Text.Frame.Point2.X / 2,
                                            m_Text.Position.Y - m_Text.Frame.Point2.Y / 2);
 
-            var start = m_Controller.ActiveView.WorldPointToViewPoint(poratmp);
+            var start = m_Controller.ActiveView.WorldPointToViewPoint(topLeft);
 
             m_Rtb.TabIndex = 0;
             m_Rtb.Text = "";
