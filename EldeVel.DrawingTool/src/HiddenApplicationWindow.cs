@@ -430,7 +430,7 @@ namespace EldeVel.DrawingTool
                                 }
                             }
 
-                            bool fileNotExist = false;
+                            bool inkFileExists = false;
                             if (!isEdited)
                             {
                                 // Two ink file names are built from the presentation path, one
@@ -448,11 +448,11 @@ namespace EldeVel.DrawingTool
                                     || System.IO.File.Exists(strTempPesInkFileName)
                                     || System.IO.File.Exists(strTempIpsInkFileName))
                                 {
-                                    fileNotExist = true;
+                                    inkFileExists = true;
                                 }
                             }
 
-                            if (fileNotExist)
+                            if (inkFileExists)
                             {
                                 message.Result = (IntPtr)PP_MODIFIED;
                             }
