@@ -479,7 +479,7 @@ namespace EldeVel.DrawingTool
                                 slideShowStateChanged = true;
                             }
 
-                            message.Result = (IntPtr)(int)PowerPointInterop.Instance.SlideShowBegin(strFileName, iSlide, slideShowStateChanged);
+                            message.Result = (IntPtr)PowerPointInterop.Instance.SlideShowBegin(strFileName, iSlide, slideShowStateChanged);
                             // On 106, the previous file name is written back into the shared text
                             // data so the sender can read it.
                             if (message.Result == (IntPtr)PP_UPDATE_SUCCESS)
@@ -707,7 +707,7 @@ namespace EldeVel.DrawingTool
                     {
                         MediaLoad.Instance.HandleInsertMediaMessage(ref message);
                     }
-                    else if (message.Msg == (int)(uint)User32.RegisterWindowMessage("WM_CTL3DCOLORPICKER_READY"))
+                    else if (message.Msg == (int)User32.RegisterWindowMessage("WM_CTL3DCOLORPICKER_READY"))
                     {
                         // Color Picker form (editor library) sent ("WM_CTL3DCOLORPICKER_READY") this msg is to us, it's ready to do anything.
                         // This application recieves this msg after launch, we want to transfer this msg to "Rotator".
