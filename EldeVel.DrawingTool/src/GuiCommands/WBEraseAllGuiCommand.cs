@@ -143,7 +143,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         private void EraseAllData()
         {
             // Covers pages 0 to 9, the same range that HasDataToExport checks.
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < WhiteBoardGuiCommand.WHITE_BOARD_PAGES_COUNT; i++)
             {
                 Page page = m_Controller.GetDocument().Pages[i];
                 while (page.Count > 0)
@@ -174,7 +174,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         private bool HasDataToExport()
         {
             bool retVal = false;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < WhiteBoardGuiCommand.WHITE_BOARD_PAGES_COUNT; i++)
             {
                 // A page counts as empty only when it has no objects, a white background and no
                 // background image. Colors are compared by ToArgb, so only the ARGB value matters,

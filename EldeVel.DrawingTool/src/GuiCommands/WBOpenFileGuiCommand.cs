@@ -149,7 +149,7 @@ namespace EldeVel.DrawingTool.GuiCommands
                 Document currentDoc = m_Controller.GetDocument();
                 // Pages from index 10 onward in the current document are appended to the loaded
                 // one, so only the ten whiteboard pages are replaced.
-                for (int i = 10; i < currentDoc.Pages.Count; ++i)
+                for (int i = WhiteBoardGuiCommand.WHITE_BOARD_PAGES_COUNT; i < currentDoc.Pages.Count; ++i)
                 {
                     _pendingDocument.AddPage(currentDoc.Pages[i]);
                 }
@@ -197,7 +197,7 @@ namespace EldeVel.DrawingTool.GuiCommands
         /// </summary>
         private bool IsWBDocument(Document doc)
         {
-            if (doc.Pages.Count != 10)
+            if (doc.Pages.Count != WhiteBoardGuiCommand.WHITE_BOARD_PAGES_COUNT)
             {
                 return false;
             }
