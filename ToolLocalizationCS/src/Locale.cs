@@ -350,7 +350,7 @@ namespace ToolLocalizationCS
         /// 
         /// &A => A
         /// &&A => &A
-        /// (&A) => ''			//Bug951 fix
+        /// (&A) => ''
         /// </summary>
         /// <param name="inputStr"></param>
         /// <returns></returns>
