@@ -1996,7 +1996,7 @@ namespace CaptureRecord
 			}
 			switch(m.Msg)
 			{
-				case (int)WM_USER:
+				case WM_USER:
 				{
 					switch((int)(m.WParam))
 					{
