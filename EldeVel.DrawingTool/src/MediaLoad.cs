@@ -191,8 +191,8 @@ namespace EldeVel.DrawingTool
 			int y = (int)Math.Ceiling((viewRect.Y-0.5)*frame.Height +size.Height*2/2.0);
 			Point pt = new Point(x, y);
 			
-			Random pos = new Random();
-			return new Point(pos.Next(pt.X, (pt.X + size.Width)), pos.Next(pt.Y, (pt.Y + size.Height)));
+			Random random = new Random();
+			return new Point(random.Next(pt.X, (pt.X + size.Width)), random.Next(pt.Y, (pt.Y + size.Height)));
 		}
 
 		private bool LoadVideo(string pFileName, Attachment pSourceAttachment, bool bSaveFolder, Int32 nX, Int32 nY, int i)
