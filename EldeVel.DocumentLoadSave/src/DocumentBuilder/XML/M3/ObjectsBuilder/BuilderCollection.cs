@@ -329,7 +329,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
             oResult.Pages = GetChildNodeValue<List<Page>>(oInnerArgs, node, "Pages");
             // Runs only after every page is built, so all IDClips are known before any duplicates
             // are resolved.
-            CorrectIDClips_BUG_2498(oResult.Pages);
+            CorrectIDClips(oResult.Pages);
             return oResult;
         }
 
@@ -344,7 +344,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
         /// until one is unused. For pages with IDClips X, X, Y, the second page gets a new Guid,
         /// and X and Y are kept.
         /// </summary>
-        private void CorrectIDClips_BUG_2498(IEnumerable<Page> pages)
+        private void CorrectIDClips(IEnumerable<Page> pages)
         {
             var dicPages = new Dictionary<Guid, bool>();
             foreach (var page in pages)
