@@ -21,7 +21,6 @@ namespace EldeVel.DocumentLoadSave.DocumentSave.Clipboard
         /// <summary>
         /// Serializes the given list of <see cref="ObjectWithProperties"/> objects into the Stream in the XML format.
         /// Only use this function when there is a list of objects to serialize.
-        /// CR-14158 / CR-19788: Extended to using a specified temp folder.
         /// </summary>
         /// <param name="pTempDir">Path to temporary safe folder where documents and its attachements will be saved temporarily.</param>
         /// <param name="pXmlFileStream">FileStream object to serialize to.</param>

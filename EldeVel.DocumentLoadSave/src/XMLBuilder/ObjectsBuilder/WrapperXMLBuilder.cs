@@ -59,7 +59,6 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
                     objectBuilderArgs = pBuilderArgs.GetLimitedBuilderArgs(currSaveProgress);
 
                     // Here we take care of other objects that are not inside the Page container (Graphic node).
-                    // Added in CR-19646 (IP5 Projector: Changing tools temporarily disabled some tools)
                     XmlElement objectNode = BuildElement(objectBuilderArgs, wrapperNode, m_ANYTYPE_NODE, obj);
 
                     // write appropriate type attribute

@@ -42,7 +42,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.Bin.IPS
             PBFileInfBlock fileInfBlock = ReadStruct<PBFileInfBlock>(pFileStream);
             // A header is rejected only when both the application id and the file id fail to
             // match.
-            if (fileInfBlock.m_aplId != PB_APL_NAME && //CR-17906 Cannot load M3 document with telestrators and IP
+            if (fileInfBlock.m_aplId != PB_APL_NAME &&
                 fileInfBlock.m_fileId != PB_STR_FILE_PROJECTOR)
                 throw new DocumentBuilderException("Wrong version."); // to be localized in IPS implementation
             // The fixed-length path block after the header is skipped unread.
