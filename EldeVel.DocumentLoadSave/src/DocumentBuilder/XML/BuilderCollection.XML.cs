@@ -34,7 +34,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML
 		/// </summary>
 		public object BuildObject(DocumentBuilderArgs builderArgs, System.Xml.XmlNode node)
 		{
-			return node.HasChildNodes ? (object)BuildObjectInternal(builderArgs, node) : (object)GetEmptyValue();
+			return node.HasChildNodes ? BuildObjectInternal(builderArgs, node) : GetEmptyValue();
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace EldeVel.DocumentLoadSave.DocumentSave.Recovery
             var xmlDocument = new System.Xml.XmlDocument();
             // The whole document build reports progress inside the 5..90 slice of the overall
             // save, so 0..100 here maps to 5..90 of the caller's progress.
-            var args = new XMLBuilderArgs((XMLBuildersRepository)builder, pZipWriter, pSaveArgs, 5M, 90M);
+            var args = new XMLBuilderArgs(builder, pZipWriter, pSaveArgs, 5M, 90M);
             var xmlBuilder = builder.GetXMLBuilder("Document");
             xmlBuilder.CreateElement(args, xmlDocument, "Document", pSaveArgs.Document);
             xmlDocument.Save(pXmlFileStream);

@@ -13,7 +13,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       pBuilderArgs.CurrSaveProgress = 33M;
       // Corner points are written only for a non-null object; with null, only the base element is
       // produced.
-      if((EldeVel.Model.Abstractions.AbstractRectangle) pObject != (EldeVel.Model.Abstractions.AbstractRectangle) null)
+      if((EldeVel.Model.Abstractions.AbstractRectangle) pObject != null)
       {
         XMLBuilderArgs limitedBuilderArgs1 = pBuilderArgs.GetLimitedBuilderArgs(65M);
         XmlNode pParent1 = xmlElement;

@@ -18,7 +18,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       XMLBuilderArgs pBuilderArgs2 = pBuilderArgs.GetLimitedBuilderArgs(99M);
       // Copies the container's children into a list so the "Objects" element is built from a
       // snapshot.
-      List<ObjectWithProperties> objList = new List<ObjectWithProperties>((IEnumerable<ObjectWithProperties>) pObject);
+      List<ObjectWithProperties> objList = new List<ObjectWithProperties>(pObject);
       XmlNode pParent1 = xmlElement;
       BuildElement(pBuilderArgs2, pParent1, "Objects", objList);
       pBuilderArgs.CurrSaveProgress = 100M;

@@ -58,8 +58,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       XMLBuilderArgs builderArgs1 = builderArgs.GetLimitedBuilderArgs(74M);
       string pFileName;
       string pFileNameTemporary;
-      // The background source is cast to BGPageSource, so any other source type throws here.
-      Utility.AddBlobSourceToZip(builderArgs1, (BGPageSource) obj.BackgroundImageSource, out pFileNameTemporary, out pFileName);
+      Utility.AddBlobSourceToZip(builderArgs1, obj.BackgroundImageSource, out pFileNameTemporary, out pFileName);
       builderArgs.CurrSaveProgress = 75M;
       XMLBuilderArgs pBuilderArgs1 = builderArgs.GetLimitedBuilderArgs(79M);
       XmlNode pParent1 = pageNode;

@@ -137,7 +137,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
                 switch (tmpLinkObject.AttachmentType)
                 {
                     case AttachmentType.BLOB:
-                        tmpAudioFileName = ((AbstractBLOBObject)tmpLinkObject).Source.GetBLOBName(); 
+                        tmpAudioFileName = tmpLinkObject.Source.GetBLOBName(); 
                         break;
                     case AttachmentType.File:
                         tmpAudioFileName = tmpLinkObject.Name;

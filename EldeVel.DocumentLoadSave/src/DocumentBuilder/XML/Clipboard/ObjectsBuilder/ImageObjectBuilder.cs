@@ -38,7 +38,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.Clipboard.ObjectsBuilder
                 {
                     lResult.Source = BLOBSourceManager.GetBlobSource(new MemoryStream(imageStreamBytes));
                     // An image with a zero-length stream is rejected as a build error.
-                    if (((BGPageSource)lResult.Source).GetBLOBStreamSize() == 0)
+                    if (lResult.Source.GetBLOBStreamSize() == 0)
                     {
                         throw new DocumentBuilderException("Image stream is empty.");
                     }

@@ -66,7 +66,7 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.M2.ObjectsBuilder
                 }
 
                 var aBlobSource = BLOBSourceManager.GetBlobSource(aCorrectedPathExternal, false);
-                ((AbstractBLOBObject) aAttachment).Source = aBlobSource;
+                aAttachment.Source = aBlobSource;
                 // Calling this here opens the blob stream while the document is loading.
                 aBlobSource.GetBLOBStream();
             }

@@ -349,9 +349,9 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
             var dicPages = new Dictionary<Guid, bool>();
             foreach (var page in pages)
             {
-                while (dicPages.ContainsKey(((ObjectWithProperties)page).IDClip))
-                    ((ObjectWithProperties)page).IDClip = Guid.NewGuid();
-                dicPages.Add(((ObjectWithProperties)page).IDClip, true);
+                while (dicPages.ContainsKey(page.IDClip))
+                    page.IDClip = Guid.NewGuid();
+                dicPages.Add(page.IDClip, true);
             }
         }
 
