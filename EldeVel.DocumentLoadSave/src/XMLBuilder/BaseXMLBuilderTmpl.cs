@@ -139,11 +139,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder
 
 			foreach (float value in pObject)
 			{
-				// The local copy makes the call bind to the float overload and not the object
-				// overload.
-				float tmpValue = value;
-
-				BuildElement(pBuilderArgs, result, "float", tmpValue);
+				BuildElement(pBuilderArgs, result, "float", value);
 			}
 
 			return result;

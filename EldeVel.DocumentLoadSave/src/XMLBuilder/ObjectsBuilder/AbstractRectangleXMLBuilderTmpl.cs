@@ -16,12 +16,10 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       if((EldeVel.Model.Abstractions.AbstractRectangle) pObject != null)
       {
         XMLBuilderArgs limitedBuilderArgs1 = pBuilderArgs.GetLimitedBuilderArgs(65M);
-        XmlNode pParent1 = xmlElement;
-        BuildElement(limitedBuilderArgs1, pParent1, "Point1", pObject.Point1);
+        BuildElement(limitedBuilderArgs1, xmlElement, "Point1", pObject.Point1);
         pBuilderArgs.CurrSaveProgress = 66M;
         XMLBuilderArgs pBuilderArgs2 = pBuilderArgs.GetLimitedBuilderArgs(99M);
-        XmlNode pParent2 = xmlElement;
-        BuildElement(pBuilderArgs2, pParent2, "Point2", pObject.Point2);
+        BuildElement(pBuilderArgs2, xmlElement, "Point2", pObject.Point2);
       }
       pBuilderArgs.CurrSaveProgress = 100M;
       return xmlElement;

@@ -19,8 +19,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       // Copies the container's children into a list so the "Objects" element is built from a
       // snapshot.
       List<ObjectWithProperties> objList = new List<ObjectWithProperties>(pObject);
-      XmlNode pParent1 = xmlElement;
-      BuildElement(pBuilderArgs2, pParent1, "Objects", objList);
+      BuildElement(pBuilderArgs2, xmlElement, "Objects", objList);
       pBuilderArgs.CurrSaveProgress = 100M;
       return xmlElement;
     }

@@ -16,8 +16,7 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       XmlElement xmlElement = base.CreateElement(pBuilderArgs1, pParent, pElementName, pObject);
       pBuilderArgs.CurrSaveProgress = 25M;
       XMLBuilderArgs limitedBuilderArgs1 = pBuilderArgs.GetLimitedBuilderArgs(49M);
-      XmlNode pParent1 = xmlElement;
-      BuildElement(limitedBuilderArgs1, pParent1, "Caption", pObject.Caption);
+      BuildElement(limitedBuilderArgs1, xmlElement, "Caption", pObject.Caption);
       pBuilderArgs.CurrSaveProgress = 50M;
       string fileName = null;
       // A preview is written only when saving into a zip and the page has a preview image;
@@ -37,12 +36,10 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       }
       pBuilderArgs.CurrSaveProgress = 75M;
       XMLBuilderArgs limitedBuilderArgs3 = pBuilderArgs.GetLimitedBuilderArgs(79M);
-      XmlNode pParent2 = xmlElement;
-      BuildElement(limitedBuilderArgs3, pParent2, "m_pPreviewPath", fileName);
+      BuildElement(limitedBuilderArgs3, xmlElement, "m_pPreviewPath", fileName);
       pBuilderArgs.CurrSaveProgress = 80M;
       XMLBuilderArgs pBuilderArgs2 = pBuilderArgs.GetLimitedBuilderArgs(99M);
-      XmlNode pageNode = xmlElement;
-      BuildBackground(pBuilderArgs2, pObject, pageNode);
+      BuildBackground(pBuilderArgs2, pObject, xmlElement);
       pBuilderArgs.CurrSaveProgress = 100M;
       return xmlElement;
     }
@@ -61,16 +58,13 @@ namespace EldeVel.DocumentLoadSave.XMLBuilder.ObjectsBuilder
       Utility.AddBlobSourceToZip(builderArgs1, obj.BackgroundImageSource, out pFileNameTemporary, out pFileName);
       builderArgs.CurrSaveProgress = 75M;
       XMLBuilderArgs pBuilderArgs1 = builderArgs.GetLimitedBuilderArgs(79M);
-      XmlNode pParent1 = pageNode;
-      XmlElement backgroundNode = BuildElement(pBuilderArgs1, pParent1, "BackgroundImage_v4_3");
+      XmlElement backgroundNode = BuildElement(pBuilderArgs1, pageNode, "BackgroundImage_v4_3");
       builderArgs.CurrSaveProgress = 80M;
       XMLBuilderArgs limitedBuilderArgs = builderArgs.GetLimitedBuilderArgs(89M);
-      XmlNode pParent2 = backgroundNode;
-      BuildElement(limitedBuilderArgs, pParent2, "m_FileName", pFileName);
+      BuildElement(limitedBuilderArgs, backgroundNode, "m_FileName", pFileName);
       builderArgs.CurrSaveProgress = 90M;
       XMLBuilderArgs pBuilderArgs2 = builderArgs.GetLimitedBuilderArgs(99M);
-      XmlNode pParent3 = backgroundNode;
-      BuildElement(pBuilderArgs2, pParent3, "m_FileNameTemporary", pFileNameTemporary);
+      BuildElement(pBuilderArgs2, backgroundNode, "m_FileNameTemporary", pFileNameTemporary);
       builderArgs.CurrSaveProgress = 100M;
     }
   }
