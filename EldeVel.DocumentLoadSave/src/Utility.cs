@@ -583,11 +583,11 @@ namespace EldeVel.DocumentLoadSave
                         // Round-trips the name through ASCII. Any non-ASCII character comes back
                         // changed, so the name is replaced by a random one with the same
                         // extension, and the original is returned in origFileName.
-                        byte[] lAnsiBytes = System.Text.Encoding.Unicode.GetBytes(tmpFileName);
-                        byte[] lUnicodeBytes = System.Text.Encoding.Convert(
-                            System.Text.Encoding.Unicode, System.Text.Encoding.ASCII, lAnsiBytes);
+                        byte[] lUnicodeBytes = System.Text.Encoding.Unicode.GetBytes(tmpFileName);
+                        byte[] lAsciiBytes = System.Text.Encoding.Convert(
+                            System.Text.Encoding.Unicode, System.Text.Encoding.ASCII, lUnicodeBytes);
                         // Convert the new byte[] into a char[] and then into a string.
-                        string lTmp = System.Text.Encoding.ASCII.GetString(lUnicodeBytes);
+                        string lTmp = System.Text.Encoding.ASCII.GetString(lAsciiBytes);
                         if (!string.Equals(lTmp, tmpFileName))
                         {
                             origFileName = tmpFileName;
@@ -629,13 +629,13 @@ namespace EldeVel.DocumentLoadSave
             if (lHash != null)
             {
                 pBuilderArgs.ZipWriter.AddEntry(new DotZLib.ZipEntry(@"objects\" + pName + ".md5"));
-                byte[] lAnsiBytes = System.Text.Encoding.Unicode.GetBytes(lHash);
-                byte[] lUnicodeBytes = System.Text.Encoding.Convert(
-                    System.Text.Encoding.Unicode, System.Text.Encoding.ASCII, lAnsiBytes);
+                byte[] lUnicodeBytes = System.Text.Encoding.Unicode.GetBytes(lHash);
+                byte[] lAsciiBytes = System.Text.Encoding.Convert(
+                    System.Text.Encoding.Unicode, System.Text.Encoding.ASCII, lUnicodeBytes);
 
                 // Writes lHash.Length bytes. ASCII gives one byte per char, so this matches the
                 // converted array length.
-                pBuilderArgs.ZipWriter.Write(lUnicodeBytes, 0, lHash.Length);
+                pBuilderArgs.ZipWriter.Write(lAsciiBytes, 0, lHash.Length);
             }
             pBuilderArgs.CurrSaveProgress = 100;
         }
