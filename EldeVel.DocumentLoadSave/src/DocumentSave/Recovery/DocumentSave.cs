@@ -41,10 +41,10 @@ namespace EldeVel.DocumentLoadSave.DocumentSave.Recovery
           File.Create(pSaveArgs.FileName).Close();
         } // if
         // Открытие/создание файла и обрезание его содержимого.
-        string reparsePoint = Model.Utility.GetDOSFileName(pSaveArgs.FileName);
+        string dosFileName = Model.Utility.GetDOSFileName(pSaveArgs.FileName);
         pSaveArgs.CurrSaveProgress = 5;
         // Truncate clears any earlier recovery copy, so stale bytes never trail the new XML.
-        stream = File.Open(reparsePoint, FileMode.Truncate, FileAccess.Write);
+        stream = File.Open(dosFileName, FileMode.Truncate, FileAccess.Write);
         // Сериализуем класс Wrapper в файл.
         DocumentSerializer.Serialize(null, stream, pSaveArgs);
         stream.Seek(0, SeekOrigin.Begin);
