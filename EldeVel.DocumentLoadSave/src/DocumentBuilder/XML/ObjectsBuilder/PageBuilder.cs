@@ -56,12 +56,12 @@ namespace EldeVel.DocumentLoadSave.DocumentBuilder.XML.ObjectsBuilder
                 using (var fileStream = File.OpenRead(file))
                 {
                     var mems = new MemoryStream();
-                    byte[] buffer = new byte[1048576];
-                    int res = fileStream.Read(buffer, 0, 1048576);
+                    byte[] buffer = new byte[Constants.MAX_FILE_BUFFER_SIZE];
+                    int res = fileStream.Read(buffer, 0, Constants.MAX_FILE_BUFFER_SIZE);
                     while(res != 0)
                     {
                         mems.Write(buffer, 0, res);
-                        res = fileStream.Read(buffer, 0, 1048576);
+                        res = fileStream.Read(buffer, 0, Constants.MAX_FILE_BUFFER_SIZE);
                     }
                     page.BackgroundImageSource = BLOBSourceManager.GetBlobSource(mems);
                 }
