@@ -458,13 +458,13 @@ namespace EldeVel.GUI
 
 
 
-			string lper=cmbFonts.Text;
+			string fontName=cmbFonts.Text;
 			ts.FontName=cmbFonts.Text;
-			if (lper!="")
+			if (fontName!="")
 			{
 				// For each style the font lacks, its button is disabled and a clearing Style event
 				// is sent, so the text does not keep a style the new font cannot show.
-				if (!RTF.IsStyleAvaliable(lper,FontStyle.Bold))
+				if (!RTF.IsStyleAvaliable(fontName,FontStyle.Bold))
 				{
 					this.tbnBold.Enabled=false;
 					TextStyle ts1=new TextStyle(); 					
@@ -476,7 +476,7 @@ namespace EldeVel.GUI
 						Changed(this,ts1);
 				}
 				else this.tbnBold.Enabled=true;
-				if (!RTF.IsStyleAvaliable(lper,FontStyle.Italic))
+				if (!RTF.IsStyleAvaliable(fontName,FontStyle.Italic))
 				{
 					this.tbnItalic.Enabled=false;
 					TextStyle ts2=new TextStyle(); 					
@@ -488,7 +488,7 @@ namespace EldeVel.GUI
 						Changed(this,ts2);
 				}
 				else this.tbnItalic.Enabled=true;
-				if (!RTF.IsStyleAvaliable(lper,FontStyle.Underline))
+				if (!RTF.IsStyleAvaliable(fontName,FontStyle.Underline))
 				{
 					this.tbnUnder.Enabled=false;
 					TextStyle ts3=new TextStyle(); 			
@@ -499,12 +499,12 @@ namespace EldeVel.GUI
 						Changed(this,ts3);
 				}
 				else this.tbnUnder.Enabled=true;
-				this.tbnBold.Enabled=RTF.IsStyleAvaliable(lper,FontStyle.Bold);
-				this.tbnItalic.Enabled=RTF.IsStyleAvaliable(lper,FontStyle.Italic);
-				this.tbnUnder.Enabled=RTF.IsStyleAvaliable(lper,FontStyle.Underline);
+				this.tbnBold.Enabled=RTF.IsStyleAvaliable(fontName,FontStyle.Bold);
+				this.tbnItalic.Enabled=RTF.IsStyleAvaliable(fontName,FontStyle.Italic);
+				this.tbnUnder.Enabled=RTF.IsStyleAvaliable(fontName,FontStyle.Underline);
 				// A font without a regular face needs some style on: the first available style is
 				// pushed and sent as a set-style event.
-				if (!RTF.IsStyleAvaliable(lper,FontStyle.Regular))
+				if (!RTF.IsStyleAvaliable(fontName,FontStyle.Regular))
 				{
 					TextStyle ts1=new TextStyle(); 					
 					ts1.EventType=EventType.Style;
