@@ -2548,11 +2548,11 @@ namespace EldeVel.Graphics
                 CreateHashBitmap(pSize);
             }
 
-            using (Graphics graphicsPath = Graphics.FromHdc(m_HBmpDC))
+            using (Graphics graphics = Graphics.FromHdc(m_HBmpDC))
             {
-                graphicsPath.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                graphicsPath.SmoothingMode = SmoothingMode.AntiAlias;
-                Matrix oldWTransform = graphicsPath.Transform;
+                graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                Matrix oldWTransform = graphics.Transform;
 
                 if (pNeedOptimize)// In this case we need only previous graphics and
                 {
@@ -2563,14 +2563,14 @@ namespace EldeVel.Graphics
                     {
                         // Only the last object is drawn, over the previous contents; no clip is
                         // set in this case, so pUpdateRegion has no effect.
-                        m_DocumentDrawer.DrawObject(pPage[pPage.Count - 1], graphicsPath,
+                        m_DocumentDrawer.DrawObject(pPage[pPage.Count - 1], graphics,
                             m_DocumentDrawer.Zoom, true, true, false, worldTransform);
                     }
                 }
                 else
                 {
                     // Else we need to draw all the graphics again.
-                    graphicsPath.SetClip(pUpdateRegion, CombineMode.Intersect);
+                    graphics.SetClip(pUpdateRegion, CombineMode.Intersect);
                     // The whole page is drawn, but only pixels inside the update region change;
                     // outside it the bitmap keeps its earlier contents.
                     var zoom = m_DocumentDrawer.Zoom;
@@ -2580,7 +2580,7 @@ namespace EldeVel.Graphics
                         // Disable animation for the animation picture effects.
                         m_DocumentDrawer.AnimationFlg = false;
 
-                        m_DocumentDrawer.DrawPage(pPage, graphicsPath, zoom, true, true, false, worldTransform);
+                        m_DocumentDrawer.DrawPage(pPage, graphics, zoom, true, true, false, worldTransform);
 
                         // Reset animation flag.
                         m_DocumentDrawer.AnimationFlg = true;
@@ -2593,12 +2593,12 @@ namespace EldeVel.Graphics
 
                 // The transform is put back before the border, so the border is drawn in bitmap
                 // pixels.
-                graphicsPath.Transform = oldWTransform;
+                graphics.Transform = oldWTransform;
 
                 // A one-pixel black border along the bitmap edge; the size minus one keeps the
                 // right and bottom edges inside, since DrawRectangle covers width plus one pixels.
                 // Example: 800 x 600 draws from x 0 to 799 and y 0 to 599.
-                graphicsPath.DrawRectangle(Pens.Black, 0, 0, pSize.Width - 1, pSize.Height - 1);
+                graphics.DrawRectangle(Pens.Black, 0, 0, pSize.Width - 1, pSize.Height - 1);
             }
         }
 
@@ -2715,11 +2715,11 @@ namespace EldeVel.Graphics
                 return;
             }
             
-            using (Graphics graphicsPath = Graphics.FromImage(pBitmap))
+            using (Graphics bitmapGraphics = Graphics.FromImage(pBitmap))
             {
                 // Drawing goes through a second Graphics on the bitmap's HDC; the HDC is released
                 // in finally, which unlocks the outer Graphics again.
-                IntPtr dc = graphicsPath.GetHdc();
+                IntPtr dc = bitmapGraphics.GetHdc();
                 try
                 {
                     using (Graphics gfx = Graphics.FromHdc(dc))
@@ -2763,7 +2763,7 @@ namespace EldeVel.Graphics
                 }
                 finally
                 {
-                    graphicsPath.ReleaseHdc(dc);
+                    bitmapGraphics.ReleaseHdc(dc);
                 }
             }
         }
