@@ -690,7 +690,7 @@ namespace EldeVel.Graphics
                         }
                         finally
                         {
-                            if (g != null) ((IDisposable)g).Dispose();
+                            if (g != null) g.Dispose();
                         }
 
                         // Set the world transform because we use it in order to set the region's clip.

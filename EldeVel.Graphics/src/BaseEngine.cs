@@ -946,7 +946,7 @@ namespace EldeVel.Graphics
             float markerOffset = owp.TypeLineWeightWithBounds / 2;
 
             // Cloning keeps the caller's matrix unchanged by the Multiply below.
-            m_DocumentDrawer.WorldTransform = (Matrix)worldToViewTransform.Clone();
+            m_DocumentDrawer.WorldTransform = worldToViewTransform.Clone();
 
             // Multiply prepends by default, so object-space points pass through TransformMatrix
             // first and then through world-to-view.
