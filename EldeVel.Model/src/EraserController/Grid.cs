@@ -69,7 +69,6 @@ namespace EldeVel.Model.EraserController
         /// <param name="cellHeight"></param>
         private Grid(int cellWidth, int cellHeight)
         {
-            //#15878
             if (cellWidth < 5)
             {
                 // Cells narrower than 5 are rejected; together with the 200 upper limit this keeps
@@ -77,19 +76,16 @@ namespace EldeVel.Model.EraserController
                 throw new ArgumentException("The ratio 'Page Width'/'number of cells Horizontally' is less than 5.0; The cell width is too small. ");
             }
 
-            //#15878
             if (cellHeight < 5)
             {
                 throw new ArgumentException("The ratio 'Page Height'/'number of cells Vertically' is less than 5.0; The cell height is too small. ");
             }
 
-            //#30181
             if (cellWidth > 200)
             {
                 throw new ArgumentException("The ratio 'Page Width'/'number of cells Horizontally' is greater than 200.0; The cell width is too wide. ");
             }
 
-            //#30181
             if (cellHeight > 200)
             {
                 throw new ArgumentException("The ratio 'Page Height'/'number of cells Vertically' is greater than 200.0; The cell height is too high. ");
