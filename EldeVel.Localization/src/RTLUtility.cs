@@ -59,43 +59,43 @@ namespace EldeVel.Localization
 			{
 				if (control is System.Windows.Forms.Panel)
 				{
-					SetRightToLeft((System.Windows.Forms.Panel)(object)control);
+					SetRightToLeft((System.Windows.Forms.Panel)control);
 				}
 				else if (control is System.Windows.Forms.UserControl)
 				{
-					SetRightToLeft((System.Windows.Forms.UserControl)(object)control);
+					SetRightToLeft((System.Windows.Forms.UserControl)control);
 				}
 				else if (control is System.Windows.Forms.ListView)
 				{
-					SetRightToLeft((System.Windows.Forms.ListView)(object)control);
+					SetRightToLeft((System.Windows.Forms.ListView)control);
 				}
 				else if (control is System.Windows.Forms.TreeView)
 				{
-					SetRightToLeft((System.Windows.Forms.TreeView)(object)control);
+					SetRightToLeft((System.Windows.Forms.TreeView)control);
 				}
 				else if (control is System.Windows.Forms.GroupBox)
 				{
-					SetRightToLeft((System.Windows.Forms.GroupBox)(object)control);
+					SetRightToLeft((System.Windows.Forms.GroupBox)control);
 				}
 				else if (control is System.Windows.Forms.StatusBar)
 				{
-					SetRightToLeft((System.Windows.Forms.StatusBar)(object)control);
+					SetRightToLeft((System.Windows.Forms.StatusBar)control);
 				}
 				else if (control is System.Windows.Forms.ToolBar)
 				{
-					SetRightToLeft((System.Windows.Forms.ToolBar)(object)control);
+					SetRightToLeft((System.Windows.Forms.ToolBar)control);
 				}
 				else if (control is System.Windows.Forms.SplitContainer)
 				{
 					// A SplitContainer's two panels are mirrored separately. Each one repositions
 					// its own children.
-					SetRightToLeft(((System.Windows.Forms.SplitContainer)(object)control).Panel1);
-					SetRightToLeft(((System.Windows.Forms.SplitContainer)(object)control).Panel2);
+					SetRightToLeft(((System.Windows.Forms.SplitContainer)control).Panel1);
+					SetRightToLeft(((System.Windows.Forms.SplitContainer)control).Panel2);
 					control.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
 				}
 				else if (control is System.Windows.Forms.ProgressBar)
 				{
-					SetRightToLeft((System.Windows.Forms.ProgressBar)(object)control);
+					SetRightToLeft((System.Windows.Forms.ProgressBar)control);
 				}
 				else
 				{
