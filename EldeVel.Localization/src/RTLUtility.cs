@@ -381,11 +381,11 @@ namespace EldeVel.Localization
 			}
 			try
 			{
-				// -20 selects the extended window style (GWL_EXSTYLE), and 0x400000 is
+				// GWL_EXSTYLE selects the extended window style, and 0x400000 is
 				// WS_EX_LAYOUTRTL, which mirrors the window's drawing. Reading Handle can create
 				// the handle if it does not exist yet.
-				uint windowLong = Win32Interop.User32.GetWindowLong(iwin32Window.Handle, -20);
-				Win32Interop.User32.SetWindowLong(iwin32Window.Handle, -20, windowLong | 0x400000u);
+				uint windowLong = Win32Interop.User32.GetWindowLong(iwin32Window.Handle, Win32Interop.User32.GWL_EXSTYLE);
+				Win32Interop.User32.SetWindowLong(iwin32Window.Handle, Win32Interop.User32.GWL_EXSTYLE, windowLong | 0x400000u);
 			}
 			catch (System.ObjectDisposedException)
 			{
