@@ -163,7 +163,7 @@ namespace EldeVel.Model
 			EldeVel.Model.Dialogs.RichTextBox50 rich = new EldeVel.Model.Dialogs.RichTextBox50();
 			rich.DetectUrls = false; //for speed up processing
 			rich.Rtf = rtf;
-			CHARFORMAT cf = (CHARFORMAT)RTFFormater.CharFormat(rich, false, new CHARFORMAT());
+			CHARFORMAT cf = RTFFormater.CharFormat(rich, false, new CHARFORMAT());
 			
 			cf.dwMask = CFM_CHARSET;
 			// The charset is set on its own first, and only when the value is 128. The face and
@@ -172,13 +172,13 @@ namespace EldeVel.Model
 
 			byte a = 128;                
 			if (cf.bCharSet == a)
-				RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+				RTFFormater.CharFormat(rich, true, cf);
 
 			
 			cf.dwMask = CFM_FACE | CFM_CHARSET;
 			cf.szFaceName = name;
 
-			RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+			RTFFormater.CharFormat(rich, true, cf);
 			return rich.Rtf;
 		}
 
@@ -193,7 +193,7 @@ namespace EldeVel.Model
 			EldeVel.Model.Dialogs.RichTextBox50 rich = new EldeVel.Model.Dialogs.RichTextBox50();
 			rich.DetectUrls = false; //for speed up processing
 			rich.Rtf = rtf;
-			CHARFORMAT cf = (CHARFORMAT)RTFFormater.CharFormat(rich, false, new CHARFORMAT());
+			CHARFORMAT cf = RTFFormater.CharFormat(rich, false, new CHARFORMAT());
 
 			if (set)
 			{
@@ -210,7 +210,7 @@ namespace EldeVel.Model
 				cf.dwEffects &= ~CFE_BOLD;
 			}
 				
-			RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+			RTFFormater.CharFormat(rich, true, cf);
 			return rich.Rtf;
 		}
 
@@ -230,7 +230,7 @@ namespace EldeVel.Model
 			}
 			else
 			{
-				CHARFORMAT cf = (CHARFORMAT)cff;             
+				CHARFORMAT cf = cff;             
 				cf.cbSize = Marshal.SizeOf(cf);
 				User32.SendMessage(rich.Handle, EM_SETCHARFORMAT, SCF_ALL, ref cf);
 				return cf;
@@ -248,7 +248,7 @@ namespace EldeVel.Model
 			EldeVel.Model.Dialogs.RichTextBox50 rich = new EldeVel.Model.Dialogs.RichTextBox50();
 			rich.DetectUrls = false; //for speed up processing
 			rich.Rtf = rtf;
-			CHARFORMAT cf = (CHARFORMAT)RTFFormater.CharFormat(rich, false, new CHARFORMAT());
+			CHARFORMAT cf = RTFFormater.CharFormat(rich, false, new CHARFORMAT());
 
 			if (set)
 			{
@@ -263,7 +263,7 @@ namespace EldeVel.Model
 				cf.dwEffects &= ~CFE_ITALIC;
 			}
 				
-			RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+			RTFFormater.CharFormat(rich, true, cf);
 			return rich.Rtf;
 		}
 
@@ -278,7 +278,7 @@ namespace EldeVel.Model
 			EldeVel.Model.Dialogs.RichTextBox50 rich = new EldeVel.Model.Dialogs.RichTextBox50();
 			rich.DetectUrls = false; //for speed up processing
 			rich.Rtf = rtf;
-			CHARFORMAT cf = (CHARFORMAT)CharFormat(rich, false, new CHARFORMAT());
+			CHARFORMAT cf = CharFormat(rich, false, new CHARFORMAT());
 
 			if (set)
 			{
@@ -293,7 +293,7 @@ namespace EldeVel.Model
 				cf.dwEffects &= ~CFE_UNDERLINE;
 			}
 				
-			RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+			RTFFormater.CharFormat(rich, true, cf);
 
 			return rich.Rtf;
 		}
@@ -325,7 +325,7 @@ namespace EldeVel.Model
 			EldeVel.Model.Dialogs.RichTextBox50 rich = new EldeVel.Model.Dialogs.RichTextBox50();
 			rich.DetectUrls = false; //for speed up processing
 			rich.Rtf = rtf;
-			CHARFORMAT cf = (CHARFORMAT)RTFFormater.CharFormat(rich, false, new CHARFORMAT());
+			CHARFORMAT cf = RTFFormater.CharFormat(rich, false, new CHARFORMAT());
 
 			// Only the colour is masked. Clearing bit 0x40000000 in the effects stops the control
 			// from using its automatic colour in place of crTextColor.
@@ -335,7 +335,7 @@ namespace EldeVel.Model
 			// 255.
 			cf.crTextColor = color.R + (color.G << 8) + (color.B << 16);
 			
-			RTFFormater.CharFormat(rich, true, (CHARFORMAT)cf);
+			RTFFormater.CharFormat(rich, true, cf);
 			return rich.Rtf;
 		}
 
