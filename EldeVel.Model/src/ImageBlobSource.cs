@@ -96,7 +96,7 @@ namespace EldeVel.Model
                     m_frames = new Image[cnt];
                     m_frameDelays = new int[cnt];
                     // Delays are stored as 4-byte integers, one per frame, in units of 10 ms.
-                    var propery = image.GetPropertyItem((int) 0x5100);
+                    var propery = image.GetPropertyItem(0x5100);
                     for (int i = 0; i < cnt; ++i)
                     {
                         image.SelectActiveFrame(FrameDimension.Time, i);

@@ -132,7 +132,7 @@ namespace EldeVel.Model.Commands
                 // Removal runs from the last object to the first.
                 for ( int i = realObjects.Count-1 ; i >= 0; i-- )
                 {
-                    this.CurrentSelection.RemoveWithoutUncapturing( (ObjectWithProperties)realObjects[i] );
+                    this.CurrentSelection.RemoveWithoutUncapturing( realObjects[i] );
                 }
                 CurrentSelection.EndUpdate();
                 m_isSelectionCleared = true;

@@ -181,7 +181,7 @@ namespace EldeVel.Model.Commands
                 text.Properties.SetValue(PropertyTypes.Target, apv.Value);
             // The position is rounded to whole units, so the text may sit up to half a unit away
             // from the pen.
-            text.Position = new PointF((int)Math.Round(pPen.Position.X), (float)(int)Math.Round(pPen.Position.Y));
+            text.Position = new PointF((int)Math.Round(pPen.Position.X), (int)Math.Round(pPen.Position.Y));
             float MaxPenWidth = pPen.Frame.Point2.X * Math.Abs(pPen.Scale.X) + 27;
             float MaxPenHeight = pPen.Frame.Point2.Y * Math.Abs(pPen.Scale.Y) + 27;
             text.Frame.Point2 = new PointF(MaxPenWidth, MaxPenHeight);
@@ -360,7 +360,7 @@ namespace EldeVel.Model.Commands
                                 closeGroup = false;
                             }
                         }
-                        ((ObjectWithProperties)m_OldPens[i]).CloseAudioDevice(closeGroup);
+                        m_OldPens[i].CloseAudioDevice(closeGroup);
                     }
                 }
                 else

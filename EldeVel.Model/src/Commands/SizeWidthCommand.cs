@@ -29,7 +29,7 @@ namespace EldeVel.Model.Commands
         {
             CurrentSelection = ServiceManager.GetController().ActiveView.GetSelection();
             m_Object = pObjectWithProperties;
-            m_VisibleObject = (ObjectWithProperties)m_Object.Clone();
+            m_VisibleObject = m_Object.Clone();
             m_VisibleObject.RenewMediaRegion();
 
             m_ScaleXold = m_Object.Scale.X;

@@ -76,7 +76,7 @@ namespace EldeVel.Model.Dialogs
 			int rmsg=m.Msg;
 
 			// Hides an opened panel when this message and parameter pair arrives.
-			if(rmsg==(int)0x0210 && (int)m.WParam == 0x201)
+			if(rmsg==0x0210 && (int)m.WParam == 0x201)
 			{
 				if(press)
 				{

@@ -73,7 +73,7 @@ namespace EldeVel.Model.Dialogs
             // The RICHEDIT50W class named in CreateParams comes from this library, so the library
             // must be loaded before the base creates the window.
             if (m_hInstRichEdit50W.Equals(IntPtr.Zero))
-                m_hInstRichEdit50W = (IntPtr)Kernel32.LoadLibrary("msftedit.dll");
+                m_hInstRichEdit50W = Kernel32.LoadLibrary("msftedit.dll");
             base.CreateHandle();
         }
 

@@ -324,7 +324,7 @@ namespace EldeVel.Model.Recognition
                 int i = 0;
                 for (int j = 0; j < p.Points.Count; j++)
                 {
-                    pt = (PointF)p.Points[j];
+                    pt = p.Points[j];
                     ps[i].X = pt.X;
                     ps[i++].Y = pt.Y;
                 }
