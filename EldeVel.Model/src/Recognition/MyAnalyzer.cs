@@ -66,9 +66,9 @@ namespace EldeVel.Model.Recognition
             {
                 EldeVel.Utility.Logger.EldeVelLogManager.Logger.LogDebug("<<< Analyzer: return Star");
 
-                RecognizedStar rLine = new RecognizedStar("Star", Point.Empty, 0, _hotPoints, null);
+                RecognizedStar rStar = new RecognizedStar("Star", Point.Empty, 0, _hotPoints, null);
                  
-                return rLine;
+                return rStar;
             }
             if (this.checkIsLine())
             {
