@@ -49,11 +49,11 @@ namespace EldeVel.Model.Autoshapes
 
         protected override object CloneInternal()
         {
-            DoubleArrow star = new DoubleArrow();
+            DoubleArrow arrow = new DoubleArrow();
             // Copies this arrow's state onto a new DoubleArrow, so the clone keeps its concrete
             // type.
-            this.CopyTo(star);
-            return star;
+            this.CopyTo(arrow);
+            return arrow;
         }
 
         public DoubleArrow Clone()

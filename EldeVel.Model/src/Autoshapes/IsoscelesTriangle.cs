@@ -43,11 +43,11 @@ namespace EldeVel.Model.Autoshapes
 
         protected override object CloneInternal()
         {
-            IsoscelesTriangle star = new IsoscelesTriangle();
+            IsoscelesTriangle triangle = new IsoscelesTriangle();
             // Copies this triangle's state onto a new IsoscelesTriangle, so the clone keeps its
             // concrete type.
-            this.CopyTo(star);
-            return star;
+            this.CopyTo(triangle);
+            return triangle;
         }
 
         public IsoscelesTriangle Clone()
