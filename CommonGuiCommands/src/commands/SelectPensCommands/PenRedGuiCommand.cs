@@ -1,7 +1,7 @@
 /*
  * Switches drawing to the red marker: SelectedIndex becomes the current red pen profile and sets
  * the command's color. The controller then gets a factory that creates Pen objects from that
- * profile's property set, along with model mode and the model cursor, and the command is checked.
+ * profile's property set, along with creator mode and the pen cursor, and the command is checked.
  */
 using EldeVel.Localization;
 using EldeVel.Model.Drawn;
@@ -33,9 +33,9 @@ namespace CommonGuiCommands.commands.SelectPensCommands
             // SelectedIndex must be a valid position in the profile list.
             AbstractPropertySet ap = profile[SelectedIndex];
             m_Controller.SetFactory(new SimpleObjectCreationFactory(typeof(Pen), null, ap));
-            m_Controller.Mode = PresenterMode.Model;
-            m_Controller.CreationMouseCursor = MouseCursor.ModelCursor;
-            m_Controller.ActiveView.MouseCursor = MouseCursor.ModelCursor;
+            m_Controller.Mode = PresenterMode.Creator;
+            m_Controller.CreationMouseCursor = MouseCursor.Pen;
+            m_Controller.ActiveView.MouseCursor = MouseCursor.Pen;
             m_Controller.AutoGroup = true;
 
             Checked = true;
