@@ -205,6 +205,19 @@ namespace EldeVel.Tests
         }
 
         [Fact]
+        public void Edit_CutStrokeIsOfferedForPasteAndPastedBack()
+        {
+            NewBook();
+            DrawStroke();
+            Run(GuiCommandType.SelectAll);
+            Run(GuiCommandType.Cut);
+            Assert.Empty(Controller.GetCurrentPage().ToList());
+            Assert.True(ServiceManager.GetPersonManager().GetMousePerson().GuiCommandManager.GetCommand(GuiCommandType.Paste).Enabled);
+            Run(GuiCommandType.Paste);
+            Assert.Single(Controller.GetCurrentPage().ToList());
+        }
+
+        [Fact]
         public void Insert_NextAndPreviousPageMoveTheCurrentPage()
         {
             NewBook();
