@@ -1029,7 +1029,7 @@ namespace EldeVel.Controller
 							{
 								if (Selection.Contains(mousePressedObj))
 								{
-									if (!Selection.IsAllowMove)
+									if (Selection.IsAllowMove)
 									{
 										m_wantDragDrop = Selection.IsAllowMove;
 									}
