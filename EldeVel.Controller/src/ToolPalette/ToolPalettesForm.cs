@@ -1223,11 +1223,11 @@ namespace EldeVel.Controller.ToolPalette
 					m_LeftTab.Visibility = Visibility.Visible;
 					m_RightTab.Visibility = Visibility.Visible;
 					break;
-				case TTProperties.PaletteTabPositions.RightSide:
+				case TTProperties.PaletteTabPositions.LeftSide:
 					m_LeftTab.Visibility = Visibility.Visible;
 					m_RightTab.Visibility = Visibility.Hidden;
 					break;
-				case TTProperties.PaletteTabPositions.LeftSide:
+				case TTProperties.PaletteTabPositions.RightSide:
 					m_LeftTab.Visibility = Visibility.Hidden;
 					m_RightTab.Visibility = Visibility.Visible;
 					break;
