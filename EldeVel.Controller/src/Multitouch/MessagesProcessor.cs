@@ -463,12 +463,13 @@ namespace EldeVel.Controller.Multitouch
 
         protected IntPtr ExcludeBufferFromOtherProcess(int procId, IntPtr adrr)
         {
-            // One buffer is allocated lazily and reused for every read. The returned pointer
-            // always points into it, so each payload must be marshalled before the next read
-            // overwrites it.
+            // One buffer is allocated lazily, pinned for the processor's life and reused for every
+            // read. The returned pointer always points into it, so each payload must be marshalled
+            // before the next read overwrites it.
             if (m_InputData == null)
             {
                 m_InputData = new Byte[256];
+                GCHandle.Alloc(m_InputData, GCHandleType.Pinned);
             }
 
             // Opens the target process with memory access rights and copies 16 bytes from address
@@ -1016,7 +1017,7 @@ namespace EldeVel.Controller.Multitouch
                             HandleTouchInput(ti);
 
                             // Moves on by one struct size to reach the next entry.
-                            P = new IntPtr(P.ToInt32() + touchInputSize);
+                            P = new IntPtr(P.ToInt64() + touchInputSize);
                         }
                         result = true;
                     }
