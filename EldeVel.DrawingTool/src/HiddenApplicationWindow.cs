@@ -378,7 +378,7 @@ namespace EldeVel.DrawingTool
         protected override void WndProc(ref System.Windows.Forms.Message message)
         {
             // filter multitouch messages
-            if (m_Helper != null && m_Helper.HandleMessage(message))
+            if (m_Helper != null && m_Helper.HandleMessage(ref message))
             {
                 return;
             }

@@ -87,7 +87,7 @@ namespace EldeVel.DrawingTool
         /// <returns>
         /// <see langword="true" /> If this helper finished processing of message and nobody else need process it <see langword="false" /> otherwise.
         /// </returns>
-        public bool HandleMessage(Message pMessage)
+        public bool HandleMessage(ref Message pMessage)
         {
             bool isHandled = false;
             // The message is registered on every call, and the same name always yields the same
@@ -105,9 +105,10 @@ namespace EldeVel.DrawingTool
             }
             else if (pMessage.Msg == zWM_GetFirstOwnedWindow)
             {
-                // The reply is the hidden window handle, yet isHandled stays false, so the caller
-                // still passes the message on.
+                // The reply is the hidden window handle; the message counts as handled, so the
+                // caller's default processing does not overwrite it.
                 pMessage.Result = m_HiddenApplicationWindow.Handle;
+                isHandled = true;
             }
             else if (pMessage.Msg == (int)CommonConfiguration.BaseConfigManager.WM_UPDATESETTINGS)
             {

@@ -200,6 +200,21 @@ namespace EldeVelDrawingTool.Tests
         }
 
         [Fact]
+        public void OwnedWindowQueryIsAnsweredWithTheHiddenWindowHandle()
+        {
+            lock (m_Lock)
+            {
+                Assert.NotNull(Commands);
+                using (var window = new HiddenApplicationWindow())
+                {
+                    object[] args = { Message.Create(IntPtr.Zero, (int)Win32Interop.User32.RegisterWindowMessage("WM_GetFirstOwnedWindow"), IntPtr.Zero, IntPtr.Zero) };
+                    typeof(HiddenApplicationWindow).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window, args);
+                    Assert.Equal(window.Handle, ((Message)args[0]).Result);
+                }
+            }
+        }
+
+        [Fact]
         public void CopyPasteAndDeleteWorkOnTheSelection()
         {
             lock (m_Lock)
