@@ -140,17 +140,17 @@ namespace EldeVel.InteractionControls
         }
         else
         {
-          // Releasing over neither an item nor the scroll bar ends any scroll bar drag and closes
-          // the list; releasing on the scroll bar keeps it open.
+          // Releasing over neither an item nor the scroll bar closes the list; releasing on the
+          // scroll bar keeps it open.
           if(scrollBar == null)
           {
-            m_scrollBarHandler.ScrolBarUp();
             IsDropDownOpen = false;
           }
         }
       }
 
-      // Cleared on every Up, which ends the opening press.
+      // Every Up ends any scroll bar press, wherever it lands, and ends the opening press.
+      m_scrollBarHandler.ScrolBarUp();
       m_isOpening = false;
     }
 
