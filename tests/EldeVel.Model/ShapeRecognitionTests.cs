@@ -4,6 +4,7 @@ using EldeVel.Model;
 using EldeVel.Model.Autoshapes;
 using EldeVel.Model.Commands;
 using EldeVel.Model.Factory;
+using EldeVel.Model.Recognition;
 using EldeVel.Model.SingletonRepository;
 using Xunit;
 using Pen = EldeVel.Model.Drawn.Pen;
@@ -50,6 +51,22 @@ namespace EldeVelModel.Tests
 
             new Stroke(page, new[] { new PointF(10, 10), new PointF(60, 40), new PointF(90, 20) }).Execute(new PointF(10, 10), new PointF(10, 10));
             Assert.IsType<Pen>(page[page.Count - 1]);
+        }
+
+        /// <summary>A tall star whose corners run against the template's, from its lower right tip, is fitted upright in its own box.</summary>
+        [Fact]
+        public void StarDrawnTheOtherWayRound_IsFittedInItsOwnBox()
+        {
+            var hotPoints = new Point[11];
+            for (int i = 0; i < 10; i++)
+            {
+                PointF p = Star.Points[(14 - i) % 10];
+                hotPoints[i] = Point.Round(new PointF(400 + 2 * p.X, 300 + 3 * p.Y));
+            }
+            hotPoints[10] = new Point(400, 300);
+
+            var star = new RecognizedStar("Star", Point.Empty, 0, hotPoints, null);
+            Assert.Equal(new[] { new Point(200, 0), new Point(600, 0), new Point(600, 600), new Point(200, 600) }, star.BoundingBox);
         }
     }
 }

@@ -35,10 +35,10 @@ namespace EldeVel.Model.Recognition
                 {
                     if (hotPointsOrder)
                     {
-                        // Reverse walk: template tip j is matched against drawn tip (20 - 2i - 2j)
-                        // mod 10, e.g. i = 1, j = 2 gives drawn point 4.
+                        // Reverse walk: template tip (10 - 2j) mod 10 is matched against drawn tip
+                        // (2i + 2j) mod 10, e.g. i = 1, j = 2 pairs template point 6 with drawn point 6.
                         distances[i] += CoordinateMath.PointDistance(tmpHotPoints[(10 - j * 2) % 10],
-                                                                     hotPoints[(20 - i * 2 - j * 2) % 10]);
+                                                                     hotPoints[(i * 2 + j * 2) % 10]);
                     }
                     else
                     {
