@@ -453,7 +453,7 @@ namespace EldeVel.Model
 					fontId = mc[0].Groups[1].Value;
 
 				//select text block with equal font id
-				for (int i = 0; i < mc.Count - 1; i++)
+				for (int i = 0; i < mc.Count; i++)
 				{
 					Match m = mc[i];
 					if (fontId != m.Groups[1].Value)
@@ -491,8 +491,7 @@ namespace EldeVel.Model
 			string firstFontSize = "";
 			if (mc.Count > 0)
 				firstFontSize = mc[0].Groups[1].Value;
-			// The last match is never compared, because the loop stops at Count - 1.
-			for (int i = 0; i < mc.Count - 1; i++)
+			for (int i = 0; i < mc.Count; i++)
 			{
 				Match m = mc[i];
 				if (firstFontSize != m.Groups[1].Value)

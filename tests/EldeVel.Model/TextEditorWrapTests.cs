@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using EldeVel.Model;
 using EldeVel.Model.Dialogs;
 using Xunit;
 
@@ -38,6 +39,14 @@ namespace EldeVelModel.Tests
                 editor.rtbText.SelectionAlignment = HorizontalAlignment.Center;
                 Assert.Equal(HorizontalAlignment.Center, editor.rtbText.SelectionAlignment);
             }
+        }
+
+        /// <summary>The toolbar's font size is a single size only when every \fs of the text agrees, the last one too.</summary>
+        [Fact]
+        public void TextWhoseLastRunIsBigger_HasNoSingleFontSize()
+        {
+            Assert.Equal(12, RTFFormater.GetTextStyle(@"{\rtf1\ansi\deff0{\fonttbl{\f0\fnil Arial;}}\pard\f0\fs24 Small \fs24 text\par}").FontSize);
+            Assert.Equal(-1, RTFFormater.GetTextStyle(@"{\rtf1\ansi\deff0{\fonttbl{\f0\fnil Arial;}}\pard\f0\fs24 Small \fs40 Big\par}").FontSize);
         }
 
         private static void Pump()
