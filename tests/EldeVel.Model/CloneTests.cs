@@ -1,8 +1,11 @@
 using System.Drawing;
 using EldeVel.Model;
 using EldeVel.Model.Commands;
+using EldeVel.Model.Drawn;
 using EldeVel.Model.Factory;
+using EldeVel.Model.Property;
 using EldeVel.Model.SingletonRepository;
+using EldeVel.Utility;
 using Xunit;
 using Pen = EldeVel.Model.Drawn.Pen;
 
@@ -28,6 +31,22 @@ namespace EldeVelModel.Tests
             Assert.Equal(2, page.Count);
             Assert.NotEqual(pen.ID, page[1].ID);
             Assert.Equal(new PointF(pen.Position.X + 30, pen.Position.Y + 40), page[1].Position);
+        }
+
+        /// <summary>A fading pen's copy keeps its points and transparency, and so can fade once it is marked created.</summary>
+        [Fact]
+        public void FaderPenCloneKeepsPointsAndTransparency()
+        {
+            var pen = new FaderPen();
+            pen.Properties.Add(PropertyTypes.Transparency, new TransparencyPropertyValue(55));
+            pen.Points.Add(new PointF(1, 2));
+            pen.Points.Add(new PointF(30, 40));
+
+            FaderPen clone = pen.Clone();
+            Assert.Equal(pen.Points, clone.Points);
+            Assert.Equal(55, ((TransparencyPropertyValue)clone.Properties[PropertyTypes.Transparency]).Transparency);
+            clone.MarkCreated();
+            Assert.False(clone.Animate(null));
         }
     }
 }

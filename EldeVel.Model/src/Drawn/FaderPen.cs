@@ -190,9 +190,10 @@ namespace EldeVel.Model.Drawn
         /// <returns>Returns copy of this instance of object.</returns>
         protected override object CloneInternal()
         {
-            // The clone is a new, unmarked pen that copies neither points nor properties, so it
+            // The clone is a new, unmarked pen with a copy of the points and properties, so it
             // will not fade until MarkCreated is called on it.
             FaderPen rp = new FaderPen();
+            CopyTo(rp);
             return rp;
         }
 
